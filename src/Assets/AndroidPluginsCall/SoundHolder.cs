@@ -1,0 +1,7 @@
+using UnityEngine;
+using MelriRia;
+
+public class SoundHolder : MonoBehaviour
+{
+	public AudioClip sound;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class UnicornSlotsLobbyPersistentData : MonoBehaviour
+{
+
+	public float _lastScrollAreaPosition;
+	// Use this for initialization
+	void Start ()
+	{
+		_lastScrollAreaPosition = 0.0f;
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+
+	}
+}

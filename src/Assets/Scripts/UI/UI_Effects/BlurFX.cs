@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class SymbolStripEnhancer : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

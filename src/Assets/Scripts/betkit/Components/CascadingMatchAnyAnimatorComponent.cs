@@ -1,0 +1,305 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+using MelriRia;
+
+public partial class CascadingMatchAnyAnimatorComponent : ICascadingAnimatorComponent
+{
+	private const float TIME_BETWEEN_IMPACT_SOUNDS = 0.1f;
+	private const float TIME_TO_PLAY_REG_IMPACT_SOUNDS = 0.1f;
+	private float lastTimePlayedImpactSound;
+	private float lastTimePlayedRegImpactSound;
+
+	private float delayPerRow = 0.02f;
+	private float delayPerColumn;
+	private float spinningTime = 0.25f;
+	private string resourceRequestTag;
+	private MachineSettings machineSettings;
+	private float delayFactor;
+
+    public float setDelayFactor
+    {
+        set { delayFactor = value; }
+    }
+
+    public void setResourceRequestTag(string resourceRequestTag)
+    {
+        this.resourceRequestTag = resourceRequestTag;
+    }
+
+    /// <summary>
+    /// Moves every symbol on the reels above the reels and drops it back in
+    /// </summary>
+    /// <param name="onSymbolStopped">On symbol stopped.</param>
+    public void CascadeAllSymbols(ReelSystem reelSystem, MachineSettings machineSettings, ISpinResult spinResult, Action<Symbol> onSymbolStopped, Action OnComplete)
+    {
+        prepareReelSymbols(reelSystem);
+
+        this.machineSettings = machineSettings;
+        delayPerRow = machineSettings.data.cascadeAnimationSettings.delayPerRow;
+        delayPerColumn = machineSettings.data.cascadeAnimationSettings.delayPerColumn;
+
+        GoTweenFlow symbolAnimationFlow = new GoTweenFlow();
+        List<Symbol> animationSymbols = new List<Symbol>();
+        
+        for (int reelIndex = 0; reelIndex < reelSystem.reelsList.Count; reelIndex++)
+        {
+		// The reel we are currently iterating throughs symbols		
+            Reel currentReel = reelSystem.reelsList[reelIndex];
+
+            int symbolCount = currentReel.symbolList.Count;
+            for (int symbolIndex = 0; symbolIndex < symbolCount; symbolIndex++)
+            {
+                Symbol symbol = currentReel.symbolList[symbolIndex];
+
+                int nth = symbolCount - symbolIndex;
+
+                symbol.transform.position = currentReel.positionToAdd + new Vector3(0.0f, currentReel.yDistanceBetweenSymbols * (nth + (symbolCount - 1)), 0.0f);
+
+                float yPosition = -1 * (currentReel.yDistanceBetweenSymbols * symbolCount);
+
+				float delay = ((float)nth) * delayPerRow + reelIndex * delayPerColumn;
+
+				delay *= delayFactor;
+
+                symbolAnimationFlow.insert(delay, returnSymbolTween(symbol, yPosition, symbol,
+                                                    (Symbol stoppedSymbol) =>
+                                                    {                                                        
+                                                        playCascadeDropSound();
+
+                                                        if (onSymbolStopped != null)
+                                                        {
+                                                            onSymbolStopped(stoppedSymbol);
+                                                        }
+                                                    }));
+
+                animationSymbols.Add(symbol);
+            }
+        }
+
+
+        symbolAnimationFlow.setOnCompleteHandler((completedFlow) =>
+        {
+            if (OnComplete != null)
+            {
+                OnComplete();
+            }
+        });
+
+        symbolAnimationFlow.play();
+        symbolAnimationFlow.autoRemoveOnComplete = true;
+    }
+    
+    /// <summary>
+    /// Shifts the remaining symbols down and reuses the cascading symbols to drop the new symbols in from above
+    /// </summary>
+    /// <param name="onSymbolStopped">On symbol stopped.</param>
+    public void CascadeCollapsingSymbols(ReelSystem reelSystem, MachineSettings machineSettings, ISpinResult previouspSpinResult, ISpinResult nextSpinResult, Action<Symbol> onSymbolStopped, Action OnComplete)
+    {
+        this.machineSettings = machineSettings;
+        
+        // we will collect maskedSymbols to subtract from the reelList later
+        List<Symbol> maskedSymbols = new List<Symbol>();
+
+        // first find all the symbols that will be masked and mask it
+        List<ISideExperienceResultData> sideExperienceData = nextSpinResult.resultSet.GetSideExperiencesResultData();
+        foreach (ISideExperienceResultData sideExperienceResultData in sideExperienceData)
+        {
+            switch (sideExperienceResultData.type)
+            {
+                case SideExperienceDataType.CASCADE_MACHINE:
+                    // Iterate through all the result symbols making them animate
+                    CascadeSideExperienceData cascadeData = (CascadeSideExperienceData)sideExperienceResultData;
+                    foreach (Vector2 symbolToSubtract in cascadeData.symbolsToCascade)
+                    {
+                        Symbol symbol = reelSystem.getSymbol(
+                            (int)symbolToSubtract.x, 
+                            (int)symbolToSubtract.y
+                        );
+                        maskedSymbols.Add(symbol);
+                    }
+                    break;
+            }
+        }
+
+        // and then to shift down
+        GoTweenFlow symbolAnimationFlow = new GoTweenFlow();
+
+        int[] numberOfreturningSymbolsPerReel = new int[reelSystem.reelsList.Count];
+
+        // matchAnyAnimationStuff
+        List<Symbol>[] returningSymbols = new List<Symbol>[reelSystem.reelsList.Count];
+        for (int reelNum=0; reelNum < returningSymbols.Length; reelNum++)
+        {
+            returningSymbols[reelNum] = new List<Symbol>();
+        }
+
+        for (int reelIndex = 0; reelIndex < reelSystem.reelsList.Count; reelIndex++)
+        {
+            // The reel we are currently iterating throughs symbols		
+            Reel currentReel = reelSystem.reelsList[reelIndex];
+
+            for (int symbolIndex = 0; symbolIndex < currentReel.symbolList.Count; symbolIndex++)
+            {
+                Symbol symbol = currentReel.symbolList[symbolIndex];
+
+                // this is a symbol to shift down
+                if (!maskedSymbols.Contains(symbol))
+                {
+                    int numberOfshiftDownPositions = 0;
+
+                    for (int nthIndex = symbolIndex; nthIndex < currentReel.symbolList.Count; nthIndex++)
+                    {
+                        Symbol nthSymbol = currentReel.symbolList[nthIndex];
+                        if (maskedSymbols.Contains(nthSymbol))
+                        {
+                            numberOfshiftDownPositions++;
+                        }
+                    }
+
+                    if (0 < numberOfshiftDownPositions)
+                    {
+                        float yPosition = -1 * (numberOfshiftDownPositions * currentReel.yDistanceBetweenSymbols);
+
+                        symbolAnimationFlow.insert(spinningTime + delayPerRow * delayFactor, returnSymbolTween(symbol, yPosition, symbol,
+                                                                      (Symbol stoppedSymbol) =>
+                                                                      {
+                                                                          playCascadeDropSound();
+                                                                      }));
+                    }
+                }
+                else
+                {
+                    returningSymbols[reelIndex].Add(symbol);
+
+                    // mask the animating symbols
+                    playCascadeImpactSound();
+			
+			        GameObject animation = ResourceManager.sharedManager.LoadPrefab("Cascade-VFX-Falling-Symbol-Animation", resourceRequestTag);
+			        GameObject newAnimation = (GameObject)GameObject.Instantiate(animation);
+			        newAnimation.transform.position = symbol.transform.position;
+
+                    numberOfreturningSymbolsPerReel[reelIndex]++;
+                }
+            }
+        }
+
+        prepareMaskedSymbols(maskedSymbols);
+
+        for (int reelIndex = 0; reelIndex < reelSystem.reelsList.Count; reelIndex++)
+        {
+            Reel currentReel = reelSystem.reelsList[reelIndex];
+            int numReturningSymbols = numberOfreturningSymbolsPerReel[reelIndex];
+
+            if (0 < numReturningSymbols)
+            {
+                for (int nth = 0; nth < numReturningSymbols; nth++)
+                {
+                    int symbolIndex = nextSpinResult.resultSet.actualSymbols[reelIndex][nth].symbolIdentifier;
+
+                    float returnDelayer = 1;
+
+                    Symbol returningSymbol = returningSymbols[reelIndex][(numReturningSymbols - 1) - nth];
+                    List<string> spriteNames = machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolIndex);
+                    returningSymbol.setSymbol(symbolIndex, spriteNames, machineSettings.HEIGHT_CONFIGURATION);
+                    
+                    Vector3 reelPosition = currentReel.symbolList[0].transform.position;
+                    returningSymbol.transform.position = reelPosition + new Vector3(0.0f, currentReel.yDistanceBetweenSymbols * (numReturningSymbols - nth), 0.0f);
+
+                    float yPosition = -1 * (numReturningSymbols * currentReel.yDistanceBetweenSymbols);
+
+                    symbolAnimationFlow.insert(spinningTime + returnDelayer * delayPerRow * delayFactor, returnSymbolTween(returningSymbol, yPosition, returningSymbol,
+                                                                  (Symbol returnSymbol) =>
+                                                                  {
+                                                                      playCascadeDropSound();
+                                                                  }));
+                }
+            }
+        }
+
+        for(int i = 0;i < reelSystem.reelsList.Count;i++){
+            Reel reel = reelSystem.reelsList[i];
+            List<Symbol> temp = new List<Symbol>();
+            int inttemp = returningSymbols[i].Count;
+            for(int n = 0;n < inttemp; n++){
+                temp.Add(returningSymbols[i].ToArray()[(inttemp-1) - n]);
+            }
+            foreach(Symbol s in reel.symbolList){
+                if(!maskedSymbols.Contains(s)){
+                    temp.Add(s);
+                }
+            }
+            reel.symbolList = temp;
+        }
+
+        symbolAnimationFlow.setOnCompleteHandler((completedFlow) =>
+        {
+            if (OnComplete != null)
+            {
+                OnComplete();
+            }
+        });
+
+        symbolAnimationFlow.play();
+        symbolAnimationFlow.autoRemoveOnComplete = true;
+    }
+
+    void playCascadeImpactSound()
+    {
+        if (TIME_TO_PLAY_REG_IMPACT_SOUNDS < (Time.time - lastTimePlayedRegImpactSound))
+        {
+            lastTimePlayedRegImpactSound = Time.time;
+            SoundManager.sharedManager().playEffectAndDestroy(ResourceManager.sharedManager.LoadSound("Cascade-Animation-Row-Complete-SFX", resourceRequestTag));
+        }
+    }
+    //	Called every time a symbol has fallen on the reel
+    void playCascadeDropSound()
+    {
+        if (TIME_BETWEEN_IMPACT_SOUNDS < (Time.time - lastTimePlayedImpactSound))
+        {
+            lastTimePlayedImpactSound = Time.time;
+            int numberOfImpactSFX = UnityEngine.Random.Range(0, machineSettings.data.cascadeAnimationSettings.numberOfCascadeHitSounds);
+            if (0 < numberOfImpactSFX)
+            {
+                string impactStingerName = string.Format("Cascade-Impact-{0}-SFX", numberOfImpactSFX);
+                SoundManager.sharedManager().playEffectAndDestroy(ResourceManager.sharedManager.LoadSound(impactStingerName, resourceRequestTag));
+            }
+            else
+            {
+                SoundManager.sharedManager().playEffectAndDestroy(ResourceManager.sharedManager.LoadSound("Cascade-Hit-SFX", resourceRequestTag));
+            }
+        }
+    }
+
+    GoTween returnSymbolTween(Symbol returnSymbol, float yPositionStopped, Symbol symbol, Action<Symbol> onCompletion)
+    {
+        GoTweenConfig tweenConfig = new GoTweenConfig();
+        tweenConfig.setEaseType(GoEaseType.ExpoIn);
+
+        PositionTweenProperty positionProperty = new PositionTweenProperty(new Vector3(0.0f, yPositionStopped, 0.0f), true, true);
+        tweenConfig.addTweenProperty(positionProperty);
+
+        tweenConfig.setEaseType(GoEaseType.SineIn);
+
+        float moveSpeed = 1000.0f;
+        float duration = Mathf.Abs(yPositionStopped) / moveSpeed;
+		GoTween tweenToReturn = new GoTween(returnSymbol.gameObject.transform, duration * delayFactor, tweenConfig,
+                                (tween) =>
+                                {
+                                    onCompletion(symbol);
+                                });
+
+        return tweenToReturn;
+    }
+
+    void hideAllSymbols(ReelSystem reelSystem)
+    {
+        foreach (Reel reel in reelSystem.reelsList)
+        {
+            foreach (Symbol symbol in reel.symbolList)
+            {
+                symbol.gameObject.SetActive(false);
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using MelriRia;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class JSPlayerPrefs : MonoBehaviour
+{
+
+}

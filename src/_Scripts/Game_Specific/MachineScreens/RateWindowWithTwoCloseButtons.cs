@@ -1,0 +1,13 @@
+namespace MelriRia
+{
+    public class RateWindowWithTwoCloseButtons : RateWindow
+    {
+        public tk2dUIItem secondCloseBtn;
+
+        private void Start()
+        {
+            base.Start();
+            secondCloseBtn.OnClick += onClose;
+        }
+    }
+}
