@@ -1,0 +1,51 @@
+// Stand-in for Unity's Application: paths, platform, quitting, URLs, scene loading by name and the log callbacks.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		static string dataRoot;
+		public static int targetFrameRate = -1;
+		public static bool runInBackground;
+		public static string lastOpenedURL { get; private set; }
+		public static event LogCallback logMessageReceived;
+		static LogCallback registeredCallback;
+
+		/// <summary>Folder of the PlayerPrefs file and other saved data; the host or a test may point it elsewhere.</summary>
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (dataRoot == null) dataRoot = Environment.GetEnvironmentVariable("MELRIRIA_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "melriria-data");
+				Directory.CreateDirectory(dataRoot);
+				return dataRoot;
+			}
+			set { dataRoot = value; PlayerPrefs.Reload(); }
+		}
+		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+
+		public static void Quit() { EngineLoop.QuitRequested = true; }
+		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
+
+		public static void RegisterLogCallback(LogCallback handler) { registeredCallback = handler; }
+		internal static void ReportLog(string condition, string stackTrace, LogType type)
+		{
+			registeredCallback?.Invoke(condition, stackTrace, type);
+			logMessageReceived?.Invoke(condition, stackTrace, type);
+		}
+
+		public static void LoadLevel(string name) { Scenes.Load(name, false); }
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Scenes.Load(name, true) ? Scenes.Done() : null; }
+		public static AsyncOperation LoadLevelAsync(string name) { return Scenes.Load(name, false) ? Scenes.Done() : null; }
+	}
+}

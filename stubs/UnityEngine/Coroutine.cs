@@ -1,0 +1,96 @@
+// Stand-in for Unity's coroutine types: Coroutine, the yield instructions and AsyncOperation, stepped by EngineLoop.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class YieldInstruction { }
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal readonly MonoBehaviour owner;
+		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+		internal readonly IEnumerator Routine;
+		internal readonly string MethodName;
+		internal bool done, waitEndOfFrame, realtime;
+		internal float resumeAt;
+		internal object waitFor;
+
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		{
+			this.owner = owner; Routine = routine; MethodName = methodName;
+			stack.Push(routine);
+		}
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal readonly float seconds;
+		public WaitForSeconds(float seconds) { this.seconds = seconds; }
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+	public abstract class CustomYieldInstruction : IEnumerator
+	{
+		public abstract bool keepWaiting { get; }
+		public object Current { get { return null; } }
+		public bool MoveNext() { return keepWaiting; }
+		public virtual void Reset() { }
+	}
+
+	public class WaitForSecondsRealtime : CustomYieldInstruction
+	{
+		public float waitTime;
+		float until = -1f;
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
+		public override bool keepWaiting
+		{
+			get
+			{
+				if (until < 0f) until = Time.unscaledTime + waitTime;
+				if (Time.unscaledTime < until) return true;
+				until = -1f;
+				return false;
+			}
+		}
+	}
+
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting { get { return !predicate(); } }
+	}
+
+	public sealed class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting { get { return predicate(); } }
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		bool done;
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0f; } }
+		public bool allowSceneActivation = true;
+		public int priority;
+		public event Action<AsyncOperation> completed;
+
+		internal void Complete()
+		{
+			done = true;
+			completed?.Invoke(this);
+		}
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object loaded;
+		public Object asset { get { return loaded; } }
+	}
+}

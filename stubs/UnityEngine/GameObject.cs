@@ -1,0 +1,163 @@
+// Stand-in for Unity's GameObject: name, tag, layer, active state, components, search and messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool inScene;
+		bool active = true;
+
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, true) { }
+		public GameObject(string name, params Type[] components) : this(name, true)
+		{
+			foreach (var t in components) AddComponent(t);
+		}
+
+		internal GameObject(string name, bool inScene)
+		{
+			this.name = name;
+			this.inScene = inScene;
+			components.Add(new Transform { gameObjectRef = this });
+			if (inScene) EngineLoop.Register(this);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+
+		public bool activeSelf { get { return active; } }
+		public bool activeInHierarchy
+		{
+			get
+			{
+				if (destroyed || !active) return false;
+				var parent = transform.parent;
+				return parent == null ? inScene : parent.gameObject.activeInHierarchy;
+			}
+		}
+
+		public void SetActive(bool value)
+		{
+			if (active == value) return;
+			bool was = activeInHierarchy;
+			active = value;
+			bool now = activeInHierarchy;
+			if (was != now) EngineLoop.HierarchyActivationChanged(this, now);
+		}
+
+		public bool CompareTag(string tag) { return this.tag == tag; }
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type componentType)
+		{
+			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+					if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
+			var c = (Component)Activator.CreateInstance(componentType, true);
+			c.gameObjectRef = this;
+			components.Add(c);
+			if (!EngineLoop.Building && activeInHierarchy) EngineLoop.Activate(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+		public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
+		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
+
+		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
+		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+		public Component GetComponentInChildren(Type type, bool includeInactive)
+		{
+			return Subtree(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
+		}
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			return Subtree(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
+		}
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		{
+			return Subtree(includeInactive).SelectMany(go => go.components.Where(c => !c.destroyed && type.IsInstanceOfType(c))).ToArray();
+		}
+		public T GetComponentInParent<T>()
+		{
+			for (var t = transform; t != null; t = t.parent)
+			{
+				var c = t.gameObject.GetComponent(typeof(T));
+				if (c != null) return (T)(object)c;
+			}
+			return default(T);
+		}
+
+		internal IEnumerable<GameObject> Subtree(bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy && inScene) yield break;
+			yield return this;
+			foreach (var child in transform.children.ToArray())
+				foreach (var go in child.gameObject.Subtree(includeInactive))
+					yield return go;
+		}
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			if (activeInHierarchy)
+				foreach (var c in components.ToArray())
+					received |= EngineLoop.Call(c, methodName, value, true);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			bool received = false;
+			foreach (var go in Subtree(false).ToArray())
+				foreach (var c in go.components.ToArray())
+					received |= EngineLoop.Call(c, methodName, parameter, true);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+
+		public static GameObject Find(string name)
+		{
+			foreach (var go in EngineLoop.SceneObjects())
+			{
+				if (!go.activeInHierarchy) continue;
+				if (name.Contains("/"))
+				{
+					var path = name.TrimStart('/');
+					var first = path.Split('/')[0];
+					if (go.transform.parent == null && go.name == first)
+					{
+						var found = path == first ? go.transform : go.transform.Find(path.Substring(first.Length + 1));
+						if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+					}
+				}
+				else if (go.name == name) return go;
+			}
+			return null;
+		}
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			return EngineLoop.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
+		}
+	}
+}

@@ -1,0 +1,34 @@
+// Stand-in for Unity's Time: advances by EngineLoop's fixed step each frame, scaled by timeScale.
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float timeScale = 1f;
+		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float time { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
+		public static float fixedDeltaTime = 0.02f;
+		public static float smoothDeltaTime { get { return deltaTime; } }
+		public static int frameCount { get; private set; }
+		static float levelLoadTime;
+
+		internal static void Advance(float step)
+		{
+			unscaledDeltaTime = step;
+			deltaTime = step * timeScale;
+			unscaledTime += step;
+			time += deltaTime;
+			frameCount++;
+		}
+
+		internal static void LevelLoaded() { levelLoadTime = time; }
+
+		internal static void Reset()
+		{
+			timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0f; frameCount = 0;
+		}
+	}
+}
