@@ -103,7 +103,7 @@ namespace UnityEngine
 
 		static object Convert(object value, Dictionary<object, object> map, bool shallowOk, int depth)
 		{
-			if (value == null) return null;
+			if (value == null || value is Delegate) return null;
 			if (value is Object uo) return map.TryGetValue(uo, out var mapped) ? mapped : uo;
 			var type = value.GetType();
 			if (type.IsPrimitive || type.IsEnum || value is string || type.IsValueType) return value;

@@ -33,6 +33,7 @@ namespace UnityEngine
 			sceneObjects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
 			QuitRequested = false;
 			Time.Reset();
+			Input.ResetInput();
 		}
 
 		internal static void Register(GameObject go) { if (!sceneObjects.Contains(go)) sceneObjects.Add(go); }
@@ -83,6 +84,7 @@ namespace UnityEngine
 			inEndOfFrame = false;
 			var due = pendingDestroy.Where(p => p.Value <= Time.time).ToList();
 			foreach (var p in due) { pendingDestroy.Remove(p); DestroyNow(p.Key); }
+			Input.EndFrame();
 		}
 
 		static List<MonoBehaviour> ActiveBehaviours()

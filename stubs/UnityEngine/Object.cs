@@ -52,6 +52,8 @@ namespace UnityEngine
 		{
 			if (!IsNull(obj)) EngineLoop.ScheduleDestroy(obj, Time.time + t);
 		}
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineLoop.DestroyNow(obj); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 

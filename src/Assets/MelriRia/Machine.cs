@@ -6,10 +6,6 @@ using UnityEngine;
 using MelriRia;
 using System.Runtime.InteropServices;
 using SmartLocalization;
-using Cascade.Utilities;
-using Cascade.Overlays;
-using MelriRia.Cascade.Scatter;
-using MelriRia.WinScreens;
 
 namespace MelriRia
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Facebook.MiniJSON;
 using UnityEngine;
-using SlotsCommon;
 using Vectrosity;
 
 namespace MelriRia

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using RedBlueGames.Tools.Templates;
 using System.Collections.Generic;
 using System;
 using MelriRia;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataStructs;
 
 namespace MelriRia{
 public class PuzzleBag : MonoBehaviour {

@@ -1,4 +1,3 @@
-using GT;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using FenvoRa.WebRequest;
 using BestHTTP;
 using LitJson;
 

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Orbit.Utils;
 
 public class PandaSlotsLobbyMachineLockLayer : MonoBehaviour
 {

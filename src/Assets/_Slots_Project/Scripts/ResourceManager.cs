@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Prime31;
-using View;
 using MelriRia;
 using SmartLocalization;
 

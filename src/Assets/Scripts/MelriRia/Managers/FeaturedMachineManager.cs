@@ -1,5 +1,4 @@
 using BestHTTP;
-using FenvoRa.WebRequest;
 using System;
 using UnityEngine;
 using MelriRia;

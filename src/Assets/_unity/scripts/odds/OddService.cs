@@ -2,7 +2,6 @@ using UnityEngine;
 using MelriRia;
 using System;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 using Object = System.Object;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using MelriRia;
-using RedBlueGames.Tools.Templates;
 
 namespace MelriRia
 {

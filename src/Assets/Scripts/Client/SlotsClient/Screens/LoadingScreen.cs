@@ -1,5 +1,4 @@
 using BestHTTP;
-using SlotsGame;
 using UnityEngine;
 
 namespace MelriRia {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using GoKit;
-using Spin;
 
 namespace MelriRia.Bonuses
 {

@@ -1,0 +1,95 @@
+// Working replacement for GoKit's Go: the static entry (to/from/addTween/kill...) and the hidden "GoKit" object whose
+// Update and LateUpdate, called by the engine loop every frame, run the tweens.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Go : MonoBehaviour
+{
+	public static GoEaseType defaultEaseType = GoEaseType.Linear;
+
+	static readonly List<AbstractGoTween> tweens = new List<AbstractGoTween>();
+	static Go runner;
+
+	// Made on first use, and again after the engine destroyed it (EngineLoop.Reset).
+	static void ensureRunner()
+	{
+		if (runner != null) return;
+		var go = new GameObject("GoKit");
+		DontDestroyOnLoad(go);
+		runner = go.AddComponent<Go>();
+		if (!runner.awoken) EngineLoop.Activate(runner);
+	}
+
+	void Update() { run(GoUpdateType.Update); run(GoUpdateType.TimeScaleIndependentUpdate); }
+	void LateUpdate() { run(GoUpdateType.LateUpdate); }
+
+	void OnDestroy()
+	{
+		if (!ReferenceEquals(runner, this)) return;
+		runner = null;
+		foreach (var t in tweens.ToArray()) t.destroy();
+		tweens.Clear();
+	}
+
+	static void run(GoUpdateType type)
+	{
+		foreach (var t in tweens.ToArray())
+		{
+			if (t.state == GoTweenState.Destroyed) { tweens.Remove(t); continue; }
+			if (t.updateType != type || t.state != GoTweenState.Running || !tweens.Contains(t)) continue;
+			try { t.update(type == GoUpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime); }
+			catch (Exception e) { EngineLoop.Report(e); }
+		}
+	}
+
+	public static GoTween to(object target, float duration, GoTweenConfig config)
+	{
+		var tween = new GoTween(target, duration, config);
+		addTween(tween);
+		return tween;
+	}
+
+	public static GoTween from(object target, float duration, GoTweenConfig config)
+	{
+		config.setIsFrom();
+		return to(target, duration, config);
+	}
+
+	public static void addTween(AbstractGoTween tween)
+	{
+		if (tween == null || tween.retired || tween.state == GoTweenState.Destroyed) return;
+		ensureRunner();
+		if (tweens.Contains(tween)) return;
+		tweens.Add(tween);
+		tween.added();
+	}
+
+	public static bool removeTween(AbstractGoTween tween) { return tweens.Remove(tween); }
+
+	public static List<GoTween> tweensWithTarget(object target, bool traverseCollections = false)
+	{
+		var found = new List<GoTween>();
+		foreach (var t in tweens.ToArray()) collect(t, target, traverseCollections, found);
+		return found;
+	}
+
+	static void collect(AbstractGoTween tween, object target, bool traverse, List<GoTween> found)
+	{
+		if (tween is GoTween g && ReferenceEquals(g.target, target)) found.Add(g);
+		else if (traverse && tween is AbstractGoTweenCollection c)
+			foreach (var child in c.children()) collect(child, target, true, found);
+	}
+
+	public static void killAllTweensWithTarget(object target)
+	{
+		foreach (var t in tweensWithTarget(target, true)) t.destroy();
+	}
+}
+
+namespace GoKit
+{
+	// The namespace exists for files that import it; GoKit's types themselves are global.
+	internal static class GoKitNamespace { }
+}

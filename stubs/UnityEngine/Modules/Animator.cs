@@ -1,0 +1,76 @@
+// Stand-in for Unity's Animator: keeps its parameters (triggers, bools), speed and current state over the engine's
+// frames. Its state graph is plain data that a description may give, since the controller asset is not rebuilt:
+// "defaultState", and "transitions" from a state (from any, when "from" is empty) to another on a trigger or a true
+// bool named in "when", or, when "when" is empty, once "after" seconds have passed in the state (its length).
+// Nothing is animated.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		readonly string state;
+		internal AnimatorStateInfo(string state, float normalizedTime) { this.state = state ?? ""; this.normalizedTime = normalizedTime; }
+		public float normalizedTime { get; }
+		// As Unity: the state's own name or its full path ("Layer.State") both match.
+		public bool IsName(string name)
+		{
+			return state.Length > 0 && (name == state || state.EndsWith("." + name, StringComparison.Ordinal) || name.EndsWith("." + state, StringComparison.Ordinal));
+		}
+	}
+
+	public class Animator : MonoBehaviour
+	{
+		[Serializable]
+		public class Transition
+		{
+			public string from = "";
+			public string when = "";
+			public string to = "";
+			public float after = 1f;
+		}
+
+		public float speed = 1f;
+		[SerializeField] string defaultState = "";
+		[SerializeField] List<Transition> transitions = new List<Transition>();
+
+		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		readonly HashSet<string> triggers = new HashSet<string>();
+		string state;
+		float stateTime;
+
+		string Current { get { return state ?? defaultState; } }
+
+		public void SetTrigger(string name) { triggers.Add(name); }
+		public void SetBool(string name, bool value) { bools[name] = value; }
+		public bool GetBool(string name) { return bools.TryGetValue(name, out var b) && b; }
+
+		public void Play(string stateName) { state = stateName; stateTime = 0f; }
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			float length = StateLength(Current);
+			return new AnimatorStateInfo(Current, length > 0f ? stateTime / length : 0f);
+		}
+
+		float StateLength(string name)
+		{
+			foreach (var t in transitions) if (t.from == name && string.IsNullOrEmpty(t.when)) return t.after;
+			return 1f;
+		}
+
+		void Update()
+		{
+			stateTime += Time.deltaTime * speed;
+			foreach (var t in transitions)
+			{
+				if (!string.IsNullOrEmpty(t.from) && t.from != Current || t.to == Current) continue;
+				bool timed = string.IsNullOrEmpty(t.when);
+				if (timed ? stateTime < t.after : !triggers.Remove(t.when) && !GetBool(t.when)) continue;
+				Play(t.to);
+				return;
+			}
+		}
+	}
+}

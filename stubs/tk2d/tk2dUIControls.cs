@@ -1,0 +1,179 @@
+// Working replacement for 2D Toolkit's UI controls: a toggle button that flips on its item's click and tells its
+// handlers and target, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
+// and event, a text input holding its text, a drag item driven by its item, and the UI sound item and audio manager
+// that play the click sound through the AudioSource stand-in.
+using System;
+using UnityEngine;
+
+[RequireComponent(typeof(tk2dUIItem))]
+public class tk2dUIToggleButton : MonoBehaviour
+{
+	public GameObject onStateGO, offStateGO;
+	public GameObject sendMessageTarget = null;
+	public string SendMessageOnToggleMethodName = "";
+	[SerializeField] bool isOn;
+	public event Action<tk2dUIToggleButton> OnToggle;
+	tk2dUIItem item;
+
+	public bool IsOn
+	{
+		get { return isOn; }
+		set
+		{
+			if (isOn == value) return;
+			isOn = value;
+			ShowState();
+			if (OnToggle != null) OnToggle(this);
+			if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName))
+				sendMessageTarget.SendMessage(SendMessageOnToggleMethodName, this, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	void Awake() { ShowState(); }
+	void OnEnable() { item = GetComponent<tk2dUIItem>(); if (item != null) item.OnClick += Toggle; }
+	void OnDisable() { if (item != null) item.OnClick -= Toggle; }
+	void Toggle() { IsOn = !isOn; }
+
+	void ShowState()
+	{
+		if (onStateGO != null) onStateGO.SetActive(isOn);
+		if (offStateGO != null) offStateGO.SetActive(!isOn);
+	}
+}
+
+public class tk2dUIProgressBar : MonoBehaviour
+{
+	[SerializeField] float percent;
+	public float Value { get { return percent; } set { percent = Mathf.Clamp01(value); } }
+}
+
+public class tk2dUIScrollbar : MonoBehaviour
+{
+	[SerializeField] float percent;
+	public float Value { get { return percent; } set { percent = Mathf.Clamp01(value); } }
+}
+
+public class tk2dUIScrollableArea : MonoBehaviour
+{
+	[SerializeField] float contentLength = 1f, visibleAreaLength = 1f;
+	float percent;
+	public event Action<tk2dUIScrollableArea> OnScroll;
+
+	public float ContentLength { get { return contentLength; } set { contentLength = value; } }
+	public float VisibleAreaLength { get { return visibleAreaLength; } set { visibleAreaLength = value; } }
+
+	public float Value
+	{
+		get { return percent; }
+		set
+		{
+			value = Mathf.Clamp01(value);
+			if (value == percent) return;
+			percent = value;
+			if (OnScroll != null) OnScroll(this);
+		}
+	}
+
+	public void SetScrollPercentWithoutEvent(float value) { percent = Mathf.Clamp01(value); }
+}
+
+public class tk2dUITextInput : MonoBehaviour
+{
+	public GameObject unSelectedStateGO;
+	public int maxCharacterLength = 30;
+	[SerializeField] string text = "";
+	bool focus;
+
+	public bool IsFocus { get { return focus; } }
+	public void SetFocus(bool focus) { this.focus = focus; }
+
+	public string Text
+	{
+		get { return text; }
+		set
+		{
+			value = value ?? "";
+			text = value.Length > maxCharacterLength ? value.Substring(0, maxCharacterLength) : value;
+		}
+	}
+}
+
+// Follows its item: a press starts a drag; the release ends it, as a drop if the item was dragged, else as a click.
+[RequireComponent(typeof(tk2dUIItem))]
+public class tk2dUIDragItem : MonoBehaviour
+{
+	public event Action OnButtonDownStartAction, OnReleaseAction, OnClick;
+	tk2dUIItem item;
+	bool dragged;
+
+	void OnEnable()
+	{
+		item = GetComponent<tk2dUIItem>();
+		if (item == null) return;
+		item.OnDown += Down;
+		item.OnRelease += Release;
+	}
+
+	void OnDisable()
+	{
+		if (item == null) return;
+		item.OnDown -= Down;
+		item.OnRelease -= Release;
+	}
+
+	// Moves the pressed item to a world position, as a finger dragging it does.
+	public void SimulateDrag(Vector3 worldPosition)
+	{
+		if (item == null || !item.isPressed) return;
+		transform.position = new Vector3(worldPosition.x, worldPosition.y, transform.position.z);
+		dragged = true;
+	}
+
+	void Down()
+	{
+		dragged = false;
+		if (OnButtonDownStartAction != null) OnButtonDownStartAction();
+	}
+
+	void Release()
+	{
+		var handler = dragged ? OnReleaseAction : OnClick;
+		dragged = false;
+		if (handler != null) handler();
+	}
+}
+
+[RequireComponent(typeof(tk2dUIItem))]
+public class tk2dUISoundItem : MonoBehaviour
+{
+	public AudioClip clickButtonSound;
+	tk2dUIItem item;
+
+	void OnEnable() { item = GetComponent<tk2dUIItem>(); if (item != null) item.OnClick += PlayClick; }
+	void OnDisable() { if (item != null) item.OnClick -= PlayClick; }
+	void PlayClick() { if (clickButtonSound != null) tk2dUIAudioManager.Instance.Play(clickButtonSound); }
+}
+
+[RequireComponent(typeof(AudioSource))]
+public class tk2dUIAudioManager : MonoBehaviour
+{
+	static tk2dUIAudioManager instance;
+
+	public static tk2dUIAudioManager Instance
+	{
+		get
+		{
+			if (instance == null) instance = FindObjectOfType<tk2dUIAudioManager>();
+			if (instance == null) instance = new GameObject("tk2dUIAudioManager").AddComponent<tk2dUIAudioManager>();
+			return instance;
+		}
+	}
+
+	public void Play(AudioClip clip)
+	{
+		if (clip == null) return;
+		var source = GetComponent<AudioSource>();
+		source.clip = clip;
+		source.Play();
+	}
+}
