@@ -6,6 +6,8 @@ namespace MelriRia
         public static readonly string FACEBOOK_DATA_PREFIX = "facebook_data";
         public const string FACEBOOK_ID_ENTRY_TAG = "fbid";
         public const string FACEBOOK_DID_CONNECT_ENTRY_TAG = "did_connect";
+        public const string REFERRAL_LINK_TAG = "_referral_link";
+        public const string REFERRAL_GIFT_TAG = "_referral_gift";
         private string _fbid;
         private bool _didConnectToFB;
 

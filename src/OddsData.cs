@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// Since the new odds system is not compatible with the actual visual symbols (which used to have constant types in previous system) 
 /// and is also based on another parameter (besides symbol's type) regarding construing machines (custom, custom-3x6, etc.) this class is used in apprpriate manner.
 /// </summary>
-public class OddsData
+public partial class OddsData
 {
     public enum SYMBOLS
     {
@@ -26,6 +26,7 @@ public class OddsData
         NORMAL_10,
         NORMAL_11,
         MYSTERY_BOX,
+        BLANK,
     };
 
     // ***** Variables ***** 

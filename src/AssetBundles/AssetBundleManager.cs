@@ -588,7 +588,7 @@ namespace MelriRia
 				if (_assetBundleDownloadProcesses.ContainsKey(bundleName))
 				{
 					AssetBundleDownloadProcess process = _assetBundleDownloadProcesses[bundleName];
-					process.reportDownloadProgress(www.progress);
+					process.setProgress(www.progress);
 					
 					www.threadPriority = ThreadPriority.Normal;
 				}

@@ -61,6 +61,14 @@ namespace MelriRia
     public const string COIN_STORE_PLACEMENT = "COIN_STORE";
 
     public const string SOLITAIRE_NEW_GAME_EVENT_TAG = "SOLITAIRE_NEW_GAME";
+
+    public static class Fields
+    {
+      public const string COIN_PACK_TAG = "coin_pack_tag";
+      public const string TOTAL_COINS = "total_coins";
+      public const string COST = "cost";
+      public const string RECEIPT = "receipt";
+    }
     #endregion
 
     public static Dictionary<string, string> makeSpinReport(IPlayer player, ISpinResult spin, int lines, long total_bet, string odds_id)

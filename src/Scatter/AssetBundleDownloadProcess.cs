@@ -17,7 +17,7 @@ public class AssetBundleDownloadProcess
 
   public event Action<string, float> reportProgress;
 
-  public event Action<string, AssetBundleManager.DownloadCompletionInfo> OnDownloadComplete;
+  public Action<string, AssetBundleManager.DownloadCompletionInfo> OnDownloadComplete;
 
   public void AddHolderKey( string HolderKey )
   {

@@ -11,6 +11,21 @@ namespace MelriRia
 	{
 		public const string k_coinToShootAtBalanceName = "Prefabs/coin_to_shoot_at_balance_object";
 
+		public static class LocalizedTextKeysStrings
+		{
+			public const string SCORE = "displayedScoreProp";		// the score property the bonus animators tween
+			public const string PERCENTAGE = "%";
+			public const string TRY_AGAIN = "Try Again";
+			public const string BUG_REPORT_FAILED_DIALOG_TITLE = "Error";
+			public const string BUG_REPORT_GENERAL_SERVER_ERROR = "Something went wrong. ";
+			public const string BONUS_FILE_INTERNET_ERROR = "The bonus could not be downloaded, please check your internet connection.";
+			public const string PINBALL_BONUS_SCREEN = "PinballBonusScreen";
+			public const string BONANZA_BONUS_SELECTION_GAME_ICON_NAME_2 = "bonus_icon_{0}";
+			public const string BONANZA_BONUS_SELECTION_BOX_NAME_2 = "{0}_box_{1}";
+			public const string BONANZA_BONUS_SELECTION_OPEN_BOX_NAME = "open";
+			public const string BONANZA_BONUS_SELECTION_CLOSED_BOX_NAME = "closed";
+		}
+
 		private static readonly string[] m_stringMemoryFormatAppendix = new string[]
 		{
 			"B", "KB", "MB","GB","TB","PB","HG","ZB","YB"	
@@ -142,6 +157,24 @@ namespace MelriRia
 
             targetButton.enabled = false;
             showAsDisabled(targetButton, disabledSpriteName);
+        }
+
+        public static void disableButton(tk2dUIItem targetButton)
+        {
+            disableButton(targetButton, null);
+        }
+
+        public static void enableButton(tk2dUIItem targetButton)
+        {
+            if (targetButton == null) return;
+
+            targetButton.enabled = true;
+            foreach (tk2dTextMesh message in targetButton.GetComponentsInChildren<tk2dTextMesh>())
+            {
+                Color textColor = message.color;
+                textColor.a = 1;
+                message.color = textColor;
+            }
         }
 
         public static bool IS_IPad()

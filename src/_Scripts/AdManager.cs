@@ -9,7 +9,7 @@ using Vectrosity;
 
 namespace MelriRia
 {
-    public class AdManager : MonoBehaviour
+    public partial class AdManager : MonoBehaviour
     {
         public enum AdNetworkId
         {

@@ -77,6 +77,7 @@ public class JSONObject
 	public JSONObject this[string name] { get { return GetField(name); } }
 
 	public bool HasField(string name) { return keys != null && keys.Contains(name); }
+	public bool hasFieldOfType(string name, Type fieldType) { JSONObject field = GetField(name); return field != null && field.type == fieldType; }
 	public JSONObject GetField(string name)
 	{
 		int index = keys == null ? -1 : keys.IndexOf(name);

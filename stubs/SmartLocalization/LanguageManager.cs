@@ -27,6 +27,8 @@ namespace SmartLocalization
 			return null;
 		}
 
+		public bool HasKey(string key) { return key != null && texts.ContainsKey(key); }
+
 		public bool IsLanguageSupported(string languageCode)
 		{
 			return !string.IsNullOrEmpty(languageCode) && Resources.Load<TextAsset>(Folder + languageCode) != null;

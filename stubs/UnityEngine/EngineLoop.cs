@@ -73,6 +73,9 @@ namespace UnityEngine
 			Time.Advance(FrameStep);
 			foreach (var b in ActiveBehaviours())
 				if (!b.started && b.awoken && b.enabled && b.isActiveAndEnabled) { b.started = true; Call(b, "Start", null, false); }
+			while (Time.NextFixedStep())
+				foreach (var b in ActiveBehaviours())
+					if (b.started && b.isActiveAndEnabled) Call(b, "FixedUpdate", null, false);
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "Update", null, false);
 			RunInvokes();

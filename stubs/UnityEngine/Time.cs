@@ -24,11 +24,21 @@ namespace UnityEngine
 			frameCount++;
 		}
 
+		public static float fixedTime { get; private set; }
+
+		// Unity runs FixedUpdate as many times as fixed steps fit into the time that has passed.
+		internal static bool NextFixedStep()
+		{
+			if (fixedDeltaTime <= 0f || fixedTime + fixedDeltaTime > time) return false;
+			fixedTime += fixedDeltaTime;
+			return true;
+		}
+
 		internal static void LevelLoaded() { levelLoadTime = time; }
 
 		internal static void Reset()
 		{
-			timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = 0f; frameCount = 0;
+			timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = fixedTime = 0f; frameCount = 0;
 		}
 	}
 }

@@ -1,7 +1,7 @@
 // Working replacement for 2D Toolkit's tk2dTextMesh: holds its text, colour, scale and character limit; nothing is drawn.
 using UnityEngine;
 
-public class tk2dTextMesh : MonoBehaviour
+public class tk2dTextMesh : MonoBehaviour, ITextComponent
 {
 	[SerializeField] string _text = "";
 	[SerializeField] Color _color = Color.white;

@@ -705,7 +705,7 @@ namespace MelriRia
 
             if (experienceGainAnimator!=null)
             {
-                float spinGain = (float)spinResult.score / LevelComponent.getLevelUpNeededScore(player.getLevel());
+                float spinGain = (float)(spinResult.score / LevelComponent.getLevelUpNeededScore(player.getLevel()));
                 long currentScore = player.getScore();
                 experienceGainAnimator.ShowExperienceGainAnimation(spinGain, () =>
                 {
@@ -1615,7 +1615,7 @@ namespace MelriRia
                 Tools.ShootCoinsAt(purchasedItemPosition, animationDestination, 1, 7, this);
                 player.addBalance(pack.totalCoins);
                 machineGUI.setBalance(player.getBalance());
-                CoinStoreManager.ReportPurchase(player, pack, reciept, coinStore.type.ToString(), CoinStoreManager.COIN_STORE_SOURCE);
+                CoinStoreManager.ReportPurchase(player, pack, reciept, coinStore.type.ToString(), CoinStoreManager.COINSTORE_SOURCE);
                 };
                 coinStore.onCoinStoreClosed += () => { };
             }

@@ -66,7 +66,7 @@ public class PinataGameController : AbstractBonus
 		string debugStr = "";
 		foreach (BonusResultEntry entry in bonusResults)
 		{
-			if (entry.EntryType == BonusResultEntry.ResultEntry.Number)
+			if (entry.EntryType == BonusEntryType.DecimalValue)
 			{
 				debugStr += (int)entry.EntryValue + ", ";
 			}

@@ -230,7 +230,7 @@ public class SpinAnimator : MonoBehaviour,ISpinAnimator {
 	{
 		if (gotSpinResults) {
 			switch (m_machineType) {
-			case MachineType.NORMAL:
+			case MachineType.DEFAULT:
 				stopNormalSpinAnimation (reelIndex);
 				break;
 			case MachineType.CLASSIC:

@@ -17,6 +17,15 @@ namespace MelriRia
 
 		private const string STACK_TRACE_LOG_TAG = "stack_trace";
 
+		public const string ATTRIBUTE_LABEL_KEY = "label";
+
+		public static class AnalyticsParam
+		{
+			public const string INTERSTITIAL_PLACEMENT_PARAM = "placement";
+			public const string INTERSTITIAL_PROVIDER_PARAM = "provider";
+			public const string TO_APP_PARAM = "to_app_id";
+		}
+
 		public  static AnalyticsManager instance;
 
 		private bool debug = false;

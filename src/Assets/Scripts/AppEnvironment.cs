@@ -212,7 +212,7 @@ namespace MelriRia
 		                StageRequirements stageReq = GameConfig.data.getStageRequirements(assetBundleConfiguration.name);
 		                AssetBundleManager.instance.DownloadAssetBundlesForStage(stageReq, (name, info) =>
 			                 {
-				                 if (info.result != AssetBundleManager.DownloadResults.SUCCESSFUL)
+				                 if (info.result != AssetBundleManager.DownloadCompletionResult.DownloadSucceeded)
 				                 {
 					                 ResourceManager.sharedManager.LoadPrefabAsync("Stage",
 						                 GameConfig.data.FIRST_STAGE,

@@ -4,6 +4,7 @@ namespace MelriRia{
 public class PuzzleBag : MonoBehaviour {
 	
 	public static readonly string PUZZLE_BAG_RESOURCE_REQUEST_TAG = "PUZZLE_BAG";
+	public static readonly string PUZZLE_BAG_PREFAB_NAME = "Puzzle/PuzzleBag";
 	
 	private bool isOpen = false;
 	private bool isAnimating = false;

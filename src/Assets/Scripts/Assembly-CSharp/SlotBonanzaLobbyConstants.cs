@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Linq;
 public static class SlotBonanzaLobbyConstants
 {
+	// Child of a machine button holding its download progress (SlotBonanzaLobbyStageDownloadProgress._stageDownloadGroup)
+	public const string STAGE_DOWNLOAD_GROUP_NAME = "StageDownloadGroup";
 
 	private static List<string> ExpandingWildMachines = new List<string>
 	{

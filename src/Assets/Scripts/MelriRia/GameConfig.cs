@@ -8,7 +8,7 @@ using LitJson;
 
 namespace MelriRia
 {
-    public class GameConfig : MonoBehaviour, IGameConfig
+    public partial class GameConfig : MonoBehaviour, IGameConfig
     {
         // Application Versioning
         readonly string _app_version = "18.4.1";

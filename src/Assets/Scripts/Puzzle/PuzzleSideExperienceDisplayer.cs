@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
+using SideExperienceWinType = MelriRia.SIDE_WIN_TYPE;
 
 namespace MelriRia {
     public class PuzzleSideExperienceDisplayer : MonoBehaviour,ISideExperienceDisplayer {

@@ -205,7 +205,7 @@ public class CascadingSpinService : ISpinService {
 			CascadeGenerateResultContainer cascade = this.symbolsGenerator.generate (newActualSymols, (List<OddsData>)odds );
 			newActualSymbols = cascade.cascadedSymbols;
 			nextSpinResultSet = new ResultSet (this.machineSettings.HEIGHT_CONFIGURATION,machineSettings.GetMachineTableDimensions());
-			nextSpinResultSet.setResultSymbols ((List<ResultSymbolData[]>)cascade.resultSymbols);
+			nextSpinResultSet.setResultSymbols (cascade.resultSymbols);
 
 			// make sure everything empty
 			nextSpinResultSet.CleanSideExperienceResultData();

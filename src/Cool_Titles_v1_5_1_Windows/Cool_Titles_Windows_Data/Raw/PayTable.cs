@@ -467,7 +467,7 @@ public class PayTable : IPayTable
 
     public long getPayTableValue(OddsData.SYMBOLS symbol, PayTableValue.PayTableValueType valueType, int matches)
     {
-        PayTableValue payTableValueFound = tableData[symbol].Find(delegate(PayTableValue payTableValue) { return payTableValue.type == valueType; });
+        PayTableValue payTableValueFound = !tableData.ContainsKey(symbol) ? null : tableData[symbol].Find(delegate(PayTableValue payTableValue) { return payTableValue.type == valueType; });
         if (payTableValueFound != null)
         {
             return payTableValueFound.values[matches];

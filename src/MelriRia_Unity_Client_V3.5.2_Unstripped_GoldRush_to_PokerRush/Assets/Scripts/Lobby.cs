@@ -258,7 +258,7 @@ public class Lobby : AbstractStage
 				promotionScreen.Close();
 			});		
 			
-			if(data.promotionType.Equals(PromotionScreenTypes.FACEBOOK)){
+			if(data.promotionType.Equals(PromotionScreenTypes.SINGLE_PACK)){
 				(promotionScreen as SinglePackScreen).onPurchase = (pack, reciept) => {
 					onPurchaseSinglePackScreen(pack, reciept, placement);
 				};

@@ -52,6 +52,11 @@ namespace MelriRia.GUI
             setBalance(_balance + change, 1f);
         }
 
+        public void setBalance(long balance)
+        {
+            setBalance(balance, 1f);
+        }
+
         public void setBalance(long balance, float riseAnimationDuration)
         {
             Go.killAllTweensWithTarget(this);

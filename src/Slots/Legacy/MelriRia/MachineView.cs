@@ -60,7 +60,7 @@ public class MachineView : MonoBehaviour
 
 		lineAnimator = new LineAnimator(reelSystem, machineSettings);
 
-		if(machineSettings.MACHINE_TYPE == MachineType.RAINBOW || machineSettings.MACHINE_TYPE == MachineType.CLASSIC)
+		if(machineSettings.MACHINE_TYPE == MachineType.DEFAULT || machineSettings.MACHINE_TYPE == MachineType.CLASSIC)
 		{
 			spinAnimator = new SpinAnimator(reelSystem, machineSettings);
 			var spinDirectorGO = new GameObject( "SpinDirector" );

@@ -17,7 +17,7 @@ namespace MelriRia
 
         void Start()
         {
-            m_minimumSwipeLength = Screen.width * 0.1f;
+            m_minimumSwipeLength = UnityEngine.Screen.width * 0.1f;
         }
 
         void Update()

@@ -150,6 +150,12 @@ public class SoundManager : MonoBehaviour
         fadeSource(source, duration, newVolume);
     }
 
+    // fades the source out
+    public void FadeSource(AudioSource source, float duration)
+    {
+        fadeSource(source, duration, 0);
+    }
+
     void fadeSource(AudioSource source, float duration, int newVolume,Action<AbstractGoTween> onComplete)
     {
         AudioSourceTweenHelper helper = null;

@@ -265,7 +265,7 @@ namespace MelriRia.Bonuses
 
 			for (int i = 0; i < results.Count; i++)
 			{
-				if (results[i].EntryType == BonusResultEntry.ResultEntry.Number)
+				if (results[i].EntryType == BonusEntryType.DecimalValue)
 				{
 					wins.Add((int)results[i].EntryValue);
 				}

@@ -253,24 +253,24 @@ public class OddService : IOddsService
                         JSONObject reelOdds = oddsArray[j];
 
                         var oddsData = new OddsData();
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_1, (int)reelOdds[0].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_2, (int)reelOdds[1].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_3, (int)reelOdds[2].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_4, (int)reelOdds[3].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_5, (int)reelOdds[4].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_6, (int)reelOdds[5].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_7, (int)reelOdds[6].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.NORMAL_8, (int)reelOdds[7].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.SCATTER, (int)reelOdds[8].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.BONUS, (int)reelOdds[9].f);
-                        oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, (int)reelOdds[10].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_1, (int)reelOdds[0].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_2, (int)reelOdds[1].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_3, (int)reelOdds[2].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_4, (int)reelOdds[3].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_5, (int)reelOdds[4].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_6, (int)reelOdds[5].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_7, (int)reelOdds[6].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.NORMAL_8, (int)reelOdds[7].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.SCATTER, (int)reelOdds[8].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.BONUS, (int)reelOdds[9].f);
+                        oddsData.setOddForSymbol(OddsData.SYMBOLS.WILD, (int)reelOdds[10].f);
                         if (this._hasJackpot)
                         {
-                            oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.JACKPOT, (int)reelOdds[11].f);
+                            oddsData.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, (int)reelOdds[11].f);
                         }
                         else
                         {
-                            oddsData.setOddForSymbol(MelriRia.OddsData.SYMBOLS.JACKPOT, 0);
+                            oddsData.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
                         }
 
                         if (flyingSackArrays[j] != null)
@@ -295,8 +295,8 @@ public class OddService : IOddsService
                     //The tableViewType is 4x4x4x3x2 the 4th and 5th reels should never contain wilds. So we overwrite those odds to 0. 
                     if (this._machineTableType == MelriRia.MachineTableType.TABLE_4X4X4X3X2)
                     {
-                        currentOddsData[3].setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, 0);
-                        currentOddsData[4].setOddForSymbol(MelriRia.OddsData.SYMBOLS.WILD, 0);
+                        currentOddsData[3].setOddForSymbol(OddsData.SYMBOLS.WILD, 0);
+                        currentOddsData[4].setOddForSymbol(OddsData.SYMBOLS.WILD, 0);
                     }
 
                     JSONObject currentFlyingSackOddsJSONObject = odds.GetField("flying_sack");

@@ -208,7 +208,7 @@ public partial class SpinDirector : MonoBehaviour
 		{
 			this.spinAnimationEnd();
 		}
-		if (MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NEW || MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
+		if (MachineSettings.MACHINE_TYPE == MelriRia.MachineType.DEFAULT || MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
 		{
 			displayWinCoroutineRoutine = displayWinCoroutine();
 			StartCoroutine(displayWinCoroutineRoutine);
@@ -550,7 +550,7 @@ public partial class SpinDirector : MonoBehaviour
 	public virtual void startSpin(ISpinResult spinResult, DirectorDisplayBehaviour displayBehaviour, SPIN_SPEED_SETTINGS speed)
 	{
 		m_IS_CURRENT_SPIN_ON_FAST_SPEED = false;
-		if (MachineSettings.MACHINE_TYPE == MelriRia.MachineType.NEW || MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
+		if (MachineSettings.MACHINE_TYPE == MelriRia.MachineType.DEFAULT || MachineSettings.MACHINE_TYPE == MelriRia.MachineType.CASCADE)
 		{
 			if (displayWinCoroutineRoutine != null)
 			{

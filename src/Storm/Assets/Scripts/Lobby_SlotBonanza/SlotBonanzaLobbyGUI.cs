@@ -118,8 +118,8 @@ namespace MelriRia
 		private void InitPositioningVariables()
 		{
 			// We use whithdawUI to get half device withd & half of device height
-			screenPointerToWorldPointerBottomCornerCache = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width / 2, Screen.height / 2, 0));	
-			screenPointerToWorldPointerTopCornerCache = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 0));	
+			screenPointerToWorldPointerBottomCornerCache = Camera.main.ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0));	
+			screenPointerToWorldPointerTopCornerCache = Camera.main.ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width, UnityEngine.Screen.height, 0));	
 		}
 
 		private void LoadPage(int index)
@@ -431,14 +431,14 @@ namespace MelriRia
 			Tools.ShootCoinsAt( 
 
 				this.collectButton.transform.position + balanceTextCoinsOffset,
-				_balanceText.transform.position + balanceTextCoinsOffset,2,quantityOfCoins:20,gui:this);
+				_balanceText.transform.position + balanceTextCoinsOffset,2,numberOfCoins:20,target:this);
 		}
 		
 		public override void shootCoinsAnimationFromPosition(Vector3 shootingSourcePosition)
 		{
 			Vector3 fromPosition = shootingSourcePosition - new Vector3(0, 0, 1);
 			Vector3 toPosition = new Vector3(_balanceText.transform.position.x, _balanceText.transform.position.y, fromPosition.z);
-			Tools.ShootCoinsAt(fromPosition, 	toPosition,1,quantityOfCoins:7,gui:this);
+			Tools.ShootCoinsAt(fromPosition, 	toPosition,1,numberOfCoins:7,target:this);
 		}
 #endregion
 

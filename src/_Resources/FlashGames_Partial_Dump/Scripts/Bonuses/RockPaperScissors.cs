@@ -242,9 +242,9 @@ namespace MelriRia.Bonuses
 				Tools.ShootCoinsAt(
 					sourcePosition,
 					scoreBoard.transform.position,
-					addScorePerCoin: 1.0f,
-					coinCount: 10,
-					coroutineRunnerMonoBehaviour: this
+					duration: 1.0f,
+					numberOfCoins: 10,
+					target: this
 				);
 			}
 		}
@@ -416,9 +416,9 @@ namespace MelriRia.Bonuses
 					Tools.ShootCoinsAt(
 						scoreBoard.transform.position,
 						player.transform.position,
-						addScorePerCoin: 2.0f,
-						coinCount: 20,
-						coroutineRunnerMonoBehaviour: this
+						duration: 2.0f,
+						numberOfCoins: 20,
+						target: this
 					);
 
 					yield return new WaitForSeconds(5.0f);

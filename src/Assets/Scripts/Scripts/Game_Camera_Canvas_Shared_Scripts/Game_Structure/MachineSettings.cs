@@ -27,7 +27,7 @@ namespace MelriRia
 
         public CascadeType CASCADE_TYPE { get { return data.cascadeType; } }
 
-        public LineQuantity NUMBER_OF_LINES { get { return data.numberOfLines; } }
+        public int NUMBER_OF_LINES { get { return (int)data.numberOfLines; } }
 
         public JackpotConfiguration JACKPOT_CONFIGURATION { get { return data.jackpotConfiguration; } }
 

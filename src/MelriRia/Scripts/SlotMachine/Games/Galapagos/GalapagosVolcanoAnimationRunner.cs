@@ -59,7 +59,7 @@ namespace MelriRia
 				{
 					if(data.identifierWasChanged)
 					{
-						SoundManager.sharedManager().playEffectAndBlockForInterval(m_WildTransformSound, NGUIText.ReplaceTokens(LocalizationManager.getManager().getLocalizedString("Lucky_Symbol_Wild"), LocalizedText.GetLocalizedTokens()), 0.2f);
+						SoundManager.sharedManager().playEffectAndBlockForInterval(m_WildTransformSound, NGUIText.ReplaceTokens(LocalizationManager.sharedManager.GetTextValue("Lucky_Symbol_Wild"), LocalisedText.GetLocalizedTokens()), 0.2f);
 						GameObject wildObject = null;
 						GameObject wildAnim = null;
 
@@ -150,7 +150,7 @@ namespace MelriRia
 					wildObject.transform.position = wilds[tween.id].transform.position + new Vector3(0f, 0f, -10f);
 					wildObject.transform.parent = wilds[tween.id].transform;
 					wilds[tween.id].sprite.gameObject.SetActive(false);
-					SoundManager.sharedManager().playEffectAndBlockForInterval(m_WildTransformSound, NGUIText.ReplaceTokens(LocalizationManager.getManager().getLocalizedString("Lucky_Symbol_Wild"), LocalizedText.GetLocalizedTokens()), 0.2f);
+					SoundManager.sharedManager().playEffectAndBlockForInterval(m_WildTransformSound, NGUIText.ReplaceTokens(LocalizationManager.sharedManager.GetTextValue("Lucky_Symbol_Wild"), LocalisedText.GetLocalizedTokens()), 0.2f);
 				});
 				tweenChain.append(meteorTween);
 				refIndex++;

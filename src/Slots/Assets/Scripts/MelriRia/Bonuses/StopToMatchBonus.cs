@@ -84,7 +84,7 @@ public class StopToMatchBonus : AbstractBonus
         List<int> randomWins = new List<int>();
         foreach (BonusResultEntry entry in results)
         {
-            if (entry.EntryType == BonusResultEntry.BonusResultEntryType.Win)
+            if (entry.EntryType == BonusEntryType.DecimalValue)
             {
                 randomWins.Add((int) entry.EntryValue);
             }

@@ -5,7 +5,7 @@ namespace MelriRia.Bonuses
     using System.Runtime.CompilerServices;
     using TMPro;
     using UnityEngine;
-    using Screen = global::Screen;
+    using Screen = MelriRia.Screen;
 
     [RequireComponent(typeof(Screen))]
     public class VaultController : AbstractBonus

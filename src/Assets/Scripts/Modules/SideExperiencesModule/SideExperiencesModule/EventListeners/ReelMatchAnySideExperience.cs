@@ -28,7 +28,7 @@ namespace MelriRia
                         (MatchAnySideExperienceSymbolData) sideExperienceSymbolData;
                     int tmpSymbolIdentifier = matchAnySideExperienceSymbolData.origSymbolIdentifier;
                     System.Collections.Generic.List<string> tmpSpriteList =
-                        machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((MelriRia.OddsData.SYMBOLS) tmpSymbolIdentifier);
+                        machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS) tmpSymbolIdentifier);
                     if (tmpSymbolIdentifier != 10)
                     {
                         symbol.setSymbol(tmpSymbolIdentifier, tmpSpriteList, this.machineSettings.HEIGHT_CONFIGURATION);

@@ -260,7 +260,7 @@ namespace MelriRia.Bonuses
       Queue<CookieData> bonusGameResult = new Queue<CookieData>();
       for (int index = 0; index < bonusResults.Count; ++index)
       {
-        if (bonusResults[index].EntryType == BonusResultEntry.EntryTypes.SCORE)
+        if (bonusResults[index].EntryType == BonusEntryType.DecimalValue)
         {
           uint entryValue = bonusResults[index].EntryValue;
           CookieData cookieData = new CookieData((int) entryValue, CookieType.SCORE);

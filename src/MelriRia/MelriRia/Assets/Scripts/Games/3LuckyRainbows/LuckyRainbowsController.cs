@@ -210,7 +210,7 @@ public class LuckyRainbowsController : AbstractBonus
 		var coinValues = "";
 
 		foreach (var entry in _bonusResults) {
-			if (entry.EntryType == MelriRia.BonusEntryType.COIN_FLIP)
+			if (entry.EntryType == MelriRia.BonusEntryType.DecimalValue)
 				coinValues += (int)entry.EntryValue + ",";
 		}
 
@@ -250,6 +250,21 @@ public class LuckyRainbowsController : AbstractBonus
 			screenTopLeftWorldCoordinates.x, 
 			screenTopLeftWorldCoordinates.y - instructionsBounds.extents.y * 2, 
 			this._instructionsObject.transform.position.z);
+	}
+
+	/// <summary>
+	/// The world bounds of all the renderers of a game object and its children
+	/// </summary>
+	private static Bounds GetGameObjectBounds(GameObject gameObject)
+	{
+		Renderer[] renderers = gameObject.GetComponentsInChildren<Renderer> ();
+		if (renderers.Length == 0)
+			return new Bounds (gameObject.transform.position, Vector3.zero);
+
+		Bounds bounds = renderers [0].bounds;
+		for (int i = 1; i < renderers.Length; i++)
+			bounds.Encapsulate (renderers [i].bounds);
+		return bounds;
 	}
 
 	/// <summary>

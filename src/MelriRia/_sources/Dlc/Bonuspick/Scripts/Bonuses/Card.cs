@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using MelriRia.Bonuses;
-using PlayerManager = MelriRia.PlayerManagerBase;
 
 namespace MelriRia.Bonuses
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using PlayerManager = MelriRia.PlayerManagerBase;
 
 namespace MelriRia.Bonuses
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 namespace MelriRia
 {
     
-	public class AdNetwork : MonoBehaviour
+	public partial class AdNetwork : MonoBehaviour
 	{
 		protected AdManager.AdNetworkId adNetworkId;
 		public AdManager.AdNetworkId AdNetworkId

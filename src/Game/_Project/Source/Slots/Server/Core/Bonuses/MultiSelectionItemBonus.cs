@@ -93,17 +93,17 @@ namespace MelriRia.Bonuses
             {
                 BonusResultEntry entry = result[i];
 
-                if (entry.EntryType == BonusEntryType.IntegerValue)
+                if (entry.EntryType == BonusEntryType.DecimalValue)
                 {
                     gameResult.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SCORE, (int)entry.EntryValue));
                 }
                 else if (entry.EntryType == BonusEntryType.EnumValue)
                 {
-                    if ((int)entry.EntryValue == (int)UnlimitedLengthWithInventoryBonusResultsGenerator.ItemType.ITEM_SHUFFLE)
+                    if ((int)entry.EntryValue == (int)UnlimitedLengthEnum.AGAIN)
                     {
                         gameResult.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_SHUFFLE, 0));
                     }
-                    else if ((int)entry.EntryValue == (int)UnlimitedLengthWithInventoryBonusResultsGenerator.ItemType.ITEM_X2)
+                    else if ((int)entry.EntryValue == (int)UnlimitedLengthEnum.X2)
                     {
                         gameResult.Enqueue(new ItemData(CommonMultiSelectionBonusItem.e_CommonBonusItemType.ITEM_X2, 0));
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using MelriRia;
 using UnityEngine;
+using SideExperiencesModule = MelriRia;
 
 public class MatchAnySideExperienceDisplayer : MonoBehaviour, ISideExperienceDisplayer
 {

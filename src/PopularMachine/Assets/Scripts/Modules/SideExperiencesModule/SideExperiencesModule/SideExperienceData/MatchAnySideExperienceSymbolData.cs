@@ -1,4 +1,5 @@
 using UnityEngine;
+using MelriRia;
 
 public class MatchAnySideExperienceSymbolData : ISideExperienceSymbolData {
     public string origItemIdentifier;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MelriRia;
 
 // Holds puzzle piece information which is :
 // puzzlePiece = the name of the puzzle piece.

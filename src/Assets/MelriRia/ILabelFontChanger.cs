@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+    public interface ILabelFontChanger
+    {
+        void ChangeColorToDisabledBet();
+        void RevertColorToEnabledBet();
+    }
+}

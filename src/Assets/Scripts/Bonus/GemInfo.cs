@@ -1,0 +1,10 @@
+// What a grabbed gem gives: its type and its score
+public class GemInfo {
+	public GEM_TYPE	Type	{ get; private set; }
+	public int		Score	{ get; private set; }
+
+	public GemInfo(GEM_TYPE type, int score){
+		Type = type;
+		Score = score;
+	}
+}

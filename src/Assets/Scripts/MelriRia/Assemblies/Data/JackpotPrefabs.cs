@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+// Names of the progressive jackpot prefabs.
+public static class JackpotPrefabs
+{
+	public const string JACKPOTS_POPUP_PREFAB = "ProgressiveJackpotScreen";
+	public const string JACKPOT_COUNTER_PREFAB = "Features/MachineFeatures/ProgressiveJackpots/ProgressiveJackpotsGUI";
+}
+}

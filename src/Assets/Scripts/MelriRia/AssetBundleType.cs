@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+    public enum AssetBundleType
+    {
+        Lobby,
+        Machine
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+	public interface IBackgroundChanger
+	{
+		void ChangeBackground();
+		void RestoreBackground();
+	}
+}

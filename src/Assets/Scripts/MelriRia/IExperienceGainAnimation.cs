@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+	public interface IExperienceGainAnimation
+	{
+		void ShowExperienceGainAnimation(float percent, System.Action onEnd);
+	}
+}

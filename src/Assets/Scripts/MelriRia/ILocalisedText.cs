@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface ILocalisedText
+{
+    void SetText(string text);
+    GameObject gameObject { get; }
+    Transform transform { get; }
+}

@@ -1,0 +1,5 @@
+public enum SPIN_SPEED_SETTINGS
+{
+    DEFAULT,
+    QUICK
+}

@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+    public enum CalculationType
+    {
+        LINES,
+        WAYS,
+        MATCH_ANY,
+        MATCH_LINES
+    }
+}

@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+    public enum CascadeType
+    {
+        BURNING,
+        BURSTING,
+        MATCH_ANY,
+        MATCH_ANY_MATCH_LAST
+    }
+}

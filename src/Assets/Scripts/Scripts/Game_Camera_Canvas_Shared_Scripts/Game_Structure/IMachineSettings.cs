@@ -1,0 +1,6 @@
+namespace MelriRia
+{
+    public interface IMachineSettings
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace MelriRia
+{
+    public enum MachineType
+    {
+        DEFAULT,
+        CLASSIC,
+        RAINBOW,
+        NEW,
+        CASCADE
+    }
+}

@@ -1,0 +1,6 @@
+public enum OddsType
+{
+	RegularSpinsOdds,
+	FreeSpinsOdds,
+	OverridingOdds
+}

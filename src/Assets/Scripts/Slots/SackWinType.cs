@@ -1,0 +1,6 @@
+public enum SackWinType
+{
+	NONE,
+	SMALL,
+	BIG
+}

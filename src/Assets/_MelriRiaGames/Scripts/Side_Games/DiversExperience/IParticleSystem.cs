@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+    public interface IParticleSystem
+    {
+        void Play();
+        void Stop();
+    }
+}

@@ -1,0 +1,5 @@
+// Texts of the machine GUI.
+public static class WHERE_IS_WILD_MYSTERY
+{
+	public const string BET_DISPLAY_NEW = "BET X {0} LINES";
+}

@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+	public interface IJackpot
+	{
+		long getWinAmountByNumOfMatches (int numOfMatches);
+
+		eJackpotType JackpotType { get; }
+	}
+}

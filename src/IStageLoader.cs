@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+    public interface IStageLoader
+    {
+        void LoadStage(string stageName, StageOpenTriggerType openTriggerType);
+    }
+}

@@ -1,0 +1,6 @@
+public interface IWin
+{
+	MelriRia.WIN_TYPE getWinType();
+
+	long getWinAmount();
+}

@@ -1,0 +1,24 @@
+namespace MelriRia
+{
+  public enum TreasureType
+  {
+    WIN,
+    AGAIN,
+    END
+  }
+
+  /// <summary>
+  /// What one card of a card-pick bonus holds: a win amount, another pick (again) or the end of the bonus.
+  /// </summary>
+  public class TreasureData
+  {
+    public int winAmount;
+    public TreasureType type;
+
+    public TreasureData(int winAmount, TreasureType type)
+    {
+      this.winAmount = winAmount;
+      this.type = type;
+    }
+  }
+}

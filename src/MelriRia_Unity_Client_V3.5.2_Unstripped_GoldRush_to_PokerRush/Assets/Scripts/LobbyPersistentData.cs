@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace MelriRia
+{
+	// Stages unlocked (opened to the player) during this run of the app; kept across stage changes
+	public class LobbyPersistentData
+	{
+		private static LobbyPersistentData _instance;
+		private HashSet<string> _openStages = new HashSet<string>();
+
+		public static LobbyPersistentData instance
+		{
+			get
+			{
+				if (_instance == null)
+				{
+					_instance = new LobbyPersistentData();
+				}
+				return _instance;
+			}
+		}
+
+		public bool IsStageOpen(string stageName)
+		{
+			return _openStages.Contains(stageName);
+		}
+
+		public void SetStageUnlocked(string stageName)
+		{
+			_openStages.Add(stageName);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace MelriRia 
+{
+	[System.Serializable]
+	public class WinScreenPrefabNames
+	{
+		public string mainPrefab;
+		public string soundPrefab;
+	}
+}

@@ -1,0 +1,31 @@
+namespace MelriRia
+{
+    // The symbol side bar's state after a spin: reward gathered, bar progress (0..1), symbols collected of the goal,
+    // the goal and symbol to collect once this bar is paid.
+    public class SymbolSideExperienceData
+    {
+        public long currentReward;
+        public float progress;
+        public int numberOfSymbolsCollected;
+        public int numberOfSymbolsToCollect;
+        public int nextNumberOfSymbolsToCollect;
+        public string symbolToCollect;
+        public string nextSymbolToCollect;
+
+        public SymbolSideExperienceData(long currentReward, float progress, int numberOfSymbolsCollected, int numberOfSymbolsToCollect, int nextNumberOfSymbolsToCollect, string symbolToCollect, string nextSymbolToCollect)
+        {
+            this.currentReward = currentReward;
+            this.progress = progress;
+            this.numberOfSymbolsCollected = numberOfSymbolsCollected;
+            this.numberOfSymbolsToCollect = numberOfSymbolsToCollect;
+            this.nextNumberOfSymbolsToCollect = nextNumberOfSymbolsToCollect;
+            this.symbolToCollect = symbolToCollect;
+            this.nextSymbolToCollect = nextSymbolToCollect;
+        }
+
+        public bool isComplete
+        {
+            get { return progress >= 1f; }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace MelriRia
+{
+    // The extra pay the wild multipliers add to the spin's win.
+    public class WildMultiplierSideExperienceResultData : ISideExperienceResultData
+    {
+        public long extraPay;
+
+        public WildMultiplierSideExperienceResultData(long extraPay)
+        {
+            this.extraPay = extraPay;
+        }
+
+        public SideExperienceDataType type
+        {
+            get { return SideExperienceDataType.WILD_MULTIPLIER_EXPERIENCE; }
+        }
+    }
+}

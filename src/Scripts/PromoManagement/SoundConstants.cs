@@ -1,0 +1,7 @@
+namespace MelriRia
+{
+	public static class SoundConstants
+	{
+		public const string SATIS_SOUND = "Satis";
+	}
+}

@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+	// Special items of UnlimitedLengthWithInventoryBonusResultsGenerator strips (BonusEntryType.EnumValue)
+	public enum UnlimitedLengthEnum
+	{
+		AGAIN,		// the items are shuffled and offered again
+		X2			// the following prizes are doubled
+	}
+}

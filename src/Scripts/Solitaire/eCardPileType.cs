@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+    public enum eCardPileType
+    {
+        PILE,
+        FOUNDATION,
+        STOCK
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelriRia
+{
+    public enum eCardsColor
+    {
+        RED,
+        BLACK
+    }
+}

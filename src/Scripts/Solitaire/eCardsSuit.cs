@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+    public enum eCardsSuit
+    {
+        HEARTS,
+        DIAMONDS,
+        SPADES,
+        CLOBS
+    }
+}

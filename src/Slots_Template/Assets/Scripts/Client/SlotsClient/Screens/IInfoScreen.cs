@@ -1,0 +1,6 @@
+namespace MelriRia {
+    public interface IInfoScreen {
+        void setSymbolSprites(tk2dSpriteCollectionData collection);
+        void setPayValues(IPayTable paytable);
+    }
+}

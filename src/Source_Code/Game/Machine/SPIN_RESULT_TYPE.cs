@@ -1,0 +1,5 @@
+public enum SPIN_RESULT_TYPE
+{
+	SINGLE,
+	CASCADE
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MelriRia
+{
+    public class LineWinGainAnimationData : MonoBehaviour
+    {
+        public float DelayBeforeDisplayingLineWin = 0f;
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+    public enum SwipeDirection
+    {
+        None,
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,9 @@
+namespace MelriRia
+{
+	public enum WeaponTypes
+	{
+		ROCK,
+		PAPER,
+		SCISSORS
+	}
+}

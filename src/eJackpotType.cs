@@ -1,0 +1,10 @@
+namespace MelriRia
+{
+	public enum eJackpotType
+	{
+		REGULAR,
+		BRONZE,
+		SILVER,
+		GOLD
+	}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace MelriRia
+{
+	public interface IPromotionData
+	{
+		bool isReadyToDisplay { get; }
+		string promotionType { get; }
+		string prefabName { get; }
+		string promotionName { get; }
+		void loadPromotionTexture(System.Action<Texture2D> onLoad, System.Action onLoadFailed);
+		void loadData(JSONObject data, string placement, System.Action<IPromotionData, string> onSuccess, System.Action onFailure);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace MelriRia
+{
+	public interface IPromotionScreen
+	{
+		void Construct(Texture2D backgroundImage, IPromotionData promotionData, Player player = null);
+		void Close();
+	}
+}
