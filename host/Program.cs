@@ -55,7 +55,7 @@ static class Program
 		} while (Time.unscaledTime < end && !EngineLoop.QuitRequested);
 	}
 
-	static GameObject[] ActiveObjects() { return Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToArray(); }
+	static GameObject[] ActiveObjects() { return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).ToArray(); }
 
 	static void Look()
 	{

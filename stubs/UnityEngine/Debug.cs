@@ -31,6 +31,7 @@ namespace UnityEngine
 		{
 			string text = message == null ? "Null" : message.ToString();
 			var line = type == LogType.Log ? text : type + ": " + text;
+			if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) line += Environment.NewLine + stackTrace;
 			if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(line); else Console.Error.WriteLine(line);
 			Application.ReportLog(text, stackTrace ?? "", type);
 		}

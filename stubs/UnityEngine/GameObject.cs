@@ -64,6 +64,7 @@ namespace UnityEngine
 					if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
 			var c = (Component)Activator.CreateInstance(componentType, true);
 			c.gameObjectRef = this;
+			Descriptions.FillSerializedDefaults(c, 0);
 			components.Add(c);
 			if (!EngineLoop.Building && activeInHierarchy) EngineLoop.Activate(c);
 			return c;

@@ -1,5 +1,10 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -7,15 +12,77 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Each test starts from an empty scene, time zero and its own PlayerPrefs folder.</summary>
+	/// <summary>Each test starts as a fresh run of the app: the game's static state as it was before any test, an empty
+	/// scene, time zero, its own PlayerPrefs folder.</summary>
 	public abstract class EngineTest : IDisposable
 	{
+		static readonly Assembly game = typeof(MelriRia.AppEnvironment).Assembly;
+		static Dictionary<FieldInfo, object> statics;
+		static readonly Dictionary<object, object> saved = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+
 		protected EngineTest()
 		{
-			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "melriria-tests", Guid.NewGuid().ToString("N"));
 			EngineLoop.Reset();
+			RestoreStatics();
+			Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "melriria-tests", Guid.NewGuid().ToString("N"));
 		}
 
 		public void Dispose() { EngineLoop.Reset(); }
+
+		static IEnumerable<FieldInfo> StaticFields()
+		{
+			return game.GetTypes().Where(t => !t.ContainsGenericParameters)
+				.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				.Where(f => !f.IsLiteral);
+		}
+
+		static void RestoreStatics()
+		{
+			if (statics == null)
+			{
+				foreach (var t in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+					try { RuntimeHelpers.RunClassConstructor(t.TypeHandle); } catch (Exception) { }
+				statics = StaticFields().ToDictionary(f => f, f => f.GetValue(null));
+				foreach (var value in statics.Values) Save(value, 0);
+				return;
+			}
+			foreach (var pair in statics)
+			{
+				if (!pair.Key.IsInitOnly) pair.Key.SetValue(null, pair.Value);
+				Restore(pair.Value, 0);
+			}
+		}
+
+		static bool Mutable(object o) { return o != null && !(o is string) && !o.GetType().IsValueType && !(o is Delegate) && !(o is UnityEngine.Object); }
+
+		static void Save(object o, int depth)
+		{
+			if (!Mutable(o) || depth > 2 || saved.ContainsKey(o)) return;
+			if (o is IDictionary d) saved[o] = d.Keys.Cast<object>().Select(k => new DictionaryEntry(k, d[k])).ToList();
+			else if (o is IList l) saved[o] = l.Cast<object>().ToList();
+			else if (o.GetType().Assembly == game)
+			{
+				var fields = o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				saved[o] = fields.Select(f => f.GetValue(o)).ToArray();
+				foreach (var f in fields) Save(f.GetValue(o), depth + 1);
+			}
+		}
+
+		static void Restore(object o, int depth)
+		{
+			if (!Mutable(o) || depth > 2 || !saved.TryGetValue(o, out var state)) return;
+			if (o is IDictionary d) { d.Clear(); foreach (DictionaryEntry e in (List<DictionaryEntry>)state) d[e.Key] = e.Value; }
+			else if (o is IList l && !l.IsFixedSize) { l.Clear(); foreach (var item in (List<object>)state) l.Add(item); }
+			else if (o.GetType().Assembly == game)
+			{
+				var fields = o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				var values = (object[])state;
+				for (int i = 0; i < fields.Length; i++)
+				{
+					if (!fields[i].IsInitOnly) fields[i].SetValue(o, values[i]);
+					Restore(values[i], depth + 1);
+				}
+			}
+		}
 	}
 }
