@@ -24,6 +24,7 @@ namespace MelriRia
             Area730.Notifications.AndroidNotifications.cancelNotification(1);
             Area730.Notifications.AndroidNotifications.cancelNotification(2);
             Area730.Notifications.AndroidNotifications.cancelNotification(3);
+            Area730.Notifications.AndroidNotifications.cancelNotification(4);
         }
         
         public static void SendNotification(Player player, string title, string message, long delay, int notificationId)

@@ -168,7 +168,7 @@ namespace A
                 case 81023: return "Tried to add a null field to the request: {0} = {1}";
                 case 81140: return "{0}{1}";
                 case 81169: return "{0}{1}?session_id={2}";
-                case 81226: return "http://localhost:8087/";
+                case 81226: return System.Environment.GetEnvironmentVariable("MELRIRIA_SERVER") ?? "http://localhost:8087/";
                 case 90044: return "Request finished with an error! Url: ";
                 case 90141: return "Request was aborted! Url: ";
                 case 90214: return "Web error: ";

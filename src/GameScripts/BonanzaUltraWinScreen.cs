@@ -96,7 +96,7 @@ namespace MelriRia
 					float targetAmount = this.winAmount;
 					GoTweenConfig countConfig = new GoTweenConfig();
 					countConfig.setEaseType(GoEaseType.Linear);
-					countConfig.addTweenProperty(new FloatTweenProperty("", targetAmount, false));
+					countConfig.addTweenProperty(new FloatTweenProperty("displayedWinProp", targetAmount, false));
 					this.countTween = new GoTween(this, animationSpeed * 4f, countConfig, delegate(AbstractGoTween tween2)
 					{
 					});

@@ -96,7 +96,7 @@ namespace MelriRia
 				Coroutine srCoroutine = this.StartCoroutine (this.shootingRoutine (this.lantern.transform.position, new Vector3 (balanceDestination.x, balanceDestination.y, this.lantern.transform.position.z), 0.5f, 0.1f, 7, coinPrefab));
 				this.onOutOfScreen.Invoke (this);
 			});
-			this.scoreText.text = string.Format("FAO{#SCORE_STRING}", Tools.getNumericFormatString(score));
+			this.scoreText.text = string.Format("FAO{0}", Tools.getNumericFormatString(score));
 			this.scoreObject.transform.position = this.lantern.transform.position;
 			this.scoreObject.SetActive (true);
 			GoTween tween2 = this.scoreObject.transform.localPositionTo (duration, this.scoreObject.transform.localPosition + new Vector3(0f, 75, 0f), false);
@@ -107,11 +107,11 @@ namespace MelriRia
 		{
 			this.fire.Stop ();
 			Go.killAllTweensWithTarget (this.lantern.transform);
-			this.scoreText.text = string.Format("QUC{#SCORE_STRING}", Tools.getNumericFormatString(score));
+			this.scoreText.text = string.Format("QUC{0}", Tools.getNumericFormatString(score));
 			this.scoreObject.transform.position = new Vector3 (this.lantern.transform.position.x, this.lantern.transform.position.y, this.scoreObject.transform.position.z);
 			this.scoreObject.SetActive (true);
 			GoTweenConfig goTweenConfig = new GoTweenConfig();
-			goTweenConfig.addTweenProperty(new FloatTweenProperty("comboTextAlpha", 0.4f, false));
+			goTweenConfig.addTweenProperty(new FloatTweenProperty("opacity", 0.4f, false));
 			GoTween tween = new GoTween(this, .5f, goTweenConfig, delegate(AbstractGoTween t)
 			                            {
 			});
@@ -119,7 +119,7 @@ namespace MelriRia
 			goTweenChain.append(tween);
 			goTweenChain.appendDelay(1f);
 			GoTweenConfig goTweenConfig2 = new GoTweenConfig();
-			goTweenConfig2.addTweenProperty(new FloatTweenProperty("comboTextAlpha", 0f, false));
+			goTweenConfig2.addTweenProperty(new FloatTweenProperty("opacity", 0f, false));
 			GoTween tween2 = new GoTween(this, 2f, goTweenConfig2, delegate(AbstractGoTween t)
 			                             {
 			});

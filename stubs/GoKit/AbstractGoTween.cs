@@ -91,7 +91,9 @@ public abstract class AbstractGoTween
 
 	public void complete()
 	{
-		if (retired || state == GoTweenState.Destroyed || state == GoTweenState.Complete) return;
+		if (retired || state == GoTweenState.Complete) return;
+		// as in GoKit, a destroyed collection (paused and out of Go) still takes its tweens to their ends and fires them
+		if (state == GoTweenState.Destroyed) { if (!(this is AbstractGoTweenCollection)) return; state = GoTweenState.Paused; }
 		if (!float.IsInfinity(totalDuration)) { moveTo(isReversed ? 0f : totalDuration); return; }
 		int iteration = iterationAt(totalElapsedTime);
 		ensureStarted();

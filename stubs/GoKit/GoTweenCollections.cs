@@ -42,10 +42,10 @@ public abstract class AbstractGoTweenCollection : AbstractGoTween
 
 	internal IEnumerable<AbstractGoTween> children() { return items.Where(i => i.tween != null).Select(i => i.tween); }
 
+	// GoKit's collection only leaves Go: its tweens, driven by it alone, stop with it and stay as they are
 	public override void destroy()
 	{
 		base.destroy();
-		foreach (var t in children()) t.destroy();
 	}
 
 	protected override void onInit() { fireInit(); }

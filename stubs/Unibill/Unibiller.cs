@@ -46,6 +46,12 @@ public static class Unibiller
 	public static event Action<PurchaseFailedEvent> onPurchaseFailed;
 	public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
 
+	// A new run of the app starts with no subscribers, products or purchases.
+	static Unibiller()
+	{
+		EngineLoop.Resetting += () => { onBillerReady = null; onTransactionsRestored = null; onPurchaseFailed = null; onPurchaseCompleteEvent = null; items.Clear(); purchaseCounts.Clear(); };
+	}
+
 	public static UnibillError[] Errors { get; private set; } = new UnibillError[0];
 	public static PurchasableItem[] AllPurchasableItems { get { return items.ToArray(); } }
 

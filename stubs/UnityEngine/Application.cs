@@ -30,7 +30,8 @@ namespace UnityEngine
 		}
 		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		/// <summary>The device the app runs on: the host's own by default; the host or a test may play another (the Android back key).</summary>
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 

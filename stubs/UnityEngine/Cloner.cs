@@ -106,7 +106,7 @@ namespace UnityEngine
 			if (value == null || value is Delegate) return null;
 			if (value is Object uo) return map.TryGetValue(uo, out var mapped) ? mapped : uo;
 			var type = value.GetType();
-			if (type.IsPrimitive || type.IsEnum || value is string || type.IsValueType) return value;
+			if (type.IsPrimitive || type.IsEnum || value is string || type.IsValueType && (!type.IsSerializable || type.Assembly == engineAssembly)) return value;
 			if (depth > 8) return value;
 			if (value is Array array)
 			{
@@ -120,7 +120,8 @@ namespace UnityEngine
 				foreach (var item in (IList)value) list.Add(Convert(item, map, shallowOk, depth + 1));
 				return list;
 			}
-			if (type.IsSerializable && !(value is Delegate) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+			// a serializable class or struct (a struct's references into the tree point at the copies too)
+			if (type.IsSerializable && !(value is Delegate) && (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
 			{
 				var copy = Activator.CreateInstance(type, true);
 				foreach (var f in Fields(type))

@@ -80,6 +80,8 @@ namespace UnityEngine
 		public bool allowSceneActivation = true;
 		public int priority;
 		public event Action<AsyncOperation> completed;
+		// A scene load: its waiting coroutines resume as soon as it is in, before the loaded objects' Start.
+		internal bool sceneLoad;
 
 		internal void Complete()
 		{

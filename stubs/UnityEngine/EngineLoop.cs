@@ -26,14 +26,20 @@ namespace UnityEngine
 
 		class InvokeEntry { public MonoBehaviour target; public string method; public float due; public float repeat; }
 
-		/// <summary>Clears the scene, time, timers and quit state (tests start from here).</summary>
+		/// <summary>Clears the scene, time, timers, quit state, the played platform and the audio listener (tests start from here).</summary>
+		/// <summary>Library stand-ins whose static state belongs to one run of the app (e.g. their events' subscribers) clear it here.</summary>
+		internal static event Action Resetting;
+
 		public static void Reset()
 		{
+			Resetting?.Invoke();
 			foreach (var go in sceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sceneObjects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
 			QuitRequested = false;
 			Time.Reset();
 			Input.ResetInput();
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			AudioListener.volume = 1f; AudioListener.pause = false;
 		}
 
 		internal static void Register(GameObject go) { if (!sceneObjects.Contains(go)) sceneObjects.Add(go); }
@@ -71,6 +77,9 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.Advance(FrameStep);
+			// A loaded scene hands back to its waiting coroutines before the new objects' Start.
+			var resumed = coroutines.Where(c => c.waitFor is AsyncOperation op && op.isDone && op.sceneLoad).ToList();
+			foreach (var c in resumed) StepIfReady(c);
 			foreach (var b in ActiveBehaviours())
 				if (!b.started && b.awoken && b.enabled && b.isActiveAndEnabled) { b.started = true; Call(b, "Start", null, false); }
 			while (Time.NextFixedStep())
@@ -79,7 +88,7 @@ namespace UnityEngine
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "Update", null, false);
 			RunInvokes();
-			foreach (var c in coroutines.ToArray()) if (!c.waitEndOfFrame) StepIfReady(c);
+			foreach (var c in coroutines.ToArray()) if (!c.waitEndOfFrame && !resumed.Contains(c)) StepIfReady(c);
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate", null, false);
 			inEndOfFrame = true;
@@ -184,6 +193,7 @@ namespace UnityEngine
 		internal static bool Call(Component c, string name, object arg, bool argGiven)
 		{
 			MethodInfo m = argGiven || arg != null ? FindMethod(c.GetType(), name, true) : null;
+			if (m != null && arg != null && !m.GetParameters()[0].ParameterType.IsInstanceOfType(arg) && FindMethod(c.GetType(), name, false) != null) m = null;
 			object[] args = null;
 			if (m != null)
 			{
@@ -284,7 +294,7 @@ namespace UnityEngine
 					case WaitForSecondsRealtime w: c.resumeAt = Time.unscaledTime + w.waitTime; c.realtime = true; return;
 					case WaitForEndOfFrame _: if (inEndOfFrame) return; c.waitEndOfFrame = true; return;
 					case Coroutine other: if (!other.done) c.waitFor = other; return;
-					case AsyncOperation op: if (!op.isDone) c.waitFor = op; return;
+					case AsyncOperation op: if (!op.isDone || op.sceneLoad) c.waitFor = op; return;
 					case IEnumerator nested: c.stack.Push(nested); continue;
 					default: return;
 				}

@@ -62,11 +62,26 @@ namespace UnityEngine
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
 					if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
-			var c = (Component)Activator.CreateInstance(componentType, true);
+			var c = (Component)NewComponent(componentType);
 			c.gameObjectRef = this;
 			Descriptions.FillSerializedDefaults(c, 0);
 			components.Add(c);
 			if (!EngineLoop.Building && activeInHierarchy) EngineLoop.Activate(c);
+			return c;
+		}
+
+		// as Unity, a component class whose constructors all take arguments is still created: the nearest base class
+		// constructor without arguments runs, its own do not
+		static object NewComponent(Type type)
+		{
+			const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+			if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+			var c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+			for (var t = type.BaseType; t != null; t = t.BaseType)
+			{
+				var ctor = t.GetConstructor(flags, null, Type.EmptyTypes, null);
+				if (ctor != null) { ctor.Invoke(c, null); break; }
+			}
 			return c;
 		}
 

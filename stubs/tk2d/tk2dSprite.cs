@@ -45,7 +45,8 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	}
 }
 
-public class tk2dBaseSprite : MonoBehaviour
+[RequireComponent(typeof(MeshRenderer))]
+public class tk2dBaseSprite : MonoBehaviour, IMeshSource
 {
 	[SerializeField] protected tk2dSpriteCollectionData collection;
 	[SerializeField] protected int _spriteId;
@@ -96,6 +97,7 @@ public class tk2dBaseSprite : MonoBehaviour
 		return new Bounds(Vector3.zero, def == null ? Vector3.zero : Vector3.Scale(def.size, _scale));
 	}
 	public Bounds GetUntrimmedBounds() { return GetBounds(); }
+	Bounds IMeshSource.MeshBounds { get { return GetBounds(); } }
 
 	// The recorded name decides when the id does not name it (a described first sprite, or a new collection).
 	void Resolve()

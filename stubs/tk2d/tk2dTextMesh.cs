@@ -1,6 +1,7 @@
 // Working replacement for 2D Toolkit's tk2dTextMesh: holds its text, colour, scale and character limit; nothing is drawn.
 using UnityEngine;
 
+[RequireComponent(typeof(MeshRenderer))]
 public class tk2dTextMesh : MonoBehaviour, ITextComponent
 {
 	[SerializeField] string _text = "";

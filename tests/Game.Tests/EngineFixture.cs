@@ -20,6 +20,18 @@ namespace Game.Tests
 		static Dictionary<FieldInfo, object> statics;
 		static readonly Dictionary<object, object> saved = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 
+		// The game server's address is a setting (MELRIRIA_SERVER, else http://localhost:8087/); each test run takes its
+		// own free loopback port, so that runs side by side do not meet.
+		static EngineTest()
+		{
+			if (Environment.GetEnvironmentVariable("MELRIRIA_SERVER") != null) return;
+			var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			Environment.SetEnvironmentVariable("MELRIRIA_SERVER", "http://localhost:" + port + "/");
+		}
+
 		protected EngineTest()
 		{
 			EngineLoop.Reset();

@@ -1033,7 +1033,7 @@ namespace MelriRia
                         };
 
                     }
-                    else if (data.promotionType.Equals("Facebook_Screen"))
+                    else if (data.promotionType.Equals("fb_connection_promotion"))
                     {
                         (promotionScreen as FacebookPromotionScreen).onFacebookConnectDone = onFacebookConnectFBPromotionScreen;
                     }

@@ -54,6 +54,7 @@ namespace MelriRia
             {
                 addToResultSet(resultSet);
                 reelSideExperienceFreeSpinsCountdown--;
+                if (reelSideExperienceFreeSpinsCountdown == 0) symbolsGeneratorConstReel.resetReelToOriginalReel();
             } else
             {
                 symbolsGeneratorConstReel.resetReelToOriginalReel();

@@ -1,8 +1,8 @@
 // Stand-in for Unity's Animator: keeps its parameters (triggers, bools), speed and current state over the engine's
 // frames. Its state graph is plain data that a description may give, since the controller asset is not rebuilt:
 // "defaultState", and "transitions" from a state (from any, when "from" is empty) to another on a trigger or a true
-// bool named in "when", or, when "when" is empty, once "after" seconds have passed in the state (its length).
-// Nothing is animated.
+// bool named in "when", or, when "when" is empty, once "after" seconds have passed in the state (its length); and the
+// clips' animation "events": "functionName" sent to the object once "time" seconds have passed in "state". Nothing is animated.
 using System;
 using System.Collections.Generic;
 
@@ -31,9 +31,18 @@ namespace UnityEngine
 			public float after = 1f;
 		}
 
+		[Serializable]
+		public class Event
+		{
+			public string state = "";
+			public float time;
+			public string functionName = "";
+		}
+
 		public float speed = 1f;
 		[SerializeField] string defaultState = "";
 		[SerializeField] List<Transition> transitions = new List<Transition>();
+		[SerializeField] List<Event> events = new List<Event>();
 
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly HashSet<string> triggers = new HashSet<string>();
@@ -62,7 +71,10 @@ namespace UnityEngine
 
 		void Update()
 		{
+			float before = stateTime;
 			stateTime += Time.deltaTime * speed;
+			foreach (var e in events.ToArray())
+				if (e.state == Current && before < e.time && stateTime >= e.time) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 			foreach (var t in transitions)
 			{
 				if (!string.IsNullOrEmpty(t.from) && t.from != Current || t.to == Current) continue;

@@ -51,7 +51,18 @@ namespace UnityEngine
 		protected override Bounds DefaultLocalBounds() { return currentSprite != null ? currentSprite.bounds : base.DefaultLocalBounds(); }
 	}
 
-	public class MeshRenderer : Renderer { }
+	// A mesh renderer's bounds are those of the mesh that a component beside it builds (a tk2d sprite's).
+	public class MeshRenderer : Renderer
+	{
+		protected override Bounds DefaultLocalBounds()
+		{
+			foreach (var c in gameObject.GetComponents<Component>()) if (c is IMeshSource source) return source.MeshBounds;
+			return base.DefaultLocalBounds();
+		}
+	}
+
+	// A component that builds the mesh its MeshRenderer shows.
+	internal interface IMeshSource { Bounds MeshBounds { get; } }
 
 	public sealed class Mesh : Object { }
 }

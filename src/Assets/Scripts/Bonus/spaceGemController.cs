@@ -119,6 +119,7 @@ namespace MelriRia.Bonuses
 				ShowSpaceShip();
 				if(time <= 0){    
 					gameCanContinue = false;
+					startBonus = false;
 					End();
 				}
                 timeText.GetComponent<TMPro.TextMeshPro>().text= formatTime(time);

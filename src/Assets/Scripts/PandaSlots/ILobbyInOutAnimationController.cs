@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace MelriRia
 {
@@ -7,5 +8,6 @@ namespace MelriRia
     {
         void RunStageEnterAnimationSequence(Action onCompletion);
         void RunStageExitAnimationSequence(Action onCompletion);
+        void Init(List<PandaSlotsLobbyMachineButton> machineButtons);
     }
 }

@@ -37,7 +37,7 @@ public class CascadingSpinService : ISpinService {
 		this.symbolsGenerator = new SymbolsGenerator (machineSettings);
 		this.spinResultsCalculator = new SpinResultsCalcualtor (new CascadingPayTable (machineSettings, false), machineSettings.LOWEST_BONUS_DENOMINATION, machineSettings.BONUS_CONFIGURATION, machineSettings.GetMachineTableDimensions(), machineSettings.MACHINE_TABLE_TYPE, machineSettings.CALCULATION_TYPE);
 		this.sackGenerator = new FlyingSackGenerator (machineSettings.ENABLE_FLYING_SACK, machineSettings.ENABLE_DIAMOND_SACK);
-		if (machineSettings.CASCADE_TYPE == CascadeType.BURNING || machineSettings.CASCADE_TYPE == CascadeType.MATCH_ANY) {
+		if (machineSettings.CASCADE_TYPE == CascadeType.BURNING || machineSettings.CASCADE_TYPE == CascadeType.MATCH_ANY || machineSettings.CASCADE_TYPE == CascadeType.MATCH_ANY_MATCH_LAST) {
 			cascadeLogic = new CascadingLogic ();
 		} else if (machineSettings.CASCADE_TYPE == CascadeType.BURSTING) {
 			cascadeLogic = new BurstingLogic ();
@@ -374,19 +374,19 @@ public class CascadingSpinService : ISpinService {
 			OddsData newData = new OddsData(data);
 			newOdds.Add(newData);
 			int originalScatValue = newData.getOddForSymbol (SCATTER.kSCAT).probability;
-			int originalsingleScatValue = newData.getOddForSymbol (SINGLE_SCATTER.kSSCAT).probability;
+			int originalsingleScatValue = newData.getOddForSymbol (SINGLE_SCATTER.kSSCAT)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.SCATTER, 0);
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_8, originalScatValue + originalsingleScatValue);
 
 
 			int orginalBonusValue = newData.getOddForSymbol (BONUS.kBONU).probability;
-			int originalDoubleBonusValue = newData.getOddForSymbol (BONUS_2.kBON2).probability;
+			int originalDoubleBonusValue = newData.getOddForSymbol (BONUS_2.kBON2)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.BONUS, 0);
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_7, orginalBonusValue + originalDoubleBonusValue);
 
 
 			int originalJacpotValue = newData.getOddForSymbol (JACKPOT.kJACK).probability;
-			int originalDoubleJacpotValue = newData.getOddForSymbol (JACKPOT_2.kJAC2).probability;
+			int originalDoubleJacpotValue = newData.getOddForSymbol (JACKPOT_2.kJAC2)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.JACKPOT, 0);
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_6, originalJacpotValue + originalDoubleJacpotValue);
 

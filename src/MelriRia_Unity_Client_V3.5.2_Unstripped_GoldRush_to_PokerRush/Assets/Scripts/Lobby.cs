@@ -563,7 +563,7 @@ public class Lobby : AbstractStage
 	
 	private bool isStageLocked(StageRequirements requirements)
 	{			
-		string unlockedToken = "Unlocked";
+		string unlockedToken = "true";
 		
 		if(PlayerPreferencesWriter.HasKey(FEATURED_MACHINE_STRING))
 		{
@@ -589,7 +589,7 @@ public class Lobby : AbstractStage
 		{
 			if (requirements.requiredBalance > 0)
 			{
-				StageUnlock.setStageUnlockedToPlayerPreferences(STAGE_UNLOCKED_STRING+requirements.stageName);
+				StageUnlock.setStageUnlockedToPlayerPreferences(requirements.stageName);
 			}
 			return false;
 		}
@@ -600,7 +600,7 @@ public class Lobby : AbstractStage
 			
 			if (requirements.requiredBalance > 0)
 			{
-				StageUnlock.setStageUnlockedToPlayerPreferences(STAGE_UNLOCKED_STRING+requirements.stageName);
+				StageUnlock.setStageUnlockedToPlayerPreferences(requirements.stageName);
 			}
 			
 			return false;

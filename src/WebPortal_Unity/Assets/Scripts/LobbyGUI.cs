@@ -4,7 +4,7 @@ using MelriRia.GUI;
 
 namespace MelriRia
 {
-    public class LobbyGUI : AbstractLobbyGUI
+    public partial class LobbyGUI : AbstractLobbyGUI
     {
 
         #region variables

@@ -156,7 +156,7 @@ namespace MelriRia
                             string itemIdentifier = commonSymbols[UnityEngine.Random.Range(0, commonSymbols.Count)];
                             ResultSymbolData symbol = availableSymbols[UnityEngine.Random.Range(0, availableSymbols.Count)];
 
-                            int symbolIndex = (int)Enum.Parse(typeof(OddsData.SYMBOLS), itemIdentifier);
+                            int symbolIndex = commonSymbols.IndexOf(itemIdentifier);
                             symbol.AddSideExperienceData(new WildDragonSideExperienceSymbolData(itemIdentifier,symbolIndex));
                             resultSet.AddSideExperienceResultData(new WildDragonSideExperienceResultData(false));
 

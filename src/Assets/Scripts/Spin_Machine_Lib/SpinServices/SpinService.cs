@@ -177,7 +177,7 @@ public class SpinService :ISpinService
 					if(lastResult.actualSymbols[i][j].symbolIdentifier == (int)OddsData.SYMBOLS.WILD)
 					{
 						result.actualSymbols[i][j].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
-						result.actualSymbols[i][j].itemIdentifier = OddsData.SYMBOLS.WILD.ToString();
+						result.actualSymbols[i][j].itemIdentifier = lastResult.actualSymbols[i][j].itemIdentifier;
 					}
 				}
 			}

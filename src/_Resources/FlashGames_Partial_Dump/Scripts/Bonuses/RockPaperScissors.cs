@@ -264,7 +264,7 @@ namespace MelriRia.Bonuses
 			wonScore += score;
 			Go.killAllTweensWithTarget(this);
 			GoTweenConfig scoreConfig = new GoTweenConfig()
-				.addTweenProperty(new IntTweenProperty("_displayedScore", wonScore))
+				.addTweenProperty(new IntTweenProperty("displayedScoreProp", wonScore))
 				.setEaseType(GoEaseType.ExpoInOut)
 				.setDelay(delay);
 

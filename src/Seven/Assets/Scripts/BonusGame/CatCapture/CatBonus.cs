@@ -154,7 +154,7 @@ namespace MelriRia.Bonuses
 			GoTweenConfig config = new GoTweenConfig();
 			config.setEaseType(GoEaseType.ExpoInOut);
 
-			IntTweenProperty intTween = new IntTweenProperty("totalPoints", cumulativeBonus, false);
+			IntTweenProperty intTween = new IntTweenProperty("displayedScoreProp", cumulativeBonus, false);
 			config.addTweenProperty(intTween);
 
 			GoTween t = new GoTween(this, 1f, config, delegate(AbstractGoTween tween) {

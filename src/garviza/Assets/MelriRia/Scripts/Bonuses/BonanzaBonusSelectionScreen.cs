@@ -71,7 +71,7 @@ namespace MelriRia.Bonuses
             loadedBonus = bonusName;
 
             var numberOfUpdates = 0;
-            AssetBundleManager.instance.DownloadAssetBundle(bonusName,
+            AssetBundleManager.instance.DownloadAssetBundle(bonusName, Tools.LocalizedTextKeysStrings.PINBALL_BONUS_SCREEN,
                 delegate (float progress) {
                     numberOfUpdates = numberOfUpdates + 1;
                     if (numberOfUpdates == 3)

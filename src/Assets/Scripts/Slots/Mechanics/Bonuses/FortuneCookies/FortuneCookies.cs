@@ -90,7 +90,7 @@ namespace MelriRia.Bonuses
       this.score += score;
       Go.killAllTweensWithTarget((object) this);
       GoTweenConfig tweenConfig = new GoTweenConfig().setEaseType(GoEaseType.QuadIn);
-      tweenConfig.addTweenProperty((AbstractTweenProperty) new IntTweenProperty("", this.score, false));
+      tweenConfig.addTweenProperty((AbstractTweenProperty) new IntTweenProperty("displayedScoreProp", this.score, false));
       GoTween goTween = new GoTween((object) this, 1f, tweenConfig, (Action<AbstractGoTween>) (tween => this.displayedScoreInternal = this.score));
       Go.addTween((AbstractGoTween) goTween);
     }

@@ -396,7 +396,7 @@ public class LuckyRainbowsController : AbstractBonus
 		var config = new GoTweenConfig();
 		config.setEaseType( GoEaseType.ExpoInOut );
 		config.delay = 0;
-		config.addTweenProperty( new ColorTweenProperty( "Color", new Color( 1, 1, 1, 0 ), false ) );
+		config.addTweenProperty( new ColorTweenProperty( "color", new Color( 1, 1, 1, 0 ), false ) );
 		config.setEaseType( GoEaseType.SineIn );
 
 		var tmesh = _instructionsObject.GetComponent<tk2dTextMesh> ();

@@ -127,7 +127,7 @@ namespace MelriRia
 						}
 					}
 
-					if (coinPack != null)
+					if (coinPack != null && success)
 					{
 						JSONObject urlJSON = data.GetField(PromotionKeys.URL);
 						singlePackUrl = urlJSON.str;

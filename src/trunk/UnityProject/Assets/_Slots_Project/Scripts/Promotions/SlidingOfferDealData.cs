@@ -126,7 +126,7 @@ namespace MelriRia
 						}
 					}
 
-					if (coinPack != null)
+					if (coinPack != null && success)
 					{
 						JSONObject urlJSON = data.GetField(PromotionKeys.URL);
 						offerUrl = urlJSON.str;

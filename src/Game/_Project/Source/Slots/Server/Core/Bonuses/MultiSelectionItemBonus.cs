@@ -232,6 +232,7 @@ namespace MelriRia.Bonuses
             yield return new WaitForSeconds(1f);
 
             StartCoroutine(shuffle());
+            onItemFinishProcessing();
         }
 
         private void startGameWithResult(Queue<ItemData> bonusGameResult)
@@ -252,7 +253,7 @@ namespace MelriRia.Bonuses
             Go.killAllTweensWithTarget(this);
 
             GoTweenConfig tweenConfig = new GoTweenConfig();
-            tweenConfig.setEaseType(GoEaseType.ExpoInOut).addTweenProperty(new IntTweenProperty("YOU_WON", m_WonAmount, false));
+            tweenConfig.setEaseType(GoEaseType.ExpoInOut).addTweenProperty(new IntTweenProperty("displayedScoreProp", m_WonAmount, false));
             
             GoTween tween = new GoTween(this, 1.0f, tweenConfig,
                                         (tween_running) =>

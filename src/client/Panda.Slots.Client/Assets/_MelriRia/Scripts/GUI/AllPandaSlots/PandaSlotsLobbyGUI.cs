@@ -81,6 +81,8 @@ namespace MelriRia
                         m_currentPage = curLobbyData.m_currentPage;
 
                         allPagesMachineButtons = PandaSlotsLobbyMachineButtonsHost.GetComponentsInChildren<PandaSlotsLobbyMachineButton>();
+                        stageInOutAnimationController = (ILobbyInOutAnimationController)GetComponent(typeof(ILobbyInOutAnimationController));
+                        stageInOutAnimationController.Init(new List<PandaSlotsLobbyMachineButton>(allPagesMachineButtons));
                         foreach (PandaSlotsLobbyMachineButton b in allPagesMachineButtons)
                         {
                                 var machineName = b.machineName;

@@ -1,0 +1,59 @@
+using System;
+using System.Collections.Generic;
+
+namespace MelriRia
+{
+    // The Lobby's calls that the WebPortal lobby answers with its plain machine buttons: a locked or downloading
+    // machine's button does not take presses; the stage opens at once.
+    public partial class LobbyGUI
+    {
+        private HashSet<string> lockedStages = new HashSet<string>();
+        private HashSet<string> downloadingStages = new HashSet<string>();
+
+        public override void setStagesRequirements(List<StageRequirements> listOfRequirements) { }
+
+        public override void setStageLockState(string stageName, bool isLocked)
+        {
+            if (isLocked) lockedStages.Add(stageName); else lockedStages.Remove(stageName);
+            updateMachineButtons(true);
+        }
+
+        public override void setStageDownloadStatus(string stageName, bool isDownloading)
+        {
+            if (isDownloading) onStageDownloadStarted(stageName);
+        }
+
+        public override void onStageDownloadStarted(string stageName)
+        {
+            downloadingStages.Add(stageName);
+            updateMachineButtons(true);
+        }
+
+        public override void setStageDownloadProgress(string stageName, float progress) { }
+
+        public override void onStageDownloadCompleted(string stageName, bool downloadSucceeded, string resultString)
+        {
+            downloadingStages.Remove(stageName);
+            updateMachineButtons(true);
+        }
+
+        public override void runStageLaunchAnimationSequence(string stageName, Action onComplete) { onComplete(); }
+
+        public override void runStageLockedAnimationSequence(string stageName, Action onComplete) { }
+
+        public override void SetUIStatus(bool enabled)
+        {
+            openStoreButton.enabled = enabled;
+            settingsButton.enabled = enabled;
+            updateMachineButtons(enabled);
+        }
+
+        private void updateMachineButtons(bool enabled)
+        {
+            foreach (LobbyMachineButton machineButton in machineButtons)
+            {
+                machineButton.button.enabled = enabled && !lockedStages.Contains(machineButton.machineName) && !downloadingStages.Contains(machineButton.machineName);
+            }
+        }
+    }
+}
