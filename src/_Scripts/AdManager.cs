@@ -432,7 +432,7 @@ namespace MelriRia
                 LogManager.sharedManager.Log("moreGames " + www.text);
                 JSONObject jsonData = new JSONObject(www.text);
 
-                if (jsonData != null)
+                if (jsonData)
                 {
                     JSONObject moreGames = jsonData.GetField("moreGames");
                     List<MoreGamesTileData> moreGamesDataList = new List<MoreGamesTileData>();
@@ -492,7 +492,7 @@ namespace MelriRia
 
                 AdData sliderData = new AdData();
 
-                if (jsonData != null)
+                if (jsonData)
                 {
                     JSONObject slidingAds = jsonData.GetField("slider_ad");
 
@@ -752,7 +752,7 @@ namespace MelriRia
 
         public void openSalePromo()
         {
-            if ((DateTime.Now.Subtract(_lastSalePromoShownTime).TotalDays >= 1))
+            if ((DateTime.Now.Subtract(_lastSalePromoShownTime).TotalDays >= 1) && !string.IsNullOrEmpty(_salePromoImageURL))
             {
                 SalePromoScreen salePromoScreen = (SalePromoScreen)FindObjectOfType(typeof(SalePromoScreen));
                 if (salePromoScreen)

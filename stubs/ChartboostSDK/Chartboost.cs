@@ -1,4 +1,5 @@
 // Stand-in for Chartboost: no ad is ever filled; each cache or show request ends in its failure event (NoAdFound) at once, and nothing is ever visible.
+// Its events' subscribers belong to one run of the app (cleared when the engine loop is reset).
 using System;
 using System.Collections.Generic;
 
@@ -27,6 +28,12 @@ namespace ChartboostSDK
 
 	public static class Chartboost
 	{
+		static Chartboost()
+		{
+			UnityEngine.EngineLoop.Resetting += () => { didClickInterstitial = null; didDisplayInterstitial = null; didDismissInterstitial = null; didFailToLoadInterstitial = null;
+				didCacheRewardedVideo = null; didFailToLoadRewardedVideo = null; didCompleteRewardedVideo = null; onPause = null; };
+		}
+
 		public static event Action<CBLocation> didClickInterstitial;
 		public static event Action<CBLocation> didDisplayInterstitial;
 		public static event Action<CBLocation> didDismissInterstitial;

@@ -1,4 +1,4 @@
-// Stand-in for Unibill's Unibiller: initialises with the products of Resources/unibillInventory (a JSON array of {"id", "name"}) plus any given at run time; every purchase answers unpaid through onPurchaseFailed, and only a test's own CompletePurchaseForTest call completes one.
+// Stand-in for Unibill's Unibiller: initialises with the products of Resources/unibillInventory (a JSON array of {"id", "name"}) plus any given at run time; every purchase answers unpaid through onPurchaseFailed, and only a test's own CompletePurchaseForTest call completes one. Its subscribers, products and purchases last one run of the app (until EngineLoop.Reset).
 using System;
 using System.Collections.Generic;
 using System.Linq;

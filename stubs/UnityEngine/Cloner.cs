@@ -24,6 +24,8 @@ namespace UnityEngine
 				return copy;
 			}
 			var map = new Dictionary<object, object>();
+			// a copy made while a description is built (a prefab that starts from another) wakes with that prefab's instance or scene, as in Unity
+			bool partOfBuild = EngineLoop.Building;
 			EngineLoop.buildDepth++;
 			GameObject root;
 			try
@@ -37,7 +39,7 @@ namespace UnityEngine
 				if (parent == null || parent.gameObject.inScene) EngineLoop.RegisterTree(root);
 			}
 			finally { EngineLoop.buildDepth--; }
-			EngineLoop.ActivateTree(root);
+			if (!partOfBuild) EngineLoop.ActivateTree(root);
 			return original is GameObject ? root : (Object)map[original];
 		}
 

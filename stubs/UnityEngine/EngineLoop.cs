@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop: the one entry that the host and the tests call to run frames.
 // It keeps the scene's objects, calls the lifecycle messages by name as Unity does (Awake, OnEnable, Start,
-// Update, LateUpdate, OnDisable, OnDestroy), steps coroutines and Invoke timers, and destroys at the end of a frame.
+// Update, LateUpdate, OnGUI, OnDisable, OnDestroy), steps coroutines and Invoke timers, and destroys at the end of a frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,10 +26,10 @@ namespace UnityEngine
 
 		class InvokeEntry { public MonoBehaviour target; public string method; public float due; public float repeat; }
 
-		/// <summary>Clears the scene, time, timers, quit state, the played platform and the audio listener (tests start from here).</summary>
 		/// <summary>Library stand-ins whose static state belongs to one run of the app (e.g. their events' subscribers) clear it here.</summary>
 		internal static event Action Resetting;
 
+		/// <summary>Clears the scene, time, timers, quit state, the played platform and the audio listener (tests start from here).</summary>
 		public static void Reset()
 		{
 			Resetting?.Invoke();
@@ -82,15 +82,20 @@ namespace UnityEngine
 			foreach (var c in resumed) StepIfReady(c);
 			foreach (var b in ActiveBehaviours())
 				if (!b.started && b.awoken && b.enabled && b.isActiveAndEnabled) { b.started = true; Call(b, "Start", null, false); }
+			Time.inFixedStep = true;
 			while (Time.NextFixedStep())
 				foreach (var b in ActiveBehaviours())
 					if (b.started && b.isActiveAndEnabled) Call(b, "FixedUpdate", null, false);
+			Time.inFixedStep = false;
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "Update", null, false);
 			RunInvokes();
 			foreach (var c in coroutines.ToArray()) if (!c.waitEndOfFrame && !resumed.Contains(c)) StepIfReady(c);
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate", null, false);
+			foreach (var b in ActiveBehaviours())
+				if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI", null, false);
+			GUI.EndFrame();
 			inEndOfFrame = true;
 			foreach (var c in coroutines.ToArray()) if (c.waitEndOfFrame) { c.waitEndOfFrame = false; Step(c); }
 			inEndOfFrame = false;

@@ -4,7 +4,10 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float timeScale = 1f;
-		public static float deltaTime { get; private set; }
+		// As Unity: inside FixedUpdate deltaTime is the fixed step.
+		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : frameDeltaTime; } private set { frameDeltaTime = value; } }
+		static float frameDeltaTime;
+		internal static bool inFixedStep;
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }

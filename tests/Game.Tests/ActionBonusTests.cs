@@ -11,20 +11,30 @@ namespace Game.Tests
 	{
 		int? paid;
 
-		/// <summary>Behind the launch check, opens a machine's bonus the way Machine.DisplayBonus does.</summary>
-		T OpenBonus<T>(TestServer server, string machineTag, int score) where T : AbstractBonus
+		/// <summary>Starts the app behind the launch check and opens the Ghost machine as the lobby does.</summary>
+		static void StartInMachine(TestServer server)
 		{
 			Assert.True(server.StartApp());
+			AppEnvironment.instance.ReplaceStage("Ghost", StageOpenTriggerType.OpenedFromAnotherStage);
+			EngineLoop.RunFrames(2);
 			EngineLoop.Exceptions.Clear();
+		}
+
+		/// <summary>Behind the launch check, in a machine opened as the lobby opens it, opens the bonus of the machine with
+		/// this tag the way Machine.DisplayBonus does.</summary>
+		T OpenBonus<T>(TestServer server, string machineTag, int score, int seed = 1) where T : AbstractBonus
+		{
+			StartInMachine(server);
+			Random.InitState(seed);
 			var instance = Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("BonusScreen", machineTag));
 			var bonus = instance.GetComponent<AbstractBonus>();
+			bonus.ShouldShowInstructions = false;
 			bonus.SetResourceRequestTag(machineTag);
 			bonus.SetBonusDenominator(25);
 			bonus.StartBonus(score, s => paid = s);
 			EngineLoop.RunFrame();
 			return Assert.IsType<T>(bonus);
 		}
-
 
 		static void Tap(Vector3 screenPoint)
 		{
@@ -59,8 +69,7 @@ namespace Game.Tests
 		public void CatCaptureRevealsPrizesUntilADrunkCatEndsItAndPaysTheBonus()
 		{
 			using var server = new TestServer();
-			Random.InitState(7);
-			var bonus = OpenBonus<CatBonus>(server, "CatCapture", 500);
+			var bonus = OpenBonus<CatBonus>(server, "CatCapture", 500, 7);
 			var cats = bonus.GetComponentsInChildren<Cat>();
 			Assert.Equal(6, cats.Length);
 
@@ -80,6 +89,24 @@ namespace Game.Tests
 			EngineLoop.RunSeconds(3f);
 			Assert.Equal(500, paid);
 			Assert.True(bonus == null);
+		}
+
+		[Fact]
+		public void ACatBonusNotInWholeUnitsOfTwentyFiveHasNoPrizesButStillPaysTheBonus()
+		{
+			using var server = new TestServer();
+			var bonus = OpenBonus<CatBonus>(server, "CatCapture", 510);
+			var cats = bonus.GetComponentsInChildren<Cat>();
+
+			cats[3].catItem.SimulateClick();
+			Assert.Equal(CustomStrings.DrunkCat, cats[3].catSprite.CurrentSprite.name);
+			Assert.True(cats[3].yarn.activeSelf);
+			cats[4].catItem.SimulateClick();
+			Assert.NotEqual(CustomStrings.DrunkCat, cats[4].catSprite.CurrentSprite.name);
+			EngineLoop.RunSeconds(3.1f);
+
+			Assert.Equal(510, paid);
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 
 		[Fact]
@@ -173,6 +200,29 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		[Theory]
+		[InlineData(0.05f, "Left")]
+		[InlineData(0.3f, "Left")]
+		[InlineData(0.4f, "Middle")]
+		[InlineData(0.6f, "Middle")]
+		[InlineData(0.7f, "Right")]
+		[InlineData(0.95f, "Right")]
+		public void ATapSendsTheTruckToTheLaneOfThatThirdOfTheTrack(float across, string lane)
+		{
+			using var server = new TestServer();
+			var bonus = OpenBonus<MonsterTruckBonusScript>(server, "MonsterTruck", 500);
+			bonus.m_GoButton.SimulateClick();
+			var left = OnScreen(bonus.m_LeftBound).x;
+			var right = OnScreen(bonus.m_RightBound).x;
+
+			Tap(new Vector3(left + (right - left) * across, 360));
+			EngineLoop.RunSeconds(0.5f);
+
+			Assert.Equal(bonus.transform.Find("Lanes/" + lane).position, bonus.m_Truck.transform.position);
+			Assert.Equal(0, bonus.Score);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
 		/// <summary>A swing as the engine plays it: the tap on the hit button starts the bat's Hit animation, whose events
 		/// arm the bat and end the swing; an armed bat meeting the pinata gets OnCollisionEnter2D. False when the bat did not swing.</summary>
 		static bool Swing(HitButton button, BatScript bat, Collider2D pinata)
@@ -225,8 +275,7 @@ namespace Game.Tests
 		public void VaultPaysTheCoinsAndBagsDraggedIntoTheVaultBeforeTheTimeRunsOut()
 		{
 			using var server = new TestServer();
-			Random.InitState(3);
-			var bonus = OpenBonus<VaultController>(server, "VaultCoins", 500);
+			var bonus = OpenBonus<VaultController>(server, "VaultCoins", 500, 3);
 			bonus.goButton.SimulateDown();
 			Assert.Equal("Vault_Go_Button_Pressed", bonus.goButton.GetComponent<tk2dSprite>().CurrentSprite.name);
 			bonus.goButton.SimulateUp();
@@ -247,11 +296,15 @@ namespace Game.Tests
 				{
 					var collider = coin.GetComponent<Collider2D>();
 					if (!Touch(collider, vault)) continue;
-					caught += int.Parse(System.Text.RegularExpressions.Regex.Match(coin.GetComponent<tk2dSprite>().CurrentSprite.name, "[0-9]+").Value);
+					var sprite = coin.GetComponent<tk2dSprite>().CurrentSprite.name;
+					int value = int.Parse(System.Text.RegularExpressions.Regex.Match(sprite, "[0-9]+").Value);
+					Assert.StartsWith(value == 25 ? "Vault_Purple_Tresure_" : "Vault_Gold_Coin_", sprite);
+					caught += value;
 					TriggerOverlaps(collider, met, c => c == vault);
 				}
 				foreach (var coin in Object.FindObjectsOfType<VaultCoinController>())
 					if (Touch(coin.GetComponent<Collider2D>(), floor)) { missed++; TriggerOverlaps(coin.GetComponent<Collider2D>(), met, c => c == floor); }
+	if (bonus != null && bonus.time <= 0) Assert.Equal("0:00", bonus.timeText.GetComponent<TMPro.TextMeshPro>().text);
 			}
 			Input.ResetInput();
 
@@ -267,10 +320,19 @@ namespace Game.Tests
 			var bonus = OpenBonus<MoneyJar>(server, "MoneyJar", 500);
 			var options = new[] { bonus.o_option_1_btn, bonus.o_option_2_btn, bonus.o_option_3_btn };
 			var texts = new[] { bonus.o_option_1_text, bonus.o_option_2_text, bonus.o_option_3_text };
+			var jars = new[] { bonus.o_jar1, bonus.o_jar2, bonus.o_jar3, bonus.o_megaJar };
+			var landed = new HashSet<LionCoin>();
 			int rounds = 0, won = 0, roundsWon = 0;
 			for (int frame = 0; frame < 30 * 120 && paid == null; frame++)
 			{
 				EngineLoop.RunFrame();
+				// the engine's part: each coin the lion spits falls into the jar in the middle
+				foreach (var coin in Object.FindObjectsOfType<LionCoin>().Where(c => landed.Add(c)))
+				{
+					var jar = jars.OrderBy(j => Mathf.Abs(j.transform.position.x)).First().GetComponentInChildren<Jar>();
+					jar.SendMessage("OnCollisionEnter2D", new Collision2D(coin.GetComponent<Collider2D>()));
+					Assert.True(coin.GetComponent<Rigidbody2D>().isKinematic);
+				}
 				if (!options[0].enabled) continue;
 				int coins = Object.FindObjectsOfType<LionCoin>().Length;
 				var guesses = texts.Select(t => int.Parse(t.text)).ToList();
@@ -332,7 +394,12 @@ namespace Game.Tests
 				}
 				foreach (var text in Object.FindObjectsOfType<CoinScoreTextScript>().Where(t => !shown.Contains(t.GetInstanceID())))
 					shown.Add(text.GetInstanceID());
-				if (bonus != null) score = bonus._scoreAmountTextObject.GetComponent<tk2dTextMesh>().text;
+				if (bonus != null)
+				{
+					score = bonus._scoreAmountTextObject.GetComponent<tk2dTextMesh>().text;
+					int n = met.Count, level = n == 0 ? 0 : n <= 7 ? 1 : n <= 15 ? 2 : 3;
+					Assert.Equal(level + "_Pot", bonus._potObject.GetComponent<tk2dSprite>().CurrentSprite.name);
+				}
 			}
 
 			Assert.InRange(shown.Count, 1, 20);
@@ -377,8 +444,7 @@ namespace Game.Tests
 		public void MegaBallAddsTheChestsItsBallsFallIntoAndEndsWhenNoBallIsLeft()
 		{
 			using var server = new TestServer();
-			Random.InitState(5);
-			var bonus = OpenBonus<MegaBallBonus>(server, "MegaBall", 500);
+			var bonus = OpenBonus<MegaBallBonus>(server, "MegaBall", 500, 5);
 			var tap = bonus.m_UIObject.GetComponent<tk2dUIItem>();
 			var ball = bonus.transform.Find("Ball(Clone)").gameObject;
 			Assert.Equal("3", bonus.m_RoundsTextObject.GetComponent<tk2dTextMesh>().text);
@@ -436,8 +502,7 @@ namespace Game.Tests
 		public void SpaceGemsLasersGrabGemsForTheirScoreUntilTheClockRunsOut()
 		{
 			using var server = new TestServer();
-			Random.InitState(11);
-			var bonus = OpenBonus<spaceGemController>(server, "SpaceGems", 500);
+			var bonus = OpenBonus<spaceGemController>(server, "SpaceGems", 500, 11);
 			Assert.Equal("00:20", bonus.timeText.GetComponent<TMPro.TextMeshPro>().text);
 			bonus.goButton.SimulateClick();
 			Assert.False(bonus.startLayer.activeSelf);
@@ -458,6 +523,47 @@ namespace Game.Tests
 
 			Assert.True(grabbed > 0 && shots > 10);
 			Assert.Equal(grabbed, paid);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void ATimeFreezeHoldsTheClockAndAStrengthPotionPullsGemsInTwiceAsFast()
+		{
+			using var server = new TestServer();
+			var bonus = OpenBonus<spaceGemController>(server, "SpaceGems", 500, 11);
+			bonus.goButton.SimulateClick();
+			EngineLoop.RunSeconds(1.1f);
+			var time = bonus.timeText.GetComponent<TMPro.TextMeshPro>();
+			var beam = bonus.laser1.GetComponent<LaserCannon>().laserBeam.GetComponent<LaserBeam>();
+
+			// the engine's part: the shot beam comes over a gem laid at the tip of its path
+			float Grab(string prefab)
+			{
+				var gem = Object.Instantiate(Resources.Load<GameObject>("SpaceGems/" + prefab));
+				Tap(OnScreen(bonus.laser1.transform) + new Vector3(0, -300));
+				gem.transform.position = beam.transform.position;
+				float start = Time.time;
+				beam.SendMessage("OnTriggerEnter2D", gem.GetComponent<Collider2D>());
+				EngineLoop.RunUntil(() => !beam.IsRunning(), 5f);
+				return Time.time - start;
+			}
+
+			float normal = Grab("SmallGem");
+			Assert.Equal("25", bonus.winText.GetComponent<TMPro.TextMeshPro>().text);
+			Grab("TimeFreeze");
+			string frozen = time.text;
+			EngineLoop.RunSeconds(4f);
+			Assert.Equal(frozen, time.text);
+			EngineLoop.RunSeconds(2f);
+			Assert.NotEqual(frozen, time.text);
+
+			Grab("StrengthPotion");
+			float strong = Grab("SmallGem");
+			Assert.InRange(strong, normal / 2 - 0.1f, normal / 2 + 0.1f);
+			Assert.Equal(bonus.laser1.GetComponent<LaserCannon>().laserBeam.GetComponent<SpriteRenderer>().sprite, beam.strengthLazer);
+			EngineLoop.RunSeconds(5f);
+			Assert.Equal(beam.mainLazer, beam.GetComponent<SpriteRenderer>().sprite);
+			Assert.Equal("50", bonus.winText.GetComponent<TMPro.TextMeshPro>().text);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -531,8 +637,7 @@ namespace Game.Tests
 		public void ALanternTappedAmongTheRisingOnesCarriesTheSackWinAndTheOthersFade()
 		{
 			using var server = new TestServer();
-			Assert.True(server.StartApp());
-			EngineLoop.Exceptions.Clear();
+			StartInMachine(server);
 			Random.InitState(9);
 			// as Machine.showFlyingSack does for a machine tagged "Panda": a small sack of 100 at a total bet of 25
 			var screen = Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("FlyingSackScreen", "Panda"));
@@ -570,14 +675,36 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		[Theory]
+		[InlineData("Ghost", "seen flying sack instructions")]
+		[InlineData("Panda", "seen flying sack lantern instructions")]
+		public void TheSackInstructionsShowOnlyOnTheFirstSack(string machineTag, string seenKey)
+		{
+			using var server = new TestServer();
+			StartInMachine(server);
+			var prefab = ResourceManager.sharedManager.LoadPrefab("FlyingSackScreen", machineTag);
+			GameObject Instructions(GameObject screen)
+			{
+				var sack = screen.GetComponent(typeof(IFlyingSackScreen));
+				return sack is FlyingSackScreen s ? s.m_instructionsScreen : ((PandaFlyingSack)sack).instructions;
+			}
+
+			var first = Object.Instantiate(prefab);
+			Assert.True(Instructions(first).activeSelf);
+			Assert.True(PlayerPreferencesWriter.HasKey(seenKey));
+			Object.Destroy(first);
+			EngineLoop.RunFrame();
+			var second = Object.Instantiate(prefab);
+			Assert.False(Instructions(second).activeSelf);
+		}
+
 		// ---- the coin-rain screen, opened by the coin rain displayer ----
 
 		[Fact]
 		public void CoinRainScreenRainsEachCoinSizedAndColouredByItsValueForTenSecondsThenCloses()
 		{
 			using var server = new TestServer();
-			Assert.True(server.StartApp());
-			EngineLoop.Exceptions.Clear();
+			StartInMachine(server);
 			Random.InitState(6);
 			long gained = 0;
 			bool ended = false;
@@ -629,5 +756,43 @@ namespace Game.Tests
 			Assert.InRange(closedAt - lastCoin, 4f, 4.2f);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
+
+		// ---- parts without a controller of their own in src, run where their prefab places them ----
+
+		[Fact]
+		public void ZeusFlashesHisThreeLightningsOneAfterAnother()
+		{
+			using var server = new TestServer();
+			var bonus = OpenBonus<MegaBallBonus>(server, "MegaBall", 500);
+			var zeus = bonus.GetComponentInChildren<Zeus>();
+			bool Lit(tk2dSprite s) { return s.GetComponent<Renderer>().enabled; }
+			Assert.True(Lit(zeus.zeusSprite));
+			Assert.False(Lit(zeus.lightning1) || Lit(zeus.lightning2) || Lit(zeus.lightning3));
+
+			// as an animation event of the Zeus figure calls it
+			zeus.SendMessage("StrikeWithLightnings", 0.5f);
+			Assert.True(Lit(zeus.lightning1));
+			var lit = new List<string>();
+			for (float t = 0; t < 2f; t += EngineLoop.FrameStep)
+			{
+				EngineLoop.RunFrame();
+				var now = new[] { zeus.lightning1, zeus.lightning2, zeus.lightning3 }.Where(Lit).Select(s => s.name).ToList();
+				Assert.True(now.Count <= 1);
+				if (now.Count == 1 && (lit.Count == 0 || lit.Last() != now[0])) lit.Add(now[0]);
+			}
+			Assert.Equal(new[] { "Lightning1", "Lightning2", "Lightning3" }, lit);
+			Assert.False(Lit(zeus.lightning3));
+		}
+
+		[Fact]
+		public void TheStarBubbleStartsAtTheTopAndSinks()
+		{
+			using var server = new TestServer();
+			var bonus = OpenBonus<CauldronFillingBonus>(server, "CauldronFilling", 500);
+
+			var bubble = bonus.GetComponentInChildren<starbubble_controller>();
+			Assert.Equal(new Vector3(300f, 656f, -10f), bubble.transform.position);
+		}
+
 	}
 }

@@ -73,7 +73,7 @@ namespace Game.Tests
 		public void TheStartCreatesThePlayerAndTheServicesAndTheBackKeyAsksToQuit()
 		{
 			using var server = new TestServer();
-			var lobby = StartLobby(server);
+			StartLobby(server);
 
 			Assert.NotNull(GameObject.Find("CollectComponent"));
 			Assert.NotNull(GameObject.Find("OneSignalHelper"));
@@ -163,8 +163,8 @@ namespace Game.Tests
 			Assert.Equal(AssetBundleType.Lobby, GameConfig.data.getStageConfiguration("Lobby").assetBundleType);
 			Assert.Null(GameConfig.data.getStageRequirements("NoSuchStage"));
 			var requirements = GameConfig.data.getStageRequirements("Lobby");
-			requirements.getRequiredAssetBundles();
 			Assert.Equal(new[] { "Lobby" }, requirements.getRequiredAssetBundles());
+			Assert.Single(requirements.getRequiredAssetBundles());
 			Assert.Equal(1f, GameConfig.data.MULTIPLIER_OF_BASE_SCORE_FACTOR_FOR_LEVELING);
 			Assert.Equal(1000, new Player().getBalance());
 		}
@@ -478,11 +478,15 @@ namespace Game.Tests
 		[Fact]
 		public void AnImageAskedTwiceIsDownloadedOnceForBothAndABadOneFails()
 		{
+			var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string images = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+			probe.Stop();
 			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:8093/");
+			listener.Prefixes.Add(images);
 			listener.Start();
 			int hits = 0;
-			var serving = Task.Run(async () =>
+			Task.Run(async () =>
 			{
 				while (listener.IsListening)
 				{
@@ -498,9 +502,9 @@ namespace Game.Tests
 			{
 				var loaded = new List<(Texture2D, object)>();
 				var failed = new List<object>();
-				CachingManager.instance.LoadImageFromCacheOrWeb("http://127.0.0.1:8093/banner.png", "first", (t, s) => loaded.Add((t, s)), s => failed.Add(s));
-				CachingManager.instance.LoadImageFromCacheOrWeb("http://127.0.0.1:8093/banner.png", "second", (t, s) => loaded.Add((t, s)), s => failed.Add(s));
-				CachingManager.instance.LoadImagesFromCacheOrWeb(new[] { "http://127.0.0.1:8093/broken.png" }, "promo", (ts, s) => loaded.Add((null, s)), s => failed.Add(s));
+				CachingManager.instance.LoadImageFromCacheOrWeb(images + "banner.png", "first", (t, s) => loaded.Add((t, s)), s => failed.Add(s));
+				CachingManager.instance.LoadImageFromCacheOrWeb(images + "banner.png", "second", (t, s) => loaded.Add((t, s)), s => failed.Add(s));
+				CachingManager.instance.LoadImagesFromCacheOrWeb(new[] { images + "broken.png" }, "promo", (ts, s) => loaded.Add((null, s)), s => failed.Add(s));
 
 				Assert.True(EngineLoop.RunUntil(() => { WebRequests.WaitForResponses(1f); return loaded.Count == 2 && failed.Count == 1; }, 3f));
 
@@ -739,6 +743,29 @@ namespace Game.Tests
 			EngineLoop.RunFrame();
 			mixer.GetFloat("Volume", out volume);
 			Assert.Equal(-80f, volume);
+		}
+
+		[Fact]
+		public void TheLobbySettingsVariantOpensWhatsNewAndTheContactForm()
+		{
+			using var server = new TestServer();
+			var lobby = StartLobby(server);
+			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
+			var settings = OpenSettings<ControlableSettingsScreen>(lobby);
+
+			Click(settings, "WhatsNewButton");
+			EngineLoop.RunFrame();
+			var whatsNew = Object.FindObjectOfType<WhatsNewScreen>();
+			Assert.StartsWith("WhatsNewVersionScreen", whatsNew.name);
+			Click(whatsNew, "CloseButton");
+
+			Assert.Null(Object.FindObjectOfType<WhatsNewScreen>());
+			Assert.NotNull(Object.FindObjectOfType<ControlableSettingsScreen>());
+
+			Click(settings, "SupportButton");
+			var form = Object.FindObjectOfType<ContactUsScreen>();
+			Assert.StartsWith("ContactUsScreen", form.name);
+			Assert.Equal("Lobby", form.resourceTag);
 		}
 
 		// ---- B21 Contact us ----

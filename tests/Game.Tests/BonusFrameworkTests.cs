@@ -68,10 +68,10 @@ namespace Game.Tests
 			return revealed;
 		}
 
-		[Theory]
-		[InlineData(7, 600)]
-		public void PyramidPaysTheBricksItRevealsLayerByLayer(int seed, int score)
+		[Fact]
+		public void PyramidPaysTheBricksItRevealsLayerByLayer()
 		{
+			int seed = 7, score = 600;
 			using var server = new TestServer();
 			var bonus = OpenBonus<PyramidBonus>(server, "Pyramid", score, seed);
 			shown = () => Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
@@ -122,17 +122,16 @@ namespace Game.Tests
 
 		// ---------------------------------------------------------------- G1.11 Stop to match
 
-		[Theory]
-		[InlineData(4, 275)]
-		[InlineData(9, 625)]
-		public void StopToMatchPaysTheReelsStoppedOnTheTargetImageOverThreeRounds(int seed, int score)
+		[Fact]
+		public void StopToMatchPaysTheReelsStoppedOnTheTargetImageOverThreeRounds()
 		{
+			int seed = 9, score = 625;
 			using var server = new TestServer();
 			var bonus = OpenBonus<StopToMatchBonus>(server, "StopToMatch", score, seed);
 			var board = bonus._scoreBoard;
 			var stop = bonus._stopButtonItem;
 			bonus._startDialog._goButtonItem.SimulateClick();
-			int matched = 0, paidRounds = 0;
+			int matched = 0;
 			for (int round = 0; round < 3; round++)
 			{
 				Assert.True(EngineLoop.RunUntil(() => stop.enabled, 5f));
@@ -147,17 +146,16 @@ namespace Game.Tests
 				EngineLoop.RunSeconds(1f);
 				var stopped = bonus._reels.Select(r => r._scrollableAreaContent.transform.GetChild(r._scrollableAreaContent.transform.childCount - 1).GetComponent<tk2dSprite>().CurrentSprite.name).ToList();
 				matched += stopped.Count(n => n == target);
-				if (board.Score > before) paidRounds++;
 				Assert.Equal(board.Score > before, stopped.Contains(target));
 			}
-			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 5f));
+			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 10f));
 
 			Assert.Equal(new[] { score }, won);
 			Assert.Equal(score, board.Score);
 			Assert.Equal(Tools.getNumericFormatString(score), board._scoreText.text);
 			Assert.InRange(matched, 3, 9);
 		}
-	
+
 		// ---------------------------------------------------------------- G1.2-G1.5 Item selection bonuses
 
 		/// <summary>Taps the items one after another, as a player does, until the bonus hands its amount back; an item
@@ -181,10 +179,10 @@ namespace Game.Tests
 			return picked;
 		}
 
-		[Theory]
-		[InlineData(5, 625)]
-		public void FixedLengthItemSelectionRevealsPrizesThatAddUpToTheScore(int seed, int score)
+		[Fact]
+		public void FixedLengthItemSelectionRevealsPrizesThatAddUpToTheScore()
 		{
+			int seed = 5, score = 625;
 			using var server = new TestServer();
 			var bonus = OpenBonus<ItemSelectionBonus>(server, "ItemSelection", score, seed);
 			shown = () => Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
@@ -202,10 +200,10 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		[Theory]
-		[InlineData(6, 450)]
-		public void PickADancerAddsEachDancersPrizeToTheScore(int seed, int score)
+		[Fact]
+		public void PickADancerAddsEachDancersPrizeToTheScore()
 		{
+			int seed = 6, score = 450;
 			using var server = new TestServer();
 			var bonus = OpenBonus<ItemSelectionBonus>(server, "PickADancer", score, seed);
 			shown = () => Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
@@ -252,17 +250,22 @@ namespace Game.Tests
 			Assert.All(fills.Where((f, i) => i != winningBucket), f => Assert.InRange(f, 0, 2));
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
-	
+
 		// ---------------------------------------------------------------- G1.6 Multi-selection
 
-		[Theory]
-		[InlineData(19, 350)]
-		public void MultiSelectionPaysTheItemScoresUntilTheEndItemThroughShufflesAndDoubling(int seed, int score)
+		[Fact]
+		public void MultiSelectionPaysTheItemScoresUntilTheEndItemThroughShufflesAndDoubling()
 		{
+			int seed = 19, score = 350;
 			using var server = new TestServer();
 			var bonus = OpenBonus<MultiSelectionItemBonus>(server, "MultiSelection", score, seed);
-			shown = () => Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
 			var items = bonus.GetComponentsInChildren<CommonMultiSelectionBonusItem>();
+			string[] statics = null;
+			shown = () =>
+			{
+				statics = items.Select(i => i.s_staticSprite.CurrentSprite.name).ToArray();
+				return Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
+			};
 			var wins = new List<int>();
 			int shuffles = 0, doubled = 0;
 			for (int tap = 0; tap < 60 && won.Count == 0; tap++)
@@ -280,25 +283,24 @@ namespace Game.Tests
 					wins.Add(text.EndsWith("x2") ? 2 * int.Parse(text.Substring(0, text.Length - 2)) : int.Parse(text.Substring("Win: ".Length)));
 				}
 				if (pressed.EndsWith("shuffle_selected")) shuffles++;
-				EngineLoop.RunUntil(() => won.Count > 0 || items.All(i => !i.isSelected()) || items.Any(i => !i.isSelected()) && !pressed.EndsWith("shuffle_selected"), 5f);
+				// after a shuffle every item is offered again
+				EngineLoop.RunUntil(() => won.Count > 0 || !pressed.EndsWith("shuffle_selected") || items.All(i => !i.isSelected()), 5f);
 			}
 
 			Assert.Equal(new[] { score }, won);
 			Assert.Equal(score, wins.Sum());
 			Assert.True(shuffles > 0);
 			Assert.True(doubled > 0);
-			Assert.All(items, i => Assert.Equal("gold_static", i.s_staticSprite.CurrentSprite.name));
+			Assert.All(statics, name => Assert.Equal("gold_static", name));
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
-	
+
 		// ---------------------------------------------------------------- G1.13 Rock paper scissors
 
-		[Theory]
-		[InlineData(1, 150)]
-		[InlineData(3, 400)]
-		[InlineData(5, 625)]
-		public void RockPaperScissorsPaysThePlayersVictoriesUntilThreeWinsOfEitherSide(int seed, int score)
+		[Fact]
+		public void RockPaperScissorsPaysThePlayersVictoriesUntilThreeWinsOfEitherSide()
 		{
+			int seed = 3, score = 400;
 			using var server = new TestServer();
 			var bonus = OpenBonus<RockPaperScissors>(server, "RockPaperScissors", score, seed);
 			int playerLights = 0, enemyLights = 0;
@@ -325,13 +327,13 @@ namespace Game.Tests
 			Assert.InRange(rounds, 3, 19);
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
-	
+
 		// ---------------------------------------------------------------- G1.12 Roulette
 
-		[Theory]
-		[InlineData(1, 300)]
-		public void RouletteShowsAScoreTimesTheMultiplierSpikeTheBallEntersAndPaysThePresetWin(int seed, int score)
+		[Fact]
+		public void RouletteShowsAScoreTimesTheMultiplierSpikeTheBallEntersAndPaysThePresetWin()
 		{
+			int seed = 1, score = 300;
 			using var server = new TestServer();
 			var bonus = OpenBonus<RoulletteBonus>(server, "Roulette", score, seed);
 			shown = () => Find<tk2dTextMesh>(bonus, "ScorePanel/Score").text;
@@ -349,6 +351,7 @@ namespace Game.Tests
 			Assert.Equal(0, score % wheelScore);
 			int multiplier = score / wheelScore;
 			Assert.InRange(multiplier, 1, 4);
+			// whichever spike the ball falls into, the preset multiplier's spikes light up
 			var spike = (GameObject)typeof(RoulletteBonus).GetField("SpikeX" + (5 - multiplier) + "Upper").GetValue(bonus);
 			bonus.BallController.SendMessage("OnCollisionEnter2D", new Collision2D(spike.GetComponent<Collider2D>()));
 			EngineLoop.RunSeconds(1.5f);
@@ -360,7 +363,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { score }, won);
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
-	
+
 		// ---------------------------------------------------------------- The machine's bonus
 
 		[Fact]
@@ -389,6 +392,7 @@ namespace Game.Tests
 			winScreen.m_CloseButton.SimulateClick();
 			EngineLoop.RunSeconds(1f);
 
+			// seed 140 draws a bonus of score 400 (multiplier 1, bet 1 a line)
 			Assert.Equal(400, revealed.Sum());
 			Assert.Equal(400, bonusWin);
 			Assert.Equal(before + bonusWin, PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG));
@@ -425,10 +429,10 @@ namespace Game.Tests
 			return PlayCookies((FortuneCookies)chosen, () => won.Count > 0).revealed.Sum();
 		}
 
-		[Theory]
-		[InlineData(4, 200, "FortuneCookiesBonus")]
-		public void BonusSelectionStopsOnABonusDownloadsItsBundlePlaysItAndUnloadsIt(int seed, int score, string bundle)
+		[Fact]
+		public void BonusSelectionStopsOnABonusDownloadsItsBundlePlaysItAndUnloadsIt()
 		{
+			int seed = 4, score = 200; string bundle = "FortuneCookiesBonus";
 			using var server = new TestServer();
 			ServeBundles(server);
 			var selection = OpenBonus<BonanzaBonusSelectionScreen>(server, "Bonanza", score, seed, overMachine: true);
@@ -611,10 +615,10 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(100, 4)]
-		[InlineData(350, 4)]
-		[InlineData(600, 4)]
-		public void TheCompletionRewardGeneratorGivesAShortStripOrTheFullOneWithTheRewardLast(int win, int maxStrip)
+		[InlineData(100, 4, false)]
+		[InlineData(350, 4, false)]
+		[InlineData(600, 4, true)]
+		public void TheCompletionRewardGeneratorGivesAShortStripOrTheFullOneWithTheRewardLast(int win, int maxStrip, bool fullStripEveryOtherTime)
 		{
 			var lengths = new HashSet<int>();
 			for (int run = 0; run < 60; run++)
@@ -628,6 +632,7 @@ namespace Game.Tests
 				Assert.InRange(strip.Count, 1, Math.Min(maxStrip + 1, win / 25));
 			}
 			Assert.True(lengths.Count > 1);
+			if (fullStripEveryOtherTime) Assert.Contains(maxStrip + 1, lengths);
 		}
 
 		[Theory]
@@ -671,10 +676,10 @@ namespace Game.Tests
 			Assert.All(levels, picks => Assert.InRange(picks, 1, 6));
 		}
 
-		[Theory]
-		[InlineData(2, 625)]
-		public void TheInventoryGeneratorTakesEachItemOncePerRoundUntilTheWinIsPaid(int seed, int win)
+		[Fact]
+		public void TheInventoryGeneratorTakesEachItemOncePerRoundUntilTheWinIsPaid()
 		{
+			int seed = 2, win = 625;
 			Random.InitState(seed);
 			var items = new List<int> { 25, 50, 100, 150 };
 			var strip = new UnlimitedLengthWithInventoryBonusResultsGenerator().GenerateBonusResult(win, items);

@@ -27,6 +27,7 @@ namespace Game.Tests
 		static Lobby Open(TestServer server, string stage = "Lobby")
 		{
 			Assert.True(server.StartApp());
+			EngineLoop.RunFrames(2);
 			if (stage != "Lobby") AppEnvironment.instance.ReplaceStage(stage, StageOpenTriggerType.OpenedFromAnotherStage);
 			EngineLoop.RunFrames(2);
 			var lobby = Object.FindObjectOfType<Lobby>();
@@ -248,6 +249,25 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
+		[Fact]
+		public void APackBoughtInTheLobbysStoreRaisesTheLobbysBalance()
+		{
+			using var server = new TestServer();
+			server.On("getDailySale.php", "{\"coin_store_type\":\"store\"}");
+			var lobby = Open(server);
+			TestServer.Run(0.5f);
+
+			Click(lobby, "LobbyGUI/StoreButton");
+			EngineLoop.RunFrames(2);
+			var store = lobby.GetComponentInChildren<CoinStoreScreen>();
+			Click(store, "Packs/Pack3");
+			TestServer.Run(0.5f);
+			Unibiller.CompletePurchaseForTest("com.rentelix.melriria.coin_pack_4");
+			TestServer.Run(2f);
+
+			Assert.Equal("501,000", Text(lobby, "LobbyGUI/Balance"));
+		}
+
 		// ---- H2 stage download, H12 download-failed popups ----
 
 		[Fact]
@@ -350,34 +370,77 @@ namespace Game.Tests
 
 		// ---- H6 paging and H13 swipes ----
 
+		static string PandaPage(Lobby lobby)
+		{
+			var pages = new[] { "Page1", "Page2", "Page3" }.Where(p => Active(lobby, "LobbyGUI/Machines/Pages/" + p)).ToArray();
+			var dots = new[] { "Dot1", "Dot2", "Dot3" }.Where(d => Active(lobby, "LobbyGUI/PageIndicator/" + d)).ToArray();
+			Assert.Single(pages);
+			Assert.Equal("Dot" + pages[0].Substring(4), Assert.Single(dots));
+			return pages[0];
+		}
+
 		[Fact]
-		public void PandaPagesMoveWithTheArrowsAndSwipes()
+		public void PandaPagesMoveWithTheArrowsAndSwipesAndWrapAround()
 		{
 			using var server = new TestServer();
 			var lobby = Open(server);
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.False(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
+			Assert.Equal("Page1", PandaPage(lobby));
 
 			Click(lobby, "LobbyGUI/NextPageButton");
 			TestServer.Run(1f);
-			Assert.False(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
-			Assert.True(Active(lobby, "LobbyGUI/PageIndicator/Dot2"));
-			Assert.False(Active(lobby, "LobbyGUI/PageIndicator/Dot1"));
+			Assert.Equal("Page2", PandaPage(lobby));
 
 			Swipe(new Vector2(900, 400), new Vector2(300, 400));
 			TestServer.Run(1f);
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.False(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
+			Assert.Equal("Page3", PandaPage(lobby));
+
+			Click(lobby, "LobbyGUI/MoreSlotsButton");
+			TestServer.Run(1f);
+			Assert.Equal("Page1", PandaPage(lobby));
 
 			Swipe(new Vector2(300, 400), new Vector2(900, 400));
 			TestServer.Run(1f);
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
+			Assert.Equal("Page3", PandaPage(lobby));
 
 			Click(lobby, "LobbyGUI/PrevPageButton");
 			TestServer.Run(1f);
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.True(Active(lobby, "LobbyGUI/PageIndicator/Dot1"));
+			Assert.Equal("Page2", PandaPage(lobby));
+			Assert.Equal(0f, At(lobby, "LobbyGUI/Machines/Pages/Page2").position.x, 1);
+		}
+
+		[Fact]
+		public void AMachineOnAnotherPageOpensAndTheLobbyComesBackOnThatPage()
+		{
+			using var server = new TestServer();
+			var lobby = Open(server);
+			Click(lobby, "LobbyGUI/PrevPageButton");
+			TestServer.Run(1f);
+
+			Click(lobby, "LobbyGUI/Machines/Pages/Page3/DragonMatchMachine");
+			EngineLoop.RunFrames(3);
+			Assert.Equal("DragonMatchMachine", Stage());
+
+			AppEnvironment.instance.ReplaceStage("Lobby", StageOpenTriggerType.OpenedFromAnotherStage);
+			EngineLoop.RunFrames(2);
+			Assert.Equal("Page3", PandaPage(Object.FindObjectOfType<Lobby>()));
+		}
+
+		[Fact]
+		public void TheGoldJackpotRisesOnTheButtonsOfJackpotMachines()
+		{
+			using var server = new TestServer();
+			var lobby = Open(server);
+			var amount = At(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost/Jackpot/Amount").GetComponent<tk2dTextMesh>();
+			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost/Jackpot"));
+			Assert.False(At(lobby, "LobbyGUI/Machines/Pages/Page1/Rhino").GetComponent<PandaSlotsLobbyMachineButton>().hasProgressiveJackpots);
+
+			TestServer.Run(1f);
+			long first = long.Parse(amount.text.Replace(",", ""));
+			TestServer.Run(1f);
+			long second = long.Parse(amount.text.Replace(",", ""));
+
+			Assert.True(first >= 1000000);
+			Assert.Equal(40, second - first);
 		}
 
 		[Fact]
@@ -389,8 +452,7 @@ namespace Game.Tests
 			Swipe(new Vector2(600, 400), new Vector2(560, 400));
 			TestServer.Run(1f);
 
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.False(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
+			Assert.Equal("Page1", PandaPage(lobby));
 		}
 
 		[Fact]
@@ -409,8 +471,7 @@ namespace Game.Tests
 			TestServer.Run(1f);
 			Assert.True(Active(lobby, "LobbyGUI/MoreGamesCarousel/Game1"));
 			Assert.False(Active(lobby, "LobbyGUI/MoreGamesCarousel/Game2"));
-			Assert.True(Active(lobby, "LobbyGUI/Machines/Pages/Page1"));
-			Assert.False(Active(lobby, "LobbyGUI/Machines/Pages/Page2"));
+			Assert.Equal("Page1", PandaPage(lobby));
 		}
 
 		[Theory]
@@ -519,6 +580,23 @@ namespace Game.Tests
 
 			Assert.Equal("1,500", Text(lobby, "LobbyGUI/Balance"));
 			Assert.StartsWith("02:59:", Text(lobby, "LobbyGUI/CollectPanel/TimeText"));
+		}
+
+		[Fact]
+		public void LegendMoreGamesAirshipSetsOffAcrossTheSkyAfterTenSeconds()
+		{
+			using var server = new TestServer();
+			var lobby = Open(server, "LegendSlotsLobby");
+			var airship = At(lobby, "LobbyGUI/MoreGamesAirship");
+
+			TestServer.Run(10.5f);
+			float x = airship.position.x;
+			TestServer.Run(1f);
+
+			Assert.True(airship.position.x < x);
+			Assert.Equal("OtherGamesDirigibleBack", airship.GetComponent<tk2dSprite>().CurrentSprite.name);
+			Assert.True(Active(lobby, "LobbyGUI/MoreGamesAirship/LeftParticles"));
+			Assert.False(Active(lobby, "LobbyGUI/MoreGamesAirship/RightParticles"));
 		}
 
 		// ---- H8 Turbo Slots lobby ----
@@ -713,7 +791,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void BonanzaFailedDownloadShowsThePopupAndAMachineTheLevelAllowsDownloads()
+		public void BonanzaFailedDownloadShowsThePopupThenFreesTheButton()
 		{
 			using var server = new TestServer();
 			var lobby = Open(server, "SlotBonanzaLobby");

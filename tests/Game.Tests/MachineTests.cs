@@ -7,8 +7,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Area D: the Ghost machine stage (src/Resources/Ghost/Stage.json) and its HUD, opened behind the launch
-	/// check the way the lobby opens it, driven by tk2d clicks and frames.</summary>
+	/// <summary>Area D: the machine stages and their HUD, opened behind the launch check the way the lobby opens them and
+	/// driven by tk2d clicks and frames: Ghost (lines), Rhino (ways, progressive jackpots, vertical GUI, themed free spins),
+	/// Bursting and Burning (cascades). Unity's Random is seeded before each spin.</summary>
 	public class MachineTests : EngineTest
 	{
 		/// <summary>An open machine stage with what the tests watch: its GUI, and the results and ends its view reports.</summary>
@@ -41,12 +42,15 @@ namespace Game.Tests
 			return s;
 		}
 
-		static Session OpenGhost(TestServer server, int level = 10, long balance = 100000)
+		static Session OpenGhost(TestServer server, int level = 10, long balance = 100000) { return Open(server, "Ghost", level, balance); }
+
+		static Session Open(TestServer server, string machine, int level = 10, long balance = 100000)
 		{
 			SetPlayer(level, balance);
 			Assert.True(server.StartApp());
-			AppEnvironment.instance.ReplaceStage("Ghost", StageOpenTriggerType.OpenedFromAnotherStage);
+			AppEnvironment.instance.ReplaceStage(machine, StageOpenTriggerType.OpenedFromAnotherStage);
 			EngineLoop.RunFrames(2);
+			UnityEngine.Random.InitState(1);
 			return Watch(UnityEngine.Object.FindObjectOfType<Machine>());
 		}
 
@@ -70,6 +74,20 @@ namespace Game.Tests
 
 		static string Sprite(Component c) { return c.GetComponentInChildren<tk2dSprite>().CurrentSprite.name; }
 
+		/// <summary>Each reel shows the symbols the result drew, by the machine's sprite names for them.</summary>
+		static void AssertReelsShow(Session s, ISpinResult result)
+		{
+			var sprites = s.machine.GetComponent<MachineSettings>().SYMBOL_SPRITES_DEFINITIONS;
+			var reels = s.view.getReelSystem().reelsList;
+			for (int x = 0; x < reels.Count; x++)
+				for (int y = 0; y < reels[x].symbolList.Count; y++)
+				{
+					var symbol = reels[x].symbolList[y];
+					Assert.True(symbol.gameObject.activeInHierarchy);
+					Assert.Contains(symbol.sprite.CurrentSprite.name, sprites.GetSymbolSpriteNames((OddsData.SYMBOLS)result.resultSet.visualSymbols[x][y].symbolIdentifier));
+				}
+		}
+
 		/// <summary>Exceptions of the code under test (the ad manager's failing requests without a server are area J's).</summary>
 		static void AssertNoExceptions()
 		{
@@ -77,10 +95,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ASpinTakesTheBetStopsTheReelsOnTheDrawnSymbolsAndPaysTheWin()
+		public void TheLobbysGhostButtonOpensTheMachineAndASpinTakesTheBetStopsTheReelsOnTheDrawnSymbolsAndPaysTheWin()
 		{
 			using var server = new TestServer();
-			var s = OpenGhost(server);
+			SetPlayer(10, 100000);
+			Assert.True(server.StartApp());
+			EngineLoop.RunFrames(2);
+			UnityEngine.Object.FindObjectOfType<Lobby>().transform.Find("LobbyGUI/Machines/Pages/Page1/Ghost").GetComponent<tk2dUIItem>().SimulateClick();
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<MachineView>() != null, 5f);
+			var s = Watch(UnityEngine.Object.FindObjectOfType<Machine>());
+			Assert.Equal("Ghost", AppEnvironment.instance.getStageName());
 			Assert.Equal("100,000", s.gui.balanceLabel.text);
 			Assert.Equal("25", s.gui.totalBetLabel.text);
 
@@ -89,13 +113,7 @@ namespace Game.Tests
 			Assert.True(result.winAmount > 0 && result.lineWinsList.Count > 0);
 			Assert.Equal(100000 - 25 + result.winAmount, s.Balance);
 			Assert.Equal(result.winAmount, s.Win);
-			var reels = s.view.getReelSystem().reelsList;
-			for (int x = 0; x < 5; x++)
-				for (int y = 0; y < 3; y++)
-				{
-					var drawn = (OddsData.SYMBOLS)result.resultSet.visualSymbols[x][y].symbolIdentifier;
-					Assert.Contains(reels[x].symbolList[y].sprite.CurrentSprite.name, s.machine.GetComponentInChildren<MachineSettings>().SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(drawn));
-				}
+			AssertReelsShow(s, result);
 			AssertNoExceptions();
 		}
 
@@ -134,10 +152,13 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		[Fact]
-		public void ABetAboveTheBalanceTakesTheNoMoreCoinsPathAndDoesNotSpin()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void ABetAboveTheBalanceTakesTheNoMoreCoinsPathToTheStoreOrItsAlertAndDoesNotSpin(bool storeFromServer)
 		{
 			using var server = new TestServer();
+			if (storeFromServer) server.On("getDailySale.php", "{\"coin_store_type\":\"store\"}");
 			var s = OpenGhost(server, balance: 20);
 
 			s.gui.spinButton.UIButton.SimulateClick();
@@ -145,7 +166,8 @@ namespace Game.Tests
 
 			Assert.Empty(s.shown);
 			Assert.Equal("20", s.gui.balanceLabel.text);
-			Assert.Equal(Machine.NO_MORE_COINS_TEXT, UnityEngine.Object.FindObjectOfType<Dialog>().transform.Find("Message").GetComponent<tk2dTextMesh>().text);
+			if (storeFromServer) Assert.NotNull(UnityEngine.Object.FindObjectOfType<CoinStoreScreen>());
+			else Assert.Equal(Machine.NO_MORE_COINS_TEXT, UnityEngine.Object.FindObjectOfType<Dialog>().transform.Find("Message").GetComponent<tk2dTextMesh>().text);
 			AssertNoExceptions();
 		}
 
@@ -287,6 +309,7 @@ namespace Game.Tests
 			}
 			Assert.True(wilds.Count > 1);
 			Assert.Equal(wilds.OrderBy(p => p.x * 10 + p.y), s.machine.StickyWildSymbols.Keys.OrderBy(p => p.x * 10 + p.y));
+			Assert.All(s.machine.StickyWildSymbols.Values, wild => Assert.NotNull(wild.transform.Find("StickyWildLight(Clone)")));
 			AssertNoExceptions();
 		}
 
@@ -368,7 +391,6 @@ namespace Game.Tests
 
 			float quick = SpinAnimationTime(s, 1);
 
-			Console.WriteLine("TIMES " + normal + " " + quick);
 			Assert.InRange(quick, normal * 0.4f, normal * 0.7f);
 			AssertNoExceptions();
 		}
@@ -383,14 +405,380 @@ namespace Game.Tests
 
 			float stopped = SpinAnimationTime(s, 2, () => s.gui.spinButton.UIButton.SimulateClick());
 
-			Console.WriteLine("TIMES " + normal + " " + stopped);
 			Assert.True(stopped < normal * 0.6f);
 			var result = s.shown.Last();
-			var reels = s.view.getReelSystem().reelsList;
-			var sprites = s.machine.GetComponent<MachineSettings>().SYMBOL_SPRITES_DEFINITIONS;
-			for (int x = 0; x < 5; x++)
-				for (int y = 0; y < 3; y++)
-					Assert.Contains(reels[x].symbolList[y].sprite.CurrentSprite.name, sprites.GetSymbolSpriteNames((OddsData.SYMBOLS)result.resultSet.visualSymbols[x][y].symbolIdentifier));
+			AssertReelsShow(s, result);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ALevelUpShowsItsScreenThenPaysItsBonusRaisesTheLevelAndOffersTheNewMaxBet()
+		{
+			using var server = new TestServer();
+			PlayerPrefs.SetString(GameData.SCORE_ENTRY_TAG, (200 * (12 * 12 * 12 - 11 * 11 * 11) - 10).ToString());
+			var s = OpenGhost(server, level: 12);
+			UnityEngine.Random.InitState(1);
+			s.gui.maxBetButton.SimulateClick();
+			LevelUpScreen screen = null;
+			RunUntil(() => (screen = UnityEngine.Object.FindObjectOfType<LevelUpScreen>()) != null, 10f);
+			var result = s.shown[0];
+			Assert.True(result.hasLevelUp);
+			Assert.Equal("12", s.gui.levelLabel.text);
+			Assert.Equal("200", s.gui.betLabel.text);
+			Assert.False(s.gui.betUpButton.enabled);
+
+			screen.closeButton.SimulateClick();
+			EngineLoop.RunFrame();
+			screen.closeButton.SimulateClick();
+			RunUntil(() => s.spinEnds > 0, 10f);
+			TestServer.Run(2f);
+
+			Assert.Equal("13", s.gui.levelLabel.text);
+			Assert.Equal(0f, s.gui.scoreProgressBar.Value);
+			Assert.True(s.gui.SparkelsOnBetUpObject.activeSelf);
+			Assert.True(s.gui.betUpButton.enabled);
+			Assert.Equal(100000 - 200 * 25 + result.winAmount + result.levelUpAmount, s.Balance);
+			s.gui.betUpButton.SimulateClick();
+			Assert.Equal("500", s.gui.betLabel.text);
+			Assert.Null(s.gui.SparkelsOnBetUpObject);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheJackpotRisesEverySecondAndItsBarPeeksOutEveryHalfMinute()
+		{
+			using var server = new TestServer();
+			var s = OpenGhost(server);
+			var bar = s.gui.jackpotBar.transform;
+			float y = bar.localPosition.y;
+
+			TestServer.Run(1.1f);
+			long first = ParseNumber(s.gui.jackpotLabel.text);
+			TestServer.Run(2f);
+			Assert.Equal(first + 2 * 5, ParseNumber(s.gui.jackpotLabel.text));
+
+			RunUntil(() => bar.localPosition.y < y - 100, 30f);
+			TestServer.Run(0.6f);
+			Assert.Equal(y - 170, bar.localPosition.y, 1);
+			TestServer.Run(11f);
+			Assert.Equal(y, bar.localPosition.y, 1);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void AScatterIsShownWithAFireballRunningRoundItsSymbols()
+		{
+			using var server = new TestServer();
+			var s = OpenGhost(server);
+			UnityEngine.Random.InitState(16);
+			s.gui.spinButton.UIButton.SimulateClick();
+			FireBallMovement ball = null;
+			RunUntil(() => (ball = UnityEngine.Object.FindObjectOfType<FireBallMovement>()) != null, 10f);
+
+			var scatter = s.shown[0].specialWins.Single(w => w.symbolType == OddsData.SYMBOLS.SCATTER);
+			Assert.Equal(scatter.winningSymbols.Count, UnityEngine.Object.FindObjectsOfType<FireBallMovement>().Length);
+			var start = ball.transform.position;
+			TestServer.Run(0.5f);
+			Assert.NotEqual(start, ball.transform.position);
+			AssertNoExceptions();
+		}
+
+		[Theory]
+		[InlineData(0f, 1)]
+		[InlineData(-1f, 1)]
+		[InlineData(0.5f, 0)]
+		[InlineData(0.5f, -2)]
+		public void AFireballRefusesANonPositiveSpeedOrRepetitions(float speed, int repetitions)
+		{
+			var ball = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/PreLoad/Lines/FireLines/SpecialWinFireLinePrefab")).GetComponent<FireBallMovement>();
+			if (speed <= 0) Assert.Throws<ArgumentException>(() => ball.Speed = speed);
+			else ball.Speed = speed;
+			if (repetitions <= 0) Assert.Throws<ArgumentException>(() => ball.Repetitions = repetitions);
+			else ball.Repetitions = repetitions;
+			Assert.True(ball.Speed > 0 && ball.Repetitions > 0);
+			ball.Speed = 0.8f;
+			ball.Repetitions = 2;
+			Assert.Equal(0.8f, ball.Speed);
+			Assert.Equal(2, ball.Repetitions);
+		}
+
+		[Fact]
+		public void TwoEarlyScattersKeepTheLaterReelsTurningLongerUnderAGoldFrame()
+		{
+			using var server = new TestServer();
+			var s = OpenGhost(server);
+			float plain = SpinAnimationTime(s, 1);
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<GameObject>(), g => g.name == "GoldFrame(Clone)");
+
+			int frames = 0;
+			float suspense = SpinAnimationTime(s, 26, () => RunUntil(() => (frames = UnityEngine.Object.FindObjectsOfType<GameObject>().Count(g => g.name == "GoldFrame(Clone)")) > 0, 5f));
+
+			Assert.Equal(2, s.shown.Last().resultSet.actualSymbols.Take(2).SelectMany(c => c).Count(x => x.symbolIdentifier == (int)OddsData.SYMBOLS.SCATTER));
+			Assert.True(suspense > plain + 1f);
+			Assert.True(frames > 0);
+			AssertNoExceptions();
+		}
+
+		static ITextComponent Text(Component root, string path) { return (ITextComponent)root.transform.Find(path).GetComponent(typeof(ITextComponent)); }
+
+		[Fact]
+		public void AProgressiveMachineOffersItsJackpotTiersAndShowsThePoolsRisingAndWhichTheBetQualifiesFor()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			var screen = UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>();
+			Assert.Equal(new[] { "1", "5", "10" }, new[] { "Bronze", "Silver", "Gold" }.Select(t => Text(screen, t + "/Bet").text));
+			Assert.Equal("250,000", Text(screen, "Silver/Amount").text);
+			var items = UnityEngine.Object.FindObjectsOfType<ProgressiveJackpItem>().ToDictionary(i => i.JackpotType);
+			Assert.True(items[eJackpotType.BRONZE].indecation.activeSelf);
+			Assert.True(items[eJackpotType.GOLD].unqualified.activeSelf);
+			Assert.Equal("1,000,000", Text(items[eJackpotType.GOLD], "Amount").text);
+
+			TestServer.Run(1.05f);
+			Assert.Equal("1,000,040", Text(items[eJackpotType.GOLD], "Amount").text);
+			Assert.Equal("50,004", Text(screen, "Bronze/Amount").text);
+
+			screen.m_GoldButton.SimulateClick();
+			TestServer.Run(1f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>());
+			Assert.Equal("10", s.gui.betLabel.text);
+			Assert.True(items[eJackpotType.GOLD].indecation.activeSelf);
+			Assert.False(items[eJackpotType.GOLD].unqualified.activeSelf);
+			Assert.True(items[eJackpotType.GOLD].qualifiedBanner.activeSelf);
+			TestServer.Run(5.5f);
+			Assert.False(items[eJackpotType.GOLD].qualifiedBanner.activeSelf);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheVerticalGUIsAutoSpinButtonTogglesAutoSpinAndItsSpinButtonSpinsOnRelease()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			var gui = (MachineGUIVertical)s.gui;
+			UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_BronzeButton.SimulateClick();
+
+			UnityEngine.Random.InitState(1);
+			s.gui.spinButton.UIButton.SimulateDown();
+			Assert.Empty(s.shown);
+			s.gui.spinButton.UIButton.SimulateUp();
+			RunUntil(() => s.spinEnds > 0, 10f);
+			Assert.Single(s.shown);
+
+			gui.AutoSpinBtn.UIButton.SimulateClick();
+			Assert.Equal("Auto_Spins_pressed", gui.AutoSpinBtn.sprite.CurrentSprite.name);
+			Assert.True(gui.AutoSpinBtn.AutoSpinParticles.isPlaying);
+			RunUntil(() => s.spinEnds >= 4, 30f);
+			Assert.True(s.spinEnds >= 4);
+
+			gui.AutoSpinBtn.UIButton.SimulateClick();
+			int ends = s.spinEnds;
+			TestServer.Run(8f);
+			Assert.InRange(s.spinEnds, ends, ends + 1);
+			Assert.Equal("Auto_Spins", gui.AutoSpinBtn.sprite.CurrentSprite.name);
+			Assert.False(gui.AutoSpinBtn.AutoSpinParticles.isPlaying);
+			TestServer.Run(2f);
+			Assert.Equal(100000 - 25 * s.spinEnds + s.shown.Sum(r => r.winAmount), s.Balance);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ThemedFreeSpinsCountInTheirOwnContainerOverTheFreeSpinsBackground()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_BronzeButton.SimulateClick();
+			var changer = UnityEngine.Object.FindObjectOfType<RhinoFreeSpinBackgroundChanger>();
+			var background = changer.transform.Find("BackgroundG").GetComponent<SpriteRenderer>();
+			var original = background.sprite;
+			var container = s.gui.GetComponentInChildren<ThemedFreeSpinsContainer>(true);
+
+			UnityEngine.Random.InitState(575);
+			s.gui.spinButton.UIButton.SimulateClick();
+			WinScatterScreen scatter = null;
+			RunUntil(() => (scatter = UnityEngine.Object.FindObjectOfType<WinScatterScreen>()) != null, 10f);
+			Assert.False(container.gameObject.activeSelf);
+			scatter.transform.Find("CloseButton").GetComponent<tk2dUIItem>().SimulateClick();
+			TestServer.Run(1f);
+
+			Assert.Same(changer.backgroundImageToPut, background.sprite);
+			Assert.Same(changer.leftWaysSprite, changer.leftWaysSign.sprite);
+			Assert.True(container.gameObject.activeSelf);
+			Assert.Equal("5", Text(container, "Amount").text);
+			Assert.True(s.gui.spinButton.gameObject.activeSelf);
+			RunUntil(() => s.spinEnds > 0, 60f);
+			TestServer.Run(1f);
+
+			Assert.Equal(6, s.shown.Count);
+			Assert.False(container.gameObject.activeSelf);
+			Assert.Same(original, background.sprite);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void AWinningWildPlaysItsSpriteAnimationAndTheWinScalesDownIntoTheWinLabel()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_BronzeButton.SimulateClick();
+
+			UnityEngine.Random.InitState(2);
+			s.gui.spinButton.UIButton.SimulateClick();
+			RunUntil(() => s.shown.Count > 0, 10f);
+			EngineLoop.RunFrame();
+			var result = s.shown[0];
+
+			var gain = UnityEngine.Object.FindObjectOfType<LineWinScaleDown>();
+			Assert.Equal(result.lineWinAmount.ToString(), gain.GetComponent<TMPro.TextMeshPro>().text);
+			var animations = UnityEngine.Object.FindObjectsOfType<tk2dSpriteAnimator>().Where(a => a.name == "wildAnimation(Clone)").ToList();
+			Assert.NotEmpty(animations);
+			Assert.Contains(animations, a => a.Playing);
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<LineWinScaleDown>() == null, 5f);
+			Assert.Equal(result.lineWinAmount, s.Win);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ACascadeBurstsTheWinningSymbolsDropsNewOnesInAndPaysEveryStep()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Bursting");
+			Assert.IsType<CascadingSpinDirector>(s.view.GetComponentInChildren<SpinDirector>());
+
+			UnityEngine.Random.InitState(2);
+			s.gui.spinButton.UIButton.SimulateClick();
+			Assert.False(s.gui.spinButton.UIButton.enabled);
+			RunUntil(() => UnityEngine.Object.FindObjectsOfType<BurstingMainExplosionAnimation>().Length > 0, 10f);
+			Assert.Empty(s.shown);
+			RunUntil(() => s.shown.Count > 0, 10f);
+			var first = (CascadingSpinResult)s.shown.Single();
+			Assert.True(first.hasCascade);
+			var bursts = UnityEngine.Object.FindObjectsOfType<BurstingMainExplosionAnimation>();
+			Assert.All(bursts, b => Assert.NotNull(b.GetComponentInParent<Symbol>()));
+			RunUntil(() => UnityEngine.Object.FindObjectsOfType<BurstingSecondayExplosionAnimation>().Length > bursts.Length, 5f);
+			Assert.True(UnityEngine.Object.FindObjectsOfType<BurstingSecondayExplosionAnimation>().Length > bursts.Length);
+			RunUntil(() => s.spinEnds > 0, 20f);
+			TestServer.Run(2f);
+
+			Assert.Equal(2, s.shown.Count);
+			var last = (CascadingSpinResult)s.shown[1];
+			Assert.True(last.isLastInSequence);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<BurstingMainExplosionAnimation>());
+			Assert.True(first.lineWinAmount > 0 && last.lineWinAmount > 0);
+			Assert.Equal(first.lineWinAmount + last.lineWinAmount, s.Win);
+			Assert.Equal(100000 - 25 + s.Win, s.Balance);
+			AssertReelsShow(s, last);
+			Assert.True(s.gui.spinButton.UIButton.enabled);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheVolcanoShakesAndSendsABannerWhenTheCascadesWinFiftyTimesTheBet()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Bursting");
+			var volcano = UnityEngine.Object.FindObjectOfType<VolcanoAnimationController>();
+
+			UnityEngine.Random.InitState(2);
+			s.gui.spinButton.UIButton.SimulateClick();
+			GameObject banner = null;
+			RunUntil(() => (banner = GameObject.Find("WinBanner(Clone)")) != null, 20f);
+
+			Assert.True(s.shown.Sum(r => r.lineWinAmount) >= 50);
+			Assert.Same(volcano.GetComponent<GalapagosVolcanoMatchEntryPointsAnimator>().m_GreatSprite, banner.GetComponent<SpriteRenderer>().sprite);
+			Assert.Equal(VolcanoAnimationController.AnimationType.SHAKE_SMALL, volcano.currentAnimation);
+			RunUntil(() => GameObject.Find("WinBanner(Clone)") == null, 3f);
+			Assert.Null(GameObject.Find("WinBanner(Clone)"));
+			RunUntil(() => s.spinEnds > 0, 20f);
+			TestServer.Run(1.5f);
+			Assert.Equal(VolcanoAnimationController.AnimationType.NONE, volcano.currentAnimation);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheSlotBonanzaSpinButtonAutoSpinsOnAHoldAndLightsUpWhileItDoes()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Bursting");
+			var button = (SpinButtonBonanza)s.gui.spinButton;
+
+			button.UIButton.SimulateDown();
+			TestServer.Run(1.2f);
+			button.UIButton.SimulateUp();
+			RunUntil(() => s.spinEnds >= 1, 20f);
+			TestServer.Run(0.1f);
+			Assert.Equal("Animates/SpinButton/Ui_spin_button_reel spin_active", Sprite(button.UIButton));
+			Assert.True(button.UIButton.enabled);
+			RunUntil(() => s.spinEnds >= 2, 20f);
+
+			button.UIButton.SimulateClick();
+			int ends = s.spinEnds;
+			TestServer.Run(10f);
+			Assert.InRange(s.spinEnds, ends, ends + 1);
+			Assert.Equal("Animates/SpinButton/Ui_spin_button_normal", Sprite(button.UIButton));
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheCollectButtonPaysTheCollectBonusOnceAndShootsCoinsAtTheBalance()
+		{
+			using var server = new TestServer();
+			var s = OpenGhost(server);
+
+			s.gui.collectButton.button.SimulateClick();
+			Func<bool> coinFlying = () => UnityEngine.Object.FindObjectsOfType<GameObject>().Any(g => g.name.StartsWith("coin_to_shoot_at_balance_object"));
+			RunUntil(coinFlying, 2f);
+			Assert.True(coinFlying());
+			TestServer.Run(3f);
+			Assert.False(coinFlying());
+			Assert.Equal(100000 + 500 + 20 * (10 - 1), s.Balance);
+
+			s.gui.collectButton.button.SimulateClick();
+			TestServer.Run(3f);
+			Assert.Equal(100000 + 680, s.Balance);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void AFireBuildupKeepsTheLaterReelsTurningLongerAfterTwoEarlyScatters()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_BronzeButton.SimulateClick();
+			float plain = SpinAnimationTime(s, 1);
+
+			float suspense = SpinAnimationTime(s, 181);
+
+			Assert.Equal(2, s.shown.Last().resultSet.actualSymbols.Take(2).SelectMany(c => c).Count(x => x.symbolIdentifier == (int)OddsData.SYMBOLS.SCATTER));
+			Assert.True(suspense > plain + 1f);
+			Assert.IsType<FireScatterBuildupExecutor>(UnityEngine.Object.FindObjectOfType<FireScatterBuildupExecutor>());
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void ABurningCascadeBurnsTheWinningSymbolsAndDropsTheRestAndNewOnesDown()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Burning");
+
+			UnityEngine.Random.InitState(4);
+			s.gui.spinButton.UIButton.SimulateClick();
+			RunUntil(() => s.shown.Count > 0, 10f);
+			var first = (CascadingSpinResult)s.shown[0];
+			Assert.True(first.hasCascade);
+			int burnt = first.lineWinsList.SelectMany(l => l.winningSymbols).Distinct().Count();
+			int flames = 0;
+			RunUntil(() => (flames = UnityEngine.Object.FindObjectsOfType<GameObject>().Count(g => g.name == "Cascade-VFX-Falling-Symbol-Animation(Clone)")) > 0, 10f);
+			Assert.Equal(burnt, flames);
+			RunUntil(() => s.spinEnds > 0, 20f);
+			TestServer.Run(2f);
+
+			var last = (CascadingSpinResult)s.shown.Last();
+			Assert.Equal(2, s.shown.Count);
+			Assert.True(last.isLastInSequence);
+			AssertReelsShow(s, last);
+			Assert.Equal(first.lineWinAmount, s.Win);
+			Assert.Equal(100000 - 25 + s.Win, s.Balance);
 			AssertNoExceptions();
 		}
 	}

@@ -26,24 +26,24 @@ namespace Game.Tests
 			Assert.Empty(exceptions);
 		}
 
-		/// <summary>Starts the app behind the launch check and opens the Ghost machine as the lobby does.</summary>
-		internal static Machine OpenMachine(TestServer server)
+		/// <summary>Starts the app behind the launch check and opens a machine (the Ghost machine unless named) as the lobby does.</summary>
+		internal static Machine OpenMachine(TestServer server, string stage = "Ghost")
 		{
 			Assert.True(server.StartApp());
-			AppEnvironment.instance.ReplaceStage("Ghost", StageOpenTriggerType.OpenedFromAnotherStage);
+			AppEnvironment.instance.ReplaceStage(stage, StageOpenTriggerType.OpenedFromAnotherStage);
 			TestServer.Run(0.5f);
 			var opened = Object.FindObjectOfType<Machine>();
 			Assert.NotNull(opened);
 			return opened;
 		}
 
-		void OpenMachine() { machine = OpenMachine(server); }
+		void OpenMachine(string stage = "Ghost") { machine = OpenMachine(server, stage); }
 
 		internal static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
 		MachineSettings Settings { get { return (MachineSettings)Field(machine, "machineSettings"); } }
-		MachineView View { get { return (MachineView)Field(machine, "machineView"); } }
+		MachineView View { get { return machine.GetComponentInChildren<MachineView>(); } }
 		Player Player { get { return (Player)Field(machine, "player"); } }
-		string Gui(string path) { return machine.transform.Find("MachineGUI(Clone)/" + path).GetComponent<tk2dTextMesh>().text; }
+		string Gui(string path) { return machine.machineGUI.transform.Find(path).GetComponent<tk2dTextMesh>().text; }
 
 		/// <summary>What the spin director hands on to the machine view and the machine when a spin ends in a win or shows its result.</summary>
 		static void Raise(string callback, object argument)
@@ -250,14 +250,12 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("OptionOne", 8)]
-		[InlineData("OptionTwo", 12)]
+		[InlineData("OptionOne", 10)]
+		[InlineData("OptionTwo", 15)]
 		[InlineData("OptionThree", 20)]
 		public void TheDragonsScatterSelectionHandsOnTheChosenOption(string option, int freeSpins)
 		{
-			OpenMachine();
-			Settings.data.scatterConfiguration.scatterScreenName = "DragonsWinScatterSelectionScreen";
-			Settings.data.sideExperiencesConfiguration.featureReels = new[] { new FeatureReels { freeSpins = 8 }, new FeatureReels { freeSpins = 12 }, new FeatureReels { freeSpins = 20 } };
+			OpenMachine("FeatureReelsMachine");
 			var win = new ScatterWin(5);
 
 			Win(win);
@@ -363,23 +361,24 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(2, true)]
-		[InlineData(6, false)]
-		public void TheRhinoLevelUpScreenShowsTheLevelAndHidesTheMaxBetWithoutAnUnlock(int newLevel, bool unlock)
+		[InlineData(1, true)]
+		[InlineData(5, false)]
+		public void TheRhinoLevelUpScreenShowsTheLevelAndHidesTheMaxBetWithoutAnUnlock(int level, bool unlock)
 		{
-			Assert.True(server.StartApp());
-			bool closed = false;
+			PlayerPrefs.SetInt("level", level);
+			OpenMachine("Rhino");
 
-			var screen = AbstarctLevelUpScreen.Create(false, newLevel, 500, "Rhino", () => closed = true);
+			Win(new LevelUp(500));
 			Run(0.1f);
-			Assert.IsType<RhinoLevelUpScreen>(screen);
-			Assert.Equal(newLevel.ToString(), Text(screen, "Level"));
+			var screen = Find<RhinoLevelUpScreen>();
+			Assert.Equal((level + 1).ToString(), Text(screen, "Level"));
 			Assert.Equal("500", Text(screen, "Reward/Amount"));
 			Assert.Equal(unlock, screen.transform.Find("MaxBet").gameObject.activeSelf);
 			Click(screen, "CloseButton");
 			Run(0.1f);
 
-			Assert.True(closed);
+			Assert.True(screen == null);
+			Assert.False(View.isPaused());
 		}
 
 		[Fact]

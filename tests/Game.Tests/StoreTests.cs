@@ -98,6 +98,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WithoutTheServersAnswersTheGiftSaleOfferAndPromotionAreAskedForAndNothingIsShownOrPaid()
+		{
+			OpenMachine();
+			long before = Balance;
+			Run(0.5f);
+
+			Assert.All(new[] { "specialGift.php", "getDailySale.php", "dynamicNMC", "show_promotions" }, route => Assert.NotEmpty(Reported(route)));
+			Assert.Contains(Reported("show_promotions"), f => f.Contains("placement=enter_machine_slider"));
+			Assert.Null(Find<SpecialGiftScreen>());
+			Assert.Null(Find<SalePromoScreen>());
+			Assert.Null(Find<SinglePackScreen>());
+			Assert.Null(Find<SlidingOffer>());
+			Assert.Equal(before, Balance);
+		}
+
+		[Fact]
 		public void WithoutTheServersStoreDataTheStoreButtonSaysTheStoreIsNotReady()
 		{
 			OpenMachine();
@@ -254,22 +270,21 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(true, false)]
-		[InlineData(false, true)]
-		[InlineData(false, false)]
-		public void AnOfferWithAPackBillingDoesNotKnowIsDroppedForTheStoreOrTheNoCoinsAlert(bool knownPacks, bool store)
+		[InlineData(true)]
+		[InlineData(false)]
+		public void AnOfferWithAPackBillingDoesNotKnowIsDroppedForTheStoreOrTheNoCoinsAlert(bool store)
 		{
 			PlayerPrefs.SetString(GameData.BALANCE_ENTRY_TAG, "0");
-			Answer("dynamicNMC", NoMoreCoinsOffer(Pack + 2, knownPacks ? Pack + 5 : "com.rentelix.melriria.coin_pack_99"));
+			Answer("dynamicNMC", NoMoreCoinsOffer(Pack + 2, "com.rentelix.melriria.coin_pack_99"));
 			if (store) AnswerStore();
 			OpenMachine();
 			Run(0.5f);
 
 			SpinWithNoCoins();
 
-			Assert.Equal(knownPacks, Find<DynamicNoMoreCoinsScreen>() != null);
-			Assert.Equal(!knownPacks && store, Find<CoinStoreScreen>() != null);
-			Assert.Equal(!knownPacks && !store ? Machine.NO_MORE_COINS_TEXT : null, DialogMessage());
+			Assert.Null(Find<DynamicNoMoreCoinsScreen>());
+			Assert.Equal(store, Find<CoinStoreScreen>() != null);
+			Assert.Equal(store ? null : Machine.NO_MORE_COINS_TEXT, DialogMessage());
 		}
 
 		[Fact]

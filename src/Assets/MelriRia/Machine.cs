@@ -754,6 +754,7 @@ namespace MelriRia
             SoundManager.sharedManager().LoadSpinSound(machineSettings.MACHINE_TAG);
 
             this.machineData = new MachineData(this.machineSettings.MACHINE_TAG);
+            machineGUI.setMachineSettings(machineSettings);
 
             if (!machineData.hasJackpotBeenSet() && machineSettings.JACKPOT_CONFIGURATION.hasJackpot)
             {
@@ -807,7 +808,6 @@ namespace MelriRia
             machineView.onSpinAnimationEnd += spinAnimationEnded;
             machineView.onPauseSpot += onPauseSpot;
 
-            machineGUI.setMachineSettings(machineSettings);
 
             //Setting different messages and functions of the GUI buttons
             machineGUI.onBetDownPressed += betDownPressed;

@@ -35,5 +35,6 @@ namespace UnityEngine
 		public float GetFloat(string name) { return Get(name) is float f ? f : 0f; }
 		public void SetTexture(string name, Texture value) { Set(name, value); }
 		public void SetTextureOffset(string name, Vector2 value) { Set(name + "@offset", value); }
+		public Vector2 GetTextureOffset(string name) { return Get(name + "@offset") is Vector2 v ? v : Vector2.zero; }
 	}
 }

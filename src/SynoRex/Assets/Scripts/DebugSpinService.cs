@@ -147,7 +147,7 @@ namespace MelriRia
 						for (int row=0;row<lastResult.actualSymbols[col].Length;row++){
 							if (lastResult.actualSymbols[col][row].symbolIdentifier == 10) {
 								resultSet.actualSymbols[col][row].symbolIdentifier = 10;
-								resultSet.actualSymbols[col][row].itemIdentifier = OddsData.SYMBOLS.WILD.ToString();
+								resultSet.actualSymbols[col][row].itemIdentifier = lastResult.actualSymbols[col][row].itemIdentifier;
 							}
 						}
 					}

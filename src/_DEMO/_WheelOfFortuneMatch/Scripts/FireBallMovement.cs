@@ -48,7 +48,7 @@ public class FireBallMovement : MonoBehaviour {
         get { return speed; }
         set
         {
-            if (speed <= 0)
+            if (value <= 0)
                 throw new System.ArgumentException("speed must be positive !");
             speed = value;
         }
@@ -60,7 +60,7 @@ public class FireBallMovement : MonoBehaviour {
         get { return repetitions; }
         set
         {
-            if (repetitions <= 0)
+            if (value <= 0)
             {
                 throw new System.ArgumentException("Repetitions must be larger moved than 0");
             }
