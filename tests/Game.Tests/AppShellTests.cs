@@ -152,6 +152,31 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<Lobby>());
 		}
 
+		// LoadingManager always asks for "StageLoader" under GameConfig.data.FIRST_STAGE, so one build reaches one
+		// loader; the Turbo and Slot Bonanza builds' loaders are described under their own names and run here as
+		// that build's "StageLoader" would.
+		[Theory]
+		[InlineData("TurboSlotsStageLoader", "RightDoor", 0f, 0f)]
+		[InlineData("SlotBonanzaStageLoader", "BottomBar", 0f, -318f)]
+		public void AnotherBuildsStageLoaderSwapsTheStageBehindItsCover(string prefab, string cover, float closedX, float closedY)
+		{
+			using var server = new TestServer();
+			StartLobby(server);
+
+			var loader = (GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab));
+			EngineLoop.RunFrame();
+			((IStageLoader)loader.GetComponent(typeof(IStageLoader))).LoadStage(GameConfig.data.FIRST_STAGE, StageOpenTriggerType.OpenedFromAnotherStage);
+			EngineLoop.RunFrame();
+			Assert.NotNull(Object.FindObjectOfType<Lobby>());
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Lobby>() == null, 2f));
+
+			Assert.NotNull(Object.FindObjectOfType<ConnectionStage>());
+			Assert.Equal(new Vector2(closedX, closedY), (Vector2)loader.transform.Find(cover).localPosition);
+			Assert.True(EngineLoop.RunUntil(() => loader == null, 1.5f));
+			TestServer.Run(1f);
+			Assert.NotNull(Object.FindObjectOfType<Lobby>());
+		}
+
 		// ---- B4 GameConfig ----
 
 		[Fact]
@@ -257,6 +282,19 @@ namespace Game.Tests
 			TestServer.Run(0.5f);
 
 			Assert.Equal((1000, 1), (new Player().getBalance(), new Player().getLevel()));
+		}
+
+		[Fact]
+		public void ThePlayerPrefsAreSentToTheServerEveryThirtySeconds()
+		{
+			using var server = new TestServer();
+			StartLobby(server);
+			int Sets() { return Asked(server, "player_prefs_syncer.php").Count(f => f["command"] == "set"); }
+
+			TestServer.Run(29f);
+			Assert.Equal(0, Sets());
+			TestServer.Run(31f);
+			Assert.Equal(2, Sets());
 		}
 
 		[Fact]

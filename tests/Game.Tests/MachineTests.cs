@@ -781,5 +781,61 @@ namespace Game.Tests
 			Assert.Equal(100000 - 25 + s.Win, s.Balance);
 			AssertNoExceptions();
 		}
+
+		[Theory]
+		[InlineData("ThreeDragons")]
+		[InlineData("Wizard")]
+		[InlineData("LuckyLeprechaun")]
+		public void FreeSpinsFromAScatterSwapTheStagesBackgroundAndTheLastRestoresIt(string machine)
+		{
+			using var server = new TestServer();
+			var s = Open(server, machine);
+			var background = s.machine.Background.transform.Find("BackgroundG").GetComponent<SpriteRenderer>();
+			var reels = s.machine.Background.transform.Find("ReelBackground_G").GetComponent<SpriteRenderer>();
+			Sprite original = background.sprite, originalReels = reels.sprite;
+
+			UnityEngine.Random.InitState(16);
+			s.gui.spinButton.UIButton.SimulateClick();
+			WinScatterScreen scatter = null;
+			RunUntil(() => (scatter = UnityEngine.Object.FindObjectOfType<WinScatterScreen>()) != null, 10f);
+			scatter.transform.Find("CloseButton").GetComponent<tk2dUIItem>().SimulateClick();
+			TestServer.Run(1f);
+			Assert.NotSame(original, background.sprite);
+			Assert.NotSame(originalReels, reels.sprite);
+			RunUntil(() => s.spinEnds > 0, 40f);
+			TestServer.Run(1f);
+
+			Assert.Equal(6, s.shown.Count);
+			Assert.Same(original, background.sprite);
+			Assert.Same(originalReels, reels.sprite);
+			AssertNoExceptions();
+		}
+
+		[Fact]
+		public void TheDragonFliesInThenIdlesAndAFiftyTimesBetWinSendsItsBanner()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "DragonMatchMachine");
+			var dragon = UnityEngine.Object.FindObjectOfType<DragonMatchEntryPointsAnimator>().GetComponent<SkeletonAnimation>();
+
+			Assert.Equal("Dragon_Intro_Trigger", dragon.AnimationName);
+			TestServer.Run(2f);
+			Assert.Equal("Dragon_Idle_Base_Loop", dragon.AnimationName);
+			var entry = dragon.GetComponent<DragonMatchEntryPointsAnimator>();
+
+			UnityEngine.Random.InitState(1);
+			s.gui.spinButton.UIButton.SimulateClick();
+			GameObject banner = null;
+			RunUntil(() => (banner = GameObject.Find("WinBanner(Clone)")) != null, 20f);
+			Assert.True(s.shown.Sum(r => r.lineWinAmount) >= 50 * s.shown[0].bet);
+			Assert.Same(entry.greatSprite, banner.GetComponent<SpriteRenderer>().sprite);
+			Assert.Equal("Dragon_Win_Details50_Trigger_Normal_Expression", dragon.AnimationName);
+			RunUntil(() => GameObject.Find("WinBanner(Clone)") == null, 3f);
+			Assert.Null(GameObject.Find("WinBanner(Clone)"));
+			RunUntil(() => s.spinEnds > 0, 20f);
+			TestServer.Run(2f);
+			Assert.Equal("Dragon_Idle_Base_Loop", dragon.AnimationName);
+			AssertNoExceptions();
+		}
 	}
 }

@@ -191,6 +191,7 @@ namespace MelriRia
 			LogManager.sharedManager.Log("start completed");
 
 			syncPlayerPrefs();
+			StartAutoSavePlayerPrefsDB();
         }
 
         public string getStageName()
