@@ -18,7 +18,6 @@ namespace Vectrosity
 		public Joins joins;
 		public bool continuousTexture;
 		public GameObject vectorObject;
-		public bool isDrawn { get; private set; }
 
 		public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType, Joins joins)
 		{
@@ -32,7 +31,7 @@ namespace Vectrosity
 			vectorObject = new GameObject(name);
 		}
 
-		public void Draw3D() { isDrawn = true; }
+		public void Draw3D() { }
 
 		public static void Destroy(List<VectorLine> lines)
 		{
@@ -40,7 +39,6 @@ namespace Vectrosity
 			{
 				var line = lines[i];
 				if (line == null) continue;
-				line.isDrawn = false;
 				if (line.vectorObject != null) Object.Destroy(line.vectorObject);
 				lines[i] = null;
 			}

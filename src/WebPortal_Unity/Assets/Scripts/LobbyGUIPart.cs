@@ -39,8 +39,6 @@ namespace MelriRia
 
         public override void runStageLaunchAnimationSequence(string stageName, Action onComplete) { onComplete(); }
 
-        public override void runStageLockedAnimationSequence(string stageName, Action onComplete) { }
-
         public override void SetUIStatus(bool enabled)
         {
             openStoreButton.enabled = enabled;
