@@ -35,6 +35,7 @@ namespace UnityEngine
 			Resetting?.Invoke();
 			foreach (var go in sceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sceneObjects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
+			WebRequests.DropAll();
 			QuitRequested = false;
 			Time.Reset();
 			Input.ResetInput();

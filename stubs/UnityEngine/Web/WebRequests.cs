@@ -1,6 +1,6 @@
 // Working replacement for the engine's web transport (used by WWW and BestHTTP): real HTTP through one shared HttpClient,
 // each request on a background task; a hidden pump object checks finished tasks every frame and hands their results
-// over on the main thread. Tests may read WebRequests.Pending and block in WebRequests.WaitForResponses.
+// over on the main thread. Each request has its own connection. Tests may read WebRequests.Pending and block in WebRequests.WaitForResponses.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +24,7 @@ namespace UnityEngine
 			UseCookies = false,
 			AutomaticDecompression = DecompressionMethods.All,
 			ConnectCallback = Connect,
+			PooledConnectionLifetime = TimeSpan.Zero,
 		}) { Timeout = Timeout.InfiniteTimeSpan };
 		static readonly List<WebCall> inFlight = new List<WebCall>();
 		static WebRequestPump pump;
@@ -127,6 +128,17 @@ namespace UnityEngine
 		static void Prune()
 		{
 			foreach (var c in inFlight.Where(c => c.pump == null).ToArray()) { inFlight.Remove(c); c.cts.Cancel(); }
+		}
+
+		/// <summary>EngineLoop.Reset, after the scene is gone: cancels every request in flight (those sent while it was torn
+		/// down too), waits (2 s at most) until their connections are closed, and leaves the next request a new pump.</summary>
+		internal static void DropAll()
+		{
+			var dropped = inFlight.ToArray();
+			inFlight.Clear();
+			pump = null;
+			foreach (var c in dropped) c.cts.Cancel();
+			Task.WaitAll(dropped.Select(c => (Task)c.task).ToArray(), TimeSpan.FromSeconds(2));
 		}
 
 		internal static void DeliverCompleted()
