@@ -12,6 +12,94 @@ namespace Game.Tests
 	/// Bursting and Burning (cascades). Unity's Random is seeded before each spin.</summary>
 	public class MachineTests : EngineTest
 	{
+		/// <summary>Grape, a classic 1x3 machine: its menu GUI anchored to the main camera; a spin fills the strips without scatter or bonus, stops the reels the classic way, pays the win, shoots coins and scores 25x.</summary>
+		[Fact]
+		public void AClassicMachineSpinsStopsItsReelsPaysTheWinShootsCoinsAndScoresTwentyFiveTimesItsLine()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Grape");
+			Assert.NotNull(Camera.main);
+			Assert.Same(Camera.main, s.gui.GetComponent<tk2dCameraAnchor>().AnchorCamera);
+			Assert.Equal("1", s.gui.totalBetLabel.text);
+			var reels = s.view.getReelSystem().reelsList;
+			var rest = reels.Select(r => r.transform.position).ToList();
+
+			UnityEngine.Random.InitState(5);
+			s.gui.spinButton.UIButton.SimulateClick();
+			var strip = reels.SelectMany(r => r.stripList).Select(x => x.dimensions.symbolIdentifier).ToList();
+			Assert.True(strip.Count > 40);
+			Assert.DoesNotContain(strip, x => x == OddsData.SYMBOLS.SCATTER || x == OddsData.SYMBOLS.BONUS);
+			RunUntil(() => s.spinEnds > 0, 10f);
+			TestServer.Run(2f);
+
+			var result = s.shown.Single();
+			Assert.Equal(4, result.winAmount);
+			Assert.Equal(100000 - 1 + 4, s.Balance);
+			Assert.Equal(25, result.score);
+			Assert.Equal(rest, reels.Select(r => r.transform.position));
+			AssertReelsShow(s, result);
+			Assert.True(GameObject.Find("CoinAnimation").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Pop_01"));
+			AssertNoExceptions();
+		}
+
+		/// <summary>The odds server's reels land jackpot symbols on Ghost or mystery boxes on MatchAnyMachine: a spin opens the win's
+		/// screen, and once the player has closed it (and the big win) the win is in the balance.</summary>
+		[Theory]
+		[InlineData("Ghost", "0,0,0,0,0,0,0,10,0,0,0,10", "", typeof(JackpotWinScreen))]
+		[InlineData("MatchAnyMachine", "10,10,10,10,10,10,10,10,0,0,1,0", "\"symbols/mystery_box\":20", typeof(MysteryBoxWinScreen))]
+		public void ASpinLandingJackpotsOrMysteryBoxesOpensItsScreenThenPaysItsWinIntoTheBalance(string machine, string reel, string itemOdds, Type screen)
+		{
+			using var server = new TestServer();
+			server.On("https://odds.example/get_odds.php", "{\"odds\":{\"odds\":[{\"type\":\"RegularSpinsOdds\",\"max_spins_duration\":0,\"data\":[" + string.Join(",", Enumerable.Repeat("[" + reel + "]", 6))
+				+ "]}]},\"sack_odds\":[" + string.Join(",", Enumerable.Repeat("{" + itemOdds + "}", 6)) + "],\"side_experience\":[{\"experienceName\":\"MATCH_ANY_EXPERIENCE\",\"forceLoseOdds\":0,"
+				+ "\"wildExperienceOdds\":0,\"shouldWildExperienceBeActive\":false,\"regularWildTransformationWeights\":[1,1,1,1,1,1],\"genieExperienceOdds\":0,\"genieExperienceSpinCooldown\":50}],\"_serverRequestId\":\"wins\"}");
+			var s = Open(server, machine);
+			TestServer.Run(1f);
+			bool shown = false;
+
+			UnityEngine.Random.InitState(1);
+			s.gui.spinButton.UIButton.SimulateClick();
+			RunUntil(() =>
+			{
+				shown |= UnityEngine.Object.FindObjectOfType(screen) != null;
+				foreach (var open in UnityEngine.Object.FindObjectsOfType<MelriRia.Screen>()) open.transform.Find("CloseButton").GetComponent<tk2dUIItem>().SimulateClick();
+				return s.spinEnds > 0;
+			}, 40f);
+			TestServer.Run(2f);
+
+			var result = s.shown.Single();
+			Assert.True(shown);
+			Assert.True(screen == typeof(JackpotWinScreen) ? result.hasJackpot && result.jackpotWin >= 125000 : result.hasMysteryBox && result.mysteryBoxWin >= 30000);
+			Assert.Equal(result.winAmount, s.Win);
+			Assert.Equal(100000 - 25 + result.winAmount, s.Balance);
+			AssertNoExceptions();
+		}
+
+		/// <summary>D3: a huge (2x2) wild of Rhino's height configuration lands over two reels; when they stop it plays its sound, scales away and splits into the wilds beneath, which take the wild's sprite animation.</summary>
+		[Fact]
+		public void AHugeWildLandsOverTwoReelsAndWhenTheyStopScalesAwayAndSplitsIntoTheWildsBeneath()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_BronzeButton.SimulateClick();
+			UnityEngine.Random.InitState(4);
+			s.gui.spinButton.UIButton.SimulateClick();
+			RunUntil(() => s.shown.Count > 0, 10f);
+
+			var beneath = s.view.getReelSystem().reelsList.Take(2).SelectMany(r => r.symbolList.Skip(1)).ToList();
+			Assert.All(beneath, b => Assert.Equal("symbols/wild_huge", b.dimensions.itemIdentifier));
+			var huge = Assert.IsType<AnimatedHugeSymbol>(beneath[0].animatedSymbol);
+			Assert.Equal(beneath, huge.underlyingSymbols);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip.name == "HugeSymbolAppear" && a.isPlaying);
+			TestServer.Run(0.75f);
+			Assert.Equal(0f, huge.transform.localScale.x);
+			Assert.All(beneath, b => Assert.True(b.sprite.gameObject.activeSelf && b.sprite.transform.localScale.x > 0));
+			TestServer.Run(0.5f);
+
+			Assert.All(beneath, b => Assert.IsType<AnimatedSymbolWithSpriteAnimation>(b.animatedSymbol));
+			AssertNoExceptions();
+		}
+
 		/// <summary>An open machine stage with what the tests watch: its GUI, and the results and ends its view reports.</summary>
 		sealed class Session
 		{
