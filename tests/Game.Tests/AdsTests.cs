@@ -42,7 +42,7 @@ namespace Game.Tests
 				});
 			}
 
-			public void Dispose() { listener.Stop(); listener.Close(); }
+			public void Dispose() { listener.Close(); }
 		}
 
 		static Lobby OpenLobby(TestServer server)

@@ -552,7 +552,7 @@ namespace Game.Tests
 				Assert.Equal("promo", failed[0]);
 				Assert.Equal(2, hits);
 			}
-			finally { listener.Stop(); listener.Close(); }
+			finally { listener.Close(); }
 		}
 
 		// ---- B14 Server requests, B15 analytics ----

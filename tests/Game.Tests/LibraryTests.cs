@@ -78,7 +78,7 @@ namespace Game.Tests
 
 				Assert.Equal("{\"path\":\"/metrics/report_event\",\"form\":\"user_id=7\"}", completed.text);
 			}
-			finally { listener.Stop(); listener.Close(); }
+			finally { listener.Close(); }
 		}
 	}
 }

@@ -99,7 +99,7 @@ namespace Game.Tests
 				});
 			}
 
-			public void Dispose() { listener.Stop(); listener.Close(); }
+			public void Dispose() { listener.Close(); }
 		}
 
 		// ---- H1 Lobby stage, H6 Panda Slots lobby ----

@@ -57,7 +57,7 @@ namespace Game.Tests
 				});
 			}
 
-			public void Dispose() { listener.Stop(); listener.Close(); }
+			public void Dispose() { listener.Close(); }
 		}
 
 		void OpenMachine() { machine = ScreensTests.OpenMachine(server); }

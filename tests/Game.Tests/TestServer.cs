@@ -72,6 +72,7 @@ namespace Game.Tests
 			while (Time.unscaledTime < end) { WebRequests.WaitForResponses(1f); EngineLoop.RunFrame(); }
 		}
 
-		public void Dispose() { listener.Stop(); listener.Close(); }
+		// Close alone: after Stop, Close binds the port once more for a moment, and a client connecting then breaks it.
+		public void Dispose() { listener.Close(); }
 	}
 }
