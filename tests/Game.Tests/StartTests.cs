@@ -44,7 +44,7 @@ namespace Game.Tests
 			var dialog = WaitForDialog();
 			dialog.button2.SimulateClick();
 			EngineLoop.RunFrames(2);
-			Assert.Null(Object.FindObjectOfType<Dialog>());
+			Assert.True(dialog == null);
 
 			var second = WaitForDialog();
 
