@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Threading.Tasks;
 using MelriRia;
 using MelriRia.GUI;
 using UnityEngine;
@@ -76,30 +74,6 @@ namespace Game.Tests
 		{
 			server.On("asset_bundle_url", "{\"data\":\"" + ServerRequest.HOST_MELRIRIA + "bundles/" + stage + ".unity3d\"}");
 			server.On("bundles/" + stage + ".unity3d", "bundle bytes");
-		}
-
-		/// <summary>A test's own image host (another loopback port): every path answers with a 4x2 PNG.</summary>
-		sealed class ImageHost : IDisposable
-		{
-			public const string Url = "http://127.0.0.1:8093/";
-			static readonly byte[] png = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0, 0, 0, 13, 0x49, 0x48, 0x44, 0x52, 0, 0, 0, 4, 0, 0, 0, 2, 8, 6, 0, 0, 0 };
-			readonly HttpListener listener = new HttpListener();
-
-			public ImageHost()
-			{
-				listener.Prefixes.Add(Url);
-				listener.Start();
-				Task.Run(async () =>
-				{
-					while (listener.IsListening)
-					{
-						try { var c = await listener.GetContextAsync(); c.Response.OutputStream.Write(png, 0, png.Length); c.Response.Close(); }
-						catch (Exception) { return; }
-					}
-				});
-			}
-
-			public void Dispose() { listener.Close(); }
 		}
 
 		// ---- H1 Lobby stage, H6 Panda Slots lobby ----
@@ -778,9 +752,9 @@ namespace Game.Tests
 		[Fact]
 		public void BonanzaBannersFromTheServerReplaceThePlaceholders()
 		{
-			using var images = new ImageHost();
+			using var images = new AdsTests.ImageHost();
 			using var server = new TestServer();
-			server.On("banners/list", "{\"result\":\"" + ImageHost.Url + "banners\"}");
+			server.On("banners/list", "{\"result\":\"" + images.Url + "banners\"}");
 			var lobby = Open(server, "SlotBonanzaLobby");
 			TestServer.Run(2f);
 
