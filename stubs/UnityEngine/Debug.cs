@@ -7,7 +7,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
+		// A development build only when the host's start option (or a test) says so.
+		public static bool isDebugBuild { get; set; }
 
 		public static void Log(object message) { Write(LogType.Log, message, null); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message, null); }

@@ -40,6 +40,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.ResetInput();
 			Application.platform = RuntimePlatform.LinuxPlayer;
+			Debug.isDebugBuild = false;
 			AudioListener.volume = 1f; AudioListener.pause = false;
 		}
 
