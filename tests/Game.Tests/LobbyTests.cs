@@ -346,8 +346,8 @@ namespace Game.Tests
 
 		static string PandaPage(Lobby lobby)
 		{
-			var pages = new[] { "Page1", "Page2", "Page3" }.Where(p => Active(lobby, "LobbyGUI/Machines/Pages/" + p)).ToArray();
-			var dots = new[] { "Dot1", "Dot2", "Dot3" }.Where(d => Active(lobby, "LobbyGUI/PageIndicator/" + d)).ToArray();
+			var pages = new[] { "Page1", "Page2", "Page3", "Page4" }.Where(p => Active(lobby, "LobbyGUI/Machines/Pages/" + p)).ToArray();
+			var dots = new[] { "Dot1", "Dot2", "Dot3", "Dot4" }.Where(d => Active(lobby, "LobbyGUI/PageIndicator/" + d)).ToArray();
 			Assert.Single(pages);
 			Assert.Equal("Dot" + pages[0].Substring(4), Assert.Single(dots));
 			return pages[0];
@@ -360,19 +360,19 @@ namespace Game.Tests
 			var lobby = Open(server);
 			Assert.Equal("Page1", PandaPage(lobby));
 
-			Click(lobby, "LobbyGUI/NextPageButton");
+			Swipe(new Vector2(300, 400), new Vector2(900, 400));
 			TestServer.Run(1f);
-			Assert.Equal("Page2", PandaPage(lobby));
-
-			Swipe(new Vector2(900, 400), new Vector2(300, 400));
-			TestServer.Run(1f);
-			Assert.Equal("Page3", PandaPage(lobby));
+			Assert.Equal("Page4", PandaPage(lobby));
 
 			Click(lobby, "LobbyGUI/MoreSlotsButton");
 			TestServer.Run(1f);
 			Assert.Equal("Page1", PandaPage(lobby));
 
-			Swipe(new Vector2(300, 400), new Vector2(900, 400));
+			Click(lobby, "LobbyGUI/NextPageButton");
+			TestServer.Run(1f);
+			Assert.Equal("Page2", PandaPage(lobby));
+
+			Swipe(new Vector2(900, 400), new Vector2(300, 400));
 			TestServer.Run(1f);
 			Assert.Equal("Page3", PandaPage(lobby));
 
@@ -390,13 +390,13 @@ namespace Game.Tests
 			Click(lobby, "LobbyGUI/PrevPageButton");
 			TestServer.Run(1f);
 
-			Click(lobby, "LobbyGUI/Machines/Pages/Page3/DragonMatchMachine");
+			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Grape");
 			EngineLoop.RunFrames(3);
-			Assert.Equal("DragonMatchMachine", Stage());
+			Assert.Equal("Grape", Stage());
 
 			AppEnvironment.instance.ReplaceStage("Lobby", StageOpenTriggerType.OpenedFromAnotherStage);
 			EngineLoop.RunFrames(2);
-			Assert.Equal("Page3", PandaPage(Object.FindObjectOfType<Lobby>()));
+			Assert.Equal("Page4", PandaPage(Object.FindObjectOfType<Lobby>()));
 		}
 
 		[Fact]
