@@ -8,8 +8,15 @@ namespace UnityTest
 	{
 		public static readonly Dictionary<GameObject, bool> Results = new Dictionary<GameObject, bool>();
 
-		public static void Pass(GameObject go) { Results[go] = true; }
-		public static void Fail(GameObject go) { Results[go] = false; }
+		public static void Pass(GameObject go) { Record(go, true); }
+		public static void Fail(GameObject go) { Record(go, false); }
+
+		static void Record(GameObject go, bool passed)
+		{
+			if (Results.TryGetValue(go, out bool was) && was == passed) return;
+			Results[go] = passed;
+			Debug.Log("Integration test " + (passed ? "passed: " : "failed: ") + go.name);
+		}
 	}
 
 	public class TestRunner : MonoBehaviour

@@ -7,11 +7,14 @@ namespace UnityEngine
 	{
 		static string pressed;
 
-		public static void SimulateClick(string text) { pressed = text; }
+		public static bool clickTaken { get; private set; }
+
+		public static void SimulateClick(string text) { pressed = text; clickTaken = false; }
 		public static bool Button(Rect position, string text)
 		{
 			if (pressed == null || pressed != text) return false;
 			pressed = null;
+			clickTaken = true;
 			return true;
 		}
 		internal static void EndFrame() { pressed = null; }
