@@ -2,27 +2,27 @@ using MelriRia;
 
 public class FlyingSackWin : IWin
 {
-	private long winAmount;
-	private SackWinType sackWinType;
+    private long winAmount;
+    private SackWinType sackWinType;
 
-	public FlyingSackWin(long winAmount, SackWinType sackWinType)
-	{
-		this.winAmount = winAmount;
-		this.sackWinType = sackWinType;
-	}
+    public FlyingSackWin(long winAmount, SackWinType sackWinType)
+    {
+        this.winAmount = winAmount;
+        this.sackWinType = sackWinType;
+    }
 
-	public WIN_TYPE getWinType()
-	{
-		return WIN_TYPE.FLYING_SACK;
-	}
+    public WIN_TYPE getWinType()
+    {
+        return WIN_TYPE.FLYING_SACK;
+    }
 
-	public long getWinAmount()
-	{
-		return winAmount;
-	}
+    public long getWinAmount()
+    {
+        return winAmount;
+    }
 
-	public SackWinType getSackWinType()
-	{
-		return sackWinType;
-	}
+    public SackWinType getSackWinType()
+    {
+        return sackWinType;
+    }
 }

@@ -1,9 +1,9 @@
 namespace MelriRia
 {
-	public interface IJackpot
-	{
-		long getWinAmountByNumOfMatches (int numOfMatches);
+    public interface IJackpot
+    {
+        long getWinAmountByNumOfMatches (int numOfMatches);
 
-		eJackpotType JackpotType { get; }
-	}
+        eJackpotType JackpotType { get; }
+    }
 }

@@ -1,6 +1,6 @@
 public interface IWin
 {
-	MelriRia.WIN_TYPE getWinType();
+    MelriRia.WIN_TYPE getWinType();
 
-	long getWinAmount();
+    long getWinAmount();
 }

@@ -2,20 +2,20 @@ using MelriRia;
 
 public class LineWin : IWin
 {
-	private long winAmount;
+    private long winAmount;
 
-	public LineWin(long winAmount)
-	{
-		this.winAmount = winAmount;
-	}
+    public LineWin(long winAmount)
+    {
+        this.winAmount = winAmount;
+    }
 
-	public WIN_TYPE getWinType()
-	{
-		return WIN_TYPE.LINE;
-	}
+    public WIN_TYPE getWinType()
+    {
+        return WIN_TYPE.LINE;
+    }
 
-	public long getWinAmount()
-	{
-		return winAmount;
-	}
+    public long getWinAmount()
+    {
+        return winAmount;
+    }
 }

@@ -1,15 +1,15 @@
 namespace MelriRia
 {
-	public enum WIN_TYPE
-	{
-		LINE,
-		SCATTER,
-		BONUS,
-		JACKPOT,
-		MYSTERY_BOX,
-		BIG_WIN,
-		LEVEL_UP,
-		FLYING_SACK,
-		SIDE_EXPERIENCE
-	}
+    public enum WIN_TYPE
+    {
+        LINE,
+        SCATTER,
+        BONUS,
+        JACKPOT,
+        MYSTERY_BOX,
+        BIG_WIN,
+        LEVEL_UP,
+        FLYING_SACK,
+        SIDE_EXPERIENCE
+    }
 }

@@ -1,10 +1,10 @@
 namespace MelriRia
 {
-	public enum eJackpotType
-	{
-		REGULAR,
-		BRONZE,
-		SILVER,
-		GOLD
-	}
+    public enum eJackpotType
+    {
+        REGULAR,
+        BRONZE,
+        SILVER,
+        GOLD
+    }
 }

@@ -1,5 +1,5 @@
 public enum eMachineDefinition
 {
-	DEFAULT,
-	DEFINITION_3_2_1_SACK
+    DEFAULT,
+    DEFINITION_3_2_1_SACK
 }

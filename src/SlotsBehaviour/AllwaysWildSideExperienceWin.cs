@@ -4,33 +4,33 @@ namespace MelriRia
 {
 public class AllwaysWildSideExperienceWin : ISideExperienceWin
 {
-	private long winAmount;
-	private List<AllWaysWildSideExperienceSymbolData> symbolsData;
+    private long winAmount;
+    private List<AllWaysWildSideExperienceSymbolData> symbolsData;
 
-	public AllwaysWildSideExperienceWin(long winAmount, List<AllWaysWildSideExperienceSymbolData> symbolsData)
-	{
-		this.winAmount = winAmount;
-		this.symbolsData = symbolsData;
-	}
+    public AllwaysWildSideExperienceWin(long winAmount, List<AllWaysWildSideExperienceSymbolData> symbolsData)
+    {
+        this.winAmount = winAmount;
+        this.symbolsData = symbolsData;
+    }
 
-	public WIN_TYPE getWinType()
-	{
-		return WIN_TYPE.SIDE_EXPERIENCE;
-	}
+    public WIN_TYPE getWinType()
+    {
+        return WIN_TYPE.SIDE_EXPERIENCE;
+    }
 
-	public SIDE_WIN_TYPE getSideWinType()
-	{
-		return SIDE_WIN_TYPE.ALL_WAYS_WILD_WIN;
-	}
+    public SIDE_WIN_TYPE getSideWinType()
+    {
+        return SIDE_WIN_TYPE.ALL_WAYS_WILD_WIN;
+    }
 
-	public long getWinAmount()
-	{
-		return winAmount;
-	}
+    public long getWinAmount()
+    {
+        return winAmount;
+    }
 
-	public List<AllWaysWildSideExperienceSymbolData> getSymbolsSideExperienceData()
-	{
-		return symbolsData;
-	}
+    public List<AllWaysWildSideExperienceSymbolData> getSymbolsSideExperienceData()
+    {
+        return symbolsData;
+    }
 }
 }

@@ -6,7 +6,6 @@ using MelriRia;
 
 namespace MelriRia
 {
-    // Shows the symbol side bar on the machine: the collected symbols fly into the bar, and a full bar pays its reward.
     public class SymbolSideBarSideExperienceDisplayer : MonoBehaviour, ISideExperienceDisplayer
     {
         // machine tags (comma separated) whose players have seen the side bar's instructions

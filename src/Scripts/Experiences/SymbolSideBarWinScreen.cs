@@ -3,7 +3,6 @@ using MelriRia;
 
 namespace MelriRia
 {
-    // The screen shown when the symbol side bar is full: its reward and a collect button.
     [RequireComponent(typeof(Screen))]
     public class SymbolSideBarWinScreen : MonoBehaviour
     {

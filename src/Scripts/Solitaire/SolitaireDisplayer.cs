@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-    // The solitaire table on screen: buttons, piles, card objects, score and win display
     public class SolitaireDisplayer : MonoBehaviour
     {
         public tk2dUIItem m_DeckButton;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-    // Popup offered when a stage gets unlocked: shows the stage and lets the player download/open it (driven by StageUnlock)
     public abstract class AbstarctStageUnlockScreen : MonoBehaviour
     {
         public Action<string, Player> OnMachinePress;

@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-    // The stock (face-down deck) and its waste: drawn cards lie face up on the waste, the last drawn one on top
     public class StockGUI : MonoBehaviour, ICardPile
     {
         public Transform m_WastePosition;

@@ -1,5 +1,4 @@
 namespace MelriRia{
-	// Resource names a machine's bundle provides under its machine tag.
 	public static class MachineResourcePathCustomizer{
 		public const string WILD_MULTIPLIER_ANIMATION_PREFAB_PATH = "Prefabs/WildMultiplier/WildMultiplierAnimation";
 		public const string RESOURCE_REELS_SPIN_SOUND_LOOP_NAME = "ReelsSpinLoop";

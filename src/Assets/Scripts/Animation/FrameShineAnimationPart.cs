@@ -1,5 +1,4 @@
-public partial class FrameShineAnimation
-{
+public partial class FrameShineAnimation {
 	// The tweened property: the shine layer's texture offset
 	private readonly string _vector2TweenTarget = "VectorProp";
 }

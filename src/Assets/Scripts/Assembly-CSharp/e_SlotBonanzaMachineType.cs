@@ -1,4 +1,3 @@
-// Machine family of a Slot Bonanza machine; names the lobby's placeholder banner ("defaultBackground1x3_" + type)
 public enum e_SlotBonanzaMachineType
 {
 	REGULAR,

@@ -1,4 +1,3 @@
-// What the space gems bonus's lasers can grab
 public enum GEM_TYPE {
 	SMALL_GEM,
 	MEDIUM_GEM,

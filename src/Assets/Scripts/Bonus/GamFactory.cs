@@ -1,4 +1,3 @@
-// Makes the GemInfo of each kind of gem of the space gems bonus
 public class GamFactory {
 	private static GamFactory sharedInstance;
 

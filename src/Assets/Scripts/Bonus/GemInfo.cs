@@ -1,4 +1,3 @@
-// What a grabbed gem gives: its type and its score
 public class GemInfo {
 	public GEM_TYPE	Type	{ get; private set; }
 	public int		Score	{ get; private set; }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// A gem (or asteroid, potion, saucer) on the space gems field that a laser beam can grab
 public class GemObject : MonoBehaviour {
 	public		GEM_TYPE	gemType;
 	protected	GemInfo		gem;

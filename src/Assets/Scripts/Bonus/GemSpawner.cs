@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	// Lays the gems of the space gems bonus on the field when the game starts and keeps it filled until time runs out
 	public class GemSpawner : MonoBehaviour {
 		public static GemSpawner instance;
 

@@ -1,6 +1,4 @@
-namespace MelriRia
-{
-	// A weapon of the space gems ship (the cannon and its beam): a strength potion makes it pull faster
+namespace MelriRia {
 	public interface IShipWeapon{
 		void AddStrength();
 		void RemoveStrength();

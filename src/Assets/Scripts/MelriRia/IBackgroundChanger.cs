@@ -1,8 +1,8 @@
 namespace MelriRia
 {
-	public interface IBackgroundChanger
-	{
-		void ChangeBackground();
-		void RestoreBackground();
-	}
+    public interface IBackgroundChanger
+    {
+        void ChangeBackground();
+        void RestoreBackground();
+    }
 }

@@ -1,7 +1,7 @@
 namespace MelriRia
 {
-	public interface IExperienceGainAnimation
-	{
-		void ShowExperienceGainAnimation(float percent, System.Action onEnd);
-	}
+    public interface IExperienceGainAnimation
+    {
+        void ShowExperienceGainAnimation(float percent, System.Action onEnd);
+    }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-// LocalisedText for any ITextComponent on its GameObject (tk2dTextMesh or TextMeshPro).
 public class LocalisedITextComponent : MonoBehaviour, ILocalisedText
 {
     public string englishText;

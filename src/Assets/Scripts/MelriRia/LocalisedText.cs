@@ -1,7 +1,6 @@
 using UnityEngine;
 using SmartLocalization;
 
-// Shows an English text (or text key) on the tk2dTextMesh beside it, translated into the loaded language when it has a translation.
 public class LocalisedText : MonoBehaviour, ILocalisedText
 {
     public string englishText;

@@ -1,5 +1,4 @@
 namespace MelriRia {
-    // Analytics event names and sound names of the puzzle side experience.
     public static class PuzzleAnalytic {
         public const string BUTTON_PRESS_EVENT = "ButtonPress";
         public const string EVENT_CATEGORY_KEY = "category";

@@ -1,4 +1,3 @@
-// item identifier of the BONUS symbol in the odds
 public static class BONUS
 {
 	public const string kBONU = "BONUS";

@@ -1,4 +1,3 @@
-// item identifier of the SCATTER symbol in the odds
 public static class SCATTER
 {
 	public const string kSCAT = "SCATTER";

@@ -1,7 +1,5 @@
-namespace MelriRia
-{
-	public static class Tags
-	{
+namespace MelriRia {
+	public static class Tags {
 		public const string TALL_SYMBOL_TAG = "TallSymbol";
 		public const string REEL_OBJECT_TAG = "ReelObject";
 		// the first four letters of every arrow symbol's tag (Reel compares tag.Substring(0, 4))

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	// Lobby's Facebook connect incentive: connect to Facebook and get the shown coins reward
 	[RequireComponent(typeof(Screen))]
 	public class FacebookConnectRewardScreen : MonoBehaviour
 	{

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace MelriRia
 {
-	// Stages unlocked (opened to the player) during this run of the app; kept across stage changes
 	public class LobbyPersistentData
 	{
 		private static LobbyPersistentData _instance;

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-	// Promotion types (IPromotionData.promotionType) the lobby wires to their screens
 	public static class PromotionScreenTypes
 	{
 		public const string SINGLE_PACK = PromotionTypes.SINGLE_PACK_DEAL;

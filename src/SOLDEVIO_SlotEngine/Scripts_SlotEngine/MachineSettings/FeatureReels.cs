@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 namespace MelriRia 
 {
-	// constant reels used during the free spins won with a given number of free spins
 	[System.Serializable]
 	public class FeatureReels
 	{

@@ -1,7 +1,5 @@
 namespace MelriRia
 {
-    // The symbol side bar's state after a spin: reward gathered, bar progress (0..1), symbols collected of the goal,
-    // the goal and symbol to collect once this bar is paid.
     public class SymbolSideExperienceData
     {
         public long currentReward;

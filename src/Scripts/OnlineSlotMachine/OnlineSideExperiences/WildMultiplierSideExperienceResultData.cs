@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-    // The extra pay the wild multipliers add to the spin's win.
     public class WildMultiplierSideExperienceResultData : ISideExperienceResultData
     {
         public long extraPay;

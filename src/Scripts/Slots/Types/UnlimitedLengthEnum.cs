@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-	// Special items of UnlimitedLengthWithInventoryBonusResultsGenerator strips (BonusEntryType.EnumValue)
 	public enum UnlimitedLengthEnum
 	{
 		AGAIN,		// the items are shuffled and offered again

@@ -1,7 +1,6 @@
 using System;
 
 namespace MelriRia {
-    // A component of an item-selection bonus that shows the game: start, each pick's result, game over
     public interface IItemSelectionAnimationComponent {
         void init();
         void PlayGameStartAnimation(Action onComplete);

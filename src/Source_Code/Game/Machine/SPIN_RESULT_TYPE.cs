@@ -1,5 +1,4 @@
-public enum SPIN_RESULT_TYPE
-{
-	SINGLE,
-	CASCADE
+public enum SPIN_RESULT_TYPE {
+    SINGLE,
+    CASCADE
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace MelriRia
 {
-    // The Lobby's calls that the WebPortal lobby answers with its plain machine buttons: a locked or downloading
-    // machine's button does not take presses; the stage opens at once.
     public partial class LobbyGUI
     {
         private HashSet<string> lockedStages = new HashSet<string>();

@@ -1,7 +1,9 @@
 using UnityEngine;
 
-namespace MelriRia {
-    public abstract class AbstarctLevelUpScreen : MonoBehaviour {
+namespace MelriRia
+{
+    public abstract class AbstarctLevelUpScreen : MonoBehaviour
+    {
 
         public const string LEVEL_UP_SCREEN_NAME = "LevelUpScreen";
 
@@ -14,12 +16,15 @@ namespace MelriRia {
 
         public abstract void Construct(int newLevel, long bonusAmount, OnClose onCloseCallback);
 
-        public static AbstarctLevelUpScreen Create(bool useScenesInsteadOfScreens, int newLevel, long bonusAmount, string resourceRequestTag, OnClose onCloseCallback) {
+        public static AbstarctLevelUpScreen Create(bool useScenesInsteadOfScreens, int newLevel, long bonusAmount, string resourceRequestTag, OnClose onCloseCallback)
+        {
             GameObject screenObject;
-            if (useScenesInsteadOfScreens) {
+            if (useScenesInsteadOfScreens)
+            {
                 //The level up scene has just been added to the current scene
                 screenObject = GameObject.Find(LEVEL_UP_SCREEN_NAME);
-            } else {
+            } else
+            {
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(LEVEL_UP_SCREEN_NAME, resourceRequestTag);
                 screenObject = GameObject.Instantiate(prefab) as GameObject;
             }

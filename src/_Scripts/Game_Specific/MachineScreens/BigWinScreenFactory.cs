@@ -1,9 +1,12 @@
 using UnityEngine;
 
-namespace MelriRia {
-    public class BigWinScreenFactory {
+namespace MelriRia
+{
+    public class BigWinScreenFactory
+    {
 
-        public static IBigWinScreen Create(MachineSettings machineSettings, BIG_WIN_TYPE bigWinType, long winAmount, GameObject parent) {
+        public static IBigWinScreen Create(MachineSettings machineSettings, BIG_WIN_TYPE bigWinType, long winAmount, GameObject parent)
+        {
 
             string machineTag = machineSettings.MACHINE_TAG;
             WinScreensDefinitions definitions = machineSettings.WIN_SCREENS_DEFINITIONS ?? new WinScreensDefinitions();
@@ -16,10 +19,12 @@ namespace MelriRia {
             }
 
             GameObject screenObject;
-            if (machineSettings.data.useScenesInsteadOfScreens) {
+            if (machineSettings.data.useScenesInsteadOfScreens)
+            {
                 //The win scene has just been added to the current scene, its screen carries the prefab's name
                 screenObject = GameObject.Find(System.IO.Path.GetFileName(prefabNames.mainPrefab));
-            } else {
+            } else
+            {
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(prefabNames.mainPrefab, machineTag);
                 screenObject = GameObject.Instantiate(prefab) as GameObject;
             }

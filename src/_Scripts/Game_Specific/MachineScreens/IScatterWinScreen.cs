@@ -1,7 +1,9 @@
 using System;
 
-namespace MelriRia {
-    public interface IScatterWinScreen {
+namespace MelriRia
+{
+    public interface IScatterWinScreen
+    {
         void Construct(MachineSettings machineSettings, IWin win, Action<IWin> onComplete);
     }
 }

@@ -4,11 +4,11 @@ namespace MelriRia
 {
 public interface IStage
 {
-	void open(Action onCompletion);
-	void close(Action onCompletion);
-	void setStageTransitionButtonsEnabledStatus(bool isEnabled);
-	void setPlayer(Player player);
-	string getStageName();
-	void setOpenTriggerType(StageOpenTriggerType openTriggerType);
+    void open(Action onCompletion);
+    void close(Action onCompletion);
+    void setStageTransitionButtonsEnabledStatus(bool isEnabled);
+    void setPlayer(Player player);
+    string getStageName();
+    void setOpenTriggerType(StageOpenTriggerType openTriggerType);
 }
 }

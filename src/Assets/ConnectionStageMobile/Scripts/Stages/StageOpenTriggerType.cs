@@ -2,7 +2,7 @@ namespace MelriRia
 {
 public enum StageOpenTriggerType
 {
-	OnApplicationLaunch,
-	OpenedFromAnotherStage
+    OnApplicationLaunch,
+    OpenedFromAnotherStage
 }
 }

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-    // Added when the dragon shows: isExperienceCompleted is true for the full burn, false for a buildup pass.
     public class WildDragonSideExperienceResultData : ISideExperienceResultData
     {
         public bool isExperienceCompleted;

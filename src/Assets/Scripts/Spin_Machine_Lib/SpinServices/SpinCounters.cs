@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-	// counters a spin service keeps between spins
 	public class SpinCounters
 	{
 		public int NumOfSpins { get; set; }

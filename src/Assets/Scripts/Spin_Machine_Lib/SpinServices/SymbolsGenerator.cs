@@ -3,10 +3,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	/// <summary>
-	/// Draws the result symbols of a spin from the odds of each reel.
-	/// The odds hold a weight per symbol type (item identifier = the type's name) or per item identifier of the machine.
-	/// </summary>
 	public class SymbolsGenerator : ISymbolsGenerator
 	{
 		private MachineSettings machineSettings;

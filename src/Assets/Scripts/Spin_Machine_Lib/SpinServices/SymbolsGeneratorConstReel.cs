@@ -3,12 +3,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	/// <summary>
-	/// Draws the result symbols from constant reel strips: each reel stops at a position drawn by the strip's weights
-	/// and shows the strip's symbols from there on.
-	/// The strips of a tag are the text asset ConstantReels/{tag} of the machine: {"reels":[["WILD","NORMAL_1",...],...],"weights":[[1,1,...],...]}
-	/// ("weights" may be left out, each position then weighs 1).
-	/// </summary>
 	public class SymbolsGeneratorConstReel : ISymbolsGenerator
 	{
 		public const string CONSTANT_REELS_FOLDER = "ConstantReels/";

@@ -1,7 +1,5 @@
 namespace MelriRia
 {
-	// Keys of the dragon match side experience: sound block tags, the sprite names of the letter symbols the
-	// dragon turns wild, and its log messages.
 	public static class KeyConstants
 	{
 		public const string KEY_ITEM_ANIMATION_SPAWN_SOUND_ID = "DragonMatchItemAnimationSpawn";

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	// Slot Bonanza daily bonus popup ("DailyBonusV2"): the reward grows with the days played in a row
 	[RequireComponent(typeof(Screen))]
 	public class BonanzaDailyBonus : MonoBehaviour
 	{

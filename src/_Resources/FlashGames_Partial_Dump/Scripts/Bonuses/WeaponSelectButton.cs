@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-	// A weapon button of the rock paper scissors bonus: a click tells the bonus which weapon the player chose
 	public class WeaponSelectButton : MonoBehaviour
 	{
 		public WeaponTypes weaponType;

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the sounds and particles of the cascade (falling and bursting symbols) animations.
 public static class CascadeAnimation
 {
 	public const string CASCADE_FALL = "Cascade-Animation-Row-Complete-SFX";

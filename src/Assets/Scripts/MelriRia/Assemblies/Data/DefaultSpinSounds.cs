@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the default reel sounds.
 public static class DefaultSpinSounds
 {
 	public const string CLASSIC_REEL_STOP = "ClassicReelStop";

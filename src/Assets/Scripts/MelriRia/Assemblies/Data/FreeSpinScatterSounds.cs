@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the scatter sounds.
 public static class FreeSpinScatterSounds
 {
 	public const string ON_SCATTER_SKILLS_7 = "OnScatterSkills7";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the free spins scenes, used when a machine shows scenes instead of screens.
 public static class FreeSpinScenes
 {
 	public const string MACHINE_WIN_SCREEN = "MachineWinScreen";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the progressive jackpot prefabs.
 public static class JackpotPrefabs
 {
 	public const string JACKPOTS_POPUP_PREFAB = "ProgressiveJackpotScreen";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the shared prefabs a machine stage preloads.
 public static class MainPrefabs
 {
 	public const string LOBBY = "Lobby";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the flying sack (scatter) prefabs.
 public static class Scatter
 {
 	public const string FLYING_SACK = "FlyingSackScreen";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the side experience prefabs.
 public static class SideExperiencePrefabs
 {
 	public const string SYMBOL_SIDEBAR_SIDE_EXPERIENCE = "SymbolSideBarSideExperience";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the shared sounds a machine stage preloads.
 public static class Sounds
 {
 	public const string LOBBY = "LobbyBackground";

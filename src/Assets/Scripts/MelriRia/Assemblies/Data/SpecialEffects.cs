@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-// Names of the special effect prefabs.
 public static class SpecialEffects
 {
 	public const string EXPERIENCE_FLY_ANIMATION = "Animations/ExperienceGainAnimation/Prefab/CentralStar_2";

@@ -1,6 +1,5 @@
 namespace MelriRia
 {
-    // per reel odds of each symbol, set in the inspector, used instead of the default odds when useSymbolOddsTable is on
     [System.Serializable]
     public class SymbolOddsTableData
     {

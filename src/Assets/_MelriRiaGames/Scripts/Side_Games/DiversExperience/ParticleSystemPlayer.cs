@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-    // Plays and stops every particle emitter (Unity's or Particle Designer's) on its object and below it
     public class ParticleSystemPlayer : MonoBehaviour, IParticleSystem
     {
         public void Play()

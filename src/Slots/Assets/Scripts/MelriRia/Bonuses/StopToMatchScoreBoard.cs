@@ -4,7 +4,6 @@ using TMPro;
 namespace MelriRia
 {
 
-// The score board of the stop to match bonus: shows the score won so far
 public class StopToMatchScoreBoard : MonoBehaviour
 {
     public TextMeshPro _scoreText;

@@ -4,9 +4,6 @@ using UnityEngine;
 
 namespace MelriRia
 {
-  /// <summary>
-  /// A card of a card-pick bonus: the bonus listens to its touch, then reveals what it holds (a win, again or the end).
-  /// </summary>
   public abstract class AbstractCard : MonoBehaviour
   {
     private EventHandler onCardTouchInternal;

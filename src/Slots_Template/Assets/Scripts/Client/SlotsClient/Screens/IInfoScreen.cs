@@ -1,5 +1,7 @@
-namespace MelriRia {
-    public interface IInfoScreen {
+namespace MelriRia
+{
+    public interface IInfoScreen
+    {
         void setSymbolSprites(tk2dSpriteCollectionData collection);
         void setPayValues(IPayTable paytable);
     }

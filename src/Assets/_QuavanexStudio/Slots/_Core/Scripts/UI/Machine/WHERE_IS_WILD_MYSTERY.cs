@@ -1,4 +1,3 @@
-// Texts of the machine GUI.
 public static class WHERE_IS_WILD_MYSTERY
 {
 	public const string BET_DISPLAY_NEW = "BET X {0} LINES";

@@ -1,8 +1,6 @@
 // Kind of a side experience's data; its name is also the experience's name in the server's odds.
-namespace MelriRia
-{
-    public enum SideExperienceDataType
-    {
+namespace MelriRia {
+    public enum SideExperienceDataType {
         PUZZLE_EXPERIENCE,
         WILD_DRAGON_EXPERIENCE,
         GENIE_SIDE_EXPERIENCE,
