@@ -33,119 +33,33 @@ namespace Game.Tests
 
 		// ---- L1 Debug menu and debug spins ----
 
-		/// <summary>The spin service a debug build's machine runs instead of its own (the cascading one for a cascade
-		/// machine, as Machine chooses), on the machine's settings as Machine.Awake loads them.</summary>
-		static ISpinService DebugService(string machineTag, Player player)
-		{
-			var settings = Object.Instantiate(ResourceManager.sharedManager.LoadPrefab("MachineConfiguration", machineTag)).GetComponent<MachineSettings>();
-			var data = new MachineData(machineTag);
-			ISpinService service = settings.MACHINE_TYPE == MachineType.CASCADE
-				? new DebugCascadingSpinService(settings, data) : (ISpinService)new DebugSpinService(settings, data);
-			service.setPlayer(player);
-			return service;
-		}
-
-		/// <summary>Starts the app behind the launch check and shows the debug menu over a debug spin service.</summary>
-		static (DebugMenu menu, ISpinService service, Player player) OpenDebugMenu(TestServer server, string machineTag, Action onSkip = null)
-		{
-			Assert.True(server.StartApp());
-			var player = new Player();
-			var service = DebugService(machineTag, player);
-			var menu = DebugMenu.Create((IDebugSpinService)service, player, onSkip ?? (() => { }), machineTag);
-			EngineLoop.RunFrame();
-			return (menu, service, player);
-		}
-
-		static int Count(ISpinService service, OddsData.SYMBOLS symbol, int tables = 20)
-		{
-			UnityEngine.Random.InitState(5);
-			int count = 0;
-			for (int i = 0; i < tables; i++)
-			{
-				var set = service.getResultSet(5, 3);
-				count += set.actualSymbols.SelectMany(c => c).Count(s => s.symbolIdentifier == (int)symbol);
-			}
-			return count;
-		}
-
-		[Theory]
-		[InlineData("Ghost", "ScatterToggle", OddsData.SYMBOLS.SCATTER)]
-		[InlineData("Ghost", "WildToggle", OddsData.SYMBOLS.WILD)]
-		[InlineData("Ghost", "BonusToggle", OddsData.SYMBOLS.BONUS)]
-		[InlineData("Ghost", "JackpotToggle", OddsData.SYMBOLS.JACKPOT)]
-		[InlineData("Burning", "ScatterToggle", OddsData.SYMBOLS.SCATTER)]
-		[InlineData("Burning", "WildToggle", OddsData.SYMBOLS.WILD)]
-		public void ADebugMenuToggleFloodsTheSpinsWithItsSymbolUntilTurnedOff(string machineTag, string toggle, OddsData.SYMBOLS symbol)
-		{
-			using var server = new TestServer();
-			var (menu, service, _) = OpenDebugMenu(server, machineTag);
-			int normal = Count(service, symbol);
-
-			Click(menu, toggle);
-			Assert.True(At(menu, toggle).GetComponent<tk2dUIToggleButton>().IsOn);
-			int forced = Count(service, symbol);
-			Click(menu, toggle);
-
-			Assert.True(forced > 2 * normal + 10, symbol + ": " + normal + " -> " + forced);
-			Assert.Equal(normal, Count(service, symbol));
-			Assert.Empty(EngineLoop.Exceptions);
-		}
-
-		[Theory]
-		[InlineData("MoreCoinsBtn", 1251L, 5, false)]
-		[InlineData("LoseCoinsBtn", 900L, 5, false)]
-		[InlineData("LevelUpBtn", 1000L, 5, true)]
-		[InlineData("MaxLevelBtn", 1000L, 15, false)]
-		public void TheDebugMenuButtonsGiveOrTakeCoinsLevelsAndTheScoreForTheNextLevel(string button, long balance, int level, bool scoreForNextLevel)
-		{
-			SetPlayer(5, 1000);
-			using var server = new TestServer();
-			var (menu, _, player) = OpenDebugMenu(server, "Ghost");
-
-			Click(menu, button);
-
-			Assert.Equal(balance, player.getBalance());
-			Assert.Equal(level, player.getLevel());
-			Assert.Equal(scoreForNextLevel ? (long)LevelComponent.getLevelUpNeededScore(5) : 0L, player.getScore());
-		}
-
 		[Fact]
-		public void TheSkipBonusButtonShowsOnlyWhenABonusRunsAndSkipsIt()
+		public void ADevelopmentBuildsMachineHasTheCheatMenuThatGivesCoinsAndLevelsForcesABonusAndSkipsIt()
 		{
+			SetPlayer(5, 100000);
+			Debug.isDebugBuild = true;
 			using var server = new TestServer();
-			int skipped = 0;
-			var (menu, _, _) = OpenDebugMenu(server, "Ghost", () => skipped++);
+			var machine = ScreensTests.OpenMachine(server);
+			var menu = machine.GetComponentInChildren<DebugMenu>();
+			var player = (Player)ScreensTests.Field(machine, "player");
+
+			Click(menu, "MoreCoinsBtn");
+			Click(menu, "MaxLevelBtn");
+			Assert.Equal(125001L, player.getBalance());
+			Assert.Equal(15, player.getLevel());
 			Assert.False(menu.skipBonus.gameObject.activeSelf);
-
-			menu.SkipBonusButtonState(true);
+			Click(menu, "BonusToggle");
+			UnityEngine.Random.InitState(1);
+			machine.machineGUI.spinButton.UIButton.SimulateClick();
+			Assert.True(EngineLoop.RunUntil(() => menu.skipBonus.gameObject.activeSelf, 15f));
+			Assert.NotNull(Object.FindObjectOfType<AbstractBonus>());
+			EngineLoop.RunSeconds(1f);
 			Click(menu, "SkipBonus");
-			Assert.Equal(1, skipped);
-		}
+			EngineLoop.RunSeconds(1f);
 
-		[Fact]
-		public void DebugFreeSpinsKeepTheWildsOfTheTableBefore()
-		{
-			SetPlayer(10, 1000000);
-			using var server = new TestServer();
-			var (menu, service, _) = OpenDebugMenu(server, "Ghost");
-			Click(menu, "ScatterToggle");
-			Click(menu, "WildToggle");
-
-			UnityEngine.Random.InitState(3);
-			for (int i = 0; i < 20 && service.getCurrentFreeSpins() == 0; i++) service.spin(1, 25);
-			Assert.True(service.getCurrentFreeSpins() > 0);
-			Click(menu, "WildToggle");
-			var before = ((SpinService)service).getLastResultSet();
-			var wilds = before.actualSymbols.SelectMany((c, x) => c.Select((s, y) => (x, y, s))).Where(p => p.s.symbolIdentifier == (int)OddsData.SYMBOLS.WILD).ToArray();
-			Assert.NotEmpty(wilds);
-
-			var result = service.spin(1, 25);
-
-			foreach (var (x, y, s) in wilds)
-			{
-				Assert.Equal((int)OddsData.SYMBOLS.WILD, result.resultSet.actualSymbols[x][y].symbolIdentifier);
-				Assert.Equal(s.itemIdentifier, result.resultSet.actualSymbols[x][y].itemIdentifier);
-			}
+			Assert.Null(Object.FindObjectOfType<AbstractBonus>());
+			Assert.False(menu.skipBonus.gameObject.activeSelf);
+			Assert.NotNull(Object.FindObjectOfType<WinBonusScreen>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -772,7 +772,13 @@ namespace MelriRia
                 setProgressiveJackpots();
             }
 
-            if (machineSettings.MACHINE_TYPE == MachineType.CASCADE)
+            if (Debug.isDebugBuild)
+            {
+                spinService = machineSettings.MACHINE_TYPE == MachineType.CASCADE ? new DebugCascadingSpinService(machineSettings, machineData) : (ISpinService)new DebugSpinService(machineSettings, machineData);
+                debugMenu = DebugMenu.Create((IDebugSpinService)spinService, player, closeBonusScreen, machineSettings.MACHINE_TAG);
+                debugMenu.transform.parent = transform;
+            }
+            else if (machineSettings.MACHINE_TYPE == MachineType.CASCADE)
             {
                 spinService = new CascadingSpinService(machineSettings, machineData);
             }
