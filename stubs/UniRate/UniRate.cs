@@ -1,5 +1,6 @@
-// Stand-in for UniRate's rating prompt: keeps its settings and never prompts (ShouldUniRatePromptForRating is false), so OnPromptedForRating never fires;
-// the user's own answer sent from the game's rate window (UniRateUserWantToRate / UniRateUserDeclinedPrompt) is passed on to its event.
+// Working replacement for UniRate's rating prompt: counts LogEvent calls and app uses in PlayerPrefs and prompts (OnPromptedForRating) once the
+// settings' thresholds are met, unless the user has rated or declined (the game's rate window sends these answers; nothing sends a reminder).
+using System;
 using UnityEngine;
 
 public class UniRate : MonoBehaviour
@@ -22,6 +23,9 @@ public class UniRate : MonoBehaviour
 	public bool onlyPromptIfLatestVersion = true;
 	public bool useCustomizedPromptView;
 	public string messageTitle, message, cancelButtonLabel, remindButtonLabel, rateButtonLabel;
+
+	const string EventCount = "UniRateEventCount", UseCount = "UniRateUseCount", FirstUsed = "UniRateFirstUsed",
+		Rated = "UniRateRated", Declined = "UniRateDeclined";
 
 	public static bool wasDestroyed { get; private set; }
 	static UniRate instance;
@@ -47,17 +51,47 @@ public class UniRate : MonoBehaviour
 		return instance.gameObject;
 	}
 
-	void Awake() { if (instance == null) instance = this; }
+	void Awake()
+	{
+		if (instance == null) instance = this;
+		if (!PlayerPrefs.HasKey(FirstUsed)) PlayerPrefs.SetString(FirstUsed, DateTime.UtcNow.ToString("o"));
+		PlayerPrefs.SetInt(UseCount, PlayerPrefs.GetInt(UseCount) + 1);
+	}
 
-	public bool ShouldUniRatePromptForRating { get { return false; } }
+	static double DaysSinceFirstUse()
+	{
+		return (DateTime.UtcNow - DateTime.Parse(PlayerPrefs.GetString(FirstUsed), null, System.Globalization.DateTimeStyles.RoundtripKind)).TotalDays;
+	}
+
+	public bool ShouldUniRatePromptForRating
+	{
+		get
+		{
+			int uses = PlayerPrefs.GetInt(UseCount);
+			double days = DaysSinceFirstUse();
+			return PlayerPrefs.GetInt(Rated) == 0 && PlayerPrefs.GetInt(Declined) == 0
+				&& days >= daysUntilPrompt && uses >= usesUntilPrompt && PlayerPrefs.GetInt(EventCount) >= eventsUntilPrompt
+				&& uses * 7 / Math.Max(days, 1) >= usesPerWeekForPrompt;
+		}
+	}
 
 	public void LogEvent(bool canPromptForRating)
 	{
+		PlayerPrefs.SetInt(EventCount, PlayerPrefs.GetInt(EventCount) + 1);
 		if (canPromptForRating && ShouldUniRatePromptForRating && OnPromptedForRating != null) OnPromptedForRating();
 	}
 
-	void UniRateUserWantToRate() { if (OnUserAttemptToRate != null) OnUserAttemptToRate(); }
-	void UniRateUserDeclinedPrompt() { if (OnUserDeclinedToRate != null) OnUserDeclinedToRate(); }
+	void UniRateUserWantToRate()
+	{
+		PlayerPrefs.SetInt(Rated, 1);
+		if (OnUserAttemptToRate != null) OnUserAttemptToRate();
+	}
+
+	void UniRateUserDeclinedPrompt()
+	{
+		PlayerPrefs.SetInt(Declined, 1);
+		if (OnUserDeclinedToRate != null) OnUserDeclinedToRate();
+	}
 
 	void OnDestroy()
 	{

@@ -51,7 +51,7 @@ namespace Game.Tests
 			var director = Object.FindObjectOfType<SpinDirector>();
 			((Delegate)typeof(SpinDirector).GetField(callback, Any).GetValue(director)).DynamicInvoke(argument);
 		}
-		static void Win(IWin win) { Raise("onWinCallBack", win); }
+		internal static void Win(IWin win) { Raise("onWinCallBack", win); }
 
 		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 		internal static void Click(Component screen, string path) { screen.transform.Find(path).GetComponent<tk2dUIItem>().SimulateClick(); }

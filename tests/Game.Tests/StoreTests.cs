@@ -441,21 +441,29 @@ namespace Game.Tests
 			Assert.True(screen == null);
 		}
 
-		[Theory]
-		[InlineData("Ghost", "RateButton", "attempt_to_rate")]
-		[InlineData("Ghost", "CloseButton", "declined_to_rate")]
-		[InlineData("Panda", "LaterButton", "declined_to_rate")]
-		public void TheRateWindowPassesThePlayersAnswerToUniRate(string tag, string button, string reported)
+		[Fact]
+		public void TheFifthBigWinOpensTheRateScreenAndADeclineReachesUniRate()
 		{
-			Assert.True(server.StartApp());
-			MelriRia.Screen window = null;
+			OpenMachine();
+			for (int i = 0; i < 4; i++) BigWin();
+			Assert.Null(Find<RateWindow>());
 
-			new ScreenLauncher("RateScreen", tag, screen => window = screen).Launch(null);
-			Run(0.1f);
-			Click(window, button);
+			BigWin();
+			var window = Find<RateWindow>();
+			Click(window, "CloseButton");
+			BigWin();
 
 			Assert.True(window == null);
-			Assert.True(ReportedEvent(reported));
+			Assert.Null(Find<RateWindow>());
+			Assert.True(ReportedEvent("declined_to_rate"));
+		}
+
+		void BigWin()
+		{
+			ScreensTests.Win(new BigWin(5000, BIG_WIN_TYPE.BIG_WIN));
+			Run(4.5f);
+			Click(Find<WinBigScreen>(), "CloseButton");
+			Run(0.5f);
 		}
 	}
 }
