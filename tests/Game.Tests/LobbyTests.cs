@@ -293,15 +293,16 @@ namespace Game.Tests
 			using var server = new TestServer();
 			var lobby = Open(server);
 			Assert.False(Button(lobby, "LobbyGUI/Machines/Pages/Page2/1").enabled);
-			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
+			Click(lobby, "LobbyGUI/PrevPageButton");
+			TestServer.Run(1f);
+			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Bursting");
 			EngineLoop.RunFrames(3);
 			var machine = Object.FindObjectOfType<Machine>();
-			foreach (var settings in machine.GetComponentsInChildren<MachineSettings>()) settings.data.hasStageUnlockPopup = true;
 
 			UnityEngine.Random.InitState(3);
 			machine.machineGUI.spinButton.UIButton.SimulateClick();
-			RunUntil(() => Object.FindObjectOfType<LevelUpScreen>() != null, 10f);
-			RunUntil(() => { var levelUp = Object.FindObjectOfType<LevelUpScreen>(); levelUp?.closeButton.SimulateClick(); return levelUp == null; }, 5f);
+			RunUntil(() => Object.FindObjectOfType<PandaLevelUpScreen>() != null, 10f);
+			RunUntil(() => { var levelUp = Object.FindObjectOfType<PandaLevelUpScreen>(); levelUp?.closeButton.SimulateClick(); return levelUp == null; }, 5f);
 			RunUntil(() => Object.FindObjectOfType<PandaStageUnlockScreen>() != null, 10f);
 			EngineLoop.RunFrames(2);
 			var popup = Object.FindObjectOfType<PandaStageUnlockScreen>();
@@ -319,7 +320,7 @@ namespace Game.Tests
 
 			Assert.Null(Object.FindObjectOfType<TweenDownloadFailedPopup>());
 			Assert.True(Button(popup, "Popup/PlayNowButton").enabled);
-			Assert.Equal("Ghost", Stage());
+			Assert.Equal("Bursting", Stage());
 			Assert.Contains(server.Requests, r => r.route == "asset_bundle_url" && r.form.Contains("bundle=1&"));
 		}
 

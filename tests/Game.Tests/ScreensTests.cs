@@ -105,11 +105,7 @@ namespace Game.Tests
 		[InlineData(600, BIG_WIN_TYPE.ULTRA_WIN, typeof(PandaUltraWinScreen))]
 		public void TheWinToBetMultiplierChoosesTheBigMegaOrUltraScreen(int bonusWin, BIG_WIN_TYPE expected, Type screenType)
 		{
-			OpenMachine();
-			Settings.data.winScreensDefinitions = new WinScreensDefinitions();
-			Settings.data.winScreensDefinitions.bigWinScreen.mainPrefab = "Prefabs/WinScreens/PandaBigWinScreen";
-			Settings.data.winScreensDefinitions.megaWinScreen.mainPrefab = "Prefabs/WinScreens/PandaMegaWinScreen";
-			Settings.data.winScreensDefinitions.ultraWinScreen.mainPrefab = "Prefabs/WinScreens/PandaUltraWinScreen";
+			OpenMachine("Bursting");
 			var calculator = new SpinResultsCalcualtor(null, 25, new BonusConfiguration(), Settings.GetMachineTableDimensions(), Settings.MACHINE_TABLE_TYPE);
 			var result = new SpinResult(null) { bet = 1, lines = 25, bonusResult = new BonusResult { bonusMultiplier = 1 } };
 
@@ -132,9 +128,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnUltraWinOnABonanzaMachineCountsUpAndClosesOnItsSecondPress()
 		{
-			OpenMachine();
-			Settings.data.winScreensDefinitions = new WinScreensDefinitions();
-			Settings.data.winScreensDefinitions.ultraWinScreen.mainPrefab = "Prefabs/WinScreens/BonanzaUltraWinScreen";
+			OpenMachine("Grape");
 
 			Win(new BigWin(7000, BIG_WIN_TYPE.ULTRA_WIN));
 			Run(3f);
@@ -189,12 +183,11 @@ namespace Game.Tests
 		[Fact]
 		public void ThePandaJackpotScreenShowsItsCollectButtonAfterTheDragonsAndCollectCloses()
 		{
-			OpenMachine();
-			bool closed = false;
+			OpenMachine("Rhino");
 
-			var screen = AbstractJackpotWinScreen.Create("Panda", machine.gameObject, 90000, () => closed = true);
-			Run(0.1f);
-			Assert.IsType<PandaJackpotWinScreen>(screen);
+			Win(new JackpotWin(90000, eJackpotType.BRONZE));
+			Run(2.1f);
+			var screen = Find<PandaJackpotWinScreen>();
 			Assert.Equal("90,000", Text(screen, "WinAmount"));
 			Assert.False(screen.transform.Find("CollectButton").gameObject.activeSelf);
 			Run(5.1f);
@@ -202,8 +195,8 @@ namespace Game.Tests
 			Click(screen, "CollectButton");
 			Run(0.1f);
 
-			Assert.True(closed);
 			Assert.True(screen == null);
+			Assert.False(View.isPaused());
 		}
 
 		[Theory]
@@ -213,9 +206,7 @@ namespace Game.Tests
 		[InlineData(5, OddsData.SYMBOLS.BONUS, false)]
 		public void FiveOfAKindOnALinePlaysItsCelebrationThenHandsBack(int symbols, OddsData.SYMBOLS symbol, bool celebrates)
 		{
-			OpenMachine();
-			Settings.data.hasFiveOfAKindScreen = true;
-			Settings.data.fiveOfAKindPrefabName = "FiveOfAKindScreen";
+			OpenMachine("CoinRainMachine");
 			var line = new List<Vector2>();
 			for (int i = 0; i < symbols; i++) line.Add(new Vector2(i, 1));
 			var result = new SpinResult(null) { bet = 1, lines = 25 };
@@ -340,8 +331,7 @@ namespace Game.Tests
 		[Fact]
 		public void ThePandaLevelUpSceneShowsTheNewLevelsCollectBonusAndAFirstPressEndsItsAnimation()
 		{
-			OpenMachine();
-			Settings.data.useScenesInsteadOfScreens = true;
+			OpenMachine("Bursting");
 
 			Win(new LevelUp(2500));
 			Run(0.1f);
@@ -384,11 +374,13 @@ namespace Game.Tests
 		[Fact]
 		public void ARetriggerDuringFreeSpinsFloatsPlusItsFreeSpinsAboveTheCounterAndGoes()
 		{
-			OpenMachine();
+			OpenMachine("CoinRainMachine");
 			var gui = Find<MachineGUI>();
+			((ISpinService)Field(machine, "spinService")).addFreeSpinsToSpinResult(7);
+			gui.setFreeSpins(7);
 
-			gui.setFreeSpins(4);
-			gui.addedFreeSpinsAnimation(3);
+			Win(new ScatterWin(3));
+			Run(2.1f);
 			var screen = Find<RetriggerAnimationScreen>();
 			Assert.Equal("+3", screen.m_FreeSpins.text);
 			Assert.Equal(gui.transform.Find("FreeSpinsContainer/Amount"), screen.transform.parent);
@@ -397,6 +389,8 @@ namespace Game.Tests
 			Run(1f);
 
 			Assert.True(screen == null);
+			Assert.Equal("7", Gui("FreeSpinsContainer/Amount"));
+			Assert.False(View.isPaused());
 		}
 
 		[Fact]
