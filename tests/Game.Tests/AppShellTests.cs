@@ -65,6 +65,16 @@ namespace Game.Tests
 			return settings;
 		}
 
+		// the machine's settings (the lobby opens its own variant): Ghost from the lobby, then its settings button
+		static SettingsScreen OpenMachineSettings(Lobby lobby)
+		{
+			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
+			EngineLoop.RunFrames(3);
+			Object.FindObjectOfType<MachineGUI>().settingsButton.SimulateClick();
+			EngineLoop.RunFrame();
+			return Object.FindObjectOfType<SettingsScreen>();
+		}
+
 		static string Prefixed(string key) { return key + AppId; }
 
 		// ---- B1 Start the app, swap stages ----
@@ -422,7 +432,6 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
-			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
 			EngineLoop.SendApplicationPause(true);
 			EngineLoop.SendApplicationPause(false);
 			var settings = OpenSettings<ControlableSettingsScreen>(lobby);
@@ -738,7 +747,7 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
-			var settings = OpenSettings<SettingsScreen>(lobby);
+			var settings = OpenMachineSettings(lobby);
 			Assert.Equal("Version " + GameConfig.data.APP_VERSION, settings.versionLabel.text);
 
 			Click(settings, "MuteButton");
@@ -753,6 +762,10 @@ namespace Game.Tests
 			Click(settings, "MuteButton");
 			Assert.Equal(1f, AudioListener.volume);
 			Assert.Equal("MuteSoundControl Off", SpriteName(settings, "MuteButton/Sprite"));
+			Click(settings, "PaytableButton");
+			Assert.NotNull(GameObject.Find("PaytableContainerScreen(Clone)"));
+			Click(settings, "MoreCoinsButton");
+			Assert.NotNull(Object.FindObjectOfType<MoreCoinsScreen>());
 
 			Click(settings, "CloseButton");
 			Assert.Null(Object.FindObjectOfType<SettingsScreen>());
@@ -763,7 +776,6 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
-			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
 			var settings = OpenSettings<ControlableSettingsScreen>(lobby);
 			var sound = SoundManager.sharedManager();
 			var mixer = sound.GetComponent<AudioSource>().outputAudioMixerGroup.audioMixer;
@@ -788,7 +800,6 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
-			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
 			var settings = OpenSettings<ControlableSettingsScreen>(lobby);
 
 			Click(settings, "WhatsNewButton");
@@ -810,7 +821,7 @@ namespace Game.Tests
 
 		static ContactUsScreen OpenContactForm(Lobby lobby, string name, string email, string message)
 		{
-			var settings = OpenSettings<SettingsScreen>(lobby);
+			var settings = OpenMachineSettings(lobby);
 			Click(settings, "SupportButton");
 			EngineLoop.RunSeconds(0.6f);
 			var form = Object.FindObjectOfType<ContactUsScreen>();
@@ -889,7 +900,6 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
-			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
 			Assert.True(Facebook.Unity.FB.IsInitialized);
 			Assert.False(FacebookManager.instance.isLoggedIn());
 			var settings = OpenSettings<ControlableSettingsScreen>(lobby);

@@ -219,7 +219,7 @@ namespace Game.Tests
 			Click(lobby, "LobbyGUI/SettingsButton");
 			EngineLoop.RunFrames(2);
 
-			Assert.NotNull(lobby.GetComponentInChildren<SettingsScreen>());
+			Assert.NotNull(lobby.GetComponentInChildren<ControlableSettingsScreen>());
 			AssertNoExceptions();
 		}
 

@@ -72,7 +72,9 @@ namespace Game.Tests
 			Assert.True(server.StartApp());
 			EngineLoop.RunFrames(2);
 			var lobby = Object.FindObjectOfType<Lobby>();
-			Click(lobby, "LobbyGUI/SettingsButton");
+			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
+			EngineLoop.RunFrames(3);
+			Object.FindObjectOfType<MachineGUI>().settingsButton.SimulateClick();
 			EngineLoop.RunFrames(2);
 			var settings = Object.FindObjectOfType<SettingsScreen>();
 			var version = settings.versionLabel.GetComponent<tk2dUIItem>();
