@@ -93,6 +93,8 @@ namespace Game.Tests
 			EngineLoop.RunFrame();
 			Assert.Equal("FPS: 0", fps.textMesh.text);
 			Time.timeScale = 1f;
+			fps.memoryUsageButton.SimulateClick();
+			Assert.NotNull(Object.FindObjectOfType<MemoryUsageScreen>());
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 

@@ -19,6 +19,8 @@ public class FPSCounter : MonoBehaviour {
 			return;
 		}
 
+		if(memoryUsageButton != null)
+			memoryUsageButton.OnClick += MemoryUsageScreen.instantiateMemoryUsageScreen;
 		
 		var cam = FindObjectOfType<tk2dCamera>();
 		var screenRect = cam.ScreenExtents;
