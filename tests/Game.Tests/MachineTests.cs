@@ -923,6 +923,7 @@ namespace Game.Tests
 			RunUntil(() => s.spinEnds > 0, 20f);
 			TestServer.Run(2f);
 			Assert.Equal("Dragon_Idle_Base_Loop", dragon.AnimationName);
+			AssertReelsShow(s, s.shown.Last());
 			AssertNoExceptions();
 		}
 	}

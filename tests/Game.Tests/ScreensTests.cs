@@ -418,6 +418,7 @@ namespace Game.Tests
 			var screen = Find<BonanzaSlotsInfoScreen>();
 			Assert.Equal("1200 / 200 / 50 / 7", Text(screen, "Items/Symbol1/FourLinesDescription(Clone)/valuesText"));
 			Assert.Equal("200 / 80 / 20", Text(screen, "Items/Symbol4/ThreeLinesDescription(Clone)/valuesText"));
+			Assert.Equal("sym_scatter", screen.transform.Find("Scatter/sym_scatter/Sprite").GetComponent<tk2dSprite>().CurrentSprite.name);
 			Click(screen, "CloseButton");
 			Run(0.1f);
 

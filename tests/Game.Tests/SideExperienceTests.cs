@@ -273,6 +273,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SideBarMachine_TheInstructionsLeftOpenGoWithTheMachine()
+		{
+			using var server = new TestServer();
+			OpenMachine(server, "SideBarMachine", null);
+			Assert.NotNull(Object.FindObjectOfType<SymbolSideBarInstructionScreen>());
+
+			AppEnvironment.instance.ReplaceStage("Lobby", StageOpenTriggerType.OpenedFromAnotherStage);
+			EngineLoop.RunFrames(2);
+
+			Assert.Null(Object.FindObjectOfType<SymbolSideBarInstructionScreen>());
+		}
+
+		[Fact]
 		public void SideBarMachine_CollectedSymbolsFillTheBarWhoseFullRewardIsCollected()
 		{
 			using var server = new TestServer();

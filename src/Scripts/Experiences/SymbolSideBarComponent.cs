@@ -315,6 +315,7 @@ namespace MelriRia
             }
             isEnabled = false;
             GameObject instance = (GameObject)GameObject.Instantiate(instructionsScreenPrefab);
+            instance.transform.parent = transform.root;
             SymbolSideBarInstructionScreen instructionScreen = instance.GetComponent<SymbolSideBarInstructionScreen>();
             instructionScreen.setSprite(symbolSprite.spriteId);
             instructionScreen.OnClose += () => { setIsEnabled(true); };
