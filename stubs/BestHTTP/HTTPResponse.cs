@@ -17,7 +17,8 @@ namespace BestHTTP
 		public byte[] Data { get; private set; }
 		public bool IsSuccess { get { return (StatusCode >= 200 && StatusCode < 300) || StatusCode == 304; } }
 
-		public string DataAsText
+		// The project's ServerResponse reads these two: the body as text, and "<status> <message>" when the status is not a success.
+		public string text
 		{
 			get
 			{
@@ -29,9 +30,6 @@ namespace BestHTTP
 				return dataAsText;
 			}
 		}
-
-		// The project's ServerResponse reads these two: the body as text, and "<status> <message>" when the status is not a success.
-		public string text { get { return DataAsText; } }
 		public string error { get { return IsSuccess ? null : StatusCode + " " + Message; } }
 	}
 }

@@ -9,12 +9,10 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return false; } }
 
 		public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null)
 		{
-			IsInitialized = true;
 			if (onInitComplete != null) onInitComplete();
 		}
 

@@ -1,12 +1,11 @@
 // Working replacement for GoKit's AbstractGoTween: the timeline shared by tweens, chains and flows (delay, iterations,
-// loops, time scale, direction, handlers, play/pause/rewind/restart/complete/destroy), run by Go every frame.
+// loops, handlers, play/pause/complete/destroy), run by Go every frame.
 using System;
 using System.Collections;
 using UnityEngine;
 
 public enum GoTweenState { Running, Paused, Complete, Destroyed }
 public enum GoLoopType { RestartFromBeginning, PingPong }
-public enum GoUpdateType { Update, LateUpdate, TimeScaleIndependentUpdate }
 
 public abstract class AbstractGoTween
 {
@@ -18,33 +17,25 @@ public abstract class AbstractGoTween
 	public float delay { get; protected set; }
 	public int iterations { get; protected set; } = 1;
 	public GoLoopType loopType { get; protected set; }
-	public GoUpdateType updateType { get; protected set; }
-	public float timeScale { get; set; } = 1f;
-	public bool isReversed { get; protected set; }
 	public bool autoRemoveOnComplete { get; set; } = true;
 	public float totalElapsedTime { get; protected set; }
 	public float elapsedTime { get; protected set; }
-	public int completedIterations { get; protected set; }
 	public float totalDuration { get { return iterations < 0 ? float.PositiveInfinity : duration * iterations; } }
 
-	protected Action<AbstractGoTween> _onInit, _onBegin, _onIterationStart, _onIterationEnd, _onUpdate, _onComplete;
+	protected Action<AbstractGoTween> _onInit, _onBegin, _onComplete;
 	internal AbstractGoTweenCollection parent;
 	internal bool retired; // completed and auto-removed: never runs again
-	internal bool pausedAtStart;
 	bool didInit, didBegin;
 	float delayElapsed;
 
 	public AbstractGoTween setOnInitHandler(Action<AbstractGoTween> handler) { _onInit = handler; return this; }
 	public AbstractGoTween setOnBeginHandler(Action<AbstractGoTween> handler) { _onBegin = handler; return this; }
-	public AbstractGoTween setOnIterationStartHandler(Action<AbstractGoTween> handler) { _onIterationStart = handler; return this; }
-	public AbstractGoTween setOnIterationEndHandler(Action<AbstractGoTween> handler) { _onIterationEnd = handler; return this; }
-	public AbstractGoTween setOnUpdateHandler(Action<AbstractGoTween> handler) { _onUpdate = handler; return this; }
 	public AbstractGoTween setOnCompleteHandler(Action<AbstractGoTween> handler) { _onComplete = handler; return this; }
 
 	public virtual bool isValid() { return true; }
 
-	// Go starts a tween when it is added, unless its config said startPaused.
-	internal void added() { if (state == GoTweenState.Paused && !pausedAtStart) state = GoTweenState.Running; pausedAtStart = false; }
+	// Go starts a tween when it is added.
+	internal void added() { if (state == GoTweenState.Paused) state = GoTweenState.Running; }
 
 	// ---- control ----
 	public void play()
@@ -56,45 +47,13 @@ public abstract class AbstractGoTween
 	}
 
 	public void pause() { if (state == GoTweenState.Running) state = GoTweenState.Paused; }
-	public void playForward() { isReversed = false; play(); }
-	public void playBackwards()
-	{
-		if (retired || state == GoTweenState.Destroyed) return;
-		isReversed = true;
-		if (totalElapsedTime <= 0f && !float.IsInfinity(totalDuration)) { moveTo(totalDuration); state = GoTweenState.Paused; }
-		play();
-	}
-	public void reverse() { isReversed = !isReversed; }
-
-	public void rewind()
-	{
-		if (state == GoTweenState.Destroyed) return;
-		rewindTime();
-		if (state == GoTweenState.Complete) state = GoTweenState.Paused;
-	}
-
-	public void restart()
-	{
-		if (retired || state == GoTweenState.Destroyed) return;
-		rewindTime();
-		state = GoTweenState.Paused;
-		play();
-	}
-
-	public void goTo(float time)
-	{
-		if (state == GoTweenState.Destroyed) return;
-		moveTo(time);
-	}
-
-	public void goToAndPlay(float time) { goTo(time); play(); }
 
 	public void complete()
 	{
 		if (retired || state == GoTweenState.Complete) return;
 		// as in GoKit, a destroyed collection (paused and out of Go) still takes its tweens to their ends and fires them
 		if (state == GoTweenState.Destroyed) { if (!(this is AbstractGoTweenCollection)) return; state = GoTweenState.Paused; }
-		if (!float.IsInfinity(totalDuration)) { moveTo(isReversed ? 0f : totalDuration); return; }
+		if (!float.IsInfinity(totalDuration)) { moveTo(totalDuration); return; }
 		int iteration = iterationAt(totalElapsedTime);
 		ensureStarted();
 		apply(iteration, duration);
@@ -117,14 +76,14 @@ public abstract class AbstractGoTween
 	internal void update(float deltaTime)
 	{
 		if (state != GoTweenState.Running) return;
-		float dt = deltaTime * timeScale;
-		if (!isReversed && delayElapsed < delay)
+		float dt = deltaTime;
+		if (delayElapsed < delay)
 		{
 			delayElapsed += dt;
 			if (delayElapsed < delay) return;
 			dt = delayElapsed - delay;
 		}
-		moveTo(totalElapsedTime + (isReversed ? -dt : dt));
+		moveTo(totalElapsedTime + dt);
 	}
 
 	// Sets the time (0..totalDuration), applying every iteration crossed and firing the handlers on the way.
@@ -141,36 +100,29 @@ public abstract class AbstractGoTween
 		while (from < to)
 		{
 			apply(from, duration);
-			_onIterationEnd?.Invoke(this);
 			from++;
-			completedIterations = from;
-			_onIterationStart?.Invoke(this);
 		}
 		while (from > to)
 		{
 			apply(from, 0f);
-			_onIterationEnd?.Invoke(this);
 			from--;
-			_onIterationStart?.Invoke(this);
 		}
 		totalElapsedTime = t;
 		apply(to, float.IsInfinity(duration) ? t : t - to * duration);
-		_onUpdate?.Invoke(this);
-		if (isReversed ? t <= 0f : t >= total) { if (state != GoTweenState.Complete) finish(); }
+		if (t >= total) { if (state != GoTweenState.Complete) finish(); }
 		else if (state == GoTweenState.Complete) state = GoTweenState.Running;
 	}
 
 	void ensureStarted()
 	{
 		if (!didInit) { didInit = true; onInit(); }
-		if (!didBegin) { didBegin = true; _onBegin?.Invoke(this); _onIterationStart?.Invoke(this); }
+		if (!didBegin) { didBegin = true; _onBegin?.Invoke(this); }
 		if (state == GoTweenState.Paused && parent != null) state = GoTweenState.Running;
 	}
 
 	void finish()
 	{
 		state = GoTweenState.Complete;
-		if (iterations > 0) completedIterations = iterations;
 		try { _onComplete?.Invoke(this); }
 		finally
 		{
@@ -200,12 +152,11 @@ public abstract class AbstractGoTween
 	{
 		delayElapsed = 0f;
 		didBegin = false;
-		completedIterations = 0;
-		if (didInit) resetTo(isReversed && !float.IsInfinity(totalDuration) ? totalDuration : 0f);
+		if (didInit) resetTo(0f);
 		else totalElapsedTime = 0f;
 	}
 
-	// Puts the timeline at a time without firing handlers (used by rewind and by collections restarting a loop).
+	// Puts the timeline at a time without firing handlers (used by play after completion and by collections restarting a loop).
 	internal void resetTo(float t)
 	{
 		if (state == GoTweenState.Destroyed) return;

@@ -1,5 +1,5 @@
 // Working replacement for GoKit's Go: the static entry (to/from/addTween/kill...) and the hidden "GoKit" object whose
-// Update and LateUpdate, called by the engine loop every frame, run the tweens.
+// Update, called by the engine loop every frame, runs the tweens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,8 +7,6 @@ using UnityEngine;
 
 public class Go : MonoBehaviour
 {
-	public static GoEaseType defaultEaseType = GoEaseType.Linear;
-
 	static readonly List<AbstractGoTween> tweens = new List<AbstractGoTween>();
 	static Go runner;
 
@@ -22,8 +20,16 @@ public class Go : MonoBehaviour
 		if (!runner.awoken) EngineLoop.Activate(runner);
 	}
 
-	void Update() { run(GoUpdateType.Update); run(GoUpdateType.TimeScaleIndependentUpdate); }
-	void LateUpdate() { run(GoUpdateType.LateUpdate); }
+	void Update()
+	{
+		foreach (var t in tweens.ToArray())
+		{
+			if (t.state == GoTweenState.Destroyed) { tweens.Remove(t); continue; }
+			if (t.state != GoTweenState.Running || !tweens.Contains(t)) continue;
+			try { t.update(Time.deltaTime); }
+			catch (Exception e) { EngineLoop.Report(e); }
+		}
+	}
 
 	void OnDestroy()
 	{
@@ -31,17 +37,6 @@ public class Go : MonoBehaviour
 		runner = null;
 		foreach (var t in tweens.ToArray()) t.destroy();
 		tweens.Clear();
-	}
-
-	static void run(GoUpdateType type)
-	{
-		foreach (var t in tweens.ToArray())
-		{
-			if (t.state == GoTweenState.Destroyed) { tweens.Remove(t); continue; }
-			if (t.updateType != type || t.state != GoTweenState.Running || !tweens.Contains(t)) continue;
-			try { t.update(type == GoUpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime); }
-			catch (Exception e) { EngineLoop.Report(e); }
-		}
 	}
 
 	public static GoTween to(object target, float duration, GoTweenConfig config)

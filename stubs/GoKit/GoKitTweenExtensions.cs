@@ -14,11 +14,6 @@ public static class GoKitTweenExtensions
 		return Go.to(self, duration, new GoTweenConfig().localPosition(endValue, isRelative));
 	}
 
-	public static GoTween positionFrom(this Transform self, float duration, Vector3 endValue, bool isRelative = false)
-	{
-		return Go.from(self, duration, new GoTweenConfig().position(endValue, isRelative));
-	}
-
 	public static GoTween localPositionFrom(this Transform self, float duration, Vector3 endValue, bool isRelative = false)
 	{
 		return Go.from(self, duration, new GoTweenConfig().localPosition(endValue, isRelative));

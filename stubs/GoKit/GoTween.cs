@@ -31,16 +31,8 @@ public class GoTween : AbstractGoTween
 		delay = config.delay;
 		iterations = config.iterations;
 		loopType = config.loopType;
-		timeScale = config.timeScale;
-		updateType = config.updateType;
 		isFrom = config.isFrom;
-		_onInit = config.onInitHandler;
-		_onBegin = config.onBeginHandler;
-		_onIterationStart = config.onIterationStartHandler;
-		_onIterationEnd = config.onIterationEndHandler;
-		_onUpdate = config.onUpdateHandler;
-		_onComplete = onComplete ?? config.onCompleteHandler;
-		if (config.isPaused) pausedAtStart = true;
+		_onComplete = onComplete;
 		_easeType = config.easeType;
 		foreach (var original in config.tweenProperties)
 		{

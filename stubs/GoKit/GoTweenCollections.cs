@@ -24,8 +24,6 @@ public abstract class AbstractGoTweenCollection : AbstractGoTween
 		id = config.id;
 		iterations = config.iterations;
 		loopType = config.loopType;
-		updateType = config.updateType;
-		_onComplete = config.onCompleteHandler;
 	}
 
 	protected void adopt(AbstractGoTween tween)
@@ -124,27 +122,6 @@ public class GoTweenChain : AbstractGoTweenCollection
 		return this;
 	}
 
-	public GoTweenChain prepend(AbstractGoTween tween)
-	{
-		adopt(tween);
-		items.Insert(0, new Item { tween = tween });
-		restack();
-		return this;
-	}
-
-	public GoTweenChain prependDelay(float delay)
-	{
-		items.Insert(0, new Item { delayLength = delay });
-		restack();
-		return this;
-	}
-
-	void restack()
-	{
-		float t = 0f;
-		foreach (var i in items) { i.start = t; t += i.length; }
-		recomputeDuration();
-	}
 }
 
 public class GoTweenFlow : AbstractGoTweenCollection

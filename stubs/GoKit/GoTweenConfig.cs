@@ -1,5 +1,4 @@
 // Working replacement for GoKit's GoTweenConfig and GoTweenCollectionConfig: the settings a tween or collection is built from.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,13 +8,9 @@ public class GoTweenConfig
 	public int id;
 	public float delay;
 	public int iterations = 1;
-	public float timeScale = 1f;
 	public GoLoopType loopType;
-	public GoEaseType easeType = Go.defaultEaseType;
-	public GoUpdateType updateType;
-	public bool isPaused;
+	public GoEaseType easeType = GoEaseType.Linear;
 	public bool isFrom;
-	public Action<AbstractGoTween> onInitHandler, onBeginHandler, onIterationStartHandler, onUpdateHandler, onIterationEndHandler, onCompleteHandler;
 
 	public GoTweenConfig addTweenProperty(AbstractTweenProperty tweenProp)
 	{
@@ -32,19 +27,9 @@ public class GoTweenConfig
 	public GoTweenConfig setDelay(float seconds) { delay = seconds; return this; }
 	public GoTweenConfig setIterations(int iterations) { this.iterations = iterations; return this; }
 	public GoTweenConfig setIterations(int iterations, GoLoopType loopType) { this.iterations = iterations; this.loopType = loopType; return this; }
-	public GoTweenConfig setTimeScale(float timeScale) { this.timeScale = timeScale; return this; }
 	public GoTweenConfig setEaseType(GoEaseType easeType) { this.easeType = easeType; return this; }
-	public GoTweenConfig setUpdateType(GoUpdateType updateType) { this.updateType = updateType; return this; }
 	public GoTweenConfig setIsFrom() { isFrom = true; return this; }
 	public GoTweenConfig setId(int id) { this.id = id; return this; }
-	public GoTweenConfig startPaused() { isPaused = true; return this; }
-
-	public GoTweenConfig onInit(Action<AbstractGoTween> handler) { onInitHandler = handler; return this; }
-	public GoTweenConfig onBegin(Action<AbstractGoTween> handler) { onBeginHandler = handler; return this; }
-	public GoTweenConfig onIterationStart(Action<AbstractGoTween> handler) { onIterationStartHandler = handler; return this; }
-	public GoTweenConfig onUpdate(Action<AbstractGoTween> handler) { onUpdateHandler = handler; return this; }
-	public GoTweenConfig onIterationEnd(Action<AbstractGoTween> handler) { onIterationEndHandler = handler; return this; }
-	public GoTweenConfig onComplete(Action<AbstractGoTween> handler) { onCompleteHandler = handler; return this; }
 }
 
 public class GoTweenCollectionConfig
@@ -52,11 +37,7 @@ public class GoTweenCollectionConfig
 	public int id;
 	public int iterations = 1;
 	public GoLoopType loopType;
-	public GoUpdateType updateType;
-	public Action<AbstractGoTween> onCompleteHandler;
 
 	public GoTweenCollectionConfig setIterations(int iterations) { this.iterations = iterations; return this; }
 	public GoTweenCollectionConfig setIterations(int iterations, GoLoopType loopType) { this.iterations = iterations; this.loopType = loopType; return this; }
-	public GoTweenCollectionConfig setUpdateType(GoUpdateType updateType) { this.updateType = updateType; return this; }
-	public GoTweenCollectionConfig onComplete(Action<AbstractGoTween> handler) { onCompleteHandler = handler; return this; }
 }

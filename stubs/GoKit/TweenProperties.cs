@@ -51,8 +51,6 @@ public abstract class AbstractTweenProperty
 
 public static class GoTweenUtils
 {
-	public static Func<float, float, float, float, float> easeFunctionForType(GoEaseType easeType) { return GoEasing.Function(easeType); }
-
 	// T is Action<V>: a setter for the field or property named on the target (numbers convert), or null.
 	public static T setterForProperty<T>(object target, string propertyName) where T : class
 	{

@@ -1,13 +1,12 @@
 // Stand-in for Spine's AnimationState and TrackEntry: keeps each track's current and queued animations and plays them over the engine's frames
-// (no skeleton data exists, so each animation lasts AnimationEnd seconds, DefaultAnimationDuration unless set); a non-looping animation fires
-// Complete then End when it finishes, a looping one fires Complete each loop; nothing is drawn.
+// (no skeleton data exists, so each animation lasts AnimationEnd seconds, DefaultAnimationDuration unless set); a non-looping animation
+// leaves its track when it finishes and nothing is queued after it; nothing is drawn.
 using System.Collections.Generic;
 
 namespace Spine
 {
 	public class TrackEntry
 	{
-		public int TrackIndex { get; internal set; }
 		public string AnimationName { get; internal set; }
 		public bool Loop { get; set; }
 		public float Delay { get; set; }
@@ -15,22 +14,12 @@ namespace Spine
 		public float AnimationEnd { get; set; }
 		internal bool completed;
 
-		public event AnimationState.TrackEntryDelegate Start, End, Complete;
-
-		internal void OnStart() { if (Start != null) Start(this); }
-		internal void OnEnd() { if (End != null) End(this); }
-		internal void OnComplete() { if (Complete != null) Complete(this); }
-
 		public override string ToString() { return AnimationName ?? "<none>"; }
 	}
 
 	public class AnimationState
 	{
-		public delegate void TrackEntryDelegate(TrackEntry trackEntry);
-
 		public static float DefaultAnimationDuration = 1f;
-
-		public event TrackEntryDelegate Start, End, Complete;
 
 		readonly List<TrackEntry> tracks = new List<TrackEntry>();
 		readonly List<List<TrackEntry>> queues = new List<List<TrackEntry>>();
@@ -41,8 +30,8 @@ namespace Spine
 		{
 			Expand(trackIndex);
 			queues[trackIndex].Clear();
-			var entry = NewEntry(trackIndex, animationName, loop);
-			SetCurrent(trackIndex, entry);
+			var entry = NewEntry(animationName, loop);
+			tracks[trackIndex] = entry;
 			return entry;
 		}
 
@@ -50,9 +39,7 @@ namespace Spine
 		{
 			if (trackIndex >= tracks.Count) return;
 			queues[trackIndex].Clear();
-			var old = tracks[trackIndex];
 			tracks[trackIndex] = null;
-			if (old != null) Fire(old, c => c.OnEnd(), End);
 		}
 
 		public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
@@ -60,11 +47,11 @@ namespace Spine
 			Expand(trackIndex);
 			var queue = queues[trackIndex];
 			var last = queue.Count > 0 ? queue[queue.Count - 1] : tracks[trackIndex];
-			var entry = NewEntry(trackIndex, animationName, loop);
+			var entry = NewEntry(animationName, loop);
 			if (last == null)
 			{
 				entry.Delay = delay;
-				SetCurrent(trackIndex, entry);
+				tracks[trackIndex] = entry;
 				entry.TrackTime = -delay;
 				return entry;
 			}
@@ -86,24 +73,9 @@ namespace Spine
 			{
 				var current = tracks[i];
 				if (current == null) continue;
-				float before = current.TrackTime;
 				current.TrackTime += delta;
 				var queue = queues[i];
-				if (current.AnimationEnd > 0f && current.TrackTime >= current.AnimationEnd)
-				{
-					if (current.Loop)
-					{
-						int loopsBefore = before <= 0f ? 0 : (int)(before / current.AnimationEnd);
-						int loopsNow = (int)(current.TrackTime / current.AnimationEnd);
-						for (int n = loopsBefore; n < loopsNow; n++) Fire(current, c => c.OnComplete(), Complete);
-					}
-					else if (!current.completed)
-					{
-						current.completed = true;
-						Fire(current, c => c.OnComplete(), Complete);
-						if (tracks[i] != current) continue;
-					}
-				}
+				if (!current.Loop && current.AnimationEnd > 0f && current.TrackTime >= current.AnimationEnd) current.completed = true;
 				if (queue.Count > 0)
 				{
 					var next = queue[0];
@@ -111,35 +83,17 @@ namespace Spine
 					{
 						queue.RemoveAt(0);
 						float overshoot = current.TrackTime - next.Delay;
-						SetCurrent(i, next);
+						tracks[i] = next;
 						next.TrackTime = overshoot;
 					}
 				}
-				else if (!current.Loop && current.completed && tracks[i] == current)
-				{
-					tracks[i] = null;
-					Fire(current, c => c.OnEnd(), End);
-				}
+				else if (current.completed) tracks[i] = null;
 			}
 		}
 
-		TrackEntry NewEntry(int trackIndex, string animationName, bool loop)
+		TrackEntry NewEntry(string animationName, bool loop)
 		{
-			return new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop, AnimationEnd = DefaultAnimationDuration };
-		}
-
-		void SetCurrent(int trackIndex, TrackEntry entry)
-		{
-			var old = tracks[trackIndex];
-			tracks[trackIndex] = entry;
-			if (old != null) Fire(old, c => c.OnEnd(), End);
-			Fire(entry, c => c.OnStart(), Start);
-		}
-
-		void Fire(TrackEntry entry, System.Action<TrackEntry> onEntry, TrackEntryDelegate onState)
-		{
-			onEntry(entry);
-			if (onState != null) onState(entry);
+			return new TrackEntry { AnimationName = animationName, Loop = loop, AnimationEnd = DefaultAnimationDuration };
 		}
 
 		void Expand(int trackIndex)

@@ -12,19 +12,14 @@ namespace TMPro
 
 		public string text { get { return m_text; } set { m_text = value ?? ""; } }
 		public Color color { get { return m_fontColor; } set { m_fontColor = value; } }
-		public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
 
 		// Without a font to measure, each character advances half the font size (a monospace estimate).
 		public TMP_TextInfo GetTextInfo(string text)
 		{
 			var lines = (text ?? "").Split('\n');
-			var info = new TMP_TextInfo { lineCount = lines.Length, lineInfo = new TMP_LineInfo[lines.Length] };
+			var info = new TMP_TextInfo { lineInfo = new TMP_LineInfo[lines.Length] };
 			for (int i = 0; i < lines.Length; i++)
-			{
-				info.lineInfo[i].characterCount = lines[i].Length;
 				info.lineInfo[i].lineLength = lines[i].Length * m_fontSize * 0.5f;
-				info.characterCount += lines[i].Length;
-			}
 			return info;
 		}
 	}

@@ -3,14 +3,11 @@ namespace TMPro
 {
 	public class TMP_TextInfo
 	{
-		public int characterCount;
-		public int lineCount;
 		public TMP_LineInfo[] lineInfo;
 	}
 
 	public struct TMP_LineInfo
 	{
-		public int characterCount;
 		public float lineLength;
 	}
 }

@@ -1,17 +1,11 @@
-// Stand-in for Unity UI's Button: a click (OnPointerClick, as the event system delivers it) fires onClick while the button is active and interactable.
+// Stand-in for Unity UI's Button: the host's click invokes onClick while the button is active and interactable.
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : MonoBehaviour, IPointerClickHandler
+	public class Button : MonoBehaviour
 	{
 		public bool interactable = true;
 		public UnityEvent onClick = new UnityEvent();
-
-		public void OnPointerClick(PointerEventData eventData)
-		{
-			if (isActiveAndEnabled && interactable) onClick.Invoke();
-		}
 	}
 }

@@ -1,13 +1,7 @@
-// Stand-in for Unity's event system types: the pointer event and the click handler that receives it.
+// Stand-in for Unity's event system: the project's files only import the namespace UnityEngine.EventSystems and use none of its types, so it holds one empty marker class.
 namespace UnityEngine.EventSystems
 {
 	public class PointerEventData
 	{
-		public Vector2 position;
-	}
-
-	public interface IPointerClickHandler
-	{
-		void OnPointerClick(PointerEventData eventData);
 	}
 }

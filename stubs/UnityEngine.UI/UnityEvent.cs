@@ -1,19 +1,11 @@
-// Working replacement for Unity's UnityEvent: listeners added at run time are called in order by Invoke.
+// Stand-in for Unity's UnityEvent: the project adds no listeners at run time and its descriptions set none, so Invoke calls nothing.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-
 	[Serializable]
 	public class UnityEvent
 	{
-		readonly List<UnityAction> listeners = new List<UnityAction>();
-
-		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
-		public void Invoke() { foreach (var call in listeners.ToArray()) call(); }
+		public void Invoke() { }
 	}
 }

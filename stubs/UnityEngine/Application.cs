@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		static string dataRoot;
 		public static int targetFrameRate = -1;
-		public static bool runInBackground;
 		public static string lastOpenedURL { get; private set; }
 		public static event LogCallback logMessageReceived;
 		static LogCallback registeredCallback;
@@ -28,11 +27,9 @@ namespace UnityEngine
 			}
 			set { dataRoot = value; PlayerPrefs.Reload(); }
 		}
-		public static string temporaryCachePath { get { var p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
 		/// <summary>The device the app runs on: the host's own by default; the host or a test may play another (the Android back key).</summary>
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
 
 		public static void Quit() { EngineLoop.QuitRequested = true; }
@@ -47,6 +44,5 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { Scenes.Load(name, false); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Scenes.Load(name, true) ? Scenes.Done() : null; }
-		public static AsyncOperation LoadLevelAsync(string name) { return Scenes.Load(name, false) ? Scenes.Done() : null; }
 	}
 }

@@ -30,6 +30,12 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
+	public sealed class WaitForSecondsRealtime : YieldInstruction
+	{
+		internal readonly float waitTime;
+		public WaitForSecondsRealtime(float time) { waitTime = time; }
+	}
+
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
@@ -41,53 +47,14 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		public float waitTime;
-		float until = -1f;
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (until < 0f) until = Time.unscaledTime + waitTime;
-				if (Time.unscaledTime < until) return true;
-				until = -1f;
-				return false;
-			}
-		}
-	}
-
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		bool done;
 		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
-		public event Action<AsyncOperation> completed;
 		// A scene load: its waiting coroutines resume as soon as it is in, before the loaded objects' Start.
 		internal bool sceneLoad;
 
-		internal void Complete()
-		{
-			done = true;
-			completed?.Invoke(this);
-		}
+		internal void Complete() { done = true; }
 	}
 
 	public class ResourceRequest : AsyncOperation

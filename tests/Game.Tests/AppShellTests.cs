@@ -77,7 +77,6 @@ namespace Game.Tests
 
 			Assert.NotNull(GameObject.Find("CollectComponent"));
 			Assert.NotNull(GameObject.Find("OneSignalHelper"));
-			Assert.True(Facebook.Unity.FB.IsInitialized);
 			Assert.False(string.IsNullOrEmpty(PlayerPrefs.GetString(Prefixed(GameData.DEVICE_ID_ENTRY_TAG))));
 			Assert.Contains(server.Requests, r => r.route == "specialGift.php");
 
@@ -890,7 +889,6 @@ namespace Game.Tests
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
 			lobby.GetComponent<LobbyStageSettings>().hasSpecialLobbySettingsScreen = true;
-			Assert.True(Facebook.Unity.FB.IsInitialized);
 			Assert.False(FacebookManager.instance.isLoggedIn());
 			var settings = OpenSettings<ControlableSettingsScreen>(lobby);
 

@@ -356,7 +356,7 @@ namespace Game.Tests
 			bonus.BallController.SendMessage("OnCollisionEnter2D", new Collision2D(spike.GetComponent<Collider2D>()));
 			EngineLoop.RunSeconds(1.5f);
 			Assert.Equal(Tools.getNumericFormatString(score), shown());
-			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.CompareTag("Spike")).Select(p => p.transform.parent.name);
+			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.tag == "Spike").Select(p => p.transform.parent.name);
 			Assert.Equal(new[] { "SpikeX" + multiplier + "Lower", "SpikeX" + multiplier + "Upper" }, lit.OrderBy(n => n));
 
 			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 10f));
