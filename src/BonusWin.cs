@@ -4,13 +4,11 @@ public class BonusWin : IWin
 {
     private long bonusWin;
     private int bonusScore;
-    private int bonusMultiplier;
 
     public BonusWin(long bonusWin, int bonusScore, int bonusMultiplier)
     {
         this.bonusWin = bonusWin;
         this.bonusScore = bonusScore;
-        this.bonusMultiplier = bonusMultiplier;
     }
 
     public WIN_TYPE getWinType()
@@ -26,10 +24,5 @@ public class BonusWin : IWin
     public int getBonusScore()
     {
         return bonusScore;
-    }
-
-    public int getBonusMultiplier()
-    {
-        return bonusMultiplier;
     }
 }

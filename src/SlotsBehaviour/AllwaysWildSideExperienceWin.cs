@@ -5,12 +5,10 @@ namespace MelriRia
 public class AllwaysWildSideExperienceWin : ISideExperienceWin
 {
     private long winAmount;
-    private List<AllWaysWildSideExperienceSymbolData> symbolsData;
 
     public AllwaysWildSideExperienceWin(long winAmount, List<AllWaysWildSideExperienceSymbolData> symbolsData)
     {
         this.winAmount = winAmount;
-        this.symbolsData = symbolsData;
     }
 
     public WIN_TYPE getWinType()
@@ -26,11 +24,6 @@ public class AllwaysWildSideExperienceWin : ISideExperienceWin
     public long getWinAmount()
     {
         return winAmount;
-    }
-
-    public List<AllWaysWildSideExperienceSymbolData> getSymbolsSideExperienceData()
-    {
-        return symbolsData;
     }
 }
 }

@@ -28,7 +28,6 @@ public abstract class AbstractGoTween
 	bool didInit, didBegin;
 	float delayElapsed;
 
-	public AbstractGoTween setOnInitHandler(Action<AbstractGoTween> handler) { _onInit = handler; return this; }
 	public AbstractGoTween setOnBeginHandler(Action<AbstractGoTween> handler) { _onBegin = handler; return this; }
 	public AbstractGoTween setOnCompleteHandler(Action<AbstractGoTween> handler) { _onComplete = handler; return this; }
 

@@ -63,23 +63,18 @@ public class Go : MonoBehaviour
 
 	public static bool removeTween(AbstractGoTween tween) { return tweens.Remove(tween); }
 
-	public static List<GoTween> tweensWithTarget(object target, bool traverseCollections = false)
-	{
-		var found = new List<GoTween>();
-		foreach (var t in tweens.ToArray()) collect(t, target, traverseCollections, found);
-		return found;
-	}
-
-	static void collect(AbstractGoTween tween, object target, bool traverse, List<GoTween> found)
+	static void collect(AbstractGoTween tween, object target, List<GoTween> found)
 	{
 		if (tween is GoTween g && ReferenceEquals(g.target, target)) found.Add(g);
-		else if (traverse && tween is AbstractGoTweenCollection c)
-			foreach (var child in c.children()) collect(child, target, true, found);
+		else if (tween is AbstractGoTweenCollection c)
+			foreach (var child in c.children()) collect(child, target, found);
 	}
 
 	public static void killAllTweensWithTarget(object target)
 	{
-		foreach (var t in tweensWithTarget(target, true)) t.destroy();
+		var found = new List<GoTween>();
+		foreach (var t in tweens.ToArray()) collect(t, target, found);
+		foreach (var t in found) t.destroy();
 	}
 }
 

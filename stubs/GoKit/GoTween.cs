@@ -42,11 +42,10 @@ public class GoTween : AbstractGoTween
 		}
 	}
 
-	public new GoTween setOnInitHandler(Action<AbstractGoTween> handler) { base.setOnInitHandler(handler); return this; }
 	public new GoTween setOnBeginHandler(Action<AbstractGoTween> handler) { base.setOnBeginHandler(handler); return this; }
 	public new GoTween setOnCompleteHandler(Action<AbstractGoTween> handler) { base.setOnCompleteHandler(handler); return this; }
 	// For handlers that read the tween's target: they receive it as a GoTween.
-	public GoTween setOnInitHandler(Action<GoTween> handler) { base.setOnInitHandler(t => handler((GoTween)t)); return this; }
+	public GoTween setOnInitHandler(Action<GoTween> handler) { _onInit = t => handler((GoTween)t); return this; }
 	public GoTween setOnCompleteHandler(Action<GoTween> handler) { base.setOnCompleteHandler(t => handler((GoTween)t)); return this; }
 
 	public void clearTweenProperties() { properties.Clear(); }

@@ -39,5 +39,4 @@ public class GoTweenCollectionConfig
 	public GoLoopType loopType;
 
 	public GoTweenCollectionConfig setIterations(int iterations) { this.iterations = iterations; return this; }
-	public GoTweenCollectionConfig setIterations(int iterations, GoLoopType loopType) { this.iterations = iterations; this.loopType = loopType; return this; }
 }

@@ -15,7 +15,6 @@ namespace GoogleMobileAds.Api
 
 	public class AdFailedToLoadEventArgs : EventArgs
 	{
-		public string Message { get; set; }
 	}
 
 	public class InterstitialAd
@@ -31,7 +30,7 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
-			AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+			AdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs());
 		}
 
 		public bool IsLoaded() { return false; }

@@ -1,15 +1,13 @@
-// Stand-in for 71Squared's Particle Designer player (PDUnity): keeps whether its emitter is playing; nothing is drawn.
+// Stand-in for 71Squared's Particle Designer player (PDUnity): its emitter is played, stopped and reset; nothing is drawn.
 using UnityEngine;
 
 namespace SeventyOneSquared
 {
 	public class PDUnity : MonoBehaviour
 	{
-		public bool isPlaying { get; private set; }
-
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		// Restarts the emitter from its first particle.
-		public void reset() { isPlaying = true; }
+		public void reset() { }
 	}
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		static readonly Assembly engineAssembly = typeof(Object).Assembly;
 
-		internal static Object Clone(Object original, Transform parent, bool worldStays, (Vector3, Quaternion)? placement)
+		internal static Object Clone(Object original, (Vector3, Quaternion)? placement)
 		{
 			if (ReferenceEquals(original, null) || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			var sourceGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -34,9 +34,8 @@ namespace UnityEngine
 				root.name = sourceGo.name + "(Clone)";
 				foreach (var pair in new List<KeyValuePair<object, object>>(map))
 					if (pair.Key is Component src && !(src is Transform)) CopyFields(src, pair.Value, map, true);
-				if (parent != null) root.transform.SetParent(parent, worldStays);
 				if (placement.HasValue) { root.transform.position = placement.Value.Item1; root.transform.rotation = placement.Value.Item2; }
-				if (parent == null || parent.gameObject.inScene) EngineLoop.RegisterTree(root);
+				EngineLoop.RegisterTree(root);
 			}
 			finally { EngineLoop.buildDepth--; }
 			if (!partOfBuild) EngineLoop.ActivateTree(root);

@@ -6,22 +6,12 @@ namespace UnityEngine
     public static class Random
     {
         private static readonly object s_lock = new object();
-        private static int s_seed = Environment.TickCount;
-        private static System.Random s_rng = new System.Random(s_seed);
+        private static System.Random s_rng = new System.Random(Environment.TickCount);
 
         public static void InitState(int seed)
         {
             lock (s_lock)
-            {
-                s_seed = seed;
                 s_rng = new System.Random(seed);
-            }
-        }
-
-        public static int seed
-        {
-            get { lock (s_lock) return s_seed; }
-            set => InitState(value);
         }
 
         // Uniform in [0, 1], both ends included, as Unity's Random.value.

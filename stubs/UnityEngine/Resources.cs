@@ -69,17 +69,6 @@ namespace UnityEngine
 			return File.Exists(baseName) ? baseName : null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] LoadAll(string path, Type type)
-		{
-			var dir = Path.Combine(Root, path.Trim('/'));
-			if (!Directory.Exists(dir)) { var one = Load(path, type); return one == null ? new Object[0] : new[] { one }; }
-			return Directory.GetFiles(dir).Select(f => Path.GetFileNameWithoutExtension(f)).Distinct()
-				.Select(n => Load(path.Trim('/') + "/" + n, type)).Where(o => o != null).ToArray();
-		}
-
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var request = new ResourceRequest { loaded = Load(path, type) };
@@ -93,7 +82,5 @@ namespace UnityEngine
 			op.Complete();
 			return op;
 		}
-
-		public static void UnloadAsset(Object asset) { }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's TextAsset: the text (and bytes) of a data file shipped under src/Resources/.
+// Stand-in for Unity's TextAsset: the text of a data file shipped under src/Resources/.
 using System.Text;
 
 namespace UnityEngine
@@ -6,10 +6,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text ?? ""); }
+		TextAsset() : this(new byte[0]) { }
 		internal TextAsset(byte[] bytes) { data = bytes; }
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public byte[] bytes { get { return data; } }
 	}
 }

@@ -11,12 +11,7 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float fixedDeltaTime = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static int frameCount { get; private set; }
-		static float levelLoadTime;
 
 		internal static void Advance(float step)
 		{
@@ -24,10 +19,9 @@ namespace UnityEngine
 			deltaTime = step * timeScale;
 			unscaledTime += step;
 			time += deltaTime;
-			frameCount++;
 		}
 
-		public static float fixedTime { get; private set; }
+		static float fixedTime;
 
 		// Unity runs FixedUpdate as many times as fixed steps fit into the time that has passed.
 		internal static bool NextFixedStep()
@@ -37,11 +31,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void LevelLoaded() { levelLoadTime = time; }
-
 		internal static void Reset()
 		{
-			timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelLoadTime = fixedTime = 0f; frameCount = 0;
+			timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = fixedTime = 0f;
 		}
 	}
 }

@@ -1,6 +1,5 @@
-// Working replacement for 2D Toolkit's older tk2dButton: a press tells its ButtonPressedEvent handlers and sends its
-// message by name to its target object. The host and the tests press it with SimulateClick; an inactive or disabled
-// button (or one whose collider is disabled) does nothing.
+// Working replacement for 2D Toolkit's older tk2dButton: a press tells its ButtonPressedEvent handlers. The host and
+// the tests press it with SimulateClick; an inactive or disabled button (or one whose collider is disabled) does nothing.
 using System;
 using UnityEngine;
 
@@ -8,8 +7,6 @@ public class tk2dButton : MonoBehaviour
 {
 	public delegate void ButtonHandler(tk2dButton source);
 
-	public GameObject targetObject = null;
-	public string messageName = "";
 	public event ButtonHandler ButtonPressedEvent;
 
 	public void SimulateClick()
@@ -20,8 +17,6 @@ public class tk2dButton : MonoBehaviour
 		try
 		{
 			if (ButtonPressedEvent != null) ButtonPressedEvent(this);
-			if (targetObject != null && !string.IsNullOrEmpty(messageName))
-				targetObject.SendMessage(messageName, SendMessageOptions.DontRequireReceiver);
 		}
 		catch (Exception e) { EngineLoop.Report(e); }
 	}

@@ -1,5 +1,5 @@
 // Working replacement for 2D Toolkit's sprites: a sprite shows one named definition of its sprite collection and
-// switches by name or id within it, with its colour, scale and flips; nothing is drawn. A collection with shipped
+// switches by name or id within it, with its colour; nothing is drawn. A collection with shipped
 // definitions rejects an unknown name (logs, keeps the old sprite). A blank collection (no definitions: its art is not
 // shipped) records each name that a sprite is set to, so ids and names stay consistent; GetSpriteIdByName gives -1 for
 // a name it does not hold. A description may give a sprite its first sprite by name in the field "_spriteName".
@@ -22,12 +22,11 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 	public int Count { get { return spriteDefinitions == null ? 0 : spriteDefinitions.Length; } }
 	public bool IsValidSpriteId(int id) { return id >= 0 && id < Count && spriteDefinitions[id] != null; }
 
-	public int GetSpriteIdByName(string name) { return GetSpriteIdByName(name, -1); }
-	public int GetSpriteIdByName(string name, int defaultValue)
+	public int GetSpriteIdByName(string name)
 	{
 		for (int i = 0; i < Count; i++)
 			if (spriteDefinitions[i] != null && spriteDefinitions[i].name == name) return i;
-		return defaultValue;
+		return -1;
 	}
 
 	public bool spriteExists(string name) { return GetSpriteIdByName(name) >= 0; }
@@ -52,7 +51,6 @@ public class tk2dBaseSprite : MonoBehaviour, IMeshSource
 	[SerializeField] protected int _spriteId;
 	[SerializeField] protected string _spriteName = "";
 	[SerializeField] protected Color _color = Color.white;
-	[SerializeField] protected Vector3 _scale = Vector3.one;
 
 	public tk2dSpriteCollectionData Collection { get { return collection; } set { collection = value; } }
 
@@ -64,9 +62,6 @@ public class tk2dBaseSprite : MonoBehaviour, IMeshSource
 	public tk2dSpriteDefinition GetCurrentSpriteDef() { return CurrentSprite; }
 
 	public Color color { get { return _color; } set { _color = value; } }
-	public Vector3 scale { get { return _scale; } set { _scale = value; } }
-	public bool FlipX { get { return _scale.x < 0f; } set { _scale.x = value ? -Mathf.Abs(_scale.x) : Mathf.Abs(_scale.x); } }
-	public bool FlipY { get { return _scale.y < 0f; } set { _scale.y = value ? -Mathf.Abs(_scale.y) : Mathf.Abs(_scale.y); } }
 
 	public int GetSpriteIdByName(string name) { return collection == null ? -1 : collection.GetSpriteIdByName(name); }
 
@@ -94,7 +89,7 @@ public class tk2dBaseSprite : MonoBehaviour, IMeshSource
 	public Bounds GetBounds()
 	{
 		var def = CurrentSprite;
-		return new Bounds(Vector3.zero, def == null ? Vector3.zero : Vector3.Scale(def.size, _scale));
+		return new Bounds(Vector3.zero, def == null ? Vector3.zero : def.size);
 	}
 	public Bounds GetUntrimmedBounds() { return GetBounds(); }
 	Bounds IMeshSource.MeshBounds { get { return GetBounds(); } }
@@ -116,13 +111,6 @@ public class tk2dSprite : tk2dBaseSprite
 		var sprite = go.AddComponent<tk2dSprite>();
 		sprite.collection = spriteCollection;
 		sprite.SetSprite(spriteCollection, spriteId);
-		return sprite;
-	}
-	public static tk2dSprite AddComponent(GameObject go, tk2dSpriteCollectionData spriteCollection, string spriteName)
-	{
-		var sprite = go.AddComponent<tk2dSprite>();
-		sprite.collection = spriteCollection;
-		sprite.SetSprite(spriteCollection, spriteName);
 		return sprite;
 	}
 }

@@ -52,9 +52,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	int shownFrame = -1;
 	bool playing;
 
-	public tk2dSpriteAnimation Library { get { return library; } set { library = value; } }
 	public tk2dSpriteAnimationClip CurrentClip { get { return currentClip; } }
-	public bool Playing { get { return playing; } }
 
 	public tk2dSpriteAnimationClip DefaultClip
 	{
@@ -69,12 +67,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public tk2dSpriteAnimationClip GetClipByName(string name) { return library == null ? null : library.GetClipByName(name); }
 
 	public void Play() { Play(currentClip ?? DefaultClip); }
-	public void Play(string name)
-	{
-		var clip = GetClipByName(name);
-		if (clip == null) { Debug.LogError("Unable to find clip named '" + name + "' in library"); return; }
-		Play(clip);
-	}
 	public void Play(tk2dSpriteAnimationClip clip)
 	{
 		if (clip == null) { Debug.LogError("tk2dSpriteAnimator: no clip to play on " + name); return; }
@@ -84,8 +76,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		playing = true;
 		ShowFrame(0);
 	}
-
-	public void Stop() { playing = false; }
 
 	void Start() { if (playAutomatically) Play(DefaultClip); }
 

@@ -1,5 +1,5 @@
 // Working replacement for 2D Toolkit's UI controls: a toggle button that flips on its item's click and tells its
-// handlers and target, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
+// handlers, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
 // and event, a text input holding its text, a drag item driven by its item, and the UI sound item and audio manager
 // that play the click sound through the AudioSource stand-in.
 using System;
@@ -9,8 +9,6 @@ using UnityEngine;
 public class tk2dUIToggleButton : MonoBehaviour
 {
 	public GameObject onStateGO, offStateGO;
-	public GameObject sendMessageTarget = null;
-	public string SendMessageOnToggleMethodName = "";
 	[SerializeField] bool isOn;
 	public event Action<tk2dUIToggleButton> OnToggle;
 	tk2dUIItem item;
@@ -24,8 +22,6 @@ public class tk2dUIToggleButton : MonoBehaviour
 			isOn = value;
 			ShowState();
 			if (OnToggle != null) OnToggle(this);
-			if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnToggleMethodName))
-				sendMessageTarget.SendMessage(SendMessageOnToggleMethodName, this, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -55,12 +51,8 @@ public class tk2dUIScrollbar : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
-	[SerializeField] float contentLength = 1f, visibleAreaLength = 1f;
 	float percent;
 	public event Action<tk2dUIScrollableArea> OnScroll;
-
-	public float ContentLength { get { return contentLength; } set { contentLength = value; } }
-	public float VisibleAreaLength { get { return visibleAreaLength; } set { visibleAreaLength = value; } }
 
 	public float Value
 	{
@@ -82,10 +74,7 @@ public class tk2dUITextInput : MonoBehaviour
 	public GameObject unSelectedStateGO;
 	public int maxCharacterLength = 30;
 	[SerializeField] string text = "";
-	bool focus;
-
-	public bool IsFocus { get { return focus; } }
-	public void SetFocus(bool focus) { this.focus = focus; }
+	public bool IsFocus { get { return false; } }
 
 	public string Text
 	{

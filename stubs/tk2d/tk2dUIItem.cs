@@ -1,5 +1,5 @@
 // Working replacement for 2D Toolkit's tk2dUIItem: a pressable UI item that sends its down/up/click/release events to
-// its handlers and, by name, to its sendMessageTarget. The host and the tests press it with SimulateClick (or
+// its handlers and its click, by name, to its sendMessageTarget. The host and the tests press it with SimulateClick (or
 // SimulateDown / SimulateUp), the way tk2d's input does; an inactive or disabled item (or one whose collider is
 // disabled) does nothing. A handler's exception is logged and kept in EngineLoop.Exceptions, as the engine does.
 using System;
@@ -8,13 +8,10 @@ using UnityEngine;
 public class tk2dUIItem : MonoBehaviour
 {
 	public GameObject sendMessageTarget = null;
-	public string SendMessageOnDownMethodName = "";
-	public string SendMessageOnUpMethodName = "";
 	public string SendMessageOnClickMethodName = "";
-	public string SendMessageOnReleaseMethodName = "";
 
 	public event Action OnDown, OnUp, OnClick, OnRelease;
-	public event Action<tk2dUIItem> OnDownUIItem, OnUpUIItem, OnClickUIItem, OnReleaseUIItem;
+	public event Action<tk2dUIItem> OnClickUIItem;
 
 	bool pressed;
 	public bool isPressed { get { return pressed; } }
@@ -42,7 +39,7 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!CanBePressed || pressed) return false;
 		pressed = true;
-		Send(OnDown, OnDownUIItem, SendMessageOnDownMethodName);
+		Send(OnDown, null, null);
 		return true;
 	}
 
@@ -51,9 +48,9 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!pressed) return;
 		pressed = false;
-		Send(OnUp, OnUpUIItem, SendMessageOnUpMethodName);
+		Send(OnUp, null, null);
 		if (CanBePressed) Send(OnClick, OnClickUIItem, SendMessageOnClickMethodName);
-		Send(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
+		Send(OnRelease, null, null);
 	}
 
 	// Forces the item back to idle, as when the finger slides off it: no up and no click follow.
@@ -61,7 +58,7 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!pressed) return;
 		pressed = false;
-		Send(OnRelease, OnReleaseUIItem, SendMessageOnReleaseMethodName);
+		Send(OnRelease, null, null);
 	}
 
 	void OnDisable() { Exit(); }

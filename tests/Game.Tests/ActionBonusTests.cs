@@ -377,13 +377,12 @@ namespace Game.Tests
 			Assert.Equal(0f, bonus._instructionsObject.GetComponent<tk2dTextMesh>().color.a);
 
 			var met = new HashSet<(Collider2D, Collider2D)>();
-			var shown = new List<int>();
+			var shown = new HashSet<CoinScoreTextScript>();
 			string score = null;
 			for (int frame = 0; frame < 30 * 120 && paid == null; frame++)
 			{
 				var coins = Object.FindObjectsOfType<CoinScript>();
-				var lead = coins.Where(c => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CoinStack_slide"))
-					.OrderByDescending(c => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).normalizedTime).FirstOrDefault();
+				var lead = coins.FirstOrDefault(c => c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CoinStack_slide"));
 				if (lead != null && frame % 5 == 0)
 					Tap(OnScreen(bonus._rainbows[int.Parse(lead.tag.Substring("Rainbow_".Length)) - 1].GetComponent<Collider2D>()));
 				else EngineLoop.RunFrame();
@@ -392,8 +391,8 @@ namespace Game.Tests
 					coin.transform.position = bonus._potsPlaceholders[int.Parse(coin.tag.Substring("Rainbow_".Length)) - 1].transform.position;
 					TriggerOverlaps(coin.GetComponent<Collider2D>(), met, c => c == pot);
 				}
-				foreach (var text in Object.FindObjectsOfType<CoinScoreTextScript>().Where(t => !shown.Contains(t.GetInstanceID())))
-					shown.Add(text.GetInstanceID());
+				foreach (var text in Object.FindObjectsOfType<CoinScoreTextScript>())
+					shown.Add(text);
 				if (bonus != null)
 				{
 					score = bonus._scoreAmountTextObject.GetComponent<tk2dTextMesh>().text;

@@ -86,7 +86,7 @@ namespace Game.Tests
 			Assert.IsType<AppLovinAdNetwork>(manager.getAdNetwork(AdManager.AdNetworkId.AppLovin));
 			Assert.IsType<AdMobAdNetwork>(manager.getAdNetwork(AdManager.AdNetworkId.AdMob));
 			Assert.IsType<FacebookAudienceAdNetwork>(manager.getAdNetwork(AdManager.AdNetworkId.FBAudience));
-			Assert.All(manager.GetComponents<AdNetwork>(), n => Assert.True(n.isAdNetworkValid()));
+			Assert.All(manager.gameObject.GetComponents<AdNetwork>(), n => Assert.True(n.isAdNetworkValid()));
 			Assert.True(manager.shouldDisplayAds);
 			Assert.Equal(string.Empty, manager.adUrl);
 			Assert.Null(manager.getMoreGamesTilesList());

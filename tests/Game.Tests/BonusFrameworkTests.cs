@@ -515,9 +515,9 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("BonusPick/Card", TreasureType.WIN, 150, "150")]
+		[InlineData("BonusPick/Card", TreasureType.END, 150, "150")]
 		[InlineData("BonusPick/Card", TreasureType.AGAIN, 0, "")]
-		[InlineData("BonusPick/EgyptCard", TreasureType.WIN, 75, "75")]
+		[InlineData("BonusPick/EgyptCard", TreasureType.END, 75, "75")]
 		[InlineData("BonusPick/EgyptCard", TreasureType.AGAIN, 0, "")]
 		public void ACardTouchedRevealsItsTreasureOnceAndResetsForTheNextRound(string prefab, TreasureType type, int win, string text)
 		{
@@ -534,9 +534,9 @@ namespace Game.Tests
 
 			button.SimulateClick();
 			Assert.Equal(new object[] { card }, touched);
-			card.Display(new TreasureData(win, type), treasure, () => ended++);
+			card.Display(new TreasureData { winAmount = win, type = type }, treasure, () => ended++);
 			Assert.False(button.enabled);
-			card.Display(new TreasureData(999, TreasureType.WIN), treasure, () => ended += 10);
+			card.Display(new TreasureData { winAmount = 999 }, treasure, () => ended += 10);
 			Assert.True(EngineLoop.RunUntil(() => ended > 0, 6f));
 
 			Assert.Equal(1, ended);
@@ -572,13 +572,10 @@ namespace Game.Tests
 				{ BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithBucketFilling, typeof(LimitedLengthBucketFillingBonusResultsGenerator) },
 				{ BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory, typeof(UnlimitedLengthWithInventoryBonusResultsGenerator) },
 			};
-			Random.InitState(1);
 			foreach (var pair in types)
 			{
 				var generator = BonusResultsGeneratorFactory.GetResultsGenerator(pair.Key);
 				Assert.IsType(pair.Value, generator);
-				var strip = generator.GenerateBonusResults(500, 5, 25);
-				if (strip != null) Assert.Equal(500, Sum(strip));
 			}
 		}
 

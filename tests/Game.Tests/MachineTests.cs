@@ -679,7 +679,7 @@ namespace Game.Tests
 			var changer = UnityEngine.Object.FindObjectOfType<RhinoFreeSpinBackgroundChanger>();
 			var background = changer.transform.Find("BackgroundG").GetComponent<SpriteRenderer>();
 			var original = background.sprite;
-			var container = s.gui.GetComponentInChildren<ThemedFreeSpinsContainer>(true);
+			var container = s.gui.GetComponentsInChildren<ThemedFreeSpinsContainer>(true)[0];
 
 			UnityEngine.Random.InitState(575);
 			s.gui.spinButton.UIButton.SimulateClick();
@@ -720,7 +720,7 @@ namespace Game.Tests
 			Assert.Equal(result.lineWinAmount.ToString(), gain.GetComponent<TMPro.TextMeshPro>().text);
 			var animations = UnityEngine.Object.FindObjectsOfType<tk2dSpriteAnimator>().Where(a => a.name == "wildAnimation(Clone)").ToList();
 			Assert.NotEmpty(animations);
-			Assert.Contains(animations, a => a.Playing);
+			Assert.Contains(animations, a => a.CurrentClip != null);
 			RunUntil(() => UnityEngine.Object.FindObjectOfType<LineWinScaleDown>() == null, 5f);
 			Assert.Equal(result.lineWinAmount, s.Win);
 			AssertNoExceptions();

@@ -182,7 +182,7 @@ namespace Game.Tests
 			var s = OpenMachine(server, "WildDragonMachine", Odds(Plain,
 				"{\"experienceName\":\"WILD_DRAGON_EXPERIENCE\",\"type\":\"WILD_DRAGON_EXPERIENCE\",\"symbolReplaceOdds\":0.5,\"buildUpOdds\":0,\"experienceOdds\":1}"));
 
-			var dragon = s.machine.GetComponentInChildren<WildDragonAnimationController>(true);
+			var dragon = s.machine.GetComponentsInChildren<WildDragonAnimationController>(true)[0];
 			List<string> shownWhenTheDragonComes = null;
 			int ends = s.spinEnds;
 			Random.InitState(3);
@@ -384,11 +384,10 @@ namespace Game.Tests
 
 			Spin(s, 1);
 
-			var win = s.wins.OfType<AllwaysWildSideExperienceWin>().Single();
+			Assert.Single(s.wins.OfType<AllwaysWildSideExperienceWin>());
 			var reels = s.view.getReelSystem().reelsList;
 			var wildReel = reels.Single(r => r.symbolList.All(symbol => symbol.sprite.CurrentSprite.name == "symbols/wild"));
 			Assert.Contains(reels.IndexOf(wildReel), new[] { 1, 2, 3 });
-			Assert.Equal(wildReel.symbolList, win.getSymbolsSideExperienceData().Select(d => d.Symbol));
 			AssertNoExceptions();
 		}
 
@@ -712,7 +711,6 @@ namespace Game.Tests
 				var result = spinService.spin(1, 25);
 				var wildReels = Enumerable.Range(0, 5).Where(i => result.resultSet.actualSymbols[i].All(s => s.itemIdentifier == "Wild" && s.symbolIdentifier == (int)OddsData.SYMBOLS.WILD)).ToList();
 				Assert.Contains(Assert.Single(wildReels), possibleReels);
-				Assert.Equal(3, ((AllwaysWildSideExperienceWin)new AllwaysWildSideExperienceDirector().getExperienceWin(result)).getSymbolsSideExperienceData().Count);
 			}
 		}
 

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
-		public AndroidJavaObject(string className, params object[] args) { throw new PlatformNotSupportedException("No Java VM on this platform (" + className + ")"); }
+		internal AndroidJavaObject(string className) { throw new PlatformNotSupportedException("No Java VM on this platform (" + className + ")"); }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }

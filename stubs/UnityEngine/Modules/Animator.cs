@@ -11,8 +11,7 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		readonly string state;
-		internal AnimatorStateInfo(string state, float normalizedTime) { this.state = state ?? ""; this.normalizedTime = normalizedTime; }
-		public float normalizedTime { get; }
+		internal AnimatorStateInfo(string state) { this.state = state ?? ""; }
 		// As Unity: the state's own name or its full path ("Layer.State") both match.
 		public bool IsName(string name)
 		{
@@ -57,17 +56,7 @@ namespace UnityEngine
 
 		public void Play(string stateName) { state = stateName; stateTime = 0f; }
 
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			float length = StateLength(Current);
-			return new AnimatorStateInfo(Current, length > 0f ? stateTime / length : 0f);
-		}
-
-		float StateLength(string name)
-		{
-			foreach (var t in transitions) if (t.from == name && string.IsNullOrEmpty(t.when)) return t.after;
-			return 1f;
-		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(Current); }
 
 		void Update()
 		{

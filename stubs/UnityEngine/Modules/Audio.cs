@@ -7,16 +7,9 @@ namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		int sampleCount = 44100, frequency = 44100;
-
 		AudioClip() { }
 
-		public float length { get { return frequency > 0 ? (float)sampleCount / frequency : 0f; } }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, sampleCount = lengthSamples, frequency = frequency };
-		}
+		public float length { get { return 1f; } }
 	}
 
 	public static class AudioListener
@@ -48,9 +41,7 @@ namespace UnityEngine
 		}
 		public void Stop() { playing = false; paused = false; position = 0f; }
 		public void Pause() { if (playing) paused = true; }
-		public void UnPause() { paused = false; }
 
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
 		{
 			if (clip == null) return;

@@ -51,10 +51,8 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1280;
-		public static int height { get; private set; } = 720;
+		public static int width { get; } = 1280;
+		public static int height { get; } = 720;
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-
-		public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
 	}
 }

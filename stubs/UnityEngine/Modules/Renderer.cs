@@ -6,7 +6,6 @@ namespace UnityEngine
 	{
 		bool isEnabled = true;
 		Material shared;
-		Bounds? local;
 
 		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
 
@@ -26,9 +25,8 @@ namespace UnityEngine
 		}
 
 		protected virtual Bounds DefaultLocalBounds() { return new Bounds(Vector3.zero, Vector3.zero); }
-		public Bounds localBounds { get { return local ?? DefaultLocalBounds(); } set { local = value; } }
 
-		public Bounds bounds { get { return WorldBounds(transform, localBounds); } }
+		public Bounds bounds { get { return WorldBounds(transform, DefaultLocalBounds()); } }
 
 		internal static Bounds WorldBounds(Transform t, Bounds b)
 		{

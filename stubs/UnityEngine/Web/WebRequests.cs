@@ -75,9 +75,7 @@ namespace UnityEngine
 				{
 					result.status = (int)response.StatusCode;
 					result.reason = response.ReasonPhrase ?? "";
-					result.version = response.Version;
 					result.body = await response.Content.ReadAsByteArrayAsync(call.cts.Token);
-					foreach (var h in response.Headers.Concat(response.Content.Headers)) result.headers[h.Key] = string.Join(", ", h.Value);
 				}
 			}
 			catch (Exception e)
@@ -185,9 +183,7 @@ namespace UnityEngine
 	{
 		internal int status;
 		internal string reason = "";
-		internal Version version = HttpVersion.Version11;
 		internal byte[] body = new byte[0];
-		internal readonly Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		internal Exception error;
 		internal bool aborted, timedOut, connectTimedOut;
 
@@ -199,7 +195,5 @@ namespace UnityEngine
 				return Encoding.UTF8.GetString(body, skip, body.Length - skip);
 			}
 		}
-
-		internal string StatusLine { get { return "HTTP/" + version.ToString(2) + " " + status + " " + reason; } }
 	}
 }

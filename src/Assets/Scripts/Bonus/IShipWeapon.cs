@@ -1,6 +1,4 @@
 namespace MelriRia {
 	public interface IShipWeapon{
-		void AddStrength();
-		void RemoveStrength();
 	}
 }

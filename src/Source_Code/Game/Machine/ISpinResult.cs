@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 public interface ISpinResult {
-    SPIN_RESULT_TYPE spinResultType { get; }
     MelriRia.ResultSet resultSet { get; set; }
     int bet { get; set; }
     int lines { get; set; }
@@ -30,8 +29,4 @@ public interface ISpinResult {
     int highPayoutThreshold { get; set; }
     long sideExperincesWins { get; set; }
     MelriRia.eJackpotType jackpotType { get; set; }
-
-    int getReportTotalBetAmount();
-    void addLineWin(LineWinData lineWin);
-    void addSpecialWin(LineWinData specialWin);
 }

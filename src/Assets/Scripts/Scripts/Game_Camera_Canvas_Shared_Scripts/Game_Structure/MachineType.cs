@@ -4,8 +4,6 @@ namespace MelriRia
     {
         DEFAULT,
         CLASSIC,
-        RAINBOW,
-        NEW,
         CASCADE
     }
 }

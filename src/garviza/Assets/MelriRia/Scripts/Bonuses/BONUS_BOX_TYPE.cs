@@ -2,7 +2,6 @@ namespace MelriRia
 {
     public enum BONUS_BOX_TYPE
     {
-        REGULAR,
-        PREMIUM
+        REGULAR
     }
 }

@@ -2,7 +2,6 @@ namespace MelriRia
 {
   public enum TreasureType
   {
-    WIN,
     AGAIN,
     END
   }
@@ -14,11 +13,5 @@ namespace MelriRia
   {
     public int winAmount;
     public TreasureType type;
-
-    public TreasureData(int winAmount, TreasureType type)
-    {
-      this.winAmount = winAmount;
-      this.type = type;
-    }
   }
 }

@@ -9,6 +9,5 @@ namespace MelriRia
 		string prefabName { get; }
 		string promotionName { get; }
 		void loadPromotionTexture(System.Action<Texture2D> onLoad, System.Action onLoadFailed);
-		void loadData(JSONObject data, string placement, System.Action<IPromotionData, string> onSuccess, System.Action onFailure);
 	}
 }
