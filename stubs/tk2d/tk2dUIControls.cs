@@ -1,7 +1,7 @@
 // Working replacement for 2D Toolkit's UI controls: a toggle button that flips on its item's click and tells its
 // handlers and target, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
-// and event, a text input holding its text, a drag item driven by its item, and the UI sound item and audio manager
-// that play the click sound through the AudioSource stand-in.
+// and event whose content follows a finger swiping its background, a text input holding its text, a drag item driven
+// by its item, and the UI sound item and audio manager that play the click sound through the AudioSource stand-in.
 using System;
 using UnityEngine;
 
@@ -55,8 +55,14 @@ public class tk2dUIScrollbar : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
+	public enum Axes { XAxis, YAxis }
 	[SerializeField] float contentLength = 1f, visibleAreaLength = 1f;
-	float percent;
+	public GameObject contentContainer;
+	public tk2dUIItem backgroundUIItem;
+	public Axes scrollAxes = Axes.YAxis;
+	float percent, pressedPercent;
+	Vector3 pressedAt;
+	bool swiping;
 	public event Action<tk2dUIScrollableArea> OnScroll;
 
 	public float ContentLength { get { return contentLength; } set { contentLength = value; } }
@@ -69,12 +75,31 @@ public class tk2dUIScrollableArea : MonoBehaviour
 		{
 			value = Mathf.Clamp01(value);
 			if (value == percent) return;
-			percent = value;
+			SetScrollPercentWithoutEvent(value);
 			if (OnScroll != null) OnScroll(this);
 		}
 	}
 
-	public void SetScrollPercentWithoutEvent(float value) { percent = Mathf.Clamp01(value); }
+	public void SetScrollPercentWithoutEvent(float value)
+	{
+		percent = Mathf.Clamp01(value);
+		if (contentContainer == null) return;
+		var p = contentContainer.transform.localPosition;
+		float offset = percent * Mathf.Max(0f, contentLength - visibleAreaLength);
+		if (scrollAxes == Axes.XAxis) p.x = -offset; else p.y = offset;
+		contentContainer.transform.localPosition = p;
+	}
+
+	// A finger pressed on the background swipes the content along the axis (the content follows it).
+	void Update()
+	{
+		bool pressed = backgroundUIItem != null && backgroundUIItem.isPressed;
+		if (pressed && !swiping) { pressedAt = Input.mousePosition; pressedPercent = percent; }
+		swiping = pressed;
+		if (!swiping) return;
+		var moved = Input.mousePosition - pressedAt;
+		Value = pressedPercent + (scrollAxes == Axes.XAxis ? -moved.x : moved.y) / Mathf.Max(1f, contentLength - visibleAreaLength);
+	}
 }
 
 public class tk2dUITextInput : MonoBehaviour
