@@ -270,17 +270,18 @@ namespace Game.Tests
 		[Fact]
 		public void ADownloadedMachineOpensWhenItsBundleArrives()
 		{
+			SetPlayer(3, 1000);
 			using var server = new TestServer();
-			ServeBundle(server, "Ghost");
+			ServeBundle(server, "1");
 			var lobby = Open(server);
-			GameConfig.data.getStageConfiguration("Ghost").version = 2;
+			Click(lobby, "LobbyGUI/NextPageButton");
+			TestServer.Run(1f);
 
-			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
-			RunUntil(() => Stage() == "Ghost", 5f);
+			Click(lobby, "LobbyGUI/Machines/Pages/Page2/1");
+			RunUntil(() => Object.FindObjectOfType<Machine>() != null, 5f);
 
-			Assert.Equal("Ghost", Stage());
-			Assert.NotNull(Object.FindObjectOfType<Machine>());
-			Assert.Equal(2, PlayerPreferencesWriter.GetInt("Ghost_version"));
+			Assert.Equal("Ghost", Stage()); // machine 1's bundle holds Ghost's stage
+			Assert.Equal(1, PlayerPreferencesWriter.GetInt("1_version"));
 		}
 
 		// ---- H3 stage unlock ----
@@ -473,6 +474,27 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
+		// ---- each build's own start ----
+
+		[Fact]
+		public void AnotherBuildStartsAtItsOwnLobbyAndLeavingAMachineComesBackToIt()
+		{
+			using var server = new TestServer();
+			Assert.True(server.StartApp(scene: "TurboSlots"));
+			EngineLoop.RunFrames(2);
+			var lobby = Object.FindObjectOfType<Lobby>();
+			Assert.Equal("TurboSlotsLobby", lobby.getStageName());
+
+			Click(lobby, "LobbyGUI/ScrollArea/Content/Ghost");
+			TestServer.Run(1f);
+			Assert.Equal("Ghost", Stage());
+			Object.FindObjectOfType<Machine>().machineGUI.moreGamesButton.SimulateClick();
+			RunUntil(() => Object.FindObjectOfType<Lobby>() != null, 3f);
+
+			Assert.Equal("TurboSlotsLobby", Stage());
+			Assert.Equal(2, server.Requests.Count(r => r.route == "isFirstMission.php"));
+		}
+
 		// ---- H7 Legend Slots lobby ----
 
 		[Fact]
@@ -619,12 +641,14 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = Open(server, "TurboSlotsLobby");
-			var gui = (TurboSlotsLobbyGUI)lobby.lobbyGUI;
 			int left = At(lobby, "LobbyGUI/LeftArrow").GetComponent<ParticleSystem>().particleCount;
 
-			gui.scrollableArea.Value = 0.5f;
+			Assert.True(Button(lobby, "LobbyGUI/ScrollArea/Background").SimulateDown());
+			Swipe(new Vector2(1000, 300), new Vector2(440, 300));
+			Button(lobby, "LobbyGUI/ScrollArea/Background").SimulateUp();
 
 			Assert.Equal(0.5f, Object.FindObjectOfType<TurboSlotsLobbyPersistentData>()._lastScrollAreaPosition);
+			Assert.Equal(-560f, At(lobby, "LobbyGUI/ScrollArea/Content").localPosition.x, 1);
 			Assert.True(At(lobby, "LobbyGUI/LeftArrow").GetComponent<ParticleSystem>().particleCount > left);
 		}
 

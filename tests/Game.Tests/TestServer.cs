@@ -48,12 +48,12 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>Starts the app from its first scene with this server saying the app may run, and runs frames until
-		/// ConnectionStage has opened the stage it opens on success (the lobby); true when it did.</summary>
-		public bool StartApp(float seconds = 10f)
+		/// <summary>Starts the app from its first scene (or a build's own) with this server saying the app may run, and runs
+		/// frames until ConnectionStage has opened the stage it opens on success (the lobby); true when it did.</summary>
+		public bool StartApp(float seconds = 10f, string scene = "Main")
 		{
 			On("isFirstMission.php", "{\"success\":true}");
-			EngineLoop.LoadScene("Main", false);
+			EngineLoop.LoadScene(scene, false);
 			var until = DateTime.UtcNow.AddSeconds(seconds);
 			while (DateTime.UtcNow < until)
 			{
