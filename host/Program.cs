@@ -6,7 +6,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using TMPro;
@@ -21,15 +20,14 @@ static class Program
 		string scene = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "Main";
 		if (args.Contains("--android")) Application.platform = RuntimePlatform.Android;
 		if (args.Contains("--development")) Debug.isDebugBuild = true;
-		var file = Path.Combine(AppContext.BaseDirectory, "Resources", "Scenes", scene + ".json");
-		var description = File.Exists(file) ? File.ReadAllText(file) : "";
-		if (!description.Contains("ConnectionStage") && (description.Contains("/Stage\"") || description.Contains("Screen\"")))
+		new Thread(ReadInput) { IsBackground = true }.Start();
+		if (!EngineLoop.LoadScene(scene, false)) return 1;
+		var loaded = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>();
+		if (!loaded.Any(m => m is MelriRia.ConnectionStage) && loaded.Any(m => m is MelriRia.AbstractStage || m.GetType().Name.EndsWith("Screen")))
 		{
 			Console.WriteLine("Scene " + scene + " is a stage's or screen's own scene, which the app loads behind its launch check: start Main (or a build's scene) instead.");
 			return 1;
 		}
-		new Thread(ReadInput) { IsBackground = true }.Start();
-		if (!EngineLoop.LoadScene(scene, false)) return 1;
 		Frames(EngineLoop.FrameStep);
 		while (!EngineLoop.QuitRequested && commands.TryTake(out var line, Timeout.Infinite))
 		{
