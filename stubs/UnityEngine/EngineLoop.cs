@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop: the one entry that the host and the tests call to run frames.
 // It keeps the scene's objects, calls the lifecycle messages by name as Unity does (Awake, OnEnable, Start,
-// Update, LateUpdate, OnGUI, OnDisable, OnDestroy), steps coroutines and Invoke timers, and destroys at the end of a frame.
+// FixedUpdate and the 2D physics step, Update, LateUpdate, OnGUI, OnDisable, OnDestroy), steps coroutines and Invoke
+// timers, and destroys at the end of a frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ namespace UnityEngine
 			foreach (var go in sceneObjects.ToArray()) if (go.transform.parent == null) DestroyNow(go);
 			sceneObjects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); Exceptions.Clear();
 			WebRequests.DropAll();
+			Physics2D.Reset();
 			QuitRequested = false;
 			Time.Reset();
 			Input.ResetInput();
@@ -86,8 +88,11 @@ namespace UnityEngine
 				if (!b.started && b.awoken && b.enabled && b.isActiveAndEnabled) { b.started = true; Call(b, "Start", null, false); }
 			Time.inFixedStep = true;
 			while (Time.NextFixedStep())
+			{
 				foreach (var b in ActiveBehaviours())
 					if (b.started && b.isActiveAndEnabled) Call(b, "FixedUpdate", null, false);
+				Physics2D.Step(Time.fixedDeltaTime);
+			}
 			Time.inFixedStep = false;
 			foreach (var b in ActiveBehaviours())
 				if (b.started && b.isActiveAndEnabled) Call(b, "Update", null, false);

@@ -46,25 +46,6 @@ namespace Game.Tests
 
 		static Vector3 OnScreen(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
 
-		/// <summary>Whether two 2D colliders overlap in the plane, as 2D physics sees them (depth plays no part).</summary>
-		static bool Touch(Collider2D a, Collider2D b)
-		{
-			Bounds x = a.bounds, y = b.bounds;
-			return x.min.x <= y.max.x && y.min.x <= x.max.x && x.min.y <= y.max.y && y.min.y <= x.max.y;
-		}
-
-		/// <summary>Plays the physics engine's part for a body: each collider it comes to overlap meets it once, both
-		/// getting OnTriggerEnter2D, as when objects meet.</summary>
-		static void TriggerOverlaps(Collider2D body, HashSet<(Collider2D, Collider2D)> met, System.Func<Collider2D, bool> among = null)
-		{
-			foreach (var other in Object.FindObjectsOfType<Collider2D>())
-				if (other != body && other.enabled && body.enabled && (among == null || among(other)) && Touch(other, body) && met.Add((body, other)))
-				{
-					other.gameObject.SendMessage("OnTriggerEnter2D", body);
-					if (body != null && other != null) body.gameObject.SendMessage("OnTriggerEnter2D", other);
-				}
-		}
-
 		[Fact]
 		public void CatCaptureRevealsPrizesUntilADrunkCatEndsItAndPaysTheBonus()
 		{
@@ -109,6 +90,16 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		/// <summary>Drags the cauldron (a touch that began on it) under the lowest ingredient still above it, for a frame.</summary>
+		static void FollowIngredients(CauldronFillingBonus bonus)
+		{
+			var cauldron = bonus.cauldron.transform;
+			var next = Object.FindObjectsOfType<CircleCollider2D>().Where(i => i.enabled && i.transform.position.y > cauldron.position.y + 100)
+				.OrderBy(i => i.transform.position.y).FirstOrDefault();
+			if (next != null) Input.SetTouch(0, new Vector3(OnScreen(next).x, OnScreen(cauldron).y), TouchPhase.Moved);
+			EngineLoop.RunFrame();
+		}
+
 		[Fact]
 		public void CauldronFillingScoresEachIngredientCaughtUntilTheStripIsFullAndPaysTheBonus()
 		{
@@ -118,19 +109,17 @@ namespace Game.Tests
 			bonus.goButton.SimulateClick();
 			Assert.False(bonus.instructionScreen.activeSelf);
 
-			var inside = bonus.cauldron.GetComponentInChildren<CauldronCollisionScript>();
-			int caught = 0;
-			EngineLoop.RunUntil(() =>
+			var points = new HashSet<CauldronFillingPointsScript>();
+			Input.SetTouch(0, OnScreen(bonus.cauldron.transform), TouchPhase.Began);
+			EngineLoop.RunFrame();
+			for (int frame = 0; frame < 30 * 60 && bonus.scoreTextObject.text != "500"; frame++)
 			{
-				foreach (var ingredient in Object.FindObjectsOfType<CircleCollider2D>())
-				{
-					inside.gameObject.SendMessage("OnTriggerEnter2D", ingredient);
-					caught++;
-				}
-				return bonus.scoreTextObject.text == "500";
-			}, 60f);
+				FollowIngredients(bonus);
+				points.UnionWith(Object.FindObjectsOfType<CauldronFillingPointsScript>());
+			}
+			Input.ResetInput();
 
-			Assert.InRange(caught, 14, 20);
+			Assert.InRange(points.Count, 14, 20);
 			Assert.Equal("cauldron_full_l_s", bonus.cauldraonSwitchingLayer.GetComponent<tk2dSprite>().CurrentSprite.name);
 			Assert.False(bonus.cauldron.GetComponent<Dragging>().enabled);
 			Assert.Null(paid);
@@ -163,14 +152,23 @@ namespace Game.Tests
 			EngineLoop.RunFrame();
 			Assert.Equal(450f, cauldron.localPosition.x, 2);
 			Input.ResetInput();
+			Input.SetTouch(0, OnScreen(cauldron), TouchPhase.Began);
+			EngineLoop.RunFrame();
+			Input.SetTouch(0, OnScreen(cauldron) - new Vector3(200, 0), TouchPhase.Moved);
+			EngineLoop.RunFrame();
+			Input.ResetInput();
+			Assert.Equal(250f, cauldron.localPosition.x, 2);
 
-			EngineLoop.RunUntil(() => Object.FindObjectOfType<CircleCollider2D>() != null, 5f);
-			var missed = Object.FindObjectOfType<CircleCollider2D>();
-			bonus.cauldron.GetComponentInChildren<OuterCauldronCollisionScript>().gameObject.SendMessage("OnCollisionEnter2D", new Collision2D(missed));
-			bonus.transform.Find("Floor").gameObject.SendMessage("OnTriggerEnter2D", missed);
-			Assert.False(missed.enabled);
+			// between two lanes, the cauldron lets every ingredient fall past it onto the floor, which fades them out
+			var faded = new HashSet<CircleCollider2D>();
+			EngineLoop.RunUntil(() =>
+			{
+				faded.UnionWith(Object.FindObjectsOfType<CircleCollider2D>().Where(i => !i.enabled && i.transform.position.y < -350));
+				return faded.Count >= 2;
+			}, 10f);
+			Assert.Equal(2, faded.Count);
 			EngineLoop.RunSeconds(0.5f);
-			Assert.True(missed == null);
+			Assert.All(faded, i => Assert.True(i == null));
 			Assert.Equal("0", bonus.scoreTextObject.text);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
@@ -184,14 +182,12 @@ namespace Game.Tests
 			bonus.m_GoButton.SimulateClick();
 			Assert.True(bonus.isGameStarted);
 
-			var met = new HashSet<(Collider2D, Collider2D)>();
 			int scoreSeen = 0;
 			for (int frame = 0; frame < 30 * 120 && paid == null; frame++)
 			{
 				var next = Object.FindObjectsOfType<MonsterTruckMovingObject>().Where(o => o.transform.position.y > truck.transform.position.y + 100)
 					.OrderBy(o => o.transform.position.y).FirstOrDefault();
 				if (next != null && frame % 10 == 0) Tap(OnScreen(next)); else EngineLoop.RunFrame();
-				TriggerOverlaps(truck, met);
 				if (!bonus.IsGameOver) scoreSeen = bonus.Score;
 			}
 
@@ -223,16 +219,13 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
-		/// <summary>A swing as the engine plays it: the tap on the hit button starts the bat's Hit animation, whose events
-		/// arm the bat and end the swing; an armed bat meeting the pinata gets OnCollisionEnter2D. False when the bat did not swing.</summary>
-		static bool Swing(HitButton button, BatScript bat, Collider2D pinata)
+		/// <summary>A swing: the tap on the hit button starts the bat's Hit animation, whose events arm the bat (it meets the
+		/// pinata) and end the swing. False when the bat did not swing.</summary>
+		static bool Swing(HitButton button, BatScript bat)
 		{
 			button.GetComponent<tk2dUIItem>().SimulateClick();
 			EngineLoop.RunFrame();
 			if (!bat.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Swing")) return false;
-			bat.SendMessage("OnBatIsAboutToHit");
-			if (bat.GetComponent<Collider2D>().enabled) bat.SendMessage("OnCollisionEnter2D", new Collision2D(pinata, new ContactPoint2D(pinata.transform.position)));
-			bat.SendMessage("OnHitAnimationCompleted");
 			EngineLoop.RunSeconds(0.6f);
 			return true;
 		}
@@ -244,7 +237,7 @@ namespace Game.Tests
 			var bonus = OpenBonus<PinataGameController>(server, "Pinata", 500);
 			var pinata = bonus._pinata.GetComponent<Collider2D>();
 
-			Assert.False(Swing(bonus._leftHitButton, bonus._leftBat, pinata));
+			Assert.False(Swing(bonus._leftHitButton, bonus._leftBat));
 			Assert.Equal("0", bonus._scoreBar._scoreTextMesh.text);
 
 			bonus._startDialog._goButton.GetComponent<tk2dUIItem>().SimulateClick();
@@ -253,7 +246,7 @@ namespace Game.Tests
 			var damage = bonus._pinata._damageSpriteObj;
 			for (int hit = 1; hit <= 20; hit++)
 			{
-				Assert.True(hit % 2 == 0 ? Swing(bonus._leftHitButton, bonus._leftBat, pinata) : Swing(bonus._rightHitButton, bonus._rightBat, pinata));
+				Assert.True(hit % 2 == 0 ? Swing(bonus._leftHitButton, bonus._leftBat) : Swing(bonus._rightHitButton, bonus._rightBat));
 				Assert.Equal((25 * hit).ToString(), bonus._scoreBar._scoreTextMesh.text);
 				if (hit < 5) Assert.False(damage.activeSelf);
 				else if (hit < 15) Assert.Equal("CabaretPinata_hit_0001", damage.GetComponent<tk2dSprite>().CurrentSprite.name);
@@ -263,7 +256,7 @@ namespace Game.Tests
 			Assert.Same(bonus._pinata._finalStageSprite, bonus._pinata.GetComponent<SpriteRenderer>().sprite);
 			Assert.True(pinata.GetComponent<Rigidbody2D>().velocity.y > 0);
 
-			Assert.True(Swing(bonus._leftHitButton, bonus._leftBat, pinata));
+			Assert.True(Swing(bonus._leftHitButton, bonus._leftBat));
 			Assert.Equal("500", bonus._scoreBar._scoreTextMesh.text);
 			Assert.Null(paid);
 			EngineLoop.RunSeconds(5f);
@@ -283,28 +276,22 @@ namespace Game.Tests
 
 			var vault = bonus.transform.Find("VaultsCollider").GetComponent<Collider2D>();
 			var floor = bonus.transform.Find("Destroyer").GetComponent<Collider2D>();
-			var met = new HashSet<(Collider2D, Collider2D)>();
 			int caught = 0, missed = 0;
 			Input.SetTouch(0, OnScreen(vault), TouchPhase.Began);
 			for (int frame = 0; frame < 30 * 30 && paid == null; frame++)
 			{
-				var next = Object.FindObjectsOfType<VaultCoinController>().Where(c => c.transform.position.y > vault.transform.position.y + 60)
-					.OrderBy(c => c.transform.position.y).FirstOrDefault();
+				var coins = Object.FindObjectsOfType<VaultCoinController>().ToDictionary(c => c, c => (c.transform.position.y, c.GetComponent<tk2dSprite>().CurrentSprite.name));
+				var next = coins.Keys.Where(c => c.transform.position.y > vault.transform.position.y + 60).OrderBy(c => c.transform.position.y).FirstOrDefault();
 				if (next != null) Input.SetTouch(0, new Vector3(OnScreen(next).x, OnScreen(vault).y), TouchPhase.Moved);
 				EngineLoop.RunFrame();
-				foreach (var coin in Object.FindObjectsOfType<VaultCoinController>())
+				// a coin gone at the vault's mouth fell in; one gone low reached the floor
+				foreach (var (y, sprite) in coins.Where(c => c.Key == null).Select(c => c.Value))
 				{
-					var collider = coin.GetComponent<Collider2D>();
-					if (!Touch(collider, vault)) continue;
-					var sprite = coin.GetComponent<tk2dSprite>().CurrentSprite.name;
 					int value = int.Parse(System.Text.RegularExpressions.Regex.Match(sprite, "[0-9]+").Value);
 					Assert.StartsWith(value == 25 ? "Vault_Purple_Tresure_" : "Vault_Gold_Coin_", sprite);
-					caught += value;
-					TriggerOverlaps(collider, met, c => c == vault);
+					if (y > floor.transform.position.y + 60) caught += value; else missed++;
 				}
-				foreach (var coin in Object.FindObjectsOfType<VaultCoinController>())
-					if (Touch(coin.GetComponent<Collider2D>(), floor)) { missed++; TriggerOverlaps(coin.GetComponent<Collider2D>(), met, c => c == floor); }
-	if (bonus != null && bonus.time <= 0) Assert.Equal("0:00", bonus.timeText.GetComponent<TMPro.TextMeshPro>().text);
+				if (bonus != null && bonus.time <= 0) Assert.Equal("0:00", bonus.timeText.GetComponent<TMPro.TextMeshPro>().text);
 			}
 			Input.ResetInput();
 
@@ -320,21 +307,19 @@ namespace Game.Tests
 			var bonus = OpenBonus<MoneyJar>(server, "MoneyJar", 500);
 			var options = new[] { bonus.o_option_1_btn, bonus.o_option_2_btn, bonus.o_option_3_btn };
 			var texts = new[] { bonus.o_option_1_text, bonus.o_option_2_text, bonus.o_option_3_text };
-			var jars = new[] { bonus.o_jar1, bonus.o_jar2, bonus.o_jar3, bonus.o_megaJar };
 			var landed = new HashSet<LionCoin>();
 			int rounds = 0, won = 0, roundsWon = 0;
 			for (int frame = 0; frame < 30 * 120 && paid == null; frame++)
 			{
 				EngineLoop.RunFrame();
-				// the engine's part: each coin the lion spits falls into the jar in the middle
-				foreach (var coin in Object.FindObjectsOfType<LionCoin>().Where(c => landed.Add(c)))
+				// the jar in the middle holds each coin the lion spits that falls on it
+				if (!options[0].enabled)
 				{
-					var jar = jars.OrderBy(j => Mathf.Abs(j.transform.position.x)).First().GetComponentInChildren<Jar>();
-					jar.SendMessage("OnCollisionEnter2D", new Collision2D(coin.GetComponent<Collider2D>()));
-					Assert.True(coin.GetComponent<Rigidbody2D>().isKinematic);
+					landed.UnionWith(Object.FindObjectsOfType<LionCoin>().Where(c => c.GetComponent<Rigidbody2D>().isKinematic));
+					continue;
 				}
-				if (!options[0].enabled) continue;
 				int coins = Object.FindObjectsOfType<LionCoin>().Length;
+				Assert.Contains(Object.FindObjectsOfType<LionCoin>(), c => landed.Contains(c));
 				var guesses = texts.Select(t => int.Parse(t.text)).ToList();
 				Assert.Equal(3, guesses.Distinct().Count());
 				Assert.All(guesses, g => Assert.InRange(g, (int)(coins * 0.75f), (int)(coins * 1.25f)));
@@ -376,7 +361,7 @@ namespace Game.Tests
 			Assert.True(bonus._scoreBarObject.activeSelf && pot.enabled);
 			Assert.Equal(0f, bonus._instructionsObject.GetComponent<tk2dTextMesh>().color.a);
 
-			var met = new HashSet<(Collider2D, Collider2D)>();
+			var collected = new HashSet<CoinScript>();
 			var shown = new List<int>();
 			string score = null;
 			for (int frame = 0; frame < 30 * 120 && paid == null; frame++)
@@ -387,17 +372,13 @@ namespace Game.Tests
 				if (lead != null && frame % 5 == 0)
 					Tap(OnScreen(bonus._rainbows[int.Parse(lead.tag.Substring("Rainbow_".Length)) - 1].GetComponent<Collider2D>()));
 				else EngineLoop.RunFrame();
-				foreach (var coin in coins.Where(c => c != null && c.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("CoinStack_pot")))
-				{
-					coin.transform.position = bonus._potsPlaceholders[int.Parse(coin.tag.Substring("Rainbow_".Length)) - 1].transform.position;
-					TriggerOverlaps(coin.GetComponent<Collider2D>(), met, c => c == pot);
-				}
+				collected.UnionWith(coins.Where(c => c != null && !c.GetComponent<Renderer>().enabled));
 				foreach (var text in Object.FindObjectsOfType<CoinScoreTextScript>().Where(t => !shown.Contains(t.GetInstanceID())))
 					shown.Add(text.GetInstanceID());
 				if (bonus != null)
 				{
 					score = bonus._scoreAmountTextObject.GetComponent<tk2dTextMesh>().text;
-					int n = met.Count, level = n == 0 ? 0 : n <= 7 ? 1 : n <= 15 ? 2 : 3;
+					int n = collected.Count, level = n == 0 ? 0 : n <= 7 ? 1 : n <= 15 ? 2 : 3;
 					Assert.Equal(level + "_Pot", bonus._potObject.GetComponent<tk2dSprite>().CurrentSprite.name);
 				}
 			}
@@ -408,36 +389,19 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
-		/// <summary>Plays the physics engine's part for the mega ball once it is shot: it flies under gravity between the side
-		/// walls, brushes pegs (OnCollisionExit2D as it leaves each) and falls into a chest (OnTriggerEnter2D); the chest it entered.</summary>
-		static MegaBallChest DropBall(GameObject ball)
+		/// <summary>Runs the frames of a shot ball until it is gone: the chest below the place where it went, and how many pegs it brushed.</summary>
+		static MegaBallChest DropBall(GameObject ball, out int brushed)
 		{
-			var body = ball.GetComponent<Rigidbody2D>();
-			var collider = ball.GetComponent<Collider2D>();
-			var brushed = new HashSet<MegaBallPeg>();
+			int pegs = Object.FindObjectsOfType<MegaBallPeg>().Length;
+			var last = ball.transform.position;
+			brushed = 0;
 			for (int frame = 0; frame < 30 * 20 && ball.activeSelf; frame++)
 			{
-				float dt = EngineLoop.FrameStep;
-				body.velocity += new Vector2(0, -900f * dt);
-				var p = ball.transform.position + (Vector3)(body.velocity * dt);
-				if (Mathf.Abs(p.x) > 530) body.velocity = new Vector2(-body.velocity.x, body.velocity.y);
-				ball.transform.position = new Vector3(Mathf.Clamp(p.x, -530, 530), p.y, p.z);
-				foreach (var peg in Object.FindObjectsOfType<MegaBallPeg>())
-					if (!brushed.Contains(peg) && Touch(peg.GetComponent<Collider2D>(), collider))
-					{
-						brushed.Add(peg);
-						body.velocity = new Vector2(body.velocity.x + (ball.transform.position.x < peg.transform.position.x ? -80 : 80), 150);
-						peg.SendMessage("OnCollisionExit2D", new Collision2D(collider));
-					}
-				foreach (var chest in Object.FindObjectsOfType<MegaBallChest>())
-					if (Touch(chest.GetComponent<Collider2D>(), collider))
-					{
-						chest.SendMessage("OnTriggerEnter2D", collider);
-						return chest;
-					}
+				last = ball.transform.position;
+				brushed = pegs - Object.FindObjectsOfType<MegaBallPeg>().Length;
 				EngineLoop.RunFrame();
 			}
-			return null;
+			return Object.FindObjectsOfType<MegaBallChest>().FirstOrDefault(c => Mathf.Abs(c.transform.position.x - last.x) <= 90f && last.y < 80f);
 		}
 
 		[Fact]
@@ -459,8 +423,9 @@ namespace Game.Tests
 				tap.SimulateClick();
 				balls++;
 				rounds--;
-				var chest = DropBall(ball);
+				var chest = DropBall(ball, out int brushed);
 				Assert.NotNull(chest);
+				Assert.True(brushed > 0);
 				Assert.True(chest.m_WinEffect.activeSelf);
 				score += chest.m_ScoreValue;
 				rounds += chest.m_RoundsValue;
@@ -476,26 +441,15 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
-		/// <summary>Plays the physics engine's part for the space gems lasers: a shot beam that comes over a gem (or the saucer)
-		/// gets OnTriggerEnter2D; the score of each gem a beam takes hold of is added to grabbed.</summary>
-		static void BeamsMeetGems(spaceGemController bonus, HashSet<(Collider2D, Collider2D)> met, ref int grabbed)
+		/// <summary>Runs a frame of the space gems bonus: the score of each gem that a beam took hold of in it is added to grabbed.</summary>
+		static void RunFrameCountingGrabs(spaceGemController bonus, ref int grabbed)
 		{
-			if (bonus == null) return;
-			foreach (var laser in new[] { bonus.laser1, bonus.laser2 })
-			{
-				var beam = laser.GetComponent<LaserCannon>().laserBeam.GetComponent<LaserBeam>();
-				if (!beam.gameObject.activeInHierarchy) continue;
-				var collider = beam.GetComponent<Collider2D>();
-				foreach (var gem in Object.FindObjectsOfType<GemObject>())
-				{
-					var gemCollider = gem.GetComponent<Collider2D>();
-					if (!Touch(collider, gemCollider) || !met.Add((collider, gemCollider))) continue;
-					bool free = !beam.draggableGem.activeSelf;
-					int score = gem.GetGemInfo().Score;
-					beam.SendMessage("OnTriggerEnter2D", gemCollider);
-					if (free && beam.draggableGem.activeSelf) grabbed += score;
-				}
-			}
+			var beams = bonus == null ? new LaserBeam[0] : new[] { bonus.laser1, bonus.laser2 }.Select(l => l.GetComponent<LaserCannon>().laserBeam.GetComponent<LaserBeam>()).ToArray();
+			var holding = beams.Where(b => b.draggableGem.activeSelf).ToList();
+			var gems = Object.FindObjectsOfType<GemObject>().ToDictionary(g => g, g => (g.transform.position, g.GetGemInfo().Score));
+			EngineLoop.RunFrame();
+			foreach (var beam in beams.Where(b => b != null && b.draggableGem.activeSelf && !holding.Contains(b)))
+				grabbed += gems.Where(g => g.Key == null).OrderBy(g => Vector3.Distance(g.Value.position, beam.transform.position)).First().Value.Score;
 		}
 
 		[Fact]
@@ -509,15 +463,14 @@ namespace Game.Tests
 			EngineLoop.RunSeconds(1.5f);
 			Assert.Equal(12, bonus.gemsList.Count);
 
-			var met = new HashSet<(Collider2D, Collider2D)>();
 			int grabbed = 0, shots = 0;
 			for (int frame = 0; frame < 30 * 90 && paid == null; frame++)
 			{
 				var target = bonus != null ? bonus.gemsList.Where(g => g != null && g.GetComponent<GemObject>().GetGemInfo().Score > 0)
 					.OrderBy(g => g.transform.position.y).LastOrDefault() : null;
-				if (target != null && frame % 10 == 0) { Tap(OnScreen(target.transform)); shots++; }
-				else EngineLoop.RunFrame();
-				BeamsMeetGems(bonus, met, ref grabbed);
+				if (target != null && frame % 10 == 0) { Input.SetMousePosition(OnScreen(target.transform)); Input.PressMouseButton(0); shots++; }
+				RunFrameCountingGrabs(bonus, ref grabbed);
+				Input.ReleaseMouseButton(0);
 				if (bonus != null && bonus.time <= 0) Assert.Equal("00:00", bonus.timeText.GetComponent<TMPro.TextMeshPro>().text);
 			}
 
@@ -536,14 +489,15 @@ namespace Game.Tests
 			var time = bonus.timeText.GetComponent<TMPro.TextMeshPro>();
 			var beam = bonus.laser1.GetComponent<LaserCannon>().laserBeam.GetComponent<LaserBeam>();
 
-			// the engine's part: the shot beam comes over a gem laid at the tip of its path
+			// a gem laid at the tip of the shot beam
 			float Grab(string prefab)
 			{
 				var gem = Object.Instantiate(Resources.Load<GameObject>("SpaceGems/" + prefab));
 				Tap(OnScreen(bonus.laser1.transform) + new Vector3(0, -300));
 				gem.transform.position = beam.transform.position;
 				float start = Time.time;
-				beam.SendMessage("OnTriggerEnter2D", gem.GetComponent<Collider2D>());
+				EngineLoop.RunFrame();
+				Assert.True(gem == null);
 				EngineLoop.RunUntil(() => !beam.IsRunning(), 5f);
 				return Time.time - start;
 			}

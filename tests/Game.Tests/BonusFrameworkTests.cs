@@ -351,12 +351,9 @@ namespace Game.Tests
 			Assert.Equal(0, score % wheelScore);
 			int multiplier = score / wheelScore;
 			Assert.InRange(multiplier, 1, 4);
-			// whichever spike the ball falls into, the preset multiplier's spikes light up
-			var spike = (GameObject)typeof(RoulletteBonus).GetField("SpikeX" + (5 - multiplier) + "Upper").GetValue(bonus);
-			bonus.BallController.SendMessage("OnCollisionEnter2D", new Collision2D(spike.GetComponent<Collider2D>()));
-			EngineLoop.RunSeconds(1.5f);
-			Assert.Equal(Tools.getNumericFormatString(score), shown());
-			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.CompareTag("Spike")).Select(p => p.transform.parent.name);
+			// once the wheel stops, the ball drops through the preset multiplier's opened spikes and strikes a spike
+			Assert.True(EngineLoop.RunUntil(() => shown() == Tools.getNumericFormatString(score), 7f));
+			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.name.StartsWith("SpikeX")).Select(p => p.transform.parent.name);
 			Assert.Equal(new[] { "SpikeX" + multiplier + "Lower", "SpikeX" + multiplier + "Upper" }, lit.OrderBy(n => n));
 
 			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 10f));

@@ -2,7 +2,8 @@
 // frames. Its state graph is plain data that a description may give, since the controller asset is not rebuilt:
 // "defaultState", and "transitions" from a state (from any, when "from" is empty) to another on a trigger or a true
 // bool named in "when", or, when "when" is empty, once "after" seconds have passed in the state (its length); and the
-// clips' animation "events": "functionName" sent to the object once "time" seconds have passed in "state". Nothing is animated.
+// clips' animation "events": "functionName" sent to the object once "time" seconds have passed in "state"; and "moves": the
+// clip of "state" carries the object's local position from "from" to "to" over the state's length. Nothing else is animated.
 using System;
 using System.Collections.Generic;
 
@@ -39,10 +40,19 @@ namespace UnityEngine
 			public string functionName = "";
 		}
 
+		[Serializable]
+		public class Move
+		{
+			public string state = "";
+			public Vector3 from;
+			public Vector3 to;
+		}
+
 		public float speed = 1f;
 		[SerializeField] string defaultState = "";
 		[SerializeField] List<Transition> transitions = new List<Transition>();
 		[SerializeField] List<Event> events = new List<Event>();
+		[SerializeField] List<Move> moves = new List<Move>();
 
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 		readonly HashSet<string> triggers = new HashSet<string>();
@@ -73,6 +83,8 @@ namespace UnityEngine
 		{
 			float before = stateTime;
 			stateTime += Time.deltaTime * speed;
+			foreach (var m in moves)
+				if (m.state == Current) transform.localPosition = Vector3.Lerp(m.from, m.to, stateTime / StateLength(Current));
 			foreach (var e in events.ToArray())
 				if (e.state == Current && before < e.time && stateTime >= e.time) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 			foreach (var t in transitions)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's colliders and rigidbodies (3D and 2D): they keep their shape, trigger flag and body state, and
-// give world bounds for the physics queries; nothing is simulated. Collision messages come only from whoever plays the
-// engine's part, with a Collision2D it builds.
+// give world bounds for the physics queries and for Physics2D's plain step, which moves the 2D bodies and sends the
+// contact messages (a Collision2D for a solid contact).
 namespace UnityEngine
 {
 	public enum ForceMode2D { Force, Impulse }
@@ -27,6 +27,7 @@ namespace UnityEngine
 		internal virtual Bounds LocalBounds() { return new Bounds(offset, Vector3.zero); }
 		public Bounds bounds { get { return Renderer.WorldBounds(transform, LocalBounds()); } }
 		internal virtual bool OverlapPoint(Vector2 point) { return bounds.Contains(new Vector3(point.x, point.y, bounds.center.z)); }
+		internal Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 	}
 
 	public class BoxCollider2D : Collider2D
@@ -39,12 +40,9 @@ namespace UnityEngine
 	{
 		public float radius = 0.5f;
 		internal override Bounds LocalBounds() { return new Bounds(offset, new Vector3(radius * 2f, radius * 2f, 0f)); }
-		internal override bool OverlapPoint(Vector2 point)
-		{
-			var s = transform.lossyScale;
-			Vector2 center = transform.TransformPoint(offset);
-			return Vector2.Distance(center, point) <= radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y));
-		}
+		internal Vector2 worldCenter { get { return transform.TransformPoint(offset); } }
+		internal float worldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); } }
+		internal override bool OverlapPoint(Vector2 point) { return Vector2.Distance(worldCenter, point) <= worldRadius; }
 	}
 
 	public class PolygonCollider2D : Collider2D
@@ -82,8 +80,9 @@ namespace UnityEngine
 		public Vector2 velocity;
 		public bool isKinematic;
 		public float mass = 1f;
+		public float gravityScale = 1f;
 		public CollisionDetectionMode2D collisionDetectionMode;
-		public Vector2 totalForce { get; private set; }
+		internal Vector2 totalForce;
 
 		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
 		public void AddForce(Vector2 force, ForceMode2D mode)
@@ -96,13 +95,13 @@ namespace UnityEngine
 
 	public struct ContactPoint2D
 	{
-		public ContactPoint2D(Vector2 point) { this.point = point; }
+		internal ContactPoint2D(Vector2 point) { this.point = point; }
 		public Vector2 point { get; }
 	}
 
 	public class Collision2D
 	{
-		public Collision2D(Collider2D collider, params ContactPoint2D[] contacts)
+		internal Collision2D(Collider2D collider, params ContactPoint2D[] contacts)
 		{
 			this.collider = collider; this.contacts = contacts ?? new ContactPoint2D[0];
 		}
