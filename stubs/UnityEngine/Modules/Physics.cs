@@ -150,7 +150,7 @@ namespace UnityEngine
 			{
 				Vector2 d = ca.worldCenter - cb.worldCenter;
 				float distance = d.magnitude;
-				normal = distance > 1e-6f ? d / distance : Vector2.up;
+				normal = distance > 1e-6f ? d / distance : new Vector2(0f, 1f);
 				return ca.worldRadius + cb.worldRadius - distance;
 			}
 			if (a is CircleCollider2D || b is CircleCollider2D)
