@@ -31,16 +31,8 @@ public class GoTween : AbstractGoTween
 		delay = config.delay;
 		iterations = config.iterations;
 		loopType = config.loopType;
-		timeScale = config.timeScale;
-		updateType = config.updateType;
 		isFrom = config.isFrom;
-		_onInit = config.onInitHandler;
-		_onBegin = config.onBeginHandler;
-		_onIterationStart = config.onIterationStartHandler;
-		_onIterationEnd = config.onIterationEndHandler;
-		_onUpdate = config.onUpdateHandler;
-		_onComplete = onComplete ?? config.onCompleteHandler;
-		if (config.isPaused) pausedAtStart = true;
+		_onComplete = onComplete;
 		_easeType = config.easeType;
 		foreach (var original in config.tweenProperties)
 		{
@@ -50,11 +42,10 @@ public class GoTween : AbstractGoTween
 		}
 	}
 
-	public new GoTween setOnInitHandler(Action<AbstractGoTween> handler) { base.setOnInitHandler(handler); return this; }
 	public new GoTween setOnBeginHandler(Action<AbstractGoTween> handler) { base.setOnBeginHandler(handler); return this; }
 	public new GoTween setOnCompleteHandler(Action<AbstractGoTween> handler) { base.setOnCompleteHandler(handler); return this; }
 	// For handlers that read the tween's target: they receive it as a GoTween.
-	public GoTween setOnInitHandler(Action<GoTween> handler) { base.setOnInitHandler(t => handler((GoTween)t)); return this; }
+	public GoTween setOnInitHandler(Action<GoTween> handler) { _onInit = t => handler((GoTween)t); return this; }
 	public GoTween setOnCompleteHandler(Action<GoTween> handler) { base.setOnCompleteHandler(t => handler((GoTween)t)); return this; }
 
 	public void clearTweenProperties() { properties.Clear(); }

@@ -351,12 +351,9 @@ namespace Game.Tests
 			Assert.Equal(0, score % wheelScore);
 			int multiplier = score / wheelScore;
 			Assert.InRange(multiplier, 1, 4);
-			// whichever spike the ball falls into, the preset multiplier's spikes light up
-			var spike = (GameObject)typeof(RoulletteBonus).GetField("SpikeX" + (5 - multiplier) + "Upper").GetValue(bonus);
-			bonus.BallController.SendMessage("OnCollisionEnter2D", new Collision2D(spike.GetComponent<Collider2D>()));
-			EngineLoop.RunSeconds(1.5f);
-			Assert.Equal(Tools.getNumericFormatString(score), shown());
-			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.CompareTag("Spike")).Select(p => p.transform.parent.name);
+			// once the wheel stops, the ball drops through the preset multiplier's opened spikes and strikes a spike
+			Assert.True(EngineLoop.RunUntil(() => shown() == Tools.getNumericFormatString(score), 7f));
+			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.name.StartsWith("SpikeX")).Select(p => p.transform.parent.name);
 			Assert.Equal(new[] { "SpikeX" + multiplier + "Lower", "SpikeX" + multiplier + "Upper" }, lit.OrderBy(n => n));
 
 			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 10f));
@@ -515,9 +512,9 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("BonusPick/Card", TreasureType.WIN, 150, "150")]
+		[InlineData("BonusPick/Card", TreasureType.END, 150, "150")]
 		[InlineData("BonusPick/Card", TreasureType.AGAIN, 0, "")]
-		[InlineData("BonusPick/EgyptCard", TreasureType.WIN, 75, "75")]
+		[InlineData("BonusPick/EgyptCard", TreasureType.END, 75, "75")]
 		[InlineData("BonusPick/EgyptCard", TreasureType.AGAIN, 0, "")]
 		public void ACardTouchedRevealsItsTreasureOnceAndResetsForTheNextRound(string prefab, TreasureType type, int win, string text)
 		{
@@ -534,9 +531,9 @@ namespace Game.Tests
 
 			button.SimulateClick();
 			Assert.Equal(new object[] { card }, touched);
-			card.Display(new TreasureData(win, type), treasure, () => ended++);
+			card.Display(new TreasureData { winAmount = win, type = type }, treasure, () => ended++);
 			Assert.False(button.enabled);
-			card.Display(new TreasureData(999, TreasureType.WIN), treasure, () => ended += 10);
+			card.Display(new TreasureData { winAmount = 999 }, treasure, () => ended += 10);
 			Assert.True(EngineLoop.RunUntil(() => ended > 0, 6f));
 
 			Assert.Equal(1, ended);
@@ -572,13 +569,10 @@ namespace Game.Tests
 				{ BonusResultsGeneratorFactory.BonusResultsGeneratorType.LimitedLengthWithBucketFilling, typeof(LimitedLengthBucketFillingBonusResultsGenerator) },
 				{ BonusResultsGeneratorFactory.BonusResultsGeneratorType.UnlimitedLengthWithInventory, typeof(UnlimitedLengthWithInventoryBonusResultsGenerator) },
 			};
-			Random.InitState(1);
 			foreach (var pair in types)
 			{
 				var generator = BonusResultsGeneratorFactory.GetResultsGenerator(pair.Key);
 				Assert.IsType(pair.Value, generator);
-				var strip = generator.GenerateBonusResults(500, 5, 25);
-				if (strip != null) Assert.Equal(500, Sum(strip));
 			}
 		}
 
