@@ -722,9 +722,8 @@ namespace Game.Tests
 			Assert.True(Lit(zeus.zeusSprite));
 			Assert.False(Lit(zeus.lightning1) || Lit(zeus.lightning2) || Lit(zeus.lightning3));
 
-			// as an animation event of the Zeus figure calls it
-			zeus.SendMessage("StrikeWithLightnings", 0.5f);
-			Assert.True(Lit(zeus.lightning1));
+			// the Zeus figure's clip calls it by an animation event
+			Assert.True(EngineLoop.RunUntil(() => Lit(zeus.lightning1), 5f));
 			var lit = new List<string>();
 			for (float t = 0; t < 2f; t += EngineLoop.FrameStep)
 			{

@@ -2,7 +2,7 @@
 // frames. Its state graph is plain data that a description may give, since the controller asset is not rebuilt:
 // "defaultState", and "transitions" from a state (from any, when "from" is empty) to another on a trigger or a true
 // bool named in "when", or, when "when" is empty, once "after" seconds have passed in the state (its length); and the
-// clips' animation "events": "functionName" sent to the object once "time" seconds have passed in "state"; and "moves": the
+// clips' animation "events": "functionName" (with its "floatParameter" where the method takes one) sent to the object once "time" seconds have passed in "state"; and "moves": the
 // clip of "state" carries the object's local position from "from" to "to" over the state's length. Nothing else is animated.
 using System;
 using System.Collections.Generic;
@@ -37,6 +37,7 @@ namespace UnityEngine
 			public string state = "";
 			public float time;
 			public string functionName = "";
+			public float floatParameter;
 		}
 
 		[Serializable]
@@ -81,7 +82,7 @@ namespace UnityEngine
 			foreach (var m in moves)
 				if (m.state == Current) transform.localPosition = Vector3.Lerp(m.from, m.to, stateTime / StateLength(Current));
 			foreach (var e in events.ToArray())
-				if (e.state == Current && before < e.time && stateTime >= e.time) SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+				if (e.state == Current && before < e.time && stateTime >= e.time) gameObject.SendMessage(e.functionName, e.floatParameter, SendMessageOptions.DontRequireReceiver);
 			foreach (var t in transitions)
 			{
 				if (!string.IsNullOrEmpty(t.from) && t.from != Current || t.to == Current) continue;
