@@ -396,6 +396,31 @@ namespace Game.Tests
 			Assert.Equal(bonusWin, Amount(gui.winLabel.text));
 		}
 
+		/// <summary>Each bonus has a machine under its own tag, whose spin with bonus symbols (the odds server's reels are
+		/// nearly all bonus symbols) opens that tag's bonus.</summary>
+		[Theory]
+		[InlineData("ItemSelection")] [InlineData("BucketFilling")] [InlineData("Garviza")] [InlineData("PickADancer")] [InlineData("PickAHorse")]
+		[InlineData("MultiSelection")] [InlineData("FortuneCookies")] [InlineData("StopToMatch")] [InlineData("Roulette")] [InlineData("RockPaperScissors")]
+		[InlineData("Bonanza")] [InlineData("CatCapture")] [InlineData("CauldronFilling")] [InlineData("MonsterTruck")] [InlineData("Pinata")]
+		[InlineData("VaultCoins")] [InlineData("MoneyJar")] [InlineData("LuckyRainbows")] [InlineData("MegaBall")] [InlineData("SpaceGems")]
+		public void ASpinWithBonusSymbolsOnABonusMachineOpensTheBonusOfItsTag(string machineTag)
+		{
+			using var server = new TestServer();
+			string reel = "[1,1,1,1,1,1,1,1,0,100,0,0]";
+			server.On("https://odds.example/get_odds.php", "{\"odds\":{\"odds\":[{\"type\":\"RegularSpinsOdds\",\"max_spins_duration\":0,\"data\":["
+				+ string.Join(",", Enumerable.Repeat(reel, 6)) + "]}]},\"sack_odds\":[{},{},{},{},{},{}],\"side_experience\":[]}");
+			Assert.True(server.StartApp());
+			AppEnvironment.instance.ReplaceStage(machineTag, StageOpenTriggerType.OpenedFromAnotherStage);
+			TestServer.Run(1f);
+			var machine = Object.FindObjectOfType<Machine>();
+			machine.machineGUI.spinButton.UIButton.SimulateClick();
+			AbstractBonus bonus = null;
+			Assert.True(EngineLoop.RunUntil(() => (bonus = Object.FindObjectOfType<AbstractBonus>()) != null, 15f));
+
+			Assert.Equal(machineTag, machine.getStageName());
+			Assert.IsType(Resources.Load<GameObject>(machineTag + "/BonusScreen").GetComponent<AbstractBonus>().GetType(), bonus);
+		}
+
 		// ---------------------------------------------------------------- G1.14 Bonus selection
 
 		/// <summary>The test server hands out each bonus bundle the way the game server does: asset_bundle_url gives its

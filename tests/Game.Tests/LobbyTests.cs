@@ -347,8 +347,8 @@ namespace Game.Tests
 
 		static string PandaPage(Lobby lobby)
 		{
-			var pages = new[] { "Page1", "Page2", "Page3", "Page4" }.Where(p => Active(lobby, "LobbyGUI/Machines/Pages/" + p)).ToArray();
-			var dots = new[] { "Dot1", "Dot2", "Dot3", "Dot4" }.Where(d => Active(lobby, "LobbyGUI/PageIndicator/" + d)).ToArray();
+			var pages = Enumerable.Range(1, 8).Select(i => "Page" + i).Where(p => Active(lobby, "LobbyGUI/Machines/Pages/" + p)).ToArray();
+			var dots = Enumerable.Range(1, 8).Select(i => "Dot" + i).Where(d => Active(lobby, "LobbyGUI/PageIndicator/" + d)).ToArray();
 			Assert.Single(pages);
 			Assert.Equal("Dot" + pages[0].Substring(4), Assert.Single(dots));
 			return pages[0];
@@ -363,7 +363,7 @@ namespace Game.Tests
 
 			Swipe(new Vector2(300, 400), new Vector2(900, 400));
 			TestServer.Run(1f);
-			Assert.Equal("Page4", PandaPage(lobby));
+			Assert.Equal("Page8", PandaPage(lobby));
 
 			Click(lobby, "LobbyGUI/MoreSlotsButton");
 			TestServer.Run(1f);
@@ -388,8 +388,7 @@ namespace Game.Tests
 		{
 			using var server = new TestServer();
 			var lobby = Open(server);
-			Click(lobby, "LobbyGUI/PrevPageButton");
-			TestServer.Run(1f);
+			for (int i = 0; i < 3; i++) { Click(lobby, "LobbyGUI/NextPageButton"); TestServer.Run(1f); }
 
 			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Grape");
 			EngineLoop.RunFrames(3);
