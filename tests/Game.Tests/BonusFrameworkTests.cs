@@ -351,12 +351,9 @@ namespace Game.Tests
 			Assert.Equal(0, score % wheelScore);
 			int multiplier = score / wheelScore;
 			Assert.InRange(multiplier, 1, 4);
-			// whichever spike the ball falls into, the preset multiplier's spikes light up
-			var spike = (GameObject)typeof(RoulletteBonus).GetField("SpikeX" + (5 - multiplier) + "Upper").GetValue(bonus);
-			bonus.BallController.SendMessage("OnCollisionEnter2D", new Collision2D(spike.GetComponent<Collider2D>()));
-			EngineLoop.RunSeconds(1.5f);
-			Assert.Equal(Tools.getNumericFormatString(score), shown());
-			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.tag == "Spike").Select(p => p.transform.parent.name);
+			// once the wheel stops, the ball drops through the preset multiplier's opened spikes and strikes a spike
+			Assert.True(EngineLoop.RunUntil(() => shown() == Tools.getNumericFormatString(score), 7f));
+			var lit = bonus.GetComponentsInChildren<ParticleSystem>().Where(p => p.enableEmission && p.transform.parent.name.StartsWith("SpikeX")).Select(p => p.transform.parent.name);
 			Assert.Equal(new[] { "SpikeX" + multiplier + "Lower", "SpikeX" + multiplier + "Upper" }, lit.OrderBy(n => n));
 
 			Assert.True(EngineLoop.RunUntil(() => won.Count > 0, 10f));
@@ -397,6 +394,31 @@ namespace Game.Tests
 			Assert.Equal(400, bonusWin);
 			Assert.Equal(before + bonusWin, PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG));
 			Assert.Equal(bonusWin, Amount(gui.winLabel.text));
+		}
+
+		/// <summary>Each bonus has a machine under its own tag, whose spin with bonus symbols (the odds server's reels are
+		/// nearly all bonus symbols) opens that tag's bonus.</summary>
+		[Theory]
+		[InlineData("ItemSelection")] [InlineData("BucketFilling")] [InlineData("Garviza")] [InlineData("PickADancer")] [InlineData("PickAHorse")]
+		[InlineData("MultiSelection")] [InlineData("FortuneCookies")] [InlineData("StopToMatch")] [InlineData("Roulette")] [InlineData("RockPaperScissors")]
+		[InlineData("Bonanza")] [InlineData("CatCapture")] [InlineData("CauldronFilling")] [InlineData("MonsterTruck")] [InlineData("Pinata")]
+		[InlineData("VaultCoins")] [InlineData("MoneyJar")] [InlineData("LuckyRainbows")] [InlineData("MegaBall")] [InlineData("SpaceGems")]
+		public void ASpinWithBonusSymbolsOnABonusMachineOpensTheBonusOfItsTag(string machineTag)
+		{
+			using var server = new TestServer();
+			string reel = "[1,1,1,1,1,1,1,1,0,100,0,0]";
+			server.On("https://odds.example/get_odds.php", "{\"odds\":{\"odds\":[{\"type\":\"RegularSpinsOdds\",\"max_spins_duration\":0,\"data\":["
+				+ string.Join(",", Enumerable.Repeat(reel, 6)) + "]}]},\"sack_odds\":[{},{},{},{},{},{}],\"side_experience\":[]}");
+			Assert.True(server.StartApp());
+			AppEnvironment.instance.ReplaceStage(machineTag, StageOpenTriggerType.OpenedFromAnotherStage);
+			TestServer.Run(1f);
+			var machine = Object.FindObjectOfType<Machine>();
+			machine.machineGUI.spinButton.UIButton.SimulateClick();
+			AbstractBonus bonus = null;
+			Assert.True(EngineLoop.RunUntil(() => (bonus = Object.FindObjectOfType<AbstractBonus>()) != null, 15f));
+
+			Assert.Equal(machineTag, machine.getStageName());
+			Assert.IsType(Resources.Load<GameObject>(machineTag + "/BonusScreen").GetComponent<AbstractBonus>().GetType(), bonus);
 		}
 
 		// ---------------------------------------------------------------- G1.14 Bonus selection
