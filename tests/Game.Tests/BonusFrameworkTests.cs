@@ -413,6 +413,7 @@ namespace Game.Tests
 			AppEnvironment.instance.ReplaceStage(machineTag, StageOpenTriggerType.OpenedFromAnotherStage);
 			TestServer.Run(1f);
 			var machine = Object.FindObjectOfType<Machine>();
+			UnityEngine.Random.InitState(1);
 			machine.machineGUI.spinButton.UIButton.SimulateClick();
 			AbstractBonus bonus = null;
 			Assert.True(EngineLoop.RunUntil(() => (bonus = Object.FindObjectOfType<AbstractBonus>()) != null, 15f));

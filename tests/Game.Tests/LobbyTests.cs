@@ -294,8 +294,7 @@ namespace Game.Tests
 			using var server = new TestServer();
 			var lobby = Open(server);
 			Assert.False(Button(lobby, "LobbyGUI/Machines/Pages/Page2/1").enabled);
-			Click(lobby, "LobbyGUI/PrevPageButton");
-			TestServer.Run(1f);
+			for (int i = 0; i < 3; i++) { Click(lobby, "LobbyGUI/NextPageButton"); TestServer.Run(1f); }
 			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Bursting");
 			EngineLoop.RunFrames(3);
 			var machine = Object.FindObjectOfType<Machine>();
