@@ -139,7 +139,7 @@ static class Program
 				&& go.GetComponents<MonoBehaviour>().Any(m => m.GetType().Assembly != typeof(GameObject).Assembly))
 				Console.WriteLine("tap " + PathOf(go, all) + at);
 			var sprite = go.GetComponent<tk2dBaseSprite>()?.CurrentSprite?.name ?? go.GetComponent<SpriteRenderer>()?.sprite?.name;
-			if (!string.IsNullOrEmpty(sprite)) sprites.Add(PathOf(go, all) + "=" + sprite);
+			if (!string.IsNullOrEmpty(sprite) && go.GetComponent<Renderer>()?.enabled != false) sprites.Add(PathOf(go, all) + "=" + sprite);
 		}
 		if (sprites.Count > 0) Console.WriteLine("sprites: " + string.Join(" ", sprites));
 	}
