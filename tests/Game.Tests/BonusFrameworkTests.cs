@@ -641,7 +641,7 @@ namespace Game.Tests
 		public void TheCompletionRewardGeneratorGivesAShortStripOrTheFullOneWithTheRewardLast(int win, int maxStrip, bool fullStripEveryOtherTime)
 		{
 			var lengths = new HashSet<int>();
-			for (int run = 0; run < 60; run++)
+			for (int run = 0; run < 200; run++)
 			{
 				var strip = new LimitedLengthBonusResultsGeneratorWithCompletionReward().GenerateBonusResults(win, maxStrip, 25);
 				lengths.Add(strip.Count);
