@@ -118,8 +118,7 @@ static class Program
 	static bool Clickable(GameObject go)
 	{
 		var item = go.GetComponent<tk2dUIItem>();
-		return item != null && item.CanBePressed || go.GetComponent<tk2dButton>() is tk2dButton tb && tb.isActiveAndEnabled
-			|| go.GetComponent<UnityEngine.UI.Button>() is UnityEngine.UI.Button b && b.isActiveAndEnabled && b.interactable;
+		return item != null && item.CanBePressed || go.GetComponent<tk2dButton>() is tk2dButton tb && tb.isActiveAndEnabled;
 	}
 
 	static void Look()
@@ -163,8 +162,7 @@ static class Program
 			return;
 		}
 		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem item && item.CanBePressed) item.SimulateClick();
-		else if (go.GetComponent<tk2dButton>() is tk2dButton tb && tb.isActiveAndEnabled) tb.SimulateClick();
-		else go.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		else go.GetComponent<tk2dButton>().SimulateClick();
 	}
 
 	// Presses an item, keeps it down for the seconds given, then releases it.
@@ -182,7 +180,10 @@ static class Program
 	{
 		int space = arg.IndexOf(' ');
 		var input = FindOne(space > 0 ? arg.Substring(0, space) : arg, g => g.GetComponent<tk2dUITextInput>() != null)?.GetComponent<tk2dUITextInput>();
-		if (input != null) input.Text = space > 0 ? arg.Substring(space + 1) : "";
+		if (input == null) return;
+		// as a tap on it does, the input typed into takes the focus from the others
+		foreach (var other in UnityEngine.Object.FindObjectsOfType<tk2dUITextInput>()) other.SetFocus(other == input);
+		input.Text = space > 0 ? arg.Substring(space + 1) : "";
 	}
 
 	// A finger down at one screen point, moved to another over the seconds given, and lifted, as touches and the mouse;

@@ -1,6 +1,6 @@
 // Working replacement for 2D Toolkit's UI controls: a toggle button that flips on its item's click and tells its
 // handlers, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
-// and event whose content follows a finger swiping its background, a text input holding its text, a drag item driven
+// and event whose content follows a finger swiping its background, a text input holding its text and focus, a drag item driven
 // by its item, and the UI sound item and audio manager that play the click sound through the AudioSource stand-in.
 using System;
 using UnityEngine;
@@ -100,7 +100,10 @@ public class tk2dUITextInput : MonoBehaviour
 	public GameObject unSelectedStateGO;
 	public int maxCharacterLength = 30;
 	[SerializeField] string text = "";
-	public bool IsFocus { get { return false; } }
+	bool focus;
+
+	public bool IsFocus { get { return focus; } }
+	public void SetFocus(bool focus) { this.focus = focus; }
 
 	public string Text
 	{
