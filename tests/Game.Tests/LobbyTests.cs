@@ -223,6 +223,30 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
+		[Theory]
+		[InlineData("LegendSlotsLobby")]
+		[InlineData("TurboSlotsLobby")]
+		[InlineData("UnicornSlotsLobby")]
+		[InlineData("SlotBonanzaLobby")]
+		[InlineData("WebPortalLobby")]
+		public void AnotherLobbysSettingsHoldOnlyTheButtonsALobbyHandles(string stage)
+		{
+			using var server = new TestServer();
+			var lobby = Open(server, stage);
+			Click(lobby, "LobbyGUI/SettingsButton");
+			EngineLoop.RunFrames(2);
+			var settings = lobby.GetComponentInChildren<SettingsScreen>();
+
+			Assert.Null(settings.moreCoinsButton);
+			Assert.Null(settings.paytableButton);
+			foreach (var name in new[] { "MuteButton", "FacebookButton", "VersionLabel", "SupportButton", "CloseButton" })
+				Click(settings, name);
+			EngineLoop.RunFrames(2);
+			Assert.NotNull(Object.FindObjectOfType<ContactUsScreen>());
+			Assert.Null(Object.FindObjectOfType<SettingsScreen>());
+			AssertNoExceptions();
+		}
+
 		[Fact]
 		public void APackBoughtInTheLobbysStoreRaisesTheLobbysBalance()
 		{
