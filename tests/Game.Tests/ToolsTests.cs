@@ -99,6 +99,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TenTapsOnThePandaSettingsVersionShowTheHiddenMenu()
+		{
+			using var server = new TestServer();
+			Assert.True(server.StartApp());
+			EngineLoop.RunFrames(2);
+			Click(Object.FindObjectOfType<Lobby>(), "LobbyGUI/SettingsButton");
+			EngineLoop.RunFrames(2);
+			var settings = Object.FindObjectOfType<ControlableSettingsScreen>();
+
+			for (int i = 0; i < 10; i++) Click(settings, "VersionButton");
+			EngineLoop.RunSeconds(1f);
+
+			Assert.Equal("FPS: 30", Object.FindObjectOfType<FPSCounter>().textMesh.text);
+			Assert.NotNull(GameObject.Find("HiddenMenuScreen(Clone)"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void TheMemoryScreenOpensAndClosesOnExit()
 		{
 			using var server = new TestServer();
