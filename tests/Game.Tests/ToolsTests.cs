@@ -88,6 +88,8 @@ namespace Game.Tests
 			Assert.NotNull(fps);
 			Assert.Equal("FPS: 30", fps.textMesh.text);
 			Assert.Equal(fps.textMesh.GetComponent<Renderer>().bounds.extents.x, fps.transform.position.x);
+			var button = Camera.main.WorldToScreenPoint(fps.memoryUsageButton.transform.position);
+			Assert.True(button.x > 0 && button.x < 1280 && button.y > 0 && button.y < 720, "memory button at " + button);
 
 			Time.timeScale = 0f;
 			EngineLoop.RunFrame();
