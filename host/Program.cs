@@ -125,6 +125,7 @@ static class Program
 	{
 		var all = ActiveObjects();
 		var sprites = new List<string>();
+		var sounds = new List<string>();
 		foreach (var go in all)
 		{
 			var text = go.GetComponent<tk2dTextMesh>()?.text ?? go.GetComponent<TMP_Text>()?.text;
@@ -139,8 +140,12 @@ static class Program
 				Console.WriteLine("tap " + PathOf(go, all) + at);
 			var sprite = go.GetComponent<tk2dBaseSprite>()?.CurrentSprite?.name ?? go.GetComponent<SpriteRenderer>()?.sprite?.name;
 			if (!string.IsNullOrEmpty(sprite) && go.GetComponent<Renderer>()?.enabled != false) sprites.Add(PathOf(go, all) + "=" + sprite);
+			// the volume heard: the source's under the listener's
+			foreach (var a in go.GetComponents<AudioSource>().Where(a => a.isPlaying))
+				sounds.Add(PathOf(go, all) + "=" + a.clip.name + "@" + Math.Round(a.volume * AudioListener.volume, 2).ToString(CultureInfo.InvariantCulture));
 		}
 		if (sprites.Count > 0) Console.WriteLine("sprites: " + string.Join(" ", sprites));
+		if (sounds.Count > 0) Console.WriteLine("playing: " + string.Join(" ", sounds));
 	}
 
 	static GameObject FindOne(string path, Func<GameObject, bool> which)
@@ -161,8 +166,21 @@ static class Program
 			if (!GUI.clickTaken) Console.WriteLine("nothing to click named " + path);
 			return;
 		}
+		if (Covered(go)) return;
 		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem item && item.CanBePressed) item.SimulateClick();
 		else go.GetComponent<tk2dButton>().SimulateClick();
+	}
+
+	// An item with a collider of its own is pressed by name only where a tap on it would press it: another collider
+	// nearer the camera at its place takes the finger, as tk2d presses the nearest item under it.
+	static bool Covered(GameObject go)
+	{
+		if (go.GetComponent<Collider>() == null && go.GetComponent<Collider2D>() == null) return false;
+		var cover = TouchedAt(OnScreen(go));
+		if (cover == null || cover == go || Nearer.Compare(cover, go) >= 0) return false;
+		var all = ActiveObjects();
+		Console.WriteLine(PathOf(go, all) + " is covered by " + PathOf(cover, all) + ": nothing pressed");
+		return true;
 	}
 
 	// Presses an item, keeps it down for the seconds given, then releases it.
@@ -170,7 +188,7 @@ static class Program
 	{
 		int space = arg.LastIndexOf(' ');
 		var item = space > 0 ? FindOne(arg.Substring(0, space), Clickable)?.GetComponent<tk2dUIItem>() : null;
-		if (item == null || !item.SimulateDown()) return;
+		if (item == null || Covered(item.gameObject) || !item.SimulateDown()) return;
 		Frames(Math.Max(EngineLoop.FrameStep, Number(arg.Substring(space + 1))));
 		item.SimulateUp();
 		Frames(EngineLoop.FrameStep);
@@ -213,14 +231,26 @@ static class Program
 		Frames(EngineLoop.FrameStep);
 	}
 
-	// The nearest pressable tk2d item whose collider holds the screen point.
-	static tk2dUIItem ItemAt(Vector3 screen)
+	// What a finger at the screen point touches, as tk2d's raycast: the nearest active object whose enabled collider
+	// holds it (3D colliders, and items' 2D ones), a child before its parent at the same depth.
+	static GameObject TouchedAt(Vector3 screen)
 	{
 		if (Camera.main == null) return null;
 		var p = Camera.main.ScreenToWorldPoint(screen);
-		return ActiveObjects().Select(g => g.GetComponent<tk2dUIItem>()).Where(i => i != null && i.CanBePressed)
-			.Where(i => i.GetComponent<Collider>() is Collider c && c.bounds.Contains(new Vector3(p.x, p.y, c.bounds.center.z))
-				|| i.GetComponent<Collider2D>() is Collider2D c2 && c2.bounds.Contains(new Vector3(p.x, p.y, c2.bounds.center.z)))
-			.OrderBy(i => i.transform.position.z).FirstOrDefault();
+		return ActiveObjects().Where(g => g.GetComponent<Collider>() is Collider c && c.enabled && c.bounds.Contains(new Vector3(p.x, p.y, c.bounds.center.z))
+				|| g.GetComponent<tk2dUIItem>() != null && g.GetComponent<Collider2D>() is Collider2D c2 && c2.enabled && c2.bounds.Contains(new Vector3(p.x, p.y, c2.bounds.center.z)))
+			.OrderBy(g => g, Nearer).FirstOrDefault();
+	}
+
+	static readonly Comparer<GameObject> Nearer = Comparer<GameObject>.Create((a, b) =>
+		a.transform.position.z != b.transform.position.z ? a.transform.position.z.CompareTo(b.transform.position.z) : Depth(b).CompareTo(Depth(a)));
+
+	static int Depth(GameObject go) { int d = 0; for (var t = go.transform.parent; t != null; t = t.parent) d++; return d; }
+
+	// The item a finger at the screen point presses: the touched object's, if it can be pressed.
+	static tk2dUIItem ItemAt(Vector3 screen)
+	{
+		var item = TouchedAt(screen)?.GetComponent<tk2dUIItem>();
+		return item != null && item.CanBePressed ? item : null;
 	}
 }

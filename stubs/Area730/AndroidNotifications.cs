@@ -1,5 +1,6 @@
-// Stand-in for Area730's Android local notifications: keeps the schedule (a list that can be read back and cancelled by id); nothing is ever shown.
+// Stand-in for Area730's Android local notifications: keeps the schedule (a list that can be read back and cancelled by id) and prints each notification scheduled or cancelled; nothing is ever shown.
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Area730.Notifications
 {
@@ -39,11 +40,19 @@ namespace Area730.Notifications
 
 		public static void scheduleNotification(Notification notification)
 		{
-			cancelNotification(notification.id);
+			scheduled.RemoveAll(n => n.id == notification.id);
 			scheduled.Add(notification);
+			Print("scheduled", notification);
 		}
 
-		public static void cancelNotification(int id) { scheduled.RemoveAll(n => n.id == id); }
+		public static void cancelNotification(int id)
+		{
+			foreach (var n in scheduled.FindAll(n => n.id == id)) Print("cancelled", n);
+			scheduled.RemoveAll(n => n.id == id);
+		}
+
+		// as the device would show it later
+		static void Print(string what, Notification n) { Debug.Log("Notification " + what + ": " + n.title + " in " + n.delay / 1000 + " s"); }
 
 		// Clears the notifications shown in the status bar: none are ever shown, so the schedule stays.
 		public static void clearAll() { }

@@ -1,4 +1,4 @@
-// Stand-in for Unity Test Tools' integration-test types: IntegrationTest records each test object's pass or fail; TestRunner hands on the engine's log entries.
+// Stand-in for Unity Test Tools' integration-test types: IntegrationTest records each test object's first pass or fail; TestRunner hands on the engine's log entries.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,8 @@ namespace UnityTest
 
 		static void Record(GameObject go, bool passed)
 		{
-			if (Results.TryGetValue(go, out bool was) && was == passed) return;
+			// as the runner does, a test ends at its first Pass or Fail
+			if (Results.ContainsKey(go)) return;
 			Results[go] = passed;
 			Debug.Log("Integration test " + (passed ? "passed: " : "failed: ") + go.name);
 		}

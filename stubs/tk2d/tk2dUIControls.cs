@@ -105,6 +105,15 @@ public class tk2dUITextInput : MonoBehaviour
 	public bool IsFocus { get { return focus; } }
 	public void SetFocus(bool focus) { this.focus = focus; }
 
+	// as tk2d's input does, a press on another item takes the focus away
+	void OnEnable() { tk2dUIItem.OnAnyPress += AnyPress; }
+	void OnDisable() { tk2dUIItem.OnAnyPress -= AnyPress; focus = false; }
+	void AnyPress(tk2dUIItem item)
+	{
+		for (var t = item.transform; t != null; t = t.parent) if (t == transform) return;
+		focus = false;
+	}
+
 	public string Text
 	{
 		get { return text; }

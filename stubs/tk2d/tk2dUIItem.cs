@@ -12,6 +12,8 @@ public class tk2dUIItem : MonoBehaviour
 
 	public event Action OnDown, OnUp, OnClick, OnRelease;
 	public event Action<tk2dUIItem> OnClickUIItem;
+	// Any item going down, as tk2dUIManager's OnAnyPress.
+	public static event Action<tk2dUIItem> OnAnyPress;
 
 	bool pressed;
 	public bool isPressed { get { return pressed; } }
@@ -39,6 +41,7 @@ public class tk2dUIItem : MonoBehaviour
 	{
 		if (!CanBePressed || pressed) return false;
 		pressed = true;
+		if (OnAnyPress != null) OnAnyPress(this);
 		Send(OnDown, null, null);
 		return true;
 	}

@@ -882,14 +882,21 @@ namespace Game.Tests
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
 			var form = OpenContactForm(lobby, name, email, message);
+			// the player typed into the field last: the press on Send takes its focus
+			var field = form.transform.Find("Graphics/" + missing).GetComponent<tk2dUITextInput>();
+			field.SetFocus(true);
 
 			Click(form, "Graphics/SendButton");
 			TestServer.Run(0.3f);
 
 			Assert.Empty(Asked(server, "help"));
-			Assert.True(form.transform.Find("Graphics/" + missing + "/Instructions").gameObject.activeSelf);
+			var instructions = form.transform.Find("Graphics/" + missing + "/Instructions").gameObject;
+			Assert.True(instructions.activeSelf);
 			Assert.Equal(Color.red, form.transform.Find("Graphics/" + missing + "/Field").GetComponent<SpriteRenderer>().color);
 			Assert.Null(Object.FindObjectOfType<LoadingScreen>());
+			field.SetFocus(true);
+			EngineLoop.RunFrame();
+			Assert.False(instructions.activeSelf);
 		}
 
 		// ---- B22 Facebook ----

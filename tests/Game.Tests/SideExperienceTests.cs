@@ -247,6 +247,10 @@ namespace Game.Tests
 
 			// the first visit opens the bag on the puzzle's instructions; the player taps the bag to close it
 			Assert.True(bag.puzzleFrame.instructions.activeSelf);
+			// the open bag's close button covers the screen, the Spin button with it
+			var cover = bag.screenButton.GetComponent<BoxCollider>().bounds;
+			var spinAt = s.machine.machineGUI.spinButton.transform.position;
+			Assert.True(cover.Contains(new Vector3(spinAt.x, spinAt.y, cover.center.z)) && cover.center.z < spinAt.z);
 			bag.bagButton.SimulateClick();
 			TestServer.Run(1f);
 
