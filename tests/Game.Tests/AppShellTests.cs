@@ -69,7 +69,7 @@ namespace Game.Tests
 		static SettingsScreen OpenMachineSettings(Lobby lobby)
 		{
 			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
-			EngineLoop.RunFrames(3);
+			EngineLoop.RunUntil(() => Object.FindObjectOfType<MachineGUI>() != null && Object.FindObjectOfType<PandaSlotsStageLoader>() == null, 3f);
 			Object.FindObjectOfType<MachineGUI>().settingsButton.SimulateClick();
 			EngineLoop.RunFrame();
 			return Object.FindObjectOfType<SettingsScreen>();
@@ -161,20 +161,19 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<Lobby>());
 		}
 
-		// LoadingManager always asks for "StageLoader" under GameConfig.data.FIRST_STAGE, so one build reaches one
-		// loader; the Turbo and Slot Bonanza builds' loaders are described under their own names and run here as
-		// that build's "StageLoader" would.
+		// LoadingManager asks for "StageLoader" under GameConfig.data.FIRST_STAGE, then its required bundles: the Turbo and
+		// Slot Bonanza scenes give ConnectionStage their lobby's bundle, where that build's loader is described.
 		[Theory]
-		[InlineData("TurboSlotsStageLoader", "RightDoor", 0f, 0f)]
-		[InlineData("SlotBonanzaStageLoader", "BottomBar", 0f, -318f)]
-		public void AnotherBuildsStageLoaderSwapsTheStageBehindItsCover(string prefab, string cover, float closedX, float closedY)
+		[InlineData("TurboSlots", typeof(TurboSlotsStageLoader), "RightDoor", 0f, 0f)]
+		[InlineData("SlotBonanza", typeof(SlotBonanzaStageLoader), "BottomBar", 0f, -318f)]
+		public void AnotherBuildsStageLoaderSwapsTheStageBehindItsCover(string scene, Type type, string cover, float closedX, float closedY)
 		{
 			using var server = new TestServer();
-			StartLobby(server);
+			Assert.True(server.StartApp(scene: scene));
+			EngineLoop.RunFrames(2);
 
-			var loader = (GameObject)Object.Instantiate(Resources.Load<GameObject>(prefab));
-			EngineLoop.RunFrame();
-			((IStageLoader)loader.GetComponent(typeof(IStageLoader))).LoadStage(GameConfig.data.FIRST_STAGE, StageOpenTriggerType.OpenedFromAnotherStage);
+			LoadingManager.instance.LoadStage(GameConfig.data.FIRST_STAGE, GameConfig.data.FIRST_STAGE, StageOpenTriggerType.OpenedFromAnotherStage);
+			var loader = (Component)Object.FindObjectOfType(type);
 			EngineLoop.RunFrame();
 			Assert.NotNull(Object.FindObjectOfType<Lobby>());
 			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Lobby>() == null, 2f));
@@ -184,6 +183,43 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => loader == null, 1.5f));
 			TestServer.Run(1f);
 			Assert.NotNull(Object.FindObjectOfType<Lobby>());
+		}
+
+		// B1, B3, H7: from the Legend build's start, a machine opened from the lobby and left goes through the build's
+		// stage loader both ways, and the lobby comes back where the player had scrolled it, the launch check asked once.
+		[Fact]
+		public void LeavingAMachineGoesThroughTheStageLoaderBackToTheScrolledLobby()
+		{
+			using var server = new TestServer();
+			Assert.True(server.StartApp(scene: "LegendSlots"));
+			EngineLoop.RunFrames(2);
+			var scroll = Object.FindObjectOfType<LegendSlotsLobbyGUI>().scrollableArea;
+			var launched = scroll.Value;
+			Input.SetMousePosition(new Vector3(640, 300));
+			scroll.backgroundUIItem.SimulateDown();
+			EngineLoop.RunFrame();
+			Input.SetMousePosition(new Vector3(640, 100));
+			EngineLoop.RunFrame();
+			scroll.backgroundUIItem.SimulateUp();
+			TestServer.Run(1f);
+			var scrolled = scroll.Value;
+			Assert.NotEqual(launched, scrolled, 3);
+
+			Click(Object.FindObjectOfType<Lobby>(), "LobbyGUI/ScrollArea/Content/Ghost/MachineButton");
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PandaSlotsStageLoader>() != null, 3f));
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Machine>() != null, 2f));
+			Assert.NotNull(Object.FindObjectOfType<PandaSlotsStageLoader>());
+			TestServer.Run(1f);
+			Assert.Null(Object.FindObjectOfType<PandaSlotsStageLoader>());
+
+			Object.FindObjectOfType<Machine>().machineGUI.moreGamesButton.SimulateClick();
+			EngineLoop.RunFrame();
+			Assert.True(Object.FindObjectOfType<PandaSlotsStageLoader>().stageLoaderAnimation.isPlaying);
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<Lobby>() != null, 2f));
+			Assert.Null(Object.FindObjectOfType<ConnectionStage>());
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PandaSlotsStageLoader>() == null, 2f));
+			Assert.Equal(scrolled, Object.FindObjectOfType<LegendSlotsLobbyGUI>().scrollableArea.Value, 3);
+			Assert.Equal(1, server.Requests.Count(r => r.route == "isFirstMission.php"));
 		}
 
 		// ---- B4 GameConfig ----

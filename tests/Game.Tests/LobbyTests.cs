@@ -85,7 +85,7 @@ namespace Game.Tests
 			var lobby = Open(server);
 
 			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
-			EngineLoop.RunFrames(3);
+			RunUntil(() => Stage() == "Ghost", 2f);
 
 			Assert.Null(Object.FindObjectOfType<Lobby>());
 			Assert.NotNull(Object.FindObjectOfType<Machine>());
@@ -296,7 +296,7 @@ namespace Game.Tests
 			Assert.False(Button(lobby, "LobbyGUI/Machines/Pages/Page2/1").enabled);
 			for (int i = 0; i < 3; i++) { Click(lobby, "LobbyGUI/NextPageButton"); TestServer.Run(1f); }
 			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Bursting");
-			EngineLoop.RunFrames(3);
+			RunUntil(() => Stage() == "Bursting", 2f);
 			var machine = Object.FindObjectOfType<Machine>();
 
 			UnityEngine.Random.InitState(3);
@@ -391,7 +391,7 @@ namespace Game.Tests
 			for (int i = 0; i < 3; i++) { Click(lobby, "LobbyGUI/NextPageButton"); TestServer.Run(1f); }
 
 			Click(lobby, "LobbyGUI/Machines/Pages/Page4/Grape");
-			EngineLoop.RunFrames(3);
+			RunUntil(() => Stage() == "Grape", 2f);
 			Assert.Equal("Grape", Stage());
 
 			AppEnvironment.instance.ReplaceStage("Lobby", StageOpenTriggerType.OpenedFromAnotherStage);
@@ -491,7 +491,7 @@ namespace Game.Tests
 			RunUntil(() => Object.FindObjectOfType<Lobby>() != null, 3f);
 
 			Assert.Equal("TurboSlotsLobby", Stage());
-			Assert.Equal(2, server.Requests.Count(r => r.route == "isFirstMission.php"));
+			Assert.Equal(1, server.Requests.Count(r => r.route == "isFirstMission.php"));
 		}
 
 		// ---- H7 Legend Slots lobby ----
@@ -614,7 +614,7 @@ namespace Game.Tests
 			Assert.Equal("TurboSlotsLobby", Stage());
 
 			Click(lobby, "LobbyGUI/ScrollArea/Content/Ghost");
-			EngineLoop.RunFrames(2);
+			RunUntil(() => Stage() == "Ghost", 2f);
 			Assert.Equal("Ghost", Stage());
 		}
 
@@ -667,7 +667,7 @@ namespace Game.Tests
 			Assert.False(Button(lobby, "LobbyGUI/Machines/Pages/Page2/ComingSoon").enabled);
 
 			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
-			EngineLoop.RunFrames(2);
+			RunUntil(() => Stage() == "Ghost", 2f);
 			Assert.Equal("Ghost", Stage());
 		}
 
@@ -824,7 +824,7 @@ namespace Game.Tests
 			EngineLoop.RunFrames(2);
 			Assert.Equal("WebPortalLobby", Stage());
 			Click(lobby, "LobbyGUI/Machines/Ghost");
-			EngineLoop.RunFrames(2);
+			RunUntil(() => Stage() == "Ghost", 2f);
 			Assert.Equal("Ghost", Stage());
 		}
 	}

@@ -73,7 +73,7 @@ namespace Game.Tests
 			EngineLoop.RunFrames(2);
 			var lobby = Object.FindObjectOfType<Lobby>();
 			Click(lobby, "LobbyGUI/Machines/Pages/Page1/Ghost");
-			EngineLoop.RunFrames(3);
+			EngineLoop.RunUntil(() => Object.FindObjectOfType<MachineGUI>() != null && Object.FindObjectOfType<PandaSlotsStageLoader>() == null, 3f);
 			Object.FindObjectOfType<MachineGUI>().settingsButton.SimulateClick();
 			EngineLoop.RunFrames(2);
 			var settings = Object.FindObjectOfType<SettingsScreen>();
