@@ -1,4 +1,5 @@
-// Stand-in for Facebook Audience Network's InterstitialAd: no ad is ever filled, so LoadAd ends in InterstitialAdDidFailWithError at once and Show shows nothing.
+// Stand-in for Facebook Audience Network's InterstitialAd: no ad is ever filled, so LoadAd says which placement asked and
+// ends in InterstitialAdDidFailWithError at once; Show shows nothing.
 using System;
 using UnityEngine;
 
@@ -12,12 +13,15 @@ namespace AudienceNetwork
 		public Action InterstitialAdDidClick { get; set; }
 		public Action InterstitialAdWillClose { get; set; }
 
-		public InterstitialAd(string placementId) { }
+		readonly string placementId;
+
+		public InterstitialAd(string placementId) { this.placementId = placementId; }
 
 		public void Register(GameObject gameObject) { }
 
 		public void LoadAd()
 		{
+			Debug.Log("AudienceNetwork: interstitial placement '" + placementId + "' asked: no fill");
 			InterstitialAdDidFailWithError?.Invoke("No fill");
 		}
 

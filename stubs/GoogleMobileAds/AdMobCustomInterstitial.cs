@@ -1,4 +1,5 @@
-// Stand-in for the AdMob custom-event interstitial bridge: keeps the game's handler; AdMob mediation never runs here, so it is never asked for an ad.
+// Stand-in for the AdMob custom-event interstitial bridge: keeps the game's handler (for one run of the app), which the
+// InterstitialAd stand-in asks for each load, as AdMob's mediation asks a connected custom event.
 public interface IAdMobCustomInterstitial
 {
 	void requestInterstitialAd(AdMobCustomInterstitialRequest request);
@@ -16,6 +17,8 @@ public class AdMobCustomInterstitialRequest
 
 public class AdMobCustomInterstitial
 {
+	static AdMobCustomInterstitial() { UnityEngine.EngineLoop.Resetting += () => Handler = null; }
+
 	public static IAdMobCustomInterstitial Handler { get; private set; }
 	public static void connectCallBack(IAdMobCustomInterstitial handler) { Handler = handler; }
 }

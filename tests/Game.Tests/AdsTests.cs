@@ -161,6 +161,7 @@ namespace Game.Tests
 
 			Assert.True(Network(id).IsInterstitialLoadFailed(Resume));
 			Assert.False(Network(id).IsInterstitialDisplayed(Resume));
+			Assert.True(Asked(server, "metrics/report_event", "provider=" + id.ToString().ToUpperInvariant()));
 			Assert.Null(Object.FindObjectOfType<InterstitialScreen>());
 			Assert.True(lobby.lobbyGUI.gameObject.activeInHierarchy);
 			AssertNoExceptions();
@@ -169,21 +170,20 @@ namespace Game.Tests
 		// ---- J3 AdMob mediation custom events ----
 
 		[Fact]
-		public void WithExperimentalMediationTheCustomEventManagerAnswersAdMobAndTheNetworkOrderIsNotAsked()
+		public void TheMediationBuildsStartAsksTheCustomEventWhoseLoadLeadsToTheNetworkOrderAndItsHouseAd()
 		{
+			using var images = new ImageHost();
 			using var server = new TestServer();
-			server.On("isFirstMission.php", "{\"success\":true}");
-			EngineLoop.LoadScene("Main", false);
-			((GameConfig)GameConfig.data).useExperimentalAdmobMediation = true;
-			TestServer.Run(1f);
+			server.On("ad_network_order", "{\"data\":[\"MelriRia\"]}");
+			server.On("metrics/fetch_interstitial", "{\"ad_swaps\":[{\"image_url\":\"" + images.Url + "ad.png\",\"action_url\":\"http://ads.example/app\",\"app_id\":\"42\"}]}");
+			Assert.True(server.StartApp(scene: "UnicornSlots"));
+			RunUntil(() => Object.FindObjectOfType<InterstitialScreen>() != null, 5f);
 
+			Assert.True(GameConfig.data.USE_EXPERIMENTAL_ADMOB_MEDIATION);
 			var handler = Assert.IsType<AdMobMediationEventManager>(AdMobCustomInterstitial.Handler);
-			Assert.Same(AdMobMediationEventManager.instance, handler);
 			Assert.Equal(ConstString.ADMOB_MEDIATIONEVENTMANAGER_ADD, handler.gameObject.name);
-			var request = new AdMobCustomInterstitialRequest();
-			handler.requestInterstitialAd(request);
-			Assert.True(request.Loaded);
-			Assert.DoesNotContain(server.Requests, r => r.route == "ad_network_order");
+			Assert.True(Asked(server, "ad_network_order", "placement=" + Resume));
+			Assert.NotNull(Object.FindObjectOfType<InterstitialScreen>());
 			AssertNoExceptions();
 		}
 
