@@ -1,7 +1,8 @@
 // Working replacement for 2D Toolkit's UI controls: a toggle button that flips on its item's click and tells its
-// handlers, a progress bar and a scrollbar holding a value in 0..1, a scrollable area with its scroll state
-// and event whose content follows a finger swiping its background, a text input holding its text and focus, a drag item driven
-// by its item, and the UI sound item and audio manager that play the click sound through the AudioSource stand-in.
+// handlers, a progress bar holding a value in 0..1, a scrollbar whose value and thumb follow a finger on its thumb or
+// bar, a scrollable area with its scroll state and event whose content follows a finger swiping its background, a
+// text input holding its text and focus, a drag item driven by its item, and the UI sound item and audio manager that
+// play the click sound through the AudioSource stand-in.
 using System;
 using UnityEngine;
 
@@ -45,8 +46,39 @@ public class tk2dUIProgressBar : MonoBehaviour
 
 public class tk2dUIScrollbar : MonoBehaviour
 {
+	public enum Axes { XAxis, YAxis }
+	public tk2dUIItem barUIItem, thumbBtn;
+	public Transform thumbTransform;
+	public float scrollBarLength, thumbLength;
+	public Axes scrollAxes = Axes.XAxis;
 	[SerializeField] float percent;
-	public float Value { get { return percent; } set { percent = Mathf.Clamp01(value); } }
+	float grab;
+	bool dragging;
+
+	public float Value
+	{
+		get { return percent; }
+		set
+		{
+			percent = Mathf.Clamp01(value);
+			if (thumbTransform == null) return;
+			var p = thumbTransform.localPosition;
+			if (scrollAxes == Axes.XAxis) p.x = percent * (scrollBarLength - thumbLength); else p.y = -percent * (scrollBarLength - thumbLength);
+			thumbTransform.localPosition = p;
+		}
+	}
+
+	// A finger on the thumb drags it along the bar, one on the bar brings the thumb's middle under it; the value follows.
+	void Update()
+	{
+		bool onThumb = thumbBtn != null && thumbBtn.isPressed;
+		if (!onThumb && (barUIItem == null || !barUIItem.isPressed) || thumbTransform == null || Camera.main == null || scrollBarLength <= thumbLength) { dragging = false; return; }
+		var finger = thumbTransform.parent.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+		float along = scrollAxes == Axes.XAxis ? finger.x : -finger.y;
+		if (!dragging) grab = onThumb ? along - percent * (scrollBarLength - thumbLength) : thumbLength / 2f;
+		dragging = true;
+		Value = (along - grab) / (scrollBarLength - thumbLength);
+	}
 }
 
 public class tk2dUIScrollableArea : MonoBehaviour

@@ -831,6 +831,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AFingerDraggingTheEffectsSliderSetsTheEffectsVolume()
+		{
+			using var server = new TestServer();
+			var thumb = OpenSettings<ControlableSettingsScreen>(StartLobby(server)).effectsSlider.thumbBtn;
+			Input.SetMousePosition(Camera.main.WorldToScreenPoint(thumb.transform.position));
+			thumb.SimulateDown();
+			EngineLoop.RunFrame();
+			Input.SetMousePosition(Input.mousePosition + new Vector3(180f, 0f));
+			EngineLoop.RunFrame();
+			thumb.SimulateUp();
+			EngineLoop.RunFrame();
+
+			Assert.Equal(0.75f, SoundManager.sharedManager().effectsValueCoefficient, 3);
+		}
+
+		[Fact]
 		public void TheLobbySettingsVariantOpensWhatsNewAndTheContactForm()
 		{
 			using var server = new TestServer();
