@@ -211,6 +211,26 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStackOfThreeMovedByATapLiesOnItsNewPileCardByCard()
+		{
+			using var server = new TestServer();
+			var d = Open(server);
+			var game = d.GetComponent<Solitaire>();
+			SolitaireCardGUI[] stack = null;
+			Play(d, () => (stack = d.m_SolitaireCardPileGUI.Select(p => In(d, p).Where(Up).OrderByDescending(c => c.CardValue).ToArray())
+				.FirstOrDefault(s => s.Length == 3 && game.FindNextMove(s[0].SolitaireCard)?.GetPileType() == eCardPileType.PILE)) != null);
+			var to = (SolitaireCardPileGUI)game.FindNextMove(stack[0].SolitaireCard);
+
+			Tap(stack[0]);
+			EngineLoop.RunSeconds(0.5f);
+
+			Assert.All(stack, c => Assert.Same(to, c.CardPile));
+			Assert.All(stack, c => Assert.Equal(to.transform.position.x, c.transform.position.x));
+			Assert.True(stack[0].transform.position.y > stack[1].transform.position.y && stack[1].transform.position.y > stack[2].transform.position.y);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void OnceEveryPileCardIsUpTheGameCompletesItselfAndAfterTheWinDealsAgain()
 		{
 			using var server = new TestServer();

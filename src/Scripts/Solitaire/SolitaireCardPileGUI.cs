@@ -68,6 +68,8 @@ namespace MelriRia
                         isPutCard = false;
                     });
                 }
+                else
+                    solitaireCardGUI.transform.position = positionToSet;
             }
             else
             {
