@@ -148,10 +148,10 @@ namespace MelriRia
             cardGUI.setCardActive(false);
         }
 
-        // The first card to draw lies on top of the deck
+        // The first card to draw lies on top of the deck, which lies under its button
         private Vector3 getDeckPosition(int index)
         {
-            return transform.position + m_kVerticalOffset * (m_Cards.Count - index);
+            return transform.position + new Vector3(0f, 0f, 1f) + m_kVerticalOffset * (m_Cards.Count - index);
         }
 
         private Vector3 getWastePosition(int index)
