@@ -628,6 +628,26 @@ namespace Game.Tests
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
+		[Fact]
+		public void BurstingsSackIsThePandaLanternSackWhoseCaughtLanternIsPaid()
+		{
+			using var server = new TestServer();
+			SpinForSack(server, "Bursting", false);
+			var sack = Object.FindObjectOfType<PandaFlyingSack>();
+			Assert.NotNull(sack);
+			long balance = PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG);
+
+			EngineLoop.RunSeconds(4.5f);
+			var lantern = sack.GetComponentsInChildren<FlyingSackLantern>()[1];
+			lantern.button.SimulateClick();
+			long caught = Number(lantern.scoreObject.GetComponent<tk2dTextMesh>().text.Substring(3));
+			EngineLoop.RunSeconds(4f);
+
+			Assert.True(sack == null);
+			Assert.InRange(caught, 2 * 25, 3 * 25);
+			Assert.Equal(balance + caught, PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG));
+		}
+
 		[Theory]
 		[InlineData("Ghost", "seen flying sack instructions")]
 		[InlineData("Panda", "seen flying sack lantern instructions")]

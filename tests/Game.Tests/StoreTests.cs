@@ -458,6 +458,28 @@ namespace Game.Tests
 			Assert.True(ReportedEvent("declined_to_rate"));
 		}
 
+		[Fact]
+		public void BurstingsRateScreenIsThePandaOneWhoseSecondCloseButtonAlsoDeclines()
+		{
+			machine = ScreensTests.OpenMachine(server, "Bursting");
+			for (int i = 0; i < 5; i++)
+			{
+				ScreensTests.Win(new BigWin(5000, BIG_WIN_TYPE.BIG_WIN));
+				Run(2.1f);
+				var screen = Find<PandaBigWinScreen>();
+				Click(screen, "ScreenButton");
+				Click(screen, "CollectButton");
+				Run(0.5f);
+			}
+
+			var window = Find<RateWindowWithTwoCloseButtons>();
+			Click(window, "LaterButton");
+			Run(0.5f);
+
+			Assert.True(window == null);
+			Assert.True(ReportedEvent("declined_to_rate"));
+		}
+
 		void BigWin()
 		{
 			ScreensTests.Win(new BigWin(5000, BIG_WIN_TYPE.BIG_WIN));
