@@ -46,11 +46,9 @@ public class tk2dUIProgressBar : MonoBehaviour
 
 public class tk2dUIScrollbar : MonoBehaviour
 {
-	public enum Axes { XAxis, YAxis }
 	public tk2dUIItem barUIItem, thumbBtn;
 	public Transform thumbTransform;
 	public float scrollBarLength, thumbLength;
-	public Axes scrollAxes = Axes.XAxis;
 	[SerializeField] float percent;
 	float grab;
 	bool dragging;
@@ -63,18 +61,18 @@ public class tk2dUIScrollbar : MonoBehaviour
 			percent = Mathf.Clamp01(value);
 			if (thumbTransform == null) return;
 			var p = thumbTransform.localPosition;
-			if (scrollAxes == Axes.XAxis) p.x = percent * (scrollBarLength - thumbLength); else p.y = -percent * (scrollBarLength - thumbLength);
+			p.x = percent * (scrollBarLength - thumbLength);
 			thumbTransform.localPosition = p;
 		}
 	}
 
-	// A finger on the thumb drags it along the bar, one on the bar brings the thumb's middle under it; the value follows.
+	// A finger on the thumb drags it along the (horizontal) bar, one on the bar brings the thumb's middle under it;
+	// the value follows.
 	void Update()
 	{
 		bool onThumb = thumbBtn != null && thumbBtn.isPressed;
 		if (!onThumb && (barUIItem == null || !barUIItem.isPressed) || thumbTransform == null || Camera.main == null || scrollBarLength <= thumbLength) { dragging = false; return; }
-		var finger = thumbTransform.parent.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
-		float along = scrollAxes == Axes.XAxis ? finger.x : -finger.y;
+		float along = thumbTransform.parent.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition)).x;
 		if (!dragging) grab = onThumb ? along - percent * (scrollBarLength - thumbLength) : thumbLength / 2f;
 		dragging = true;
 		Value = (along - grab) / (scrollBarLength - thumbLength);
