@@ -16,6 +16,7 @@ namespace Game.Tests
 				EngineLoop.RunFrames(5);
 				dialog = Object.FindObjectOfType<Dialog>();
 			}
+			EngineLoop.RunFrame(); // a dialog that came on the last frame starts (and hears its buttons) on the next
 			return dialog;
 		}
 
