@@ -954,7 +954,7 @@ namespace Game.Tests
 		// ---- B22 Facebook ----
 
 		[Fact]
-		public void FacebookStartsButNobodyLogsInSoNoDetailsAreAskedAndTheToggleStaysOff()
+		public void TheSettingsToggleSignsInWithTheDetailsAskedAndSignsOutWhenPressedAgain()
 		{
 			using var server = new TestServer();
 			var lobby = StartLobby(server);
@@ -964,11 +964,16 @@ namespace Game.Tests
 			Click(settings, "FacebookToggle");
 			TestServer.Run(0.3f);
 
+			Assert.True(FacebookManager.instance.isLoggedIn());
+			Assert.Equal("switch_off", SpriteName(settings, "FacebookToggle/Switch"));
+			Assert.True(new Player().didConnectToFB());
+			Assert.Equal(Facebook.Unity.AccessToken.CurrentAccessToken.UserId, Asked(server, "getFacebookDetails.php").Single()["fbid"]);
+			Assert.Contains(Asked(server, "metrics/report_event"), e => e["event"] == "ibn_fb_login");
+
+			Click(settings, "FacebookToggle");
+
+			Assert.False(FacebookManager.instance.isLoggedIn());
 			Assert.Equal("switch_on", SpriteName(settings, "FacebookToggle/Switch"));
-			Assert.False(new Player().didConnectToFB());
-			Assert.Equal(FacebookData.NOT_CONNECTED_STRING, FacebookManager.instance.getFacebookId());
-			Assert.DoesNotContain(server.Requests, r => r.route == "getFacebookDetails.php");
-			Assert.DoesNotContain(Asked(server, "metrics/report_event"), e => e["event"] == "ibn_fb_login");
 		}
 	}
 }

@@ -179,7 +179,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheFacebookButtonOffersLevelTimes500AndAFailedLoginPaysNothing()
+		public void TheFacebookButtonPaysLevelTimes500ForALoginAsksTheDetailsAndGoes()
 		{
 			SetPlayer(4, 1000);
 			using var server = new TestServer();
@@ -192,9 +192,12 @@ namespace Game.Tests
 			Click(screen, "ConnectButton");
 			TestServer.Run(1f);
 
-			Assert.True(Button(screen, "ConnectButton").enabled);
-			Assert.Equal("1,000", Text(lobby, "LobbyGUI/Balance"));
-			Assert.True(Active(lobby, "LobbyGUI/FacebookConnectButton"));
+			string id = Facebook.Unity.AccessToken.CurrentAccessToken.UserId;
+			Assert.Equal("3,000", Text(lobby, "LobbyGUI/Balance"));
+			Assert.False(Active(lobby, "LobbyGUI/FacebookConnectButton"));
+			Assert.True(new Player().didConnectToFB());
+			Assert.Contains(server.Requests, r => r.route == "getFacebookDetails.php" && r.form.Contains("fbid=" + id) && r.form.Contains("accessToken="));
+			Assert.Contains(server.Requests, r => r.route == "metrics/report_event" && r.form.Contains("event=ibn_fb_login") && r.form.Contains("fb_id=" + id));
 		}
 
 		[Theory]

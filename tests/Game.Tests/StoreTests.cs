@@ -344,7 +344,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheFacebookPromotionAsksForALoginPaysNothingWhenItIsCancelledAndCloses()
+		public void TheFacebookPromotionPaysItsAmountForALoginAndCloses()
 		{
 			AnswerPromotion("fb_connection_promotion", "{\"enabled\":true,\"url\":\"" + images.url + "fb.png\",\"data\":{\"coin_amount\":5000}}");
 			OpenMachine();
@@ -354,10 +354,9 @@ namespace Game.Tests
 			var promotion = Find<FacebookPromotionScreen>();
 			Assert.NotNull(promotion.onFacebookConnectDone);
 			Click(promotion, "ConnectButton");
-			Assert.False(promotion == null);
-			Assert.Equal(before, Balance);
-			Click(promotion, "CloseButton");
+			Run(0.5f);
 
+			Assert.Equal(before + 5000, Balance);
 			Assert.True(promotion == null);
 		}
 
@@ -424,7 +423,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void MoreCoinsOffersAVideoThatIsNotAvailableAndAFacebookLoginThatIsCancelled()
+		public void MoreCoinsOffersAVideoThatIsNotAvailableAndPays5000ForAFacebookLogin()
 		{
 			OpenMachine();
 			long before = Balance;
@@ -434,8 +433,8 @@ namespace Game.Tests
 			Click(screen, "VideoButton");
 			Assert.Equal("No video is available right now. Please try again later.", DialogMessage());
 			Click(screen, "FacebookButton");
-			Assert.True(screen.m_FacebookButtonObject.activeSelf);
-			Assert.Equal(before, Balance);
+			Assert.False(screen.m_FacebookButtonObject.activeSelf);
+			Assert.Equal(before + 5000, Balance);
 			Click(screen, "CloseButton");
 
 			Assert.True(screen == null);

@@ -1024,7 +1024,7 @@ namespace MelriRia
                         LogManager.sharedManager.Log("Display " + data.promotionName);
 
                         AnalyticsManager.sharedManager().reportEvent("Invoke Promotion " + data.promotionName, null);
-                        promotionScreen.Construct(textrue, data, null);
+                        promotionScreen.Construct(textrue, data, player);
                     }
                    , () =>
                    {

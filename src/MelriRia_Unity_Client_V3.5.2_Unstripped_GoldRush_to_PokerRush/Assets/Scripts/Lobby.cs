@@ -253,7 +253,7 @@ public class Lobby : AbstractStage
 			data.loadPromotionTexture((textrue) => {
 				LogManager.sharedManager.Log("Loaded texture for promotion: " + data.promotionName);
 				AnalyticsManager.sharedManager().reportEvent("DisplayedPromotion" + data.promotionName);
-				promotionScreen.Construct(textrue, data);
+				promotionScreen.Construct(textrue, data, currentPlayer);
 			}, () => {
 				promotionScreen.Close();
 			});		
