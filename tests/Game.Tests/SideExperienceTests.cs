@@ -176,6 +176,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void WildMultiplierMachine_EachWildOfAMultipliedWinShowsItsX2OrX3Mark()
+		{
+			using var server = new TestServer();
+			var s = OpenMachine(server, "WildMultiplierMachine", OddsWithFreeSpins("10,10,10,10,10,10,10,10,40,0,0,0", "10,10,10,10,10,10,10,10,0,0,8,0"));
+			System.Func<List<tk2dSprite>> marks = () => Object.FindObjectsOfType<tk2dSprite>().Where(m => m.name.EndsWith("Multiplier(Clone)")).ToList();
+
+			Random.InitState(1);
+			s.machine.machineGUI.spinButton.UIButton.SimulateClick();
+			Play(() => marks().Count > 0, 300f);
+
+			var wilds = SymbolData<WildMultiplierSideExperienceSymbolData>(s.shown.Last());
+			Assert.NotEmpty(wilds);
+			Assert.Equal(wilds.Select(d => d.isDoubleMultiplier ? "wild_x2" : "wild_x3").OrderBy(n => n), marks().Select(m => m.CurrentSprite.name).OrderBy(n => n));
+			Assert.All(wilds, d => Assert.False(d.symbol.gameObject.activeSelf));
+			AssertNoExceptions();
+		}
+
+		[Fact]
 		public void WildDragonMachine_TheDragonFliesOverTheReelsAndBurnsTheSymbolsIntoWilds()
 		{
 			using var server = new TestServer();

@@ -48,7 +48,7 @@ namespace MelriRia
 
             foreach (WildMultiplierSideExperienceSymbolData symbolData in symbolsList)
             {
-                if (symbolData.origItemIdentifier == "50190")
+                if (symbolData.origItemIdentifier == "symbolJ")
                 {
                     GameObject multiplierWildAnimation = null;
                     if (symbolData.isDoubleMultiplier)
