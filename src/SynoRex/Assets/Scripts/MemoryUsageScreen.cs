@@ -37,6 +37,10 @@ public class MemoryUsageScreen : MonoBehaviour
 
 	private void sample()
 	{
+		for (int i = 0; i < typeTracked.Count; i++)
+		{
+			statsTexts[i].text = typeTracked[i].Name + ": " + UnityEngine.Object.FindObjectsOfType(typeTracked[i]).Length;
+		}
 	}
 
 	public static void instantiateMemoryUsageScreen()
