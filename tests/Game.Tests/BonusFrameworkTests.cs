@@ -422,6 +422,45 @@ namespace Game.Tests
 			Assert.IsType(Resources.Load<GameObject>(machineTag + "/BonusScreen").GetComponent<AbstractBonus>().GetType(), bonus);
 		}
 
+		/// <summary>CoinRain has no bonus of its own: a bonus in its free spins (the odds server's free-spin reels are nearly
+		/// all bonus symbols) opens the default one, the root "BonusScreen", which pays, and the free spins go on.</summary>
+		[Fact]
+		public void ABonusInTheFreeSpinsOfCoinRainOpensTheDefaultBonusWhichPaysAndTheFreeSpinsGoOn()
+		{
+			using var server = new TestServer();
+			Func<string, string> reels = reel => string.Join(",", Enumerable.Repeat(reel, 6));
+			server.On("https://odds.example/get_odds.php", "{\"odds\":{\"odds\":[{\"type\":\"RegularSpinsOdds\",\"max_spins_duration\":0,\"data\":[" + reels("[10,10,10,10,10,10,10,10,40,0,0,0]")
+				+ "]},{\"type\":\"FreeSpinsOdds\",\"max_spins_duration\":0,\"data\":[" + reels("[1,1,1,1,1,1,1,1,0,100,0,0]") + "]}]},\"sack_odds\":[{},{},{},{},{},{}],\"side_experience\":[]}");
+			Assert.True(server.StartApp());
+			AppEnvironment.instance.ReplaceStage("CoinRainMachine", StageOpenTriggerType.OpenedFromAnotherStage);
+			TestServer.Run(1f);
+			var gui = Object.FindObjectOfType<Machine>().machineGUI;
+			Random.InitState(1);
+			gui.spinButton.UIButton.SimulateClick();
+
+			for (int round = 0; round < 2; round++)
+			{
+				PyramidBonus bonus = null;
+				Assert.True(EngineLoop.RunUntil(() =>
+				{
+					foreach (var screen in Object.FindObjectsOfType<WinScatterScreen>()) screen.m_CloseButton.SimulateClick();
+					foreach (var screen in Object.FindObjectsOfType<WinBigScreen>()) screen.m_CloseButton.SimulateClick();
+					return (bonus = Object.FindObjectOfType<PyramidBonus>()) != null;
+				}, 30f));
+				long winBefore = Amount(gui.winLabel.text);
+				int revealed = PlayPyramid(bonus, () => bonus == null).Sum();
+				WinBonusScreen winScreen = null;
+				Assert.True(EngineLoop.RunUntil(() => (winScreen = Object.FindObjectOfType<WinBonusScreen>()) != null, 10f));
+				EngineLoop.RunSeconds(1f);
+				long bonusWin = Amount(winScreen.TextBonusWinObject.GetComponent<tk2dTextMesh>().text);
+				winScreen.m_CloseButton.SimulateClick();
+				EngineLoop.RunSeconds(1f);
+				Assert.True(revealed > 0 && bonusWin % revealed == 0, revealed + " revealed, " + bonusWin + " won");
+				Assert.True(Amount(gui.winLabel.text) >= winBefore + bonusWin, winBefore + " + " + bonusWin + " -> " + gui.winLabel.text);
+			}
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("AdManager"));
+		}
+
 		// ---------------------------------------------------------------- G1.14 Bonus selection
 
 		/// <summary>The test server hands out each bonus bundle the way the game server does: asset_bundle_url gives its
