@@ -157,8 +157,8 @@ static class Program
 
 	static void Click(string path)
 	{
-		var go = Find(path, ActiveObjects()).FirstOrDefault(Clickable);
-		if (go == null)
+		var found = Find(path, ActiveObjects()).Where(Clickable).ToList();
+		if (found.Count == 0)
 		{
 			// An OnGUI button is pressed by its text; the host only sees whether a button of the next frame took it.
 			GUI.SimulateClick(path);
@@ -166,21 +166,36 @@ static class Program
 			if (!GUI.clickTaken) Console.WriteLine("nothing to click named " + path);
 			return;
 		}
-		if (Covered(go)) return;
+		// of several items of the name, the first a finger reaches
+		var go = found.FirstOrDefault(g => Cover(g) == null);
+		if (go == null) { Covered(found[0]); return; }
 		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem item && item.CanBePressed) item.SimulateClick();
 		else go.GetComponent<tk2dButton>().SimulateClick();
 	}
 
-	// An item with a collider of its own is pressed by name only where a tap on it would press it: another collider
-	// nearer the camera at its place takes the finger, as tk2d presses the nearest item under it.
+	// An item is pressed by name only where a finger reaches it: a collider nearer the camera at its place takes the
+	// finger (a tie as tk2d's raycast here gives it), as tk2d presses the nearest item under it. An item with no
+	// collider of its own is covered only by colliders other than its own screen's, behind it.
 	static bool Covered(GameObject go)
 	{
-		if (go.GetComponent<Collider>() == null && go.GetComponent<Collider2D>() == null) return false;
-		var cover = TouchedAt(OnScreen(go));
-		if (cover == null || cover == go || Nearer.Compare(cover, go) >= 0) return false;
+		var cover = Cover(go);
+		if (cover == null) return false;
 		var all = ActiveObjects();
 		Console.WriteLine(PathOf(go, all) + " is covered by " + PathOf(cover, all) + ": nothing pressed");
 		return true;
+	}
+
+	static GameObject Cover(GameObject go)
+	{
+		bool own = go.GetComponent<Collider>() != null || go.GetComponent<Collider2D>() != null;
+		var cover = Touching(OnScreen(go)).FirstOrDefault(g => own || !Holds(g, go));
+		return cover == null || cover == go || Nearer.Compare(cover, go) > 0 ? null : cover;
+	}
+
+	static bool Holds(GameObject parent, GameObject go)
+	{
+		for (var t = go.transform; t != null; t = t.parent) if (t == parent.transform) return true;
+		return false;
 	}
 
 	// Presses an item, keeps it down for the seconds given, then releases it.
@@ -233,17 +248,21 @@ static class Program
 
 	// What a finger at the screen point touches, as tk2d's raycast: the nearest active object whose enabled collider
 	// holds it (3D colliders, and items' 2D ones), a child before its parent at the same depth.
-	static GameObject TouchedAt(Vector3 screen)
+	static GameObject TouchedAt(Vector3 screen) { return Touching(screen).FirstOrDefault(); }
+
+	static IEnumerable<GameObject> Touching(Vector3 screen)
 	{
-		if (Camera.main == null) return null;
+		if (Camera.main == null) return Enumerable.Empty<GameObject>();
 		var p = Camera.main.ScreenToWorldPoint(screen);
 		return ActiveObjects().Where(g => g.GetComponent<Collider>() is Collider c && c.enabled && c.bounds.Contains(new Vector3(p.x, p.y, c.bounds.center.z))
 				|| g.GetComponent<tk2dUIItem>() != null && g.GetComponent<Collider2D>() is Collider2D c2 && c2.enabled && c2.bounds.Contains(new Vector3(p.x, p.y, c2.bounds.center.z)))
-			.OrderBy(g => g, Nearer).FirstOrDefault();
+			.OrderBy(g => g, Nearer);
 	}
 
-	static readonly Comparer<GameObject> Nearer = Comparer<GameObject>.Create((a, b) =>
-		a.transform.position.z != b.transform.position.z ? a.transform.position.z.CompareTo(b.transform.position.z) : Depth(b).CompareTo(Depth(a)));
+	static readonly Comparer<GameObject> Nearer = Comparer<GameObject>.Create((a, b) => Z(a) != Z(b) ? Z(a).CompareTo(Z(b)) : Depth(b).CompareTo(Depth(a)));
+
+	// how far from the camera: a collider's, as a raycast meets it, else the object's
+	static float Z(GameObject go) { return go.GetComponent<Collider>()?.bounds.center.z ?? go.GetComponent<Collider2D>()?.bounds.center.z ?? go.transform.position.z; }
 
 	static int Depth(GameObject go) { int d = 0; for (var t = go.transform.parent; t != null; t = t.parent) d++; return d; }
 
