@@ -211,6 +211,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ACardAloneOnItsPileIsWhatAFingerAtItTouchesAndATapMovesIt()
+		{
+			using var server = new TestServer();
+			var d = Open(server);
+			var game = d.GetComponent<Solitaire>();
+			SolitaireCardGUI card = null;
+			Play(d, () => (card = Enumerable.Range(0, 7).Where(p => In(d, d.m_SolitaireCardPileGUI[p]).Length == 1).Select(p => Top(d, p))
+				.FirstOrDefault(c => game.FindNextMove(c.SolitaireCard) != null)) != null);
+			var from = card.CardPile;
+
+			Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(card.transform.position)), out var hit));
+			Assert.Same(card.gameObject, hit.collider.gameObject);
+			Tap(card);
+
+			Assert.NotSame(from, card.CardPile);
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
 		public void AStackOfThreeMovedByATapLiesOnItsNewPileCardByCard()
 		{
 			using var server = new TestServer();
