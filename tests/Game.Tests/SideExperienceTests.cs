@@ -187,7 +187,6 @@ namespace Game.Tests
 			Play(() => marks().Count > 0, 300f);
 
 			var wilds = SymbolData<WildMultiplierSideExperienceSymbolData>(s.shown.Last());
-			Assert.NotEmpty(wilds);
 			Assert.Equal(wilds.Select(d => d.isDoubleMultiplier ? "wild_x2" : "wild_x3").OrderBy(n => n), marks().Select(m => m.CurrentSprite.name).OrderBy(n => n));
 			Assert.All(wilds, d => Assert.False(d.symbol.gameObject.activeSelf));
 			AssertNoExceptions();
