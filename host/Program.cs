@@ -167,20 +167,21 @@ static class Program
 			return;
 		}
 		// of several items of the name, the first a finger reaches
-		var go = found.FirstOrDefault(g => Cover(g) == null);
+		var go = found.FirstOrDefault(g => OnTheScreen(g) && Cover(g) == null);
 		if (go == null) { Covered(found[0]); return; }
 		if (go.GetComponent<tk2dUIItem>() is tk2dUIItem item && item.CanBePressed) item.SimulateClick();
 		else go.GetComponent<tk2dButton>().SimulateClick();
 	}
 
-	// An item is pressed by name only where a finger reaches it: a collider nearer the camera at its place takes the
-	// finger (a tie as tk2d's raycast here gives it), as tk2d presses the nearest item under it. An item with no
-	// collider of its own is covered only by colliders other than its own screen's, behind it.
+	// An item is pressed by name only where a finger reaches it: on the screen, where no collider nearer the camera at
+	// its place takes the finger (a tie as tk2d's raycast here gives it), as tk2d presses the nearest item under it. An
+	// item with no collider of its own is covered only by colliders other than its own screen's, behind it.
 	static bool Covered(GameObject go)
 	{
+		var all = ActiveObjects();
+		if (!OnTheScreen(go)) { Console.WriteLine(PathOf(go, all) + " is off the screen: nothing pressed"); return true; }
 		var cover = Cover(go);
 		if (cover == null) return false;
-		var all = ActiveObjects();
 		Console.WriteLine(PathOf(go, all) + " is covered by " + PathOf(cover, all) + ": nothing pressed");
 		return true;
 	}
@@ -191,6 +192,8 @@ static class Program
 		var cover = Touching(OnScreen(go)).FirstOrDefault(g => own || !Holds(g, go));
 		return cover == null || cover == go || Nearer.Compare(cover, go) > 0 ? null : cover;
 	}
+
+	static bool OnTheScreen(GameObject go) { var p = OnScreen(go); return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height; }
 
 	static bool Holds(GameObject parent, GameObject go)
 	{
@@ -261,8 +264,8 @@ static class Program
 
 	static readonly Comparer<GameObject> Nearer = Comparer<GameObject>.Create((a, b) => Z(a) != Z(b) ? Z(a).CompareTo(Z(b)) : Depth(b).CompareTo(Depth(a)));
 
-	// how far from the camera: a collider's, as a raycast meets it, else the object's
-	static float Z(GameObject go) { return go.GetComponent<Collider>()?.bounds.center.z ?? go.GetComponent<Collider2D>()?.bounds.center.z ?? go.transform.position.z; }
+	// how far from the camera: where a ray from it meets a collider (its box's near face, as Physics.Raycast), else the object's
+	static float Z(GameObject go) { return go.GetComponent<Collider>()?.bounds.min.z ?? go.GetComponent<Collider2D>()?.bounds.min.z ?? go.transform.position.z; }
 
 	static int Depth(GameObject go) { int d = 0; for (var t = go.transform.parent; t != null; t = t.parent) d++; return d; }
 

@@ -610,6 +610,21 @@ namespace Game.Tests
 		static ITextComponent Text(Component root, string path) { return (ITextComponent)root.transform.Find(path).GetComponent(typeof(ITextComponent)); }
 
 		[Fact]
+		public void ARayAtTheGoldTiersPlaceMeetsItsButtonAndATapThereSetsTheGoldBet()
+		{
+			using var server = new TestServer();
+			var s = Open(server, "Rhino");
+			var gold = UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>().m_GoldButton;
+			Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(gold.transform.position)), out var hit));
+			Assert.Same(gold.gameObject, hit.collider.gameObject);
+			hit.collider.GetComponent<tk2dUIItem>().SimulateClick();
+			TestServer.Run(1f);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<ProgressiveJackpotScreen>());
+			Assert.Equal("10", s.gui.betLabel.text);
+			AssertNoExceptions();
+		}
+
+		[Fact]
 		public void AProgressiveMachineOffersItsJackpotTiersAndShowsThePoolsRisingAndWhichTheBetQualifiesFor()
 		{
 			using var server = new TestServer();
