@@ -393,6 +393,13 @@ namespace MelriRia
 				AssetBundleDownloadProcess currentDownloadProcess = _assetBundleDownloadProcesses[bundleName];
 
 				currentDownloadProcess.AddHolderKey(HolderKey);
+				Action<string, DownloadCompletionInfo> addHolderKey = delegate (string loadedBundleName, DownloadCompletionInfo loadedInfo) {
+					if (loadedInfo.result == DownloadCompletionResult.DownloadSucceeded && loadedAssetBundles.ContainsKey(loadedBundleName))
+					{
+						loadedAssetBundles[loadedBundleName].AddHolderKey(HolderKey);
+					}
+				};
+				currentDownloadProcess.OnDownloadComplete = addHolderKey + currentDownloadProcess.OnDownloadComplete;
 				currentDownloadProcess.reportProgress += reportProgress;
 				currentDownloadProcess.OnDownloadComplete += OnComplete;
 
@@ -402,6 +409,10 @@ namespace MelriRia
 			if (isAssetBundleLoaded(bundleName))
 			{
 				LogManager.sharedManager.Log("ASSET BUNDLE ALREADY LOADED");
+				if (loadedAssetBundles.ContainsKey(bundleName))
+				{
+					loadedAssetBundles[bundleName].AddHolderKey(HolderKey);
+				}
 				reportProgress(bundleName, 1);
 				DownloadCompletionInfo completionInfo = new DownloadCompletionInfo();
 
