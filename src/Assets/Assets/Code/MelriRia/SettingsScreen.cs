@@ -103,7 +103,7 @@ namespace MelriRia {
 		void onMute() {
 			GameSettingsManager.sharedManager().toggleMute();
 
-			if (GameSettingsManager.sharedManager().getMuteSetting() == false) {
+			if (GameSettingsManager.sharedManager().getMuteSetting() == false && toggleMuteButton != null) {
 				tk2dUIAudioManager.Instance.Play(toggleMuteButton.GetComponent<tk2dUISoundItem>().clickButtonSound);
 			}
 			setCorrectMuteImage();
