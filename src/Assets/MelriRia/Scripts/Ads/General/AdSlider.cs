@@ -51,7 +51,9 @@ public class AdSlider : MonoBehaviour {
 			tweenConfig.addTweenProperty(new PositionTweenProperty(position, false));
 			tweenConfig.setEaseType(GoEaseType.ExpoOut);
 			GoTween tween = new GoTween(transform, duration, tweenConfig, (AbstractGoTween t) => {
-				btn_icon.gameObject.SetActive (false);
+				if (isHidden) {
+					btn_icon.gameObject.SetActive (false);
+				}
 			});
 			Go.addTween(tween);
 		}
@@ -61,6 +63,7 @@ public class AdSlider : MonoBehaviour {
 	{
 		if (isHidden) {
 			isHidden = false;
+			btn_icon.gameObject.SetActive (true);
 			Vector3 position = new Vector3 (cameraWorldPoint.x - iconBounds.extents.x, transform.position.y, transform.position.z);
 			GoTweenConfig tweenConfig = new GoTweenConfig ();
 			tweenConfig.addTweenProperty (new PositionTweenProperty (position, false));
