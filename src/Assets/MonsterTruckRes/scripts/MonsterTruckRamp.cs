@@ -24,7 +24,7 @@ namespace MelriRia.Bonuses
         {
             if(!tweening)
             {
-                if (m_Arrow.gameObject != null)
+                if (m_Arrow != null)
                     arrowTween();
             }
            
