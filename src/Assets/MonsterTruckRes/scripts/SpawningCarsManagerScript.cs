@@ -71,6 +71,10 @@ namespace MelriRia.Bonuses
 
                     yield return new WaitForSeconds(m_TimeBetweenWaves); //Time delay between carwaves
                 }
+                else
+                {
+                    yield return null;
+                }
             }
 
         }
