@@ -68,7 +68,7 @@ namespace MelriRia
 					}
 				}
 
-				while (symbolsChosen >= 0) {
+				while (symbolsChosen > 0 && symbolsList.Count > 0) {
 					ResultSymbolData symbol = symbolsList [Random.Range (0, symbolsList.Count)];
 					symbolsList.Remove (symbol);
 
