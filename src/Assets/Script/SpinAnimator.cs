@@ -160,7 +160,21 @@ public class SpinAnimator : MonoBehaviour,ISpinAnimator {
             resetReelFalgForStopSpin(reelIndex);
             tweenForContinuousReelMovement(reelIndex);
         }
+        if (allReelsHaveFinishedAnimation())
+        {
+            stopReelSpinSoundLoop();
+            animationEnd();
+        }
 
+    }
+
+    void stopReelSpinSoundLoop()
+    {
+        if (m_shouldPlayReelSpinSound && m_reelSpinSoundLoop != null)
+        {
+            SoundManager.sharedManager().StopEffectLooped(m_reelSpinSoundLoop);
+            m_reelSpinSoundLoop = null;
+        }
     }
 
     void tweenForContinuousReelMovement(int reelIndex)
@@ -352,12 +366,12 @@ public class SpinAnimator : MonoBehaviour,ISpinAnimator {
     {
         if (reelIndex == (m_reelsList.reelsList.Count - 2))
         {
-            if (m_shouldPlayReelSpinSound)
-			    SoundManager.sharedManager().StopEffectLooped(m_reelSpinSoundLoop);
+            stopReelSpinSoundLoop();
         }
         m_doesReelFinishedAnimation[reelIndex] = true;
         if (allReelsHaveFinishedAnimation())
         {
+            stopReelSpinSoundLoop();
             if (m_machineType == MachineType.CLASSIC)
             {
                 foreach (Reel reel in m_reelsList.reelsList)
@@ -458,7 +472,7 @@ public class SpinAnimator : MonoBehaviour,ISpinAnimator {
 
     bool currentReelCanBeStopped(int reelIndex)
     {
-        if (m_chainForContinuousMotion[reelIndex].state == GoTweenState.Running)
+        if (m_chainForContinuousMotion[reelIndex] != null && m_chainForContinuousMotion[reelIndex].state == GoTweenState.Running)
             return true;
         return false;
     }
