@@ -30,6 +30,8 @@ namespace MelriRia
 
 		private bool debug = false;
 
+		private bool reportingFailure = false;
+
 		private IPlayer player;
 
 		private static Dictionary<string, string> errorCodes = new Dictionary<string, string>(){	
@@ -277,12 +279,23 @@ namespace MelriRia
 			
 			catch(Exception e)
 			{
-				Dictionary<string,string> parameter = new Dictionary<string, string>();
-				parameter["stack_trace"] = e.Message;
-				agent.logEvent("report_event_ingnored", parameter);
-				googleAnalyticsAgent.logEvent("report_event_ingnored");
-				Debug.LogException(e);
-				reportException(e, false);
+				if(reportingFailure)
+					return;
+
+				reportingFailure = true;
+				try
+				{
+					Dictionary<string,string> parameter = new Dictionary<string, string>();
+					parameter["stack_trace"] = e.Message;
+					agent.logEvent("report_event_ingnored", parameter);
+					googleAnalyticsAgent.logEvent("report_event_ingnored");
+					Debug.LogException(e);
+					reportException(e, false);
+				}
+				finally
+				{
+					reportingFailure = false;
+				}
 			}
 		}
 
