@@ -21,6 +21,8 @@ public class SlotBonanzaLobbyCollectButton : MonoBehaviour
 
 	private ITextComponent _collectText;
 
+	private GoTweenChain _scaleChain;
+
 	//
 	// Methods
 	//
@@ -45,6 +47,7 @@ public class SlotBonanzaLobbyCollectButton : MonoBehaviour
 			this.TweenCollectSprite();
 		}));
 		scaleChain.play();
+		this._scaleChain = scaleChain;
 	}
 
 	private void onCollect()
@@ -73,5 +76,14 @@ public class SlotBonanzaLobbyCollectButton : MonoBehaviour
 
 	private void Update()
 	{
+	}
+
+	private void OnDestroy()
+	{
+		if (this._scaleChain != null)
+		{
+			this._scaleChain.destroy();
+			this._scaleChain = null;
+		}
 	}
 }
