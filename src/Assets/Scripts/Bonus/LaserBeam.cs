@@ -27,6 +27,8 @@ namespace MelriRia.Bonuses
 		}
 		
 		public void ShootLaser(){
+			if(isRunning)
+				return;
 			initialPosition = transform.localPosition;
 			shootLaser (gameObject.transform);
 		}
