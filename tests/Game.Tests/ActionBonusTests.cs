@@ -587,6 +587,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ASackTappedBeforeItStartsFlyingIsCaughtAndPaid()
+		{
+			using var server = new TestServer();
+			var machine = SpinForSack(server, "Ghost", false);
+			var sack = Object.FindObjectOfType<FlyingSackScreen>();
+			long balance = PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG), win = Number(machine.machineGUI.winLabel.text);
+
+			EngineLoop.RunSeconds(0.5f);
+			sack.m_CloseButton.SimulateClick();
+			EngineLoop.RunSeconds(6f);
+
+			Assert.True(sack == null);
+			long caught = Number(machine.machineGUI.winLabel.text) - win;
+			Assert.InRange(caught, 2 * 25, 3 * 25);
+			Assert.Equal(balance + caught, PlayerPreferencesWriter.GetLong(GameData.BALANCE_ENTRY_TAG));
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("AdManager"));
+		}
+
+		[Fact]
 		public void ALanternTappedAmongTheRisingOnesCarriesTheSackWinAndTheOthersFade()
 		{
 			using var server = new TestServer();

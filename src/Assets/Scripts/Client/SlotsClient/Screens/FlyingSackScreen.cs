@@ -94,7 +94,8 @@ namespace MelriRia {
             {
                 m_instructionsScreen.SetActive(false);
                 isClosing = true;
-                m_tweenMovement.clearTweenProperties();
+                StopCoroutine("startMovementRoutine");
+                if (m_tweenMovement != null) m_tweenMovement.clearTweenProperties();
                 Vector3 pos = m_SackObject.gameObject.transform.position;
                 StartCoroutine("endSequence", pos);
             }
@@ -102,7 +103,7 @@ namespace MelriRia {
 		}
 
 		IEnumerator endSequence(Vector3 position){
-			SoundManager.sharedManager ().StopEffectLooped (backGroundSoundSource);
+			if (backGroundSoundSource != null) SoundManager.sharedManager ().StopEffectLooped (backGroundSoundSource);
 			SoundManager.sharedManager ().playEffect (pressedSound);
 			removeCoinFromFly ();
 			endFlyMovement (1.5f);
@@ -118,7 +119,7 @@ namespace MelriRia {
 		}
 
 		void endFlyMovement(float duration){
-			SoundManager.sharedManager().FadeSource(loopSoundSource, duration*1.5f);
+			if (loopSoundSource != null) SoundManager.sharedManager().FadeSource(loopSoundSource, duration*1.5f);
 			Vector3 nextPos;
 			float distanceX = rightCenterMovementBoundary.x - leftCenterMovementBoundary.x;
 
@@ -133,7 +134,7 @@ namespace MelriRia {
 				.setEaseType (GoEaseType.Linear);
 
 			GoTween t = new GoTween (m_SackObject.transform, duration, config, delegate(AbstractGoTween tween) {
-				SoundManager.sharedManager().StopEffectLooped (loopSoundSource);
+				if (loopSoundSource != null) SoundManager.sharedManager().StopEffectLooped (loopSoundSource);
 
 			});
 
@@ -267,7 +268,7 @@ namespace MelriRia {
 				
 				Go.addTween (m_tweenMovement);
 			} else {
-				m_tweenMovement.pause();
+				if (m_tweenMovement != null) m_tweenMovement.pause();
 			}
 		}
 
