@@ -67,7 +67,10 @@ namespace MelriRia {
 
         void onTimeoutReached()
         {
-            this.onTimeout();
+            if (this.onTimeout != null)
+            {
+                this.onTimeout();
+            }
             closeScreen();
         }
 
