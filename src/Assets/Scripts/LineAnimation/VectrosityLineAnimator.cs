@@ -219,7 +219,7 @@ public class LineAnimator
             topLeft, topRight, botRight, botLeft, topLeft
         };
           
-        m_LineDrawer.startLineAnimation(p1, Color.white, 0.5f, m_MachineTAG);
+        allLinesAnimated.Add(m_LineDrawer.startLineAnimation(p1, Color.white, 0.5f, m_MachineTAG));
         
         var p2 = new[]
         {
@@ -227,6 +227,7 @@ public class LineAnimator
         };
 
         var allLines3= m_LineDrawer.startLineAnimation(p2, Color.white, 0.5f, m_MachineTAG);
+        allLinesAnimated.Add(allLines3);
     }
     
     
