@@ -217,5 +217,10 @@ namespace MelriRia
 				RefreshSprite();
 			}
 		}
+
+		private void OnDestroy()
+		{
+			LobbyBannersHandler.onComplete -= onBannerPathFound;
+		}
 	}
 }
