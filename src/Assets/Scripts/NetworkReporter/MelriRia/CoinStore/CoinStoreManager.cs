@@ -58,6 +58,7 @@ namespace MelriRia
 	    public void parse(string type, JSONObject storeData)
         {
 		    _storeType = type;
+		    canStoreBeDsiplayed = false;
 
 
 		    if( string.Equals(_storeType, HORIZONTAL_OFFERS_STORE_TYPE_STRING))
