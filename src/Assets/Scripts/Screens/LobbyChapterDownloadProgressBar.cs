@@ -133,8 +133,18 @@ namespace MelriRia
 
 		IEnumerator FadeOutCoroutine(System.Action onCompletion)
 		{
-			_progressBarTween.destroy();
-			_downloadTextTween.destroy();
+			if (_fadeInTween != null)
+			{
+				_fadeInTween.destroy();
+			}
+			if (_progressBarTween != null)
+			{
+				_progressBarTween.destroy();
+			}
+			if (_downloadTextTween != null)
+			{
+				_downloadTextTween.destroy();
+			}
 			var progressBarTween = GetScaleTween(_dimmedProgressBar.gameObject, _dimmedProgressBar.transform.localScale, Vector3.zero, 1f, GoEaseType.SineIn);
 			var downloadTextTween = GetScaleTween(_downloadingText.gameObject, _downloadingText.transform.localScale, Vector3.zero, 1f, GoEaseType.SineIn);
 			Go.addTween(progressBarTween);
