@@ -464,7 +464,7 @@ namespace MelriRia
 				od.setOddForSymbol(OddsData.SYMBOLS.BONUS, 16);
 				od.setOddForSymbol(OddsData.SYMBOLS.SCATTER, 16);
 				od.setOddForSymbol(OddsData.SYMBOLS.WILD, 14);
-				od.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 5);
+				od.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, hasJackpot ? 5 : 0);
 				
 				if (i == 1)
 				{
