@@ -441,17 +441,18 @@ public class SpinResultsCalcualtor
 	{
 
 		int noSymbolIdentifier = -1;
-		for(int i=0;i<results.actualSymbols.Length;i++)
+		for(int i=0;i<(isRegular ? results.actualSymbols.Length : results.actualSymbols[0].Length);i++)
 		{
+			int lineLength = isRegular ? results.actualSymbols[i].Length : results.actualSymbols.Length;
 			int symbolStartIndex = noSymbolIdentifier;
 			int seriesStartIndex = -1;
 			int leftWild0Index = -1;
 			int middleWild0Index = -1;
 
-			for(int j=0;j<=results.actualSymbols[i].Length;j++)
+			for(int j=0;j<=lineLength;j++)
 			{
 				int currSymbol = noSymbolIdentifier;
-				if(j != results.actualSymbols[i].Length)
+				if(j != lineLength)
 				{
 					if(isRegular)
 						currSymbol = results.actualSymbols[i][j].symbolIdentifier;
