@@ -218,6 +218,7 @@ public class SpinService :ISpinService
 		if(!resultHasBeenRewarded())
 		{
 			LogManager.sharedManager.LogError("MachineService: You can't spin because last result was not rewarded");
+			return lastSpinResult;
 		}
 		
 		int totalBetAmount = bet*lines;
