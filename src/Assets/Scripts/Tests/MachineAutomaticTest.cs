@@ -27,7 +27,7 @@ namespace MelriRia
 
         private void HandleUnhandledException(object sender, UnhandledExceptionEventArgs args)
         {
-            if (args == null || args.ExceptionObject == null || typeof(Exception) != args.ExceptionObject.GetType())
+            if (args == null || !(args.ExceptionObject is Exception))
                 return;
 
             unhandledExceptionOccurred = true;
