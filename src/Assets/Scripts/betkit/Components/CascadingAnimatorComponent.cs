@@ -171,6 +171,11 @@ public class CascadingAnimatorComponent : ICascadingAnimatorComponent
                                                                       (Symbol stoppedSymbol) =>
                                                                       {
                                                                           playCascadeDropSound();
+
+                                                                          if (onSymbolStopped != null)
+                                                                          {
+                                                                              onSymbolStopped(stoppedSymbol);
+                                                                          }
                                                                       }));
 
                         symbol.gameObject.SetActive(false);
@@ -216,6 +221,11 @@ public class CascadingAnimatorComponent : ICascadingAnimatorComponent
                                                                   (Symbol returnSymbol) =>
                                                                   {
                                                                       playCascadeDropSound();
+
+                                                                      if (onSymbolStopped != null)
+                                                                      {
+                                                                          onSymbolStopped(returnSymbol);
+                                                                      }
                                                                   }));
                 }
             }
