@@ -165,6 +165,11 @@ public partial class CascadingMatchAnyAnimatorComponent : ICascadingAnimatorComp
                                                                       (Symbol stoppedSymbol) =>
                                                                       {
                                                                           playCascadeDropSound();
+
+                                                                          if (onSymbolStopped != null)
+                                                                          {
+                                                                              onSymbolStopped(stoppedSymbol);
+                                                                          }
                                                                       }));
                     }
                 }
@@ -212,6 +217,11 @@ public partial class CascadingMatchAnyAnimatorComponent : ICascadingAnimatorComp
                                                                   (Symbol returnSymbol) =>
                                                                   {
                                                                       playCascadeDropSound();
+
+                                                                      if (onSymbolStopped != null)
+                                                                      {
+                                                                          onSymbolStopped(returnSymbol);
+                                                                      }
                                                                   }));
                 }
             }
