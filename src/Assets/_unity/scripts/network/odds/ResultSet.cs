@@ -153,7 +153,7 @@ namespace MelriRia
         public ResultSet Clone()
         {
             ResultSet newResultSet = new ResultSet(this._heightsConfiguration, this.machineDimensions);
-            newResultSet.SackWin = new FlyingSackGenerator.SackWin(this.SackWin.winAmount, this.SackWin.sackType);
+            newResultSet.SackWin = this.SackWin == null ? null : new FlyingSackGenerator.SackWin(this.SackWin.winAmount, this.SackWin.sackType);
             string[][] identifiers = new string[actualSymbols.Length][];
             for (int i = 0; i < actualSymbols.Length; i++)
             {
