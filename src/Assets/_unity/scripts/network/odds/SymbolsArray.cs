@@ -41,7 +41,7 @@ namespace MelriRia{
         /// <returns>The result symbols.</returns>
         public ResultSymbolData[][] getResultSymbolsWithinDimensions()
         {
-            ResultSymbolData[][] data = new ResultSymbolData[resultSymbols.Length][] ;
+            ResultSymbolData[][] data = new ResultSymbolData[_machineTableDimensions.numOfColumns][] ;
             for (int r = 0; r < _machineTableDimensions.numOfColumns; r++)
             {
                 int columnHeight = _machineTableDimensions.reelLengths[r];
