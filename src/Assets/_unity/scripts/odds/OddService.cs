@@ -47,6 +47,8 @@ public class OddService : IOddsService
         machineSettings.data.enableStickyWilds = isSticky;
         machineSettings.data.heightConfiguration = heightConfiguration;
         _doInit (machineSettings);
+        this._isTallWilds = isTallWilds;
+        this._machineTag = machineTag;
 	}
 
     public OddService(MelriRia.MachineSettings settings)
@@ -273,7 +275,7 @@ public class OddService : IOddsService
                             oddsData.setOddForSymbol(OddsData.SYMBOLS.JACKPOT, 0);
                         }
 
-                        if (flyingSackArrays[j] != null)
+                        if (flyingSackArrays != null && flyingSackArrays[j] != null)
                         {
                             JSONObject symbolsConf = flyingSackArrays[j];
                             if (symbolsConf.keys != null)
@@ -366,6 +368,7 @@ public class OddService : IOddsService
         {
             Debug.Log(e.StackTrace);
             MelriRia.LogManager.sharedManager.LogError("Warning: problem loading json");
+            _oddsBank = new Dictionary<OddsType, OddsTypeData>();
             this.loadDefaultOdds();
         }
     }
