@@ -20,6 +20,8 @@ namespace MelriRia
         public GenieSideExperienceOdds()
         {
             setDefaultValues();
+            mExperienceDisplayOddsOriginal = mExperienceDisplayOdds;
+            mSpinCoolDownOriginal = mSpinCoolDown;
         }
 
         public int minNumOfWildsToChange
