@@ -376,18 +376,24 @@ public class CascadingSpinService : ISpinService {
 			int originalScatValue = newData.getOddForSymbol (SCATTER.kSCAT).probability;
 			int originalsingleScatValue = newData.getOddForSymbol (SINGLE_SCATTER.kSSCAT)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.SCATTER, 0);
+			var singleScatOdd = newData.getOddForSymbol (SINGLE_SCATTER.kSSCAT);
+			if (singleScatOdd != null) singleScatOdd.probability = 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_8, originalScatValue + originalsingleScatValue);
 
 
 			int orginalBonusValue = newData.getOddForSymbol (BONUS.kBONU).probability;
 			int originalDoubleBonusValue = newData.getOddForSymbol (BONUS_2.kBON2)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.BONUS, 0);
+			var doubleBonusOdd = newData.getOddForSymbol (BONUS_2.kBON2);
+			if (doubleBonusOdd != null) doubleBonusOdd.probability = 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_7, orginalBonusValue + originalDoubleBonusValue);
 
 
 			int originalJacpotValue = newData.getOddForSymbol (JACKPOT.kJACK).probability;
 			int originalDoubleJacpotValue = newData.getOddForSymbol (JACKPOT_2.kJAC2)?.probability ?? 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.JACKPOT, 0);
+			var doubleJackpotOdd = newData.getOddForSymbol (JACKPOT_2.kJAC2);
+			if (doubleJackpotOdd != null) doubleJackpotOdd.probability = 0;
 			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_6, originalJacpotValue + originalDoubleJacpotValue);
 
 
