@@ -37,7 +37,7 @@ public class SphereWorldGameObject : MonoBehaviour {
 		if(LookAtCenterOfGravity)
 		{	
 			float yEulerAngle = transform.eulerAngles.y;         
-			transform.LookAt(transform.position + ObjectCenterOfGravity.transform.position);	
+			transform.LookAt(ObjectCenterOfGravity.transform.position);	
 			transform.eulerAngles = new Vector3(transform.eulerAngles.x, transform.eulerAngles.y, transform.eulerAngles.z);
 		}		
 	}
