@@ -103,7 +103,6 @@ namespace MelriRia.Bonuses
 
             GoTween scaleIn = transform.scaleTo(0.5f, 1);
             scaleIn.easeType = GoEaseType.BackInOut;
-            Go.addTween(scaleIn);
 
             GoTweenChain t1 = chain.append(scaleOut);
             GoTweenChain t2 = chain.append(scaleIn);
