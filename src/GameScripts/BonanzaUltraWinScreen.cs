@@ -32,6 +32,7 @@ namespace MelriRia
 		private AudioSource drumBeatSource;
 		private Screen screen;
 		private bool countFinished;
+		private Coroutine fireWorksRoutine;
 		
 		private float displayedWin;
 		
@@ -144,6 +145,7 @@ namespace MelriRia
 			Coroutine routine = StartCoroutine(this.startTweeningRoutine());
 			StartCoroutine(this.moveCoinPile());
 			Coroutine routineFireWork = StartCoroutine(this.ShootFireWorks());
+			this.fireWorksRoutine = routineFireWork;
 		}
 		
 		private void onClose()
@@ -154,6 +156,7 @@ namespace MelriRia
 			}
 			if (this.countFinished)
 			{
+				m_CloseButton.OnClick -= onClose;
 				SoundManager.sharedManager().playSpinSound();
 				this.titleTween = this.m_Title.transform.localPositionTo(animationSpeed * 1.5f, new Vector3(m_Title.transform.localPosition.x, m_Title.transform.localPosition.y+500, m_Title.transform.localPosition.z));
 				this.titleTween.easeType = GoEaseType.ElasticInOut;
@@ -198,7 +201,10 @@ namespace MelriRia
 		private void onFadeOutComplete(AbstractGoTween tween2)
 		{
 			SoundManager.sharedManager().playEffect(ding);
-			this.StopCoroutine(this.ShootFireWorks());
+			if (this.fireWorksRoutine != null)
+			{
+				this.StopCoroutine(this.fireWorksRoutine);
+			}
 			powerUpEffect.Stop();
 			coinFountatinLeftEffect.Stop();
 			coinFountatinRightEffect.Stop();
