@@ -55,7 +55,7 @@ namespace MelriRia
 
 		private void OnUnityLog(string message, string stackTrace, UnityEngine.LogType type) {
 			System.Diagnostics.StackTrace currentStackTrace = new System.Diagnostics.StackTrace();
-			_registeredLogs(message,currentStackTrace.ToString(),type);
+			_registeredLogs(message,stackTrace,type);
 		}
 
 		private void OnUnityLog2(string message, string stackTrace, UnityEngine.LogType type) {

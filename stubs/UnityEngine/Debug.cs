@@ -22,6 +22,8 @@ namespace UnityEngine
 			var line = type == LogType.Log ? text : type + ": " + text;
 			if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) line += Environment.NewLine + stackTrace;
 			if (type == LogType.Log || type == LogType.Warning) Console.Out.WriteLine(line); else Console.Error.WriteLine(line);
+			// as Unity does, an error without a stack of its own is handed on with the stack of the call that logged it
+			if (stackTrace == null && type != LogType.Log && type != LogType.Warning) stackTrace = new System.Diagnostics.StackTrace(1).ToString();
 			Application.ReportLog(text, stackTrace ?? "", type);
 		}
 	}
