@@ -356,6 +356,9 @@ public class LuckyRainbowsController : AbstractBonus
 	/// </summary>
 	private void GameOver()
 	{
+		if (this._state == State.GameOver)
+			return;
+
 		this._state = State.GameOver;
 
 		var selectedRainbow = this._rainbows [this._selectedRainbowIndex];
