@@ -123,10 +123,10 @@ public class MegaBallBonus : AbstractBonus
 		}
 		
 		
-		if (m_Ball.transform.position.y < 0){
+		if (m_BonusStage == MegaBallStage.BALL_DROP && m_Ball.transform.position.y < 0){
 			m_Ball.SetActive (false);
 
-			m_BonusStage = MegaBallStage.USER_INPUT;
+			startRound ();
 		}
 	}
 	
