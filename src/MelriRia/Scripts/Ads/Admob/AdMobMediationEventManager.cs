@@ -30,6 +30,7 @@ namespace MelriRia
             else
             {
                 Destroy(gameObject);
+                return;
             }
             _instance = this;
         }
