@@ -47,7 +47,7 @@ public class AppLovinAdNetwork : MelriRia.AdNetwork
 			displayStatus.interstitialLoadFailed = true;
 			onInterstitialLoadFailed(adNetworkId, lastInterstitialPlacement);
 		}
-		else if( ev.Equals( "HIDDENINTER" ) )
+		else if( ev.Equals( "DISPLAYEDINTER" ) )
 		{
 			displayStatus.interstitialDisplayed = true;
 			onInterstitialShow(adNetworkId, lastInterstitialPlacement);
@@ -57,7 +57,7 @@ public class AppLovinAdNetwork : MelriRia.AdNetwork
 		{
 			InterstitialManager.sharedManager().reportInterstitialClicked(player, string.Empty, InterstitialManager.InterstitialSource.APPLOVIN);
 		}
-		else if( ev.Equals( "CLOSEDINTER" ) )
+		else if( ev.Equals( "HIDDENINTER" ) )
 		{
 			onInterstitialClosed(adNetworkId, lastInterstitialPlacement);
 		}
