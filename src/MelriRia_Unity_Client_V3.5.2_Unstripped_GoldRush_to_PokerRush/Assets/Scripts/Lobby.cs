@@ -109,7 +109,8 @@ public class Lobby : AbstractStage
 	
 	void showDailyBonus()
 	{
-		bool playedYesterday = currentPlayer.getLastPlayedDate().Date==DateTime.Today.AddDays(-1).Date;
+		DateTime lastPlayedLocalDate = DateTime.SpecifyKind(currentPlayer.getLastPlayedDate(), DateTimeKind.Utc).ToLocalTime().Date;
+		bool playedYesterday = lastPlayedLocalDate==DateTime.Today.AddDays(-1).Date;
 		if(currentPlayer.getConcurrentDaysPlayed()==0)
 		{
 			currentPlayer.setConcurrentDaysPlayed(1);
@@ -123,7 +124,7 @@ public class Lobby : AbstractStage
 			lobbyGUI.OnShowDailyBonus(stageSettings.lobbyTag,currentPlayer);
 		}
 		//only show the toast if the day changed as well
-		else if(currentPlayer.getLastPlayedDate().Date < DateTime.Today.AddDays(-1).Date)
+		else if(lastPlayedLocalDate < DateTime.Today.AddDays(-1).Date)
 		{
 			currentPlayer.setConcurrentDaysPlayed(1);
 			currentPlayer.setLastPlayedDate(DateTime.UtcNow);
