@@ -101,7 +101,7 @@ public class WipeAnimator : MonoBehaviour
 			// Setup animation config
 			GoTweenConfig config = new GoTweenConfig();
 			config.setEaseType(GoEaseType.Linear);
-			config.addTweenProperty(new FloatTweenProperty(PROGRESS_PROP, 0.2f));
+			config.addTweenProperty(new FloatTweenProperty("progressProp", 0.2f));
 
 			// Setup tween.
 			_isAnimating = true;
