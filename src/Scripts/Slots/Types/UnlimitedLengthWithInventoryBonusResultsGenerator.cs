@@ -55,7 +55,7 @@ namespace MelriRia
             while (tmpBonus != 0)
             {
 
-                int randomPos = UnityEngine.Random.Range(0, listItems.Count - 1);
+                int randomPos = UnityEngine.Random.Range(0, listItems.Count);
                 int bonus = listItems[randomPos];
 
                 if (bonus <= tmpBonus)
@@ -148,7 +148,7 @@ namespace MelriRia
 
                                 if (positionOfX2 == results.Count - 1)
                                 {
-                                    results.Add(tmpBonusEntryElement);
+                                    results.Insert(positionOfX2 - 1, tmpBonusEntryElement);
                                 }
                                 else if (positionOfX2 == 0)
                                 {
@@ -213,6 +213,7 @@ namespace MelriRia
                     results.Insert(fixedListIndex, new BonusResultEntry(BonusEntryType.EnumValue, UnlimitedLengthEnum.AGAIN));
                     numberOfCycles++;
                     lastAgainIndex = fixedListIndex;
+                    fixedListIndex++;
                 }
 
             }
