@@ -128,23 +128,24 @@ namespace MelriRia
             Ray ray3 = new Ray(m_stopPosition + new Vector3(width / 2, -height / 2, 0), new Vector3(0f, 0f, 1f));
             Ray ray4 = new Ray(m_stopPosition + new Vector3(-width / 2, -height / 2, 0), new Vector3(0f, 0f, 1f));
             RaycastHit hit;
+            ICardPile fromPile = CardPile;
 
             if (Physics.Raycast(ray1, out hit, 1000f))
             {
                 OnCardDropped.Invoke(m_solitaireCard, hit.transform.gameObject);
             }
 
-            if (Physics.Raycast(ray2, out hit, 1000f))
+            if (CardPile == fromPile && Physics.Raycast(ray2, out hit, 1000f))
             {
                 OnCardDropped.Invoke(m_solitaireCard, hit.transform.gameObject);
             }
 
-            if (Physics.Raycast(ray3, out hit, 1000f))
+            if (CardPile == fromPile && Physics.Raycast(ray3, out hit, 1000f))
             {
                 OnCardDropped.Invoke(m_solitaireCard, hit.transform.gameObject);
             }
 
-            if (Physics.Raycast(ray4, out hit, 1000f))
+            if (CardPile == fromPile && Physics.Raycast(ray4, out hit, 1000f))
             {
                 OnCardDropped.Invoke(m_solitaireCard, hit.transform.gameObject);
             }
