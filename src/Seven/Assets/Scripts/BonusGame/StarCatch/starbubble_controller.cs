@@ -20,8 +20,11 @@ public class starbubble_controller : MonoBehaviour {
 	
 	IEnumerator moveY()
 	{
-		yPos -= 5f;
-		gameObject.transform.position = new Vector3(300f, yPos, -10f);
-		yield return new WaitForSeconds(0.2f);
+		while (true)
+		{
+			yPos -= 5f;
+			gameObject.transform.position = new Vector3(300f, yPos, -10f);
+			yield return new WaitForSeconds(0.2f);
+		}
 	}
 }
