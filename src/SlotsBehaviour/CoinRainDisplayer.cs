@@ -49,9 +49,9 @@ namespace MelriRia
             {
                 CoinRainWin coinRainWin = (CoinRainWin)sideWin;
 
-                Int32 bigValue = (Int32)coinRainWin.getWinAmount() / 200;
-                Int32 middleValue = (Int32)coinRainWin.getWinAmount() / 100;
-                Int32 smallValue = (Int32)coinRainWin.getWinAmount() / 50;
+                Int32 bigValue = (Int32)(coinRainWin.getWinAmount() / 200);
+                Int32 middleValue = (Int32)(coinRainWin.getWinAmount() / 100);
+                Int32 smallValue = (Int32)(coinRainWin.getWinAmount() / 50);
 
                 var structure = new List<CoinRainValue>() {
                     new CoinRainValue(bigValue, CoinRainValueType.SMALL),
