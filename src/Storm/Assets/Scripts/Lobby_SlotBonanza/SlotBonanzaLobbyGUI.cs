@@ -162,6 +162,7 @@ namespace MelriRia
 				newPage.transform.position = new Vector3(-screenPointerToWorldPointerTopCornerCache.x, 0, 0);
 			}
 			
+			Go.killAllTweensWithTarget(currentPage.transform);
 			GoTween goTween = currentPage.transform.positionTo(.25f, movementLength);
 			goTween.setOnCompleteHandler((t) =>
 			                             {
@@ -171,7 +172,7 @@ namespace MelriRia
 			});
 			goTween.play();
 			
-			GoTween newPageGoTween = newPage.transform.positionTo(.25f, currentPage.transform.position);
+			GoTween newPageGoTween = newPage.transform.positionTo(.25f, Vector3.zero);
 			newPageGoTween.play();
 			
 			this.currentPage = newPage;
@@ -508,7 +509,7 @@ namespace MelriRia
 				_stagesDownloading.Add(stageName);
 			}
 
-			_stageButtons[stageName].onStageDownloadCompleted();
+			setStageDownloadStatus(stageName, true);
 		}
 		
 		public override void SetUIStatus(bool enabled)
