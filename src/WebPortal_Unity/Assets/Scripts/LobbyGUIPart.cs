@@ -7,13 +7,14 @@ namespace MelriRia
     {
         private HashSet<string> lockedStages = new HashSet<string>();
         private HashSet<string> downloadingStages = new HashSet<string>();
+        private bool uiEnabled = true;
 
         public override void setStagesRequirements(List<StageRequirements> listOfRequirements) { }
 
         public override void setStageLockState(string stageName, bool isLocked)
         {
             if (isLocked) lockedStages.Add(stageName); else lockedStages.Remove(stageName);
-            updateMachineButtons(true);
+            updateMachineButtons();
         }
 
         public override void setStageDownloadStatus(string stageName, bool isDownloading)
@@ -24,7 +25,7 @@ namespace MelriRia
         public override void onStageDownloadStarted(string stageName)
         {
             downloadingStages.Add(stageName);
-            updateMachineButtons(true);
+            updateMachineButtons();
         }
 
         public override void setStageDownloadProgress(string stageName, float progress) { }
@@ -32,23 +33,24 @@ namespace MelriRia
         public override void onStageDownloadCompleted(string stageName, bool downloadSucceeded, string resultString)
         {
             downloadingStages.Remove(stageName);
-            updateMachineButtons(true);
+            updateMachineButtons();
         }
 
         public override void runStageLaunchAnimationSequence(string stageName, Action onComplete) { onComplete(); }
 
         public override void SetUIStatus(bool enabled)
         {
+            uiEnabled = enabled;
             openStoreButton.enabled = enabled;
             settingsButton.enabled = enabled;
-            updateMachineButtons(enabled);
+            updateMachineButtons();
         }
 
-        private void updateMachineButtons(bool enabled)
+        private void updateMachineButtons()
         {
             foreach (LobbyMachineButton machineButton in machineButtons)
             {
-                machineButton.button.enabled = enabled && !lockedStages.Contains(machineButton.machineName) && !downloadingStages.Contains(machineButton.machineName);
+                machineButton.button.enabled = uiEnabled && !lockedStages.Contains(machineButton.machineName) && !downloadingStages.Contains(machineButton.machineName);
             }
         }
     }
