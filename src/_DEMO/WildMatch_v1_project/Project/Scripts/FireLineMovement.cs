@@ -43,6 +43,7 @@ public class FireLineMovement : MonoBehaviour , IAnimatedLineDrawer
 	public void SetMovementPoints(Vector3[] i_Segments)
 	{
 		currentSegment = 1;
+		isFinished = false;
 		trailInstances = new List<GameObject>();
 		movementPoints = new List<Vector3>();
 		if (i_Segments != null){
@@ -65,6 +66,7 @@ public class FireLineMovement : MonoBehaviour , IAnimatedLineDrawer
 	public void FinishMovementNow()
 	{
         if(isFinished)return;
+        isFinished = true;
         startMovementChain(currentSegment);
 	}
     
@@ -120,6 +122,7 @@ public class FireLineMovement : MonoBehaviour , IAnimatedLineDrawer
 
             lGoTween = new GoTween(lGameObjectInstance.transform , segmentSpeed , lGoTweenConfig , c => { 
                 currentSegment += 1; 
+                isFinished = true;
                 trailInstances[c.id].GetComponent<ParticleSystem>().Stop();
                 onAnimationCompletion();
             });
