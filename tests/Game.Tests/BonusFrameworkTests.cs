@@ -311,7 +311,8 @@ namespace Game.Tests
 				return bonus.scoreText.text;
 			};
 			var buttons = bonus.GetComponentsInChildren<WeaponSelectButton>();
-			int rounds = 0;
+			var animator = bonus.GetComponent<Animator>();
+			int rounds = 0, playerClashes = 0, enemyClashes = 0;
 			for (; rounds < 20; rounds++)
 			{
 				var button = buttons[rounds % 3];
@@ -320,10 +321,15 @@ namespace Game.Tests
 				button.button.SimulateClick();
 				Assert.False(button.button.enabled);
 				EngineLoop.RunUntil(() => won.Count > 0 || bonus.playerClashSprite.activeSelf, 5f);
+				EngineLoop.RunFrame();
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName("ClashPlayerWin")) playerClashes++;
+				if (animator.GetCurrentAnimatorStateInfo(0).IsName("ClashEnemyWin")) enemyClashes++;
 			}
 
 			Assert.Equal(new[] { score }, won);
 			Assert.True(playerLights == 3 || enemyLights == 3);
+			// each side's victory plays its own clash
+			Assert.Equal((playerLights, enemyLights), (playerClashes, enemyClashes));
 			Assert.InRange(rounds, 3, 19);
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}

@@ -132,7 +132,7 @@ namespace MelriRia.Bonuses
 			{
 				bonusAnimator.SetTrigger("ClashDraw");
 			}
-			else if (isTwoWeaponsWin(playerWeapon, enemyWeapon))
+			else if (isTwoWeaponsWin(enemyWeapon, playerWeapon))
 			{
 				bonusAnimator.SetTrigger("ClashEnemyWin");
 			}
