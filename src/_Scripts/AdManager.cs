@@ -815,7 +815,7 @@ namespace MelriRia
         {
             if (_waitingToShowSalePromo)
             {
-                onSalePromoDisplay(_cachedSalePromoTexture);
+                onSalePromoDisplay?.Invoke(_cachedSalePromoTexture);
                 _waitingToShowSalePromo = false;
                 _lastSalePromoShownTime = DateTime.Now;
             }
