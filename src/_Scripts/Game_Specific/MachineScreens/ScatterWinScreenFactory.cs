@@ -21,14 +21,14 @@ namespace MelriRia {
             
             IScatterWinScreen scatterScreen = null;
                         
-            if (machineSettings.data.useScenesInsteadOfScreens)
+            if (machineSettings.data.useScenesInsteadOfScreens && objToCreate != null)
             {
                 scatterScreen = objToCreate.GetComponent<IScatterWinScreen>() ;
                 scatterScreen.Construct(machineSettings, win, onComplete);
                 objToCreate.transform.parent = parent.transform;
             }
             
-            if (!string.IsNullOrEmpty(screenName) && !machineSettings.data.useScenesInsteadOfScreens) {
+            if (!string.IsNullOrEmpty(screenName) && objToCreate == null) {
                 
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(screenName, machineTag);
 
