@@ -10,7 +10,7 @@ using Screen = MelriRia.Screen;
 
 namespace Game.Tests
 {
-	/// <summary>Area J: the ad manager that AppEnvironment creates at every start, its networks (stand-ins that never fill),
+	/// <summary>The ad manager that AppEnvironment creates at every start, its networks (stand-ins that never fill),
 	/// the house interstitial and ad slider, and the more-games screen, opened behind the launch check in the lobby and
 	/// driven by the test server's replies, frames, clicks and settings.</summary>
 	public class AdsTests : EngineTest

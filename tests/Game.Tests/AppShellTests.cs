@@ -77,7 +77,7 @@ namespace Game.Tests
 
 		static string Prefixed(string key) { return key + AppId; }
 
-		// ---- B1 Start the app, swap stages ----
+		// ---- Start the app, swap stages ----
 
 		[Fact]
 		public void TheStartCreatesThePlayerAndTheServicesAndTheBackKeyAsksToQuit()
@@ -112,7 +112,7 @@ namespace Game.Tests
 			Assert.True(EngineLoop.QuitRequested);
 		}
 
-		// ---- B3 Loading screen and stage loaders ----
+		// ---- Loading screen and stage loaders ----
 
 		[Fact]
 		public void TheLoadingScreenShowsItsTextSpinsAndClosesAtItsTimeout()
@@ -185,7 +185,7 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<Lobby>());
 		}
 
-		// B1, B3, H7: from the Legend build's start, a machine opened from the lobby and left goes through the build's
+		// From the Legend build's start, a machine opened from the lobby and left goes through the build's
 		// stage loader both ways, and the lobby comes back where the player had scrolled it, the launch check asked once.
 		[Fact]
 		public void LeavingAMachineGoesThroughTheStageLoaderBackToTheScrolledLobby()
@@ -222,7 +222,7 @@ namespace Game.Tests
 			Assert.Equal(1, server.Requests.Count(r => r.route == "isFirstMission.php"));
 		}
 
-		// ---- B4 GameConfig ----
+		// ---- GameConfig ----
 
 		[Fact]
 		public void GameConfigServesTheScenesStageListAndRequirements()
@@ -239,7 +239,7 @@ namespace Game.Tests
 			Assert.Equal(1000, new Player().getBalance());
 		}
 
-		// ---- B5 Player and GameData ----
+		// ---- Player and GameData ----
 
 		[Fact]
 		public void ThePlayersBalanceLevelAndDatesAreSavedAndReadBack()
@@ -294,7 +294,7 @@ namespace Game.Tests
 			Assert.Equal(7, PlayerPrefs.GetInt(Prefixed(GameData.LEVEL_ENTRY_TAG)));
 		}
 
-		// ---- B6 Player-prefs sync ----
+		// ---- Player-prefs sync ----
 
 		[Theory]
 		[InlineData("5000", "4", 5000, 4)]
@@ -360,7 +360,7 @@ namespace Game.Tests
 			Assert.Contains(entries, e => e.GetField("key").str == GameData.DEVICE_ID_ENTRY_TAG);
 		}
 
-		// ---- B7 Level maths ----
+		// ---- Level maths ----
 
 		[Theory]
 		[InlineData(1, 200, 350)]
@@ -405,7 +405,7 @@ namespace Game.Tests
 			Assert.Equal(0, player.getScore());
 		}
 
-		// ---- B8 Collect timer ----
+		// ---- Collect timer ----
 
 		[Theory]
 		[InlineData(1, 1500)]
@@ -444,7 +444,7 @@ namespace Game.Tests
 			Assert.Equal(canCollect, AppEnvironment.instance.canCollect());
 		}
 
-		// ---- B9 Notifications ----
+		// ---- Notifications ----
 
 		[Fact]
 		public void WhenTheAppIsPausedWithCoinsToCollectFiveRemindersAreScheduled()
@@ -484,7 +484,7 @@ namespace Game.Tests
 			Assert.Equal(5, AndroidNotifications.scheduledNotifications.Count);
 		}
 
-		// ---- B10 Asset bundles ----
+		// ---- Asset bundles ----
 
 		[Fact]
 		public void AStageBundleWhoseDownloadFailsIsReportedAndTheFirstStageOpensInstead()
@@ -512,7 +512,7 @@ namespace Game.Tests
 			Assert.Equal("Lobby", AppEnvironment.instance.PreviousStageName);
 		}
 
-		// ---- B11 Resources, B12 localisation ----
+		// ---- Resources, localisation ----
 
 		[Fact]
 		public void PrefabsAreFoundUnderTheirTagThenUnderTheirNameAlone()
@@ -546,7 +546,7 @@ namespace Game.Tests
 			finally { CultureInfo.CurrentUICulture = culture; }
 		}
 
-		// ---- B13 Caching ----
+		// ---- Caching ----
 
 		static byte[] Png(int width, int height)
 		{
@@ -599,7 +599,7 @@ namespace Game.Tests
 			finally { listener.Close(); }
 		}
 
-		// ---- B14 Server requests, B15 analytics ----
+		// ---- Server requests, analytics ----
 
 		[Fact]
 		public void ServerRequestsCarryThePlayersStandardFields()
@@ -636,7 +636,7 @@ namespace Game.Tests
 			Assert.Equal("Lobby", crash["stage_name"]);
 		}
 
-		// ---- B16 Logging ----
+		// ---- Logging ----
 
 		[Fact]
 		public void TheLogKeepsTheLast200EntriesAndWritesErrorsWithTheirStack()
@@ -656,7 +656,7 @@ namespace Game.Tests
 			Assert.False(string.IsNullOrEmpty(recent.Last().stack));
 		}
 
-		// ---- B17 Screens and dialogs ----
+		// ---- Screens and dialogs ----
 
 		[Fact]
 		public void ADialogByNameIsShownOnceUntilItIsClosed()
@@ -698,7 +698,7 @@ namespace Game.Tests
 			Assert.Equal(alert.transform.position.z - 10f, third.transform.position.z);
 		}
 
-		// ---- B18 Pause ----
+		// ---- Pause ----
 
 		[Fact]
 		public void PausingIsCountedByCallerAndHoldsTimeAndSound()
@@ -729,7 +729,7 @@ namespace Game.Tests
 			Assert.Equal((1, 1), (paused, resumed));
 		}
 
-		// ---- B19 Sound ----
+		// ---- Sound ----
 
 		[Fact]
 		public void TheSpinSoundFadesOutAndStopsThenFadesBackInLooping()
@@ -775,7 +775,7 @@ namespace Game.Tests
 			Assert.Equal(3, Object.FindObjectsOfType<AudioSource>().Count(s => s.clip == clip && s.isPlaying));
 		}
 
-		// ---- B20 Settings screens ----
+		// ---- Settings screens ----
 
 		[Fact]
 		public void MuteInTheSettingsScreenSilencesTheAppAndIsRemembered()
@@ -868,7 +868,7 @@ namespace Game.Tests
 			Assert.Equal("Lobby", form.resourceTag);
 		}
 
-		// ---- B21 Contact us ----
+		// ---- Contact us ----
 
 		static ContactUsScreen OpenContactForm(Lobby lobby, string name, string email, string message)
 		{
@@ -951,7 +951,7 @@ namespace Game.Tests
 			Assert.False(instructions.activeSelf);
 		}
 
-		// ---- B22 Facebook ----
+		// ---- Facebook ----
 
 		[Fact]
 		public void TheSettingsToggleSignsInWithTheDetailsAskedAndSignsOutWhenPressedAgain()

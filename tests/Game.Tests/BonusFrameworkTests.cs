@@ -10,7 +10,7 @@ using Random = UnityEngine.Random;
 
 namespace Game.Tests
 {
-	/// <summary>Area G1: the bonus result generators and the pick bonuses, each opened the way Machine.DisplayBonus opens
+	/// <summary>The bonus result generators and the pick bonuses, each opened the way Machine.DisplayBonus opens
 	/// a machine's "BonusScreen" (by the machine's tag) behind the launch check, played by clicks to its end.</summary>
 	public class BonusFrameworkTests : EngineTest
 	{
@@ -49,7 +49,7 @@ namespace Game.Tests
 
 		static int Amount(string text) { return int.Parse(text.Replace(",", "").TrimStart('+')); }
 
-		// ---------------------------------------------------------------- G1.8 Pyramid
+		// ---------------------------------------------------------------- Pyramid
 
 		/// <summary>Taps a lit brick of each layer in turn until the bonus is over; gives the amounts the bricks revealed.</summary>
 		static List<int> PlayPyramid(PyramidBonus bonus, Func<bool> over)
@@ -83,7 +83,7 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		// ---------------------------------------------------------------- G1.7 Fortune cookies
+		// ---------------------------------------------------------------- Fortune cookies
 
 		/// <summary>Cracks open the cookies that can be tapped until the bonus is over; gives the amounts they showed and
 		/// whether the VIP level came.</summary>
@@ -120,7 +120,7 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		// ---------------------------------------------------------------- G1.11 Stop to match
+		// ---------------------------------------------------------------- Stop to match
 
 		[Fact]
 		public void StopToMatchPaysTheReelsStoppedOnTheTargetImageOverThreeRounds()
@@ -156,7 +156,7 @@ namespace Game.Tests
 			Assert.InRange(matched, 3, 9);
 		}
 
-		// ---------------------------------------------------------------- G1.2-G1.5 Item selection bonuses
+		// ---------------------------------------------------------------- Item selection bonuses
 
 		/// <summary>Taps the items one after another, as a player does, until the bonus hands its amount back; an item
 		/// counts as picked once the bonus took the tap (its button goes off).</summary>
@@ -251,7 +251,7 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		// ---------------------------------------------------------------- G1.6 Multi-selection
+		// ---------------------------------------------------------------- Multi-selection
 
 		[Fact]
 		public void MultiSelectionPaysTheItemScoresUntilTheEndItemThroughShufflesAndDoubling()
@@ -295,7 +295,7 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		// ---------------------------------------------------------------- G1.13 Rock paper scissors
+		// ---------------------------------------------------------------- Rock paper scissors
 
 		[Fact]
 		public void RockPaperScissorsPaysThePlayersVictoriesUntilThreeWinsOfEitherSide()
@@ -334,7 +334,7 @@ namespace Game.Tests
 			Assert.Equal(Tools.getNumericFormatString(score), shownAtEnd);
 		}
 
-		// ---------------------------------------------------------------- G1.12 Roulette
+		// ---------------------------------------------------------------- Roulette
 
 		[Fact]
 		public void RouletteShowsAScoreTimesTheMultiplierSpikeTheBallEntersAndPaysThePresetWin()
@@ -467,7 +467,7 @@ namespace Game.Tests
 			Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("AdManager"));
 		}
 
-		// ---------------------------------------------------------------- G1.14 Bonus selection
+		// ---------------------------------------------------------------- Bonus selection
 
 		/// <summary>The test server hands out each bonus bundle the way the game server does: asset_bundle_url gives its
 		/// address, and the address answers with the bundle.</summary>
@@ -548,7 +548,7 @@ namespace Game.Tests
 			Assert.Equal(new[] { 300 }, won);
 		}
 
-		// ---------------------------------------------------------------- G1.9 Cloud row, G1.10 Card pick (their controllers are not in src: the test plays it)
+		// ---------------------------------------------------------------- Cloud row, Card pick (their controllers are not in src: the test plays it)
 
 		[Fact]
 		public void ACloudRowTakesOneCloudAndShowsItsWinOnIt()
@@ -624,7 +624,7 @@ namespace Game.Tests
 			Assert.Equal(start, card.transform.position);
 		}
 
-		// ---------------------------------------------------------------- G1.1 Result generators
+		// ---------------------------------------------------------------- Result generators
 
 		static int Sum(IEnumerable<BonusResultEntry> strip) { return strip.Where(e => e.EntryType == BonusEntryType.DecimalValue).Sum(e => (int)e.EntryValue); }
 

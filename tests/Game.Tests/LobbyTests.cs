@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Area H: the lobby stages (src/Resources/Lobby/Stage.json, the Panda lobby of GameConfig's stage list, and
+	/// <summary>The lobby stages (src/Resources/Lobby/Stage.json, the Panda lobby of GameConfig's stage list, and
 	/// one stage per other lobby GUI), opened behind the launch check as ConnectionStage and AppEnvironment open them and
 	/// driven by tk2d clicks, touches, frames, PlayerPrefs and the test server's replies.</summary>
 	public class LobbyTests : EngineTest
@@ -76,7 +76,7 @@ namespace Game.Tests
 			server.On("bundles/" + stage + ".unity3d", "bundle bytes");
 		}
 
-		// ---- H1 Lobby stage, H6 Panda Slots lobby ----
+		// ---- Lobby stage, Panda Slots lobby ----
 
 		[Fact]
 		public void AMachineButtonOpensItsMachineStage()
@@ -269,7 +269,7 @@ namespace Game.Tests
 			Assert.Equal("501,000", Text(lobby, "LobbyGUI/Balance"));
 		}
 
-		// ---- H2 stage download, H12 download-failed popups ----
+		// ---- stage download, download-failed popups ----
 
 		[Fact]
 		public void AFailedDownloadShowsTheFailedPopupAndFreesTheButton()
@@ -311,7 +311,7 @@ namespace Game.Tests
 			Assert.Equal(1, PlayerPreferencesWriter.GetInt("1_version"));
 		}
 
-		// ---- H3 stage unlock ----
+		// ---- stage unlock ----
 
 		[Fact]
 		public void ALevelUpInAMachineOffersTheNewlyUnlockedMachineWhoseDownloadFailsInThePopup()
@@ -351,7 +351,7 @@ namespace Game.Tests
 			Assert.Contains(server.Requests, r => r.route == "asset_bundle_url" && r.form.Contains("bundle=1&"));
 		}
 
-		// ---- H4 featured machine ----
+		// ---- featured machine ----
 
 		[Theory]
 		[InlineData("1", "1", "1_Reel_Front", true)]
@@ -370,7 +370,7 @@ namespace Game.Tests
 			Assert.Equal(oneUnlocked, At(lobby, "LobbyGUI/Machines/Pages/Page2/1").GetComponent<tk2dUIItem>().enabled);
 		}
 
-		// ---- H6 paging and H13 swipes ----
+		// ---- paging and swipes ----
 
 		static string PandaPage(Lobby lobby)
 		{
@@ -521,7 +521,7 @@ namespace Game.Tests
 			Assert.Equal(1, server.Requests.Count(r => r.route == "isFirstMission.php"));
 		}
 
-		// ---- H7 Legend Slots lobby ----
+		// ---- Legend Slots lobby ----
 
 		[Fact]
 		public void LegendLockedPanelShowsItsRequirementThenTakesPressesAgain()
@@ -621,7 +621,7 @@ namespace Game.Tests
 			Assert.False(Active(lobby, "LobbyGUI/MoreGamesAirship/RightParticles"));
 		}
 
-		// ---- H8 Turbo Slots lobby ----
+		// ---- Turbo Slots lobby ----
 
 		[Fact]
 		public void TurboLockedButtonShowsItsLevelInAPopup()
@@ -678,7 +678,7 @@ namespace Game.Tests
 			Assert.True(At(lobby, "LobbyGUI/LeftArrow").GetComponent<ParticleSystem>().particleCount > left);
 		}
 
-		// ---- H9 Unicorn Slots lobby ----
+		// ---- Unicorn Slots lobby ----
 
 		[Fact]
 		public void UnicornLockLayerShowsTheRequiredLevel()
@@ -732,7 +732,7 @@ namespace Game.Tests
 			Assert.NotNull(Object.FindObjectOfType<TweenDownloadFailedPopup>());
 		}
 
-		// ---- H10 Slot Bonanza lobby ----
+		// ---- Slot Bonanza lobby ----
 
 		static string[] BonanzaPage(Lobby lobby)
 		{
@@ -833,7 +833,7 @@ namespace Game.Tests
 			Assert.False(At(button, "StageDownloadGroup").gameObject.activeSelf);
 		}
 
-		// ---- H11 WebPortal lobby ----
+		// ---- WebPortal lobby ----
 
 		[Fact]
 		public void WebPortalLobbyCollectsAndOpensAnUnlockedMachine()

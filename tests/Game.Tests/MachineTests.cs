@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Area D: the machine stages and their HUD, opened behind the launch check the way the lobby opens them and
+	/// <summary>The machine stages and their HUD, opened behind the launch check the way the lobby opens them and
 	/// driven by tk2d clicks and frames: Ghost (lines), Rhino (ways, progressive jackpots, vertical GUI, themed free spins),
 	/// Bursting and Burning (cascades). Unity's Random is seeded before each spin.</summary>
 	public class MachineTests : EngineTest
@@ -75,7 +75,7 @@ namespace Game.Tests
 			AssertNoExceptions();
 		}
 
-		/// <summary>D3: a huge (2x2) wild of Rhino's height configuration lands over two reels; when they stop it plays its sound, scales away and splits into the wilds beneath, which take the wild's sprite animation.</summary>
+		/// <summary>A huge (2x2) wild of Rhino's height configuration lands over two reels; when they stop it plays its sound, scales away and splits into the wilds beneath, which take the wild's sprite animation.</summary>
 		[Fact]
 		public void AHugeWildLandsOverTwoReelsAndWhenTheyStopScalesAwayAndSplitsIntoTheWildsBeneath()
 		{

@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Area E: the win, level and info screens, opened from the machine's own paths (a spin's win or result
+	/// <summary>The win, level and info screens, opened from the machine's own paths (a spin's win or result
 	/// reaching the Machine, its GUI's buttons), the lobby's, or the way their callers open them.</summary>
 	public class ScreensTests : EngineTest, IDisposable
 	{

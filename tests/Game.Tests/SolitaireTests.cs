@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Area K: the Klondike solitaire stage ("Harol", src/Resources/Harol/Stage.json, in GameConfig's stage list),
+	/// <summary>The Klondike solitaire stage ("Harol", src/Resources/Harol/Stage.json, in GameConfig's stage list),
 	/// opened behind the launch check as the stages replace each other, with a seeded deal, and played by taps, drags and
 	/// its buttons.</summary>
 	public class SolitaireTests : EngineTest

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Area I: the store, billing and promotions, from the machine's and the lobby's buttons and the game
+	/// <summary>The store, billing and promotions, from the machine's and the lobby's buttons and the game
 	/// server's answers (the test's own server), with billing answering unpaid unless the test completes a purchase.</summary>
 	public class StoreTests : EngineTest, IDisposable
 	{

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	/// <summary>Area L: the debug menu over the debug spin services (src/Resources/Prefabs/DebugMenu.json), the build-info
+	/// <summary>The debug menu over the debug spin services (src/Resources/Prefabs/DebugMenu.json), the build-info
 	/// FPS counter behind the settings screen's version taps and the memory screen, the automated machine test and the
 	/// bonus harness (scenes loaded over the running app), the After Effects example scenes, the main camera's adjusters
 	/// and the small visual helpers (src/Resources/Scenes/VisualHelpers.json).</summary>
