@@ -54,7 +54,6 @@ namespace MelriRia
 		}
 
 		private void OnUnityLog(string message, string stackTrace, UnityEngine.LogType type) {
-			System.Diagnostics.StackTrace currentStackTrace = new System.Diagnostics.StackTrace();
 			_registeredLogs(message,stackTrace,type);
 		}
 

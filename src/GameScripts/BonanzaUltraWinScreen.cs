@@ -144,8 +144,7 @@ namespace MelriRia
 			float currentAmount = this.winAmount;
 			Coroutine routine = StartCoroutine(this.startTweeningRoutine());
 			StartCoroutine(this.moveCoinPile());
-			Coroutine routineFireWork = StartCoroutine(this.ShootFireWorks());
-			this.fireWorksRoutine = routineFireWork;
+			this.fireWorksRoutine = StartCoroutine(this.ShootFireWorks());
 		}
 		
 		private void onClose()
