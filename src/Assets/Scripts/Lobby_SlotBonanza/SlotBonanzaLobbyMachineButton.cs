@@ -113,7 +113,7 @@ namespace MelriRia
 			stageDownloadProgress.FinishDownloadSequence(downloadSucceeded);
 		}
 
-		public void onStageDownloadCompleted()
+		public void onStageDownloadStarted()
 		{
 			button.enabled = false;
 			stageDownloadProgress.StartDownloadSequence();
@@ -122,7 +122,7 @@ namespace MelriRia
 		public void setStageDownloadStatus(bool isDownloading)
 		{
 			if (isDownloading) {
-				onStageDownloadCompleted ();
+				onStageDownloadStarted ();
 			}
 		}
 		#endregion

@@ -238,7 +238,7 @@ namespace MelriRia{
 		//XXX Called from Js
 		public override void onStageDownloadStarted(string stageName)
 		{
-			_turboMachines[stageName].onStageDownloadCompleted();
+			_turboMachines[stageName].onStageDownloadStarted();
 		}
 		
 		public override void SetUIStatus(bool enabled)

@@ -101,7 +101,7 @@ namespace MelriRia{
 			_downloadProgressComponent.FinishDownloadSequence();
 		}
 		
-		public void onStageDownloadCompleted()
+		public void onStageDownloadStarted()
 		{
 			this.button.enabled = false;
 			_downloadProgressComponent.StartDownloadSequence();
@@ -112,7 +112,7 @@ namespace MelriRia{
 		{
 			if(isDownloading)
 			{
-				this.onStageDownloadCompleted();
+				this.onStageDownloadStarted();
 			}
 		}
 	}
