@@ -29,10 +29,10 @@ public class SphereWorldGameObject : MonoBehaviour {
 	
 	// FixedUpdate is called every physics frame
 	public void FixedUpdate () {
-		thisBodyPos = new Vector2(ObjectCenterOfGravity.transform.position.x, ObjectCenterOfGravity.transform.position.y);
-		centerOfGravityBodyPos = new Vector2(transform.position.x, transform.position.y);
+		centerOfGravityBodyPos = new Vector2(ObjectCenterOfGravity.transform.position.x, ObjectCenterOfGravity.transform.position.y);
+		thisBodyPos = new Vector2(transform.position.x, transform.position.y);
 		//Add on that direction/force 
-		ObjectBody.velocity += (thisBodyPos - centerOfGravityBodyPos).normalized * acceleration * ObjectBody.mass * GravityMultiplier;
+		ObjectBody.velocity += (centerOfGravityBodyPos - thisBodyPos).normalized * acceleration * ObjectBody.mass * GravityMultiplier;
 
 		if(LookAtCenterOfGravity)
 		{	
