@@ -40,7 +40,7 @@ public class LoadingManager
         if (!_loadingEnabled)
         {
             GameObject loadingContainer = ResourceManager.sharedManager.LoadPrefab(A.j.wg(77110), m_resourceRequestTag);
-            _loading_screen_gameObj = (GameObject)GameObject.Instantiate(loadingContainer);
+            _loading_screen_gameObj = GameObject.Instantiate(loadingContainer);
             _loading_screen_instance = _loading_screen_gameObj.GetComponent<LoadingScreen>();
             _loading_screen_instance.timeout = timeout;
             _loading_screen_instance.LoadingText = loadingText;
@@ -58,7 +58,7 @@ public class LoadingManager
     private IStageLoader getStageLoader(string requestTag)
     {
         GameObject stage_loader_prefab = ResourceManager.sharedManager.LoadPrefab(A.j.wg(77137), requestTag);
-        GameObject stage_loader = (GameObject)GameObject.Instantiate (stage_loader_prefab);
+        GameObject stage_loader = GameObject.Instantiate(stage_loader_prefab);
         IStageLoader loader = (IStageLoader)stage_loader.GetComponent (typeof(IStageLoader));
         return loader;
     }

@@ -130,7 +130,7 @@ namespace MelriRia
 				yield return (new WaitForSeconds(1.5f));
 				float num = UnityEngine.Random.Range(-300f, 300f);
 				float num2 = UnityEngine.Random.Range(100f, 200f);
-				GameObject gameObject = UnityEngine.Object.Instantiate(this.fireWorkGameObject, new Vector3(num, num2, this.fireWorkGameObject.transform.localPosition.z), Quaternion.identity) as GameObject;
+				GameObject gameObject = UnityEngine.Object.Instantiate(this.fireWorkGameObject, new Vector3(num, num2, this.fireWorkGameObject.transform.localPosition.z), Quaternion.identity);
 				gameObject.transform.parent = this.fireWorkGameObject.transform.parent;
 				gameObject.transform.localPosition = new Vector3(num, num2, this.fireWorkGameObject.transform.localPosition.z);
 				gameObject.GetComponent<PDUnity>().Play();

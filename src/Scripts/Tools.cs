@@ -261,7 +261,7 @@ namespace MelriRia
 			for(int coinCreationIndex = 0; coinCreationIndex <data.numberOfCoins; coinCreationIndex ++)
 			{
 
-				GameObject coinObject = GameObject.Instantiate(coin) as GameObject ;			//create a coin
+				GameObject coinObject = GameObject.Instantiate(coin) ;			//create a coin
 				totalDelay += data.delayBetweenCoins;
 				tweenCoin(data.shootFrom, data.shootTo, data.speed, totalDelay, coinObject);	
 			}

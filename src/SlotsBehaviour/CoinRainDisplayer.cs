@@ -86,7 +86,7 @@ namespace MelriRia
                 }
 
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab("CoinRainScreen", resourceRequestTag);
-                GameObject prefabClone = GameObject.Instantiate(prefab) as GameObject;
+                GameObject prefabClone = GameObject.Instantiate(prefab);
                 CoinRainScreen coinRain = prefabClone.GetComponent<CoinRainScreen>();
                 coinRain.onDisplayWin = DisplayWin;
                 coinRain.Display(values, () => { onWinEnd(0); } );

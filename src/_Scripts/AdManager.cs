@@ -196,7 +196,7 @@ namespace MelriRia
 
         private void RegisterAdNetwork<T>(AdNetworkId adNetworkId) where T : AdNetwork
         {
-            AdNetwork adNetwork = (AdNetwork) gameObject.AddComponent<T>();
+            AdNetwork adNetwork = gameObject.AddComponent<T>();
             _adNetworks.Add(adNetworkId, adNetwork);
             adNetwork.onInterstitialShow += OnInterstitialShow;
             adNetwork.onInterstitialClosed += OnInterstitialClosed;

@@ -774,7 +774,7 @@ namespace MelriRia
 
             if (Debug.isDebugBuild)
             {
-                spinService = machineSettings.MACHINE_TYPE == MachineType.CASCADE ? new DebugCascadingSpinService(machineSettings, machineData) : (ISpinService)new DebugSpinService(machineSettings, machineData);
+                spinService = machineSettings.MACHINE_TYPE == MachineType.CASCADE ? new DebugCascadingSpinService(machineSettings, machineData) : new DebugSpinService(machineSettings, machineData);
                 debugMenu = DebugMenu.Create((IDebugSpinService)spinService, player, closeBonusScreen, machineSettings.MACHINE_TAG);
                 debugMenu.transform.parent = transform;
             }

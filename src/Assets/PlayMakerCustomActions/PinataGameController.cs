@@ -188,7 +188,7 @@ public class PinataGameController : AbstractBonus
 
 	void InstantiateParticles(GameObject particlesPrefab, Vector2 position)
 	{
-		GameObject go = Instantiate(particlesPrefab) as GameObject;
+		GameObject go = Instantiate(particlesPrefab);
 		go.transform.parent = _particlesLayer.transform;
 
 		Vector3 v = new Vector3(position.x, position.y, _particlesLayer.transform.position.z);

@@ -349,7 +349,7 @@ namespace MelriRia
 
         void ReplaceStage(GameObject stagePrefab, StageOpenTriggerType openTriggerType, Action OnReplaceStageComplete)
         {
-            GameObject stageInstance = (GameObject)Object.Instantiate(stagePrefab);
+            GameObject stageInstance = Object.Instantiate(stagePrefab);
             var stageScript = stageInstance.GetComponentInChildren<AbstractStage>();
             
             if (this.stageScript != null)

@@ -21,7 +21,7 @@ namespace MelriRia
 		void Start()
 		{
 			GameObject bonusPrefab = ResourceManager.sharedManager.LoadPrefab("machines", machineTag);
-			GameObject bonusInstance = (GameObject)Object.Instantiate(bonusPrefab);
+			GameObject bonusInstance = Object.Instantiate(bonusPrefab);
 			
 			IBonus bonus = bonusInstance.GetComponent<AbstractBonus>();
 			Screen screen = bonusInstance.GetComponent<Screen>();

@@ -57,7 +57,7 @@ namespace MelriRia
             {
                 CoinRainDisplayer.CoinRainValue value = results[0];
 
-                GameObject newObject = (GameObject)GameObject.Instantiate(coinPrefab);
+                GameObject newObject = GameObject.Instantiate(coinPrefab);
                 CoinRainCoin coink = newObject.GetComponent<CoinRainCoin>();
                 coink.onDisplayWin = OnDisplayWin;
                 Color color = coinColors[value.valueType];

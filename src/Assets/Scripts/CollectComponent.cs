@@ -9,7 +9,7 @@ namespace MelriRia
 
         const int CASH_COLLECT_BASE = 500;
         const int CASH_COLLECT_BONUS_I = 20;
-        const float DEFAULT_COLLECT_INTERVAL = (float)3; //Hours
+        const float DEFAULT_COLLECT_INTERVAL = 3; //Hours
 
         public delegate void CollectChange(string newLabel, bool canCollect);
         public CollectChange onCollectChange;
@@ -28,7 +28,7 @@ namespace MelriRia
             while (true)
             {
                 updateCollect();
-                yield return new WaitForSeconds((float)1);
+                yield return new WaitForSeconds(1);
             }
         }
 

@@ -46,7 +46,7 @@ namespace MelriRia
                 symbol.symbol.gameObject.SetActive(false);
                 symbolPool.Add(symbol.symbol);
 
-                GameObject animation = (GameObject)GameObject.Instantiate(animationPrefabsDict[symbol.resultSymbolData.itemIdentifier]);
+                GameObject animation = GameObject.Instantiate(animationPrefabsDict[symbol.resultSymbolData.itemIdentifier]);
                 bool m_wild_played = SoundManager.sharedManager().playEffectAndBlockForInterval(this.m_transitionSound, "TransformingtoWilds", 0.3f);
 
                 if (animation == null)

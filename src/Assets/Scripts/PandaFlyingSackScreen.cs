@@ -103,21 +103,21 @@ namespace MelriRia
 
         private void InstantiateLantern()
         {
-            FlyingSackLantern lantern = (Instantiate(lanternPrefab) as GameObject).GetComponent<FlyingSackLantern>();
+            FlyingSackLantern lantern = Instantiate(lanternPrefab).GetComponent<FlyingSackLantern>();
             lantern.gameObject.transform.parent = this.transform;
             lantern.transform.localPosition = new Vector3(0, 0, 0f);
 
             int xRange = 375;
-            Vector3 lanternStartPos = new Vector3((float)UnityEngine.Random.Range(-xRange, xRange), -450f, 0f);
+            Vector3 lanternStartPos = new Vector3(UnityEngine.Random.Range(-xRange, xRange), -450f, 0f);
             while (Mathf.Abs(runningPosition.x - lanternStartPos.x) < 100f)
             {
-                lanternStartPos = new Vector3((float)UnityEngine.Random.Range(-xRange, xRange), -450f, 0f);
+                lanternStartPos = new Vector3(UnityEngine.Random.Range(-xRange, xRange), -450f, 0f);
             }
 
             runningPosition = lanternStartPos;
 
             var randomX = UnityEngine.Random.Range(-20, 20);
-            Vector3 lanternEndPath = new Vector3( (float)randomX, 880f, 0f);
+            Vector3 lanternEndPath = new Vector3(randomX, 880f, 0f);
             lantern.setPath(lanternStartPos, lanternStartPos + lanternEndPath);
             lantern.startMovement(7.5f);
 

@@ -32,7 +32,7 @@ public class GoldShineScatterBuildupExecutor : MonoBehaviour, IScatterBuildupExe
 		Bounds viewportBounds = reel.getViewportBounds();
 		Vector3 boundCenter = viewportBounds.center;
 
-		goldFrameObjectInScene = Instantiate(goldFrameObjectPrefab) as GameObject;
+		goldFrameObjectInScene = Instantiate(goldFrameObjectPrefab);
 		goldFrameObjectInScene.transform.position = boundCenter;
 		goldFrameCurrentRenderer = goldFrameObjectInScene.GetComponent<SpriteRenderer>();
 		GoTween goldFrameTween = goldFrameCurrentRenderer.FadeUUShader(0.2f, 1);

@@ -131,11 +131,11 @@ namespace MelriRia
             long currentWin = sideExperienceWin.getSymbolsSideExperienceData()[0].addedReward;
             foreach (Symbol symbol in symbolsList)
             {
-                GameObject particleObj = (GameObject)GameObject.Instantiate(particleToShootPrefab);
+                GameObject particleObj = GameObject.Instantiate(particleToShootPrefab);
 
                 shootItem(symbol.transform, particleObj, target, shootToBarDuration);
 
-                GameObject effectOnSymbol = (GameObject)GameObject.Instantiate(effectOnSymbolPrefab);
+                GameObject effectOnSymbol = GameObject.Instantiate(effectOnSymbolPrefab);
                 ITextComponent currentRewardText = (ITextComponent)effectOnSymbol.GetComponentInChildren(typeof(ITextComponent));
                 currentRewardText.text = string.Format("{0}", Tools.convetToThreeDigitWithEnding(currentWin));
 
@@ -227,7 +227,7 @@ namespace MelriRia
             }
             yield return new WaitForSeconds(completeExperienceDelay);
 
-            SymbolSideBarWinScreen endScreen = GameObject.Instantiate(endScreenPrefab) as SymbolSideBarWinScreen;
+            SymbolSideBarWinScreen endScreen = GameObject.Instantiate(endScreenPrefab);
             endScreen.scoreText.text = Tools.getNumericFormatString(innerCurrentReward);
             endScreen.button.OnClick += () =>
                 {
@@ -314,7 +314,7 @@ namespace MelriRia
                 return;
             }
             isEnabled = false;
-            GameObject instance = (GameObject)GameObject.Instantiate(instructionsScreenPrefab);
+            GameObject instance = GameObject.Instantiate(instructionsScreenPrefab);
             instance.transform.parent = transform.root;
             SymbolSideBarInstructionScreen instructionScreen = instance.GetComponent<SymbolSideBarInstructionScreen>();
             instructionScreen.setSprite(symbolSprite.spriteId);

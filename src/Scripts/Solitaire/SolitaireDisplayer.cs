@@ -39,7 +39,7 @@ namespace MelriRia
         //*****************************************************************
         public SolitaireCardGUI createSolitaireGameObject(SolitaireCard i_SolitaireCard)
         {
-            GameObject cardObject = Instantiate(m_CardPrefab) as GameObject;
+            GameObject cardObject = Instantiate(m_CardPrefab);
             cardObject.transform.parent = m_CardsContainer != null ? m_CardsContainer : transform;
             cardObject.SetActive(true);
 

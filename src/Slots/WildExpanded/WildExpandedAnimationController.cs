@@ -62,10 +62,10 @@ namespace MelriRia
                 if (symbolData.origItemIdentifier == "50190")
                 {
 
-                    GameObject smallWildAnimation = UnityEngine.Object.Instantiate(m_SmallWildAnimation) as GameObject;
+                    GameObject smallWildAnimation = UnityEngine.Object.Instantiate(m_SmallWildAnimation);
                     smallWildAnimation.transform.position = symbolData.symbol.transform.position;
                     Invoke("playSmallSound", smallWildSoundDelay);
-                    ((Component)symbolData.symbol).gameObject.SetActive(false);
+                    symbolData.symbol.gameObject.SetActive(false);
                     m_WildAnimationsList.Add(smallWildAnimation);
                 }
                 symbolDataList.Add(symbolData);
@@ -94,7 +94,7 @@ namespace MelriRia
             destroyWildSymbols();
             wildAnimationToBeDeleted = null;
 
-            ((Component)symbolData.symbol).gameObject.SetActive(true);
+            symbolData.symbol.gameObject.SetActive(true);
 
             List<string> middleSymbolSprites = MachineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
 
@@ -102,23 +102,23 @@ namespace MelriRia
 
             if (symbolData.isInTheMiddle)
             {
-                wildAnimationToBeDeleted = (UnityEngine.Object.Instantiate(m_WildAnimationTransition) as GameObject);
-                wildAnimationToBeDeleted.transform.position = ((Component)symbolData.symbol).transform.position + new Vector3(0, 0, 4);
+                wildAnimationToBeDeleted = UnityEngine.Object.Instantiate(m_WildAnimationTransition);
+                wildAnimationToBeDeleted.transform.position = symbolData.symbol.transform.position + new Vector3(0, 0, 4);
                 SoundManager.sharedManager().playEffect(m_WildAnimationTransitionAudioClip);
                 if (m_SecondaryWildAnimationTransitionAudioClip != null) {
                     SoundManager.sharedManager().playEffect(m_SecondaryWildAnimationTransitionAudioClip);
                 }
 
-                wildAnimationToBeDeleted.transform.parent = ((Component)symbolData.symbol).transform.parent;
+                wildAnimationToBeDeleted.transform.parent = symbolData.symbol.transform.parent;
 
                 tk2dSpriteAnimator wildAnimator = wildAnimationToBeDeleted.GetComponent<tk2dSpriteAnimator>();
 
                 wildAnimator.AnimationCompleted += delegate (tk2dSpriteAnimator spriteAnimator, tk2dSpriteAnimationClip clip)
                 {
                     Destroy(wildAnimationToBeDeleted);
-                    GameObject wildAnimation = UnityEngine.Object.Instantiate(m_WildAnimation) as GameObject;
-                    wildAnimation.transform.parent = ((Component)symbolData.symbol).transform.parent;
-                    wildAnimation.transform.position = ((Component)symbolData.symbol).gameObject.transform.position + new Vector3(0, 0, 4);
+                    GameObject wildAnimation = UnityEngine.Object.Instantiate(m_WildAnimation);
+                    wildAnimation.transform.parent = symbolData.symbol.transform.parent;
+                    wildAnimation.transform.position = symbolData.symbol.gameObject.transform.position + new Vector3(0, 0, 4);
                     if (TallAnimationSoundSource == null)
                     {
                         TallAnimationSoundSource = SoundManager.sharedManager().PlayEffectLooped(m_TallWildAnimationAudioClip);

@@ -53,15 +53,15 @@ namespace MelriRia
                     GameObject multiplierWildAnimation = null;
                     if (symbolData.isDoubleMultiplier)
                     {
-                        multiplierWildAnimation = UnityEngine.Object.Instantiate(m_DoubleMultiplierAnimation) as GameObject;
+                        multiplierWildAnimation = UnityEngine.Object.Instantiate(m_DoubleMultiplierAnimation);
                     }
                     else
                     {
-                        multiplierWildAnimation = UnityEngine.Object.Instantiate(m_TripleMultiplierAnimation) as GameObject;
+                        multiplierWildAnimation = UnityEngine.Object.Instantiate(m_TripleMultiplierAnimation);
                     }
-                    multiplierWildAnimation.transform.position = ((Component)symbolData.symbol).transform.position + new Vector3(0, 0, 4);
+                    multiplierWildAnimation.transform.position = symbolData.symbol.transform.position + new Vector3(0, 0, 4);
                     symbolData.reelObject.addReelObject(multiplierWildAnimation);
-                    ((Component)symbolData.symbol).gameObject.SetActive(false);
+                    symbolData.symbol.gameObject.SetActive(false);
                     wildSymbols.Add(symbolData.symbol);
                     m_WildMultiplierAnimationsList.Add(multiplierWildAnimation);
                 }

@@ -260,7 +260,7 @@ namespace MelriRia.Bonuses
                                             this.m_Truck.transform.position.y + this.m_PointsYoffset,
                                             this.m_Truck.transform.position.z);
 
-            GameObject dynamicObject = Instantiate(m_Points, target, Quaternion.identity) as GameObject;
+            GameObject dynamicObject = Instantiate(m_Points, target, Quaternion.identity);
 
             dynamicObject.GetComponent<MonsterTruckPointsScript>().m_Points.text = "+" + i_Value;
 
@@ -270,7 +270,7 @@ namespace MelriRia.Bonuses
         {
             SoundManager.sharedManager().playEffect(exhaust_sound);
 
-            GameObject dynamicObject = Instantiate(this.m_ParticleFX, i_Target, Quaternion.identity) as GameObject;
+            GameObject dynamicObject = Instantiate(this.m_ParticleFX, i_Target, Quaternion.identity);
 
             dynamicObject.transform.Rotate(new Vector3(0.0f, 180.0f, 0.0f));
         }

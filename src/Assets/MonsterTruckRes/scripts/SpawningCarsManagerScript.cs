@@ -62,7 +62,7 @@ namespace MelriRia.Bonuses
                     {
                         Vector3 target = new Vector3(Random.Range(-m_XOffset, m_XOffset) + m_Track[(trackPosition + iCar) % m_Track.Length], m_Ypos, transform.position.z); //Target position of the car.
 
-                        GameObject dynamicObject = Instantiate(m_Cars[Random.Range(0, m_Cars.Length)], target, Quaternion.identity) as GameObject;
+                        GameObject dynamicObject = Instantiate(m_Cars[Random.Range(0, m_Cars.Length)], target, Quaternion.identity);
 
                         dynamicObject.transform.parent = transform;
 

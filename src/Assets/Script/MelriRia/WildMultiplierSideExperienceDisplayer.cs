@@ -32,7 +32,7 @@ namespace MelriRia{
 
 		void SetupMultiplierWild(){
 			GameObject prefabToLoad = ResourceManager.sharedManager.LoadPrefab(MachineResourcePathCustomizer.WILD_MULTIPLIER_ANIMATION_PREFAB_PATH,machineSettings.MACHINE_TAG); 
-			GameObject multiplierWildPrefab = GameObject.Instantiate(prefabToLoad) as GameObject;
+			GameObject multiplierWildPrefab = GameObject.Instantiate(prefabToLoad);
 
 			multiplierWildPrefab.transform.parent = gameObject.transform;
 			myWildMultiplierAnimationController = multiplierWildPrefab.GetComponent<WildMultiplierAnimationController>();

@@ -202,7 +202,7 @@ namespace MelriRia
 			AdData sliderAd = slidingAd;
 
 			GameObject adSliderPrefab = ResourceManager.sharedManager.LoadPrefab("AdSlider");
-			GameObject adSlider = GameObject.Instantiate(adSliderPrefab) as GameObject;
+			GameObject adSlider = GameObject.Instantiate(adSliderPrefab);
 			AdSlider slider = adSlider.GetComponent<AdSlider>();
 
 			slider.loadAd(texture, sliderAd, onSlidingAdClicked);

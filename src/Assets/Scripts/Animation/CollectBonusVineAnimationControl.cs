@@ -16,6 +16,6 @@ public class CollectBonusVineAnimationControl : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		thisRenderer.material.SetFloat(FADE_OUT_PROPERTY, Mathf.Abs((float)(Time.time * speedMult % animationTime) * 2.0f - (float)animationTime));
+		thisRenderer.material.SetFloat(FADE_OUT_PROPERTY, Mathf.Abs((float)(Time.time * speedMult % animationTime) * 2.0f - animationTime));
 	}
 }

@@ -34,7 +34,7 @@ namespace MelriRia
 
 		private GameObject SpawnGem(){
 			GameObject prefab = gemPrefabs[Random.Range(0, gemPrefabs.Count)];
-			GameObject gem = (GameObject)Instantiate(prefab);
+			GameObject gem = Instantiate(prefab);
 			gem.transform.parent = transform;
 			gem.transform.localPosition = new Vector3(Random.Range(fieldMin.x, fieldMax.x), Random.Range(fieldMin.y, fieldMax.y), 0);
 			gem.transform.eulerAngles = new Vector3(0, 0, Random.Range(0f, 360f));

@@ -206,7 +206,7 @@ namespace MelriRia.Bonuses
 		}
 		 
 		private void StartDropScore(float scoreAmount, Vector3 position){
-			GameObject scoreInstance = Instantiate(scoreTextObject) as GameObject;
+			GameObject scoreInstance = Instantiate(scoreTextObject);
 			scoreInstance.transform.parent = transform;
 			scoreInstance.transform.localPosition = new Vector3(position.x, position.y,-5);
 

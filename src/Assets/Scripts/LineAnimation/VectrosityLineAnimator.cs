@@ -47,7 +47,7 @@ public class LineAnimator
         if(machineSettings.data.hasScatterBuildup)
         {
             ScatterBuildupPrefab_ = ResourceManager.sharedManager.LoadPrefab("BurstPrefab", machineSettings.MACHINE_TAG);
-            ScatterBuildupGO_ = GameObject.Instantiate(ScatterBuildupPrefab_) as GameObject;
+            ScatterBuildupGO_ = GameObject.Instantiate(ScatterBuildupPrefab_);
             ScatterBuildup_ = ScatterBuildupGO_.GetComponent(typeof(MelriRia.IScatterBuildupExecutor)) as MelriRia.IScatterBuildupExecutor;
             ScatterBuildupGO_.transform.parent = machineSettings.gameObject.transform;
             ScatterBuildup_.setLineDrawer(m_LineDrawer);

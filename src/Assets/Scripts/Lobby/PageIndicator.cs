@@ -14,7 +14,7 @@ public class PageIndicator : MonoBehaviour
 
         for (int i = 0; i < _indicators.Length; ++i)
         {
-            _indicators[i] = Instantiate(_indicatorPrefab) as tk2dSprite;
+            _indicators[i] = Instantiate(_indicatorPrefab);
             _indicators[i].gameObject.transform.parent = gameObject.transform;
             _indicators[i].gameObject.transform.localPosition = new Vector3(
                 _indicatorPrefab.transform.localPosition.x - _indicatorPrefab.GetBounds().size.x * numOfPages / 2 + _indicatorPrefab.GetBounds().size.x * i,

@@ -26,8 +26,8 @@ public class SpinButton : MonoBehaviour
 
     protected virtual void Start()
     {
-        headTextComponent = headText != null ? headText : (ILocalisedText)headITextComponent;
-        autoSpinTextComponent = autoSpinText != null ? autoSpinText : (ILocalisedText)autoSpinITextComponent;
+        headTextComponent = headText != null ? headText : headITextComponent;
+        autoSpinTextComponent = autoSpinText != null ? autoSpinText : autoSpinITextComponent;
         e_spinSpeed = SPIN_SPEED_SETTINGS.DEFAULT;
         RegisterButtonEvents();
     }

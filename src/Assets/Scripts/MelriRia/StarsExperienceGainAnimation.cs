@@ -44,7 +44,7 @@ namespace MelriRia
 			starsCount = Mathf.Clamp(starsCount, 1, 4);
 			for(int i = 0; i != starsCount; i++)
 			{
-				var starObject = UnityEngine.Object.Instantiate(starPrefab) as GameObject;
+				var starObject = UnityEngine.Object.Instantiate(starPrefab);
 				
 				ExperienceGainStar star = starObject.GetComponent<ExperienceGainStar>();
 				var col = star.starSprite.color;

@@ -204,7 +204,7 @@ namespace MelriRia{
 			{
 				SetUIStatus(false);
 
-				GameObject downloadFailedPopup = Instantiate(_downloadFailedPopupPrefab) as GameObject;
+				GameObject downloadFailedPopup = Instantiate(_downloadFailedPopupPrefab);
 				
 				downloadFailedPopup.transform.parent = this.transform;
 				Vector3 downloadFailedPopupPosition = downloadFailedPopup.transform.position;

@@ -71,10 +71,10 @@ namespace MelriRia{
 		{
 			button.enabled = false;
 
-			GameObject lockedPopup = Instantiate(LockedPopupPrefab) as GameObject;
+			GameObject lockedPopup = Instantiate(LockedPopupPrefab);
 
 			lockedPopup.transform.parent = this.transform;
-			Vector3 popupPosition = ((GameObject)buttonCenterPlaceholder).transform.position;
+			Vector3 popupPosition = buttonCenterPlaceholder.transform.position;
 			popupPosition.z -= 10;
 			lockedPopup.transform.position = popupPosition; 
 

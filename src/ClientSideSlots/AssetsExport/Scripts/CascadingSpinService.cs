@@ -49,31 +49,31 @@ public class CascadingSpinService : ISpinService {
 
 		if (machineSettings.data.sideExperiencesConfiguration.hasPuzzleSideExperience) {
 			PuzzleSideExperience sideExperince = new PuzzleSideExperience ();
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 			oddService.addSideExperienceParser(sideExperince.getSideExperinceOddsParser());
 		}
 		if (machineSettings.data.sideExperiencesConfiguration.hasWildDragonSideExperience) {
 			WildDragonSideExperience sideExperince = new WildDragonSideExperience ();
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 			oddService.addSideExperienceParser(sideExperince.getSideExperinceOddsParser());
 		}
 		if (machineSettings.data.sideExperiencesConfiguration.hasSymbolSideBarSideExperience) {
 			SymbolSideBarSideExperience sideExperince = new SymbolSideBarSideExperience (machineSettings.MACHINE_TAG,machineSettings.data.sideExperiencesConfiguration.sideBarSymbolToCollect) ;
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 			oddService.addSideExperienceParser(sideExperince.getSideExperinceOddsParser());
 		}
 		if (machineSettings.data.sideExperiencesConfiguration.hasCoinRain) {
 			CoinRainSideExperience sideExperince = new CoinRainSideExperience ();
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 			oddService.addSideExperienceParser(sideExperince.getSideExperinceOddsParser());
 		}
 		if (machineSettings.data.sideExperiencesConfiguration.hasWildMultiplierSideExperience) {
 			WildMultiplierSideExperience sideExperince = new WildMultiplierSideExperience ();
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 		}
 		if (machineSettings.data.sideExperiencesConfiguration.hasMatchAnySideExperience) {
 			MatchAnySideExperience sideExperince = new MatchAnySideExperience (spinResultsCalculator ,machineSettings.HEIGHT_CONFIGURATION.regularSymbols, machineSettings) ;
-			sideExperiences.Add ((ISideExperience)sideExperince);
+			sideExperiences.Add (sideExperince);
 			oddService.addSideExperienceParser(sideExperince.getSideExperinceOddsParser());
 		}
 	}
@@ -202,7 +202,7 @@ public class CascadingSpinService : ISpinService {
 			}
 
 
-			CascadeGenerateResultContainer cascade = this.symbolsGenerator.generate (newActualSymols, (List<OddsData>)odds );
+			CascadeGenerateResultContainer cascade = this.symbolsGenerator.generate (newActualSymols, odds);
 			newActualSymbols = cascade.cascadedSymbols;
 			nextSpinResultSet = new ResultSet (this.machineSettings.HEIGHT_CONFIGURATION,machineSettings.GetMachineTableDimensions());
 			nextSpinResultSet.setResultSymbols (cascade.resultSymbols);
@@ -280,7 +280,7 @@ public class CascadingSpinService : ISpinService {
 				reportSpin();
 
 			}
-			this.player.addScore ((long)(bet * lines));
+			this.player.addScore (bet * lines);
 			spinResult.score = bet * lines;
             if(LevelComponent.shouldLevelUp(this.player))
             {
@@ -290,7 +290,7 @@ public class CascadingSpinService : ISpinService {
             this.oddService.IncrementSpin ();
 		}
 
-		this.lastlineWinsData = ((List< LineWinData>)spinResult.lineWinsList);
+		this.lastlineWinsData = spinResult.lineWinsList;
 		if (spinResult.hasScatter) {
 			spinCounters.CurrentFreeSpins += spinResult.freeSpins;
 		}

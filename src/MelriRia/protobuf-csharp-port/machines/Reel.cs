@@ -183,7 +183,7 @@ public class Reel : MonoBehaviour {
 			string symbolId = reelSymbol.itemIdentifier;
 			SymbolDimensions symbolDimensions = machineSettings.HEIGHT_CONFIGURATION.getSymbolDimensionByItemId(symbolId);
 
-			List<string> spriteNames = machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbolDimensions.symbolIdentifier);
+			List<string> spriteNames = machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(symbolDimensions.symbolIdentifier);
 
 			Symbol symbol = symbolList[i];
 
@@ -257,7 +257,7 @@ public class Reel : MonoBehaviour {
 				tk2dSprite sprite = tk2dSprite.AddComponent(tallSymbol, symbolList[0].sprite.Collection, symbolList[0].sprite.GetSpriteIdByName(spriteName));
 				
 				if (loadedSpecialPrefabs.ContainsKey(dimensions.itemIdentifier)) {
-					GameObject generatedGraphicPrefabGameObject = GameObject.Instantiate(loadedSpecialPrefabs[dimensions.itemIdentifier]) as GameObject;
+					GameObject generatedGraphicPrefabGameObject = GameObject.Instantiate(loadedSpecialPrefabs[dimensions.itemIdentifier]);
 					generatedGraphicPrefabGameObject.transform.position = new Vector3(0, 0, -0.001f);
 					generatedGraphicPrefabGameObject.transform.parent = tallSymbol.transform;
 				}
@@ -344,7 +344,7 @@ public class Reel : MonoBehaviour {
 				graphicsNode = tk2dSprite.AddComponent(tallSymbol, collection, symbol.sprite.GetSpriteIdByName(spriteName));
 
 				if (loadedSpecialPrefabs.ContainsKey(symbol.dimensions.itemIdentifier)) {
-					GameObject generatedGraphicPrefabGameObject = GameObject.Instantiate(loadedSpecialPrefabs[symbol.dimensions.itemIdentifier]) as GameObject;
+					GameObject generatedGraphicPrefabGameObject = GameObject.Instantiate(loadedSpecialPrefabs[symbol.dimensions.itemIdentifier]);
 					generatedGraphicPrefabGameObject.transform.position = new Vector3(0, 0, -0.001f);
 					generatedGraphicPrefabGameObject.transform.parent = tallSymbol.transform;
 				}

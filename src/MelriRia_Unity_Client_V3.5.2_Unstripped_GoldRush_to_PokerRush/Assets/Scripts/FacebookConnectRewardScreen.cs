@@ -23,7 +23,7 @@ namespace MelriRia
 		public static FacebookConnectRewardScreen Create(Player player, long coins)
 		{
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab(PREFAB_NAME);
-			GameObject instance = (GameObject)Instantiate(prefab);
+			GameObject instance = Instantiate(prefab);
 			FacebookConnectRewardScreen rewardScreen = instance.GetComponent<FacebookConnectRewardScreen>();
 			rewardScreen.Construct(player, coins);
 			return rewardScreen;

@@ -207,7 +207,7 @@ public class Lobby : AbstractStage
 		var specialGiftScreen = ResourceManager.sharedManager.LoadPrefab("SpecialGiftScreen");
 
 		specialGift.loadPromotionTexture(() => {
-			var gift = Instantiate(specialGiftScreen) as GameObject;
+			var gift = Instantiate(specialGiftScreen);
 			var giftScreen = gift.GetComponent<SpecialGiftScreen>();
 			giftScreen.Show(specialGift, () => {
 				lobbyGUI.setLevel(currentPlayer.getLevel());
@@ -313,7 +313,7 @@ public class Lobby : AbstractStage
 	{
 		LogManager.sharedManager.Log("Sale Promo Displayed");
 		var salePromoScreen = ResourceManager.sharedManager.LoadPrefab("SalePromoScreen", stageSettings.lobbyTag);
-		var salePromoMono = Instantiate(salePromoScreen) as GameObject;
+		var salePromoMono = Instantiate(salePromoScreen);
 		var salePromo = salePromoMono.GetComponent<SalePromoScreen>();
 		salePromo.loadImage(texture);
 		openWindows.Add(SALE_PROMO_OPEN_STRING);
@@ -613,7 +613,7 @@ public class Lobby : AbstractStage
 	private void displayWhatsNewScreen()
 	{
 		var whatsNewScreen = ResourceManager.sharedManager.LoadPrefab("WhatsNewScreen",stageSettings.lobbyTag);
-		var whatsNewMono = Instantiate(whatsNewScreen) as GameObject;			
+		var whatsNewMono = Instantiate(whatsNewScreen);			
 	}
 
 	private void onMoreGamesStart(Texture2D background, List<Texture2D> textures)

@@ -58,7 +58,7 @@ namespace MelriRia {
 			int realBonusWinTemp = 0;					// Calcula la suma de todos los premios
 			for (int i = 0; i < actualStripLength; i++) {
 				
-				float percentagePerc = (float)(float)splittedPiecesOfCoins [i] / (float)totalFragments;
+				float percentagePerc = (float)(float)splittedPiecesOfCoins [i] / totalFragments;
 				
 				int fragmentPart = ((int)(totalAmountOfResults * percentagePerc));
 				

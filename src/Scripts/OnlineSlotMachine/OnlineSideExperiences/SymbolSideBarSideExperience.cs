@@ -109,7 +109,7 @@ namespace MelriRia
 
         private float getCurrentStatus()
         {
-            return Mathf.Clamp(((float)numberOfCurrentlyCollectedSymbols) / ((float)goal), 0f, 1f);
+            return Mathf.Clamp(numberOfCurrentlyCollectedSymbols / ((float)goal), 0f, 1f);
         }
 
         public bool canCompleteExperience()

@@ -83,7 +83,7 @@ namespace MelriRia
                 #region MULTIPLIER ADJUSTMENTS
                 extraPay = exceptionalSymbolPay * winAmount - winAmount;
 
-                WildMultiplierSideExperienceResultData payMultiplierData = new WildMultiplierSideExperienceResultData((long)extraPay);
+                WildMultiplierSideExperienceResultData payMultiplierData = new WildMultiplierSideExperienceResultData(extraPay);
                 resultSet.AddSideExperienceResultData(payMultiplierData);
                 #endregion
             }

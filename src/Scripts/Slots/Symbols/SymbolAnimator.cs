@@ -14,7 +14,7 @@ public class SymbolAnimator : MonoBehaviour
         Go.killAllTweensWithTarget(sym.transform);
         GoTweenConfig config = new GoTweenConfig();
         config.setEaseType(GoEaseType.ElasticInOut);
-        config.addTweenProperty((AbstractTweenProperty)new EulerAnglesTweenProperty(new Vector3(0, MAXIMUM_EULER_ANGLE_OF_ROTATION, 0), false, false));
+        config.addTweenProperty(new EulerAnglesTweenProperty(new Vector3(0, MAXIMUM_EULER_ANGLE_OF_ROTATION, 0), false, false));
         GoTween fadeTween = new GoTween(sym.transform, STICKY_WILD_ANIMATION_TWEEN_DURATION, config, tween => { });
         Go.addTween(fadeTween);
     }
@@ -32,7 +32,7 @@ public class SymbolAnimator : MonoBehaviour
     public static GameObject AddStickyWildLightEffect(GameObject sym, string resourceRequestTag)
     {
             GameObject resource = ResourceManager.sharedManager.LoadPrefab(StringGenerator.sd_566(), resourceRequestTag);
-            GameObject lightObj = Instantiate(resource) as GameObject;
+            GameObject lightObj = Instantiate(resource);
             lightObj.transform.parent = sym.transform;
             lightObj.transform.position = sym.transform.position;
 

@@ -15,7 +15,7 @@ public class SymbolsPool : MonoBehaviour
         GameObject resource = ResourceManager.sharedManager.LoadPrefab("symbol_pool_object", resourceRequestTag);
         for (int i = 0; i < initialPoolSize; i++)
         {
-            GameObject obj = Instantiate(resource) as GameObject;
+            GameObject obj = Instantiate(resource);
             obj.transform.parent = inactiveObjectsContainer.transform;
             obj.SetActive(false);
             pool.Enqueue(obj);
@@ -28,7 +28,7 @@ public class SymbolsPool : MonoBehaviour
         if (pool.Count == 0)
         {
             GameObject resource = ResourceManager.sharedManager.LoadPrefab("symbol_pool_object", resourceRequestTag);
-            gameObject = Instantiate(resource) as GameObject;
+            gameObject = Instantiate(resource);
         }
         else
         {

@@ -43,7 +43,7 @@ namespace MelriRia
 
             if (loadedObject != null)
             {
-                animationObject = Instantiate(loadedObject) as GameObject;
+                animationObject = Instantiate(loadedObject);
                 animationObject.transform.parent = gameObject.transform;
                 animationObject.transform.localPosition = new Vector3(0f, 0f, -0.1f);
 

@@ -21,11 +21,11 @@ namespace MelriRia.Bonuses {
         
         
         void Start() {
-            this.parentScreen = (Screen)GetComponent<Screen>();
+            this.parentScreen = GetComponent<Screen>();
         }
         void initGame() {
             // добавляем реакцию на тыканье
-            itemSelectionBonusItems = (List<ItemSelectionBonusItem>)GetComponentsInChildren<ItemSelectionBonusItem>().ToList();
+            itemSelectionBonusItems = GetComponentsInChildren<ItemSelectionBonusItem>().ToList();
             foreach(var item in itemSelectionBonusItems) {
                 item.gameObject.SetActive(false);
                 item.onItemPressed += OnItemPressed;

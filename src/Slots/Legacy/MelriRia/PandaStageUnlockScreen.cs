@@ -116,7 +116,7 @@ namespace MelriRia
 		
 		void ShowDownloadFailedPopup(System.Action onClose)
 		{
-			GameObject popup = (GameObject)Instantiate (this.downloadFailedPopupPrefab);
+			GameObject popup = Instantiate(this.downloadFailedPopupPrefab);
 			popup.transform.parent = transform;
 			Vector3 pos = popup.transform.localPosition;
 			pos.z = -10f;

@@ -179,7 +179,7 @@ public class DebugMenu : MonoBehaviour
 	public static DebugMenu Create (IDebugSpinService spinService, MelriRia.Player player, Action BonusSkip, String resourceRequestTag)
 	{
 		var prefab = ResourceManager.sharedManager.LoadPrefab ("Prefabs/DebugMenu", resourceRequestTag);
-		var go = Instantiate (prefab) as GameObject;
+		var go = Instantiate (prefab);
 		var debugMenu = go.GetComponent<DebugMenu> ();
 		return debugMenu.Construct (spinService, player, BonusSkip);
 	}

@@ -39,7 +39,7 @@ namespace MelriRia
         {
             if (m_SparkelsOnFreeSpinsContainer == null)
             {
-                m_SparkelsOnFreeSpinsContainer = GameObject.Instantiate((GameObject)Resources.Load("DefaultResources/SparkleOutbreak")) as GameObject;
+                m_SparkelsOnFreeSpinsContainer = GameObject.Instantiate((GameObject)Resources.Load("DefaultResources/SparkleOutbreak"));
                 m_SparkelsOnFreeSpinsContainer.gameObject.transform.parent = m_FreeSpinsContainer.gameObject.transform.parent;
                 m_SparkelsOnFreeSpinsContainer.gameObject.transform.position = new Vector3(m_FreeSpinsContainer.gameObject.transform.position.x,
                     m_FreeSpinsContainer.gameObject.transform.position.y, m_FreeSpinsContainer.gameObject.transform.position.z - 0.1f);

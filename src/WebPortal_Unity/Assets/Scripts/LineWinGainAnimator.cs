@@ -48,7 +48,7 @@ namespace MelriRia
             {
                 lineWinGainLeftToAnimate.Add(win);
                 GameObject animationObject = ResourceManager.sharedManager.LoadPrefab("DranebexAnimationSlotMachines/DefaultExe/Prefabs/LineWinGainAnimation", resourceRequestTag);
-                GameObject newAnimation = GameObject.Instantiate(animationObject) as GameObject;
+                GameObject newAnimation = GameObject.Instantiate(animationObject);
                 ILineWinScale lineWin = newAnimation.GetComponent<ILineWinScale>();
 
                 lineWin.StartAnimation(startDelay, win, OnPlayLineWinSound, a_WinTextPosition, lineWinGainLeftToAnimate, onWinGainEnd);

@@ -137,7 +137,7 @@ public class DragonMatchEntryPointsAnimator : MonoBehaviour, IEntryPointsAnimato
 	}
 	
 	private void runWinScreenAnimation(AudioClip clipToPlay){
-		GameObject winScreen = UnityEngine.Object.Instantiate(winScreenEntry) as GameObject;
+		GameObject winScreen = UnityEngine.Object.Instantiate(winScreenEntry);
 		
 		GoTweenChain chain = new GoTweenChain();
 		GoTweenConfig firstStopConfig = new GoTweenConfig().setEaseType( GoEaseType.SineOut ).addTweenProperty( new PositionTweenProperty( winScreenFirstStopPoint.transform.position ) );

@@ -26,7 +26,7 @@ namespace MelriRia
             } else
             {
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(LEVEL_UP_SCREEN_NAME, resourceRequestTag);
-                screenObject = GameObject.Instantiate(prefab) as GameObject;
+                screenObject = GameObject.Instantiate(prefab);
             }
 
             AbstarctLevelUpScreen levelUpScreen = screenObject.GetComponent<AbstarctLevelUpScreen>();

@@ -26,7 +26,7 @@ namespace MelriRia
             } else
             {
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(prefabNames.mainPrefab, machineTag);
-                screenObject = GameObject.Instantiate(prefab) as GameObject;
+                screenObject = GameObject.Instantiate(prefab);
             }
 
             IBigWinScreen bigWinScreen = (IBigWinScreen)screenObject.GetComponent(typeof(IBigWinScreen));

@@ -92,8 +92,8 @@ namespace MelriRia
         public static MoreCoinsScreen Create(string resourceRequestTag, Player player, Action<int> onVideoSeen, Action<long> onFacebookConnect)
         {
             GameObject objToCreate = ResourceManager.sharedManager.LoadPrefab(A.j.wg(68471), resourceRequestTag);
-            GameObject objInstance = GameObject.Instantiate(objToCreate) as GameObject;
-            MoreCoinsScreen moreCoinsScreen = objInstance.GetComponent<MoreCoinsScreen>() as MoreCoinsScreen;
+            GameObject objInstance = GameObject.Instantiate(objToCreate);
+            MoreCoinsScreen moreCoinsScreen = objInstance.GetComponent<MoreCoinsScreen>();
             moreCoinsScreen.Construct(onVideoSeen, onFacebookConnect, player);
             return moreCoinsScreen;
         }

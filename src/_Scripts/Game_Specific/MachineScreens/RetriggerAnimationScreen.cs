@@ -20,8 +20,8 @@ namespace MelriRia
         public static void Consturct(int freeSpins, GameObject parent, string machineTag)
         {
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab(A.j.wg(68845), machineTag);
-            GameObject objInstance = GameObject.Instantiate(prefab) as GameObject;
-            RetriggerAnimationScreen screen = objInstance.GetComponent<RetriggerAnimationScreen>() as RetriggerAnimationScreen;
+            GameObject objInstance = GameObject.Instantiate(prefab);
+            RetriggerAnimationScreen screen = objInstance.GetComponent<RetriggerAnimationScreen>();
 
             screen.Create(parent);
 

@@ -40,11 +40,11 @@ namespace MelriRia
             closeButton.OnClick += onClose;
 
             Vector3 spriteScreenPos = Camera.main.WorldToScreenPoint(closeButton.transform.position);
-            Vector3 newSpriteScreenPos = new Vector3((float)UnityEngine.Screen.width / 1.05f, spriteScreenPos.y, spriteScreenPos.z);
+            Vector3 newSpriteScreenPos = new Vector3(UnityEngine.Screen.width / 1.05f, spriteScreenPos.y, spriteScreenPos.z);
             closeButton.transform.position = Camera.main.ScreenToWorldPoint(newSpriteScreenPos);
 
             spriteScreenPos = Camera.main.WorldToScreenPoint(closeButton.transform.position);
-            newSpriteScreenPos = new Vector3(spriteScreenPos.x, (float)UnityEngine.Screen.height / 1.09f, spriteScreenPos.z);
+            newSpriteScreenPos = new Vector3(spriteScreenPos.x, UnityEngine.Screen.height / 1.09f, spriteScreenPos.z);
             closeButton.transform.position = Camera.main.ScreenToWorldPoint(newSpriteScreenPos);
         }
 

@@ -32,7 +32,7 @@ namespace MelriRia {
                 
                 GameObject prefab = ResourceManager.sharedManager.LoadPrefab(screenName, machineTag);
 
-                objInstance = GameObject.Instantiate(prefab) as GameObject;
+                objInstance = GameObject.Instantiate(prefab);
 
                 scatterScreen = objInstance.GetComponent<IScatterWinScreen>();
                 scatterScreen.Construct(machineSettings, win, onComplete);

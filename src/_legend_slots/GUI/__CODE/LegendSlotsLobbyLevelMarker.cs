@@ -35,7 +35,7 @@ namespace MelriRia.GUI
         float    percent        = (tickCount * tickStep);
         Vector3  onPathPosition = _markerPathSpline.getPointOnPath( percent );
 
-        GameObject tick = (GameObject)Instantiate( _markerTickPrefab, onPathPosition, Quaternion.identity );
+        GameObject tick = Instantiate(_markerTickPrefab, onPathPosition, Quaternion.identity);
         tick.transform.parent = _markerTicksGroup.transform;
 
         Vector3 tickPosition = tick.transform.position;
@@ -76,7 +76,7 @@ namespace MelriRia.GUI
       if(( level >= _minLevel ) &&
          ( _maxLevel > _minLevel ))
       {
-        rangePercent = ((float)(level - _minLevel)) / ((float)(_maxLevel - _minLevel));
+        rangePercent = (level - _minLevel) / ((float)(_maxLevel - _minLevel));
       }
 
 

@@ -158,7 +158,7 @@ namespace MelriRia.GUI
     {
 			SetButtonState( false );
 
-			var popupObject = GameObject.Instantiate( _machineLockedPopup ) as GameObject;
+			var popupObject = GameObject.Instantiate( _machineLockedPopup );
 			popupObject.transform.parent = this.transform;
 
 			var machinePosition 					= this.transform.position;

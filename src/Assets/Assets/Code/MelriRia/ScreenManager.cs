@@ -67,7 +67,7 @@ namespace MelriRia {
 			// Block input with an invisible full-screen sprite
 			if (inputBlocker == null) {
 				GameObject prefab = (GameObject) Resources.Load("Code/MelriRia/Screens/InputBlocker");
-				GameObject blockerObj = GameObject.Instantiate(prefab) as GameObject;
+				GameObject blockerObj = GameObject.Instantiate(prefab);
 				inputBlocker = blockerObj.GetComponent<Screen>();
 			}
 		}

@@ -34,7 +34,7 @@ namespace MelriRia {
 		private static ISettingsScreen Create(string prefabName, string resourceRequestTag, string device_id, GameObject parent, IPlayer player) {
 			GameObject prefab = ResourceManager.sharedManager.LoadPrefab(prefabName, resourceRequestTag);
 			
-			GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+			GameObject obj = GameObject.Instantiate(prefab);
 			ISettingsScreen constructedSettingsScreen = obj.GetComponent(typeof(ISettingsScreen)) as ISettingsScreen;
 			constructedSettingsScreen.Construct(resourceRequestTag, device_id, player);
 			obj.transform.parent = parent.transform;
@@ -137,7 +137,7 @@ namespace MelriRia {
 		
 		void OpenSupport() {
 			GameObject container = ResourceManager.sharedManager.LoadPrefab("Code/MelriRia/SupportForm/support_form", _resourceRequestTag);
-			GameObject supportScreenObject = GameObject.Instantiate(container) as GameObject;
+			GameObject supportScreenObject = GameObject.Instantiate(container);
 			ContactUsScreen newContactUsScreen = supportScreenObject.GetComponent<ContactUsScreen>();
 			newContactUsScreen.resourceTag = _resourceRequestTag;
 			newContactUsScreen.setSupportFormData(_player);
@@ -147,7 +147,7 @@ namespace MelriRia {
 		
 		void onPaytable() {
 			GameObject container = ResourceManager.sharedManager.LoadPrefab("Code/MelriRia/Screens/PaytableContainerScreen", _resourceRequestTag);
-			GameObject paytableScreenObj = GameObject.Instantiate(container) as GameObject;
+			GameObject paytableScreenObj = GameObject.Instantiate(container);
 			
 			AnalyticsManager.sharedManager().reportEvent("View: Paytable", null);
 		}
@@ -193,7 +193,7 @@ namespace MelriRia {
 			_versionTaps = _versionTaps + 1;
 			if (_versionTaps == 10) {
 				GameObject buildInfoPrefab = ResourceManager.sharedManager.LoadPrefab("Code/MelriRia/Screens/BuildInfoScreen");
-				GameObject buildInfoObj = GameObject.Instantiate(buildInfoPrefab) as GameObject;
+				GameObject buildInfoObj = GameObject.Instantiate(buildInfoPrefab);
 			}
 		}
 	}

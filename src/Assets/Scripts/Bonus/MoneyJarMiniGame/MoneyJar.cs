@@ -505,7 +505,7 @@ namespace MelriRia.Bonuses
 
 			if (coin_amount_for_iteration == 0) 
 			{
-				float ratio = (float)s_currentRoundCoinAmount/(float)s_buttonValue;
+				float ratio = s_currentRoundCoinAmount / (float)s_buttonValue;
 				delta = (int)Math.Ceiling(1/ratio);
 				coin_amount_for_iteration = 1;
 			}
@@ -679,7 +679,7 @@ namespace MelriRia.Bonuses
 		/// </summary>
 		private int getTheActualNumberOfCoinsToGenerate(int amountOfGoldToSpit)
 		{
-			float ratio															= (float)(s_InitialBonusScore - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER)/(float)(BonusScoreGenerator.MAX_SCORE_MULTIPLYIER - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER);
+			float ratio															= (s_InitialBonusScore - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER) / (float)(BonusScoreGenerator.MAX_SCORE_MULTIPLYIER - BonusScoreGenerator.MIN_SCORE_MULTIPLYIER);
 			float fourth_level_coefficient										= (ratio * amountOfGoldToSpit)/s_InitialBonusScore;
 			int modified_gold_to_spit											= s_CoinMinCount + (int)(fourth_level_coefficient * (s_CoinMaxCount - s_CoinMinCount)*2);
 
@@ -783,7 +783,7 @@ namespace MelriRia.Bonuses
 				default: break;
 			}
 			var tutorialCoin					= 	coin.GetComponentInChildren<Rigidbody2D>();
-			tutorialCoin.AddForce(new Vector2((float)force_x, (float)force_y));
+			tutorialCoin.AddForce(new Vector2(force_x, force_y));
 		}
 
 		///	<summary>

@@ -20,18 +20,18 @@ public class CoinScoreTextScript : MonoBehaviour
   {
     GoTweenConfig tweenConfig = new GoTweenConfig().setEaseType(GoEaseType.QuadIn);
     tweenConfig.delay = 0.0f;
-    tweenConfig.addTweenProperty((AbstractTweenProperty) new PositionTweenProperty(new Vector3(0.0f, 150f, 0.0f), true, true)).setEaseType(GoEaseType.Linear);
-    GoTween goTween = new GoTween((object) this.gameObject.transform, 2f, tweenConfig, (Action<AbstractGoTween>) (tween => DestroyObject((UnityEngine.Object) this.gameObject)));
-    Go.addTween((AbstractGoTween) goTween);
+    tweenConfig.addTweenProperty(new PositionTweenProperty(new Vector3(0.0f, 150f, 0.0f), true, true)).setEaseType(GoEaseType.Linear);
+    GoTween goTween = new GoTween(gameObject.transform, 2f, tweenConfig, tween => DestroyObject(gameObject));
+    Go.addTween(goTween);
   }
 
   private void FadeOutTween()
   {
     GoTweenConfig tweenConfig = new GoTweenConfig().setEaseType(GoEaseType.QuadIn);
     tweenConfig.delay = 0.0f;
-    tweenConfig.addTweenProperty((AbstractTweenProperty) new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false)).setEaseType(GoEaseType.Linear);
-    GoTween goTween = new GoTween((object) this.scoreText, 1.5f, tweenConfig, (Action<AbstractGoTween>) (tween => { }));
-    Go.addTween((AbstractGoTween) goTween);
+    tweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false)).setEaseType(GoEaseType.Linear);
+    GoTween goTween = new GoTween(scoreText, 1.5f, tweenConfig, tween => { });
+    Go.addTween(goTween);
   }
 
   private void Update()

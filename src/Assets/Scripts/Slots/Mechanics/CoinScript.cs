@@ -20,19 +20,19 @@ public class CoinScript : MonoBehaviour
     {
       Vector2 vector2 = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
       RaycastHit2D raycastHit2D = Physics2D.Raycast((Vector2) Camera.main.ScreenToWorldPoint((Vector3) vector2), Vector2.zero);
-      if ((bool) raycastHit2D && (UnityEngine.Object) raycastHit2D.collider.gameObject == (UnityEngine.Object) this.gameObject && this.CoinClicked != null)
-        this.CoinClicked((object) this.gameObject, (EventArgs) null);
+      if ((bool) raycastHit2D && raycastHit2D.collider.gameObject == gameObject && this.CoinClicked != null)
+        this.CoinClicked(gameObject, null);
     }
     if (!this.animator.GetCurrentAnimatorStateInfo(0).IsName("CoinStack_fall") || this.CoinHitGround == null)
       return;
-    this.CoinHitGround((object) this.gameObject, EventArgs.Empty);
+    this.CoinHitGround(gameObject, EventArgs.Empty);
   }
 
   private void OnTriggerEnter2D(Collider2D other)
   {
     if (!(other.tag == "CoinBucket") || this.CoinCollected == null)
       return;
-    this.CoinCollected((object) this.gameObject, EventArgs.Empty);
+    this.CoinCollected(gameObject, EventArgs.Empty);
   }
 
   private void OnDestroy()

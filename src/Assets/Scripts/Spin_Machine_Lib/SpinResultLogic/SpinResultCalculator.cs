@@ -122,7 +122,7 @@ public class SpinResultsCalcualtor
 								{
 									spinResult.jackpotType = jackpot.JackpotType;
 									spinResult.hasJackpot = true;
-									int jackpotMultiplier = (int)((float)jackpotWin*((float)winVal/2f));
+									int jackpotMultiplier = (int)(jackpotWin * (winVal / 2f));
 
 									spinResult.jackpotWin = jackpotMultiplier;
 									spinResult.winAmount += jackpotMultiplier;
@@ -239,7 +239,7 @@ public class SpinResultsCalcualtor
 
 		if(sackWin != null && 0 < sackWin.winAmount)
 		{
-			spinResult.flyingSackWinAmount = (long)sackWin.winAmount*(long)numberOfLines*bet;
+			spinResult.flyingSackWinAmount = sackWin.winAmount * (long)numberOfLines*bet;
 			spinResult.sackWinType = sackWin.sackType;
 		}
 		else

@@ -90,7 +90,7 @@ public class SpinService :ISpinService
 		
 		if(machineSettings.data.sideExperiencesConfiguration.hasGenieSideExperience)
 		{
-			GenieSideExperience genieSE = new GenieSideExperience(spinResultsCalculator,(int)machineSettings.NUMBER_OF_LINES);
+			GenieSideExperience genieSE = new GenieSideExperience(spinResultsCalculator, machineSettings.NUMBER_OF_LINES);
 			sideExperiences.Add(genieSE);
 			oddService.addSideExperienceParser(genieSE.getSideExperinceOddsParser());
 		}
@@ -150,7 +150,7 @@ public class SpinService :ISpinService
 	public void setPlayer(IPlayer player)
 	{
 		this.player = player;
-		oddService.pollOdds(player,(int)machineSettings.NUMBER_OF_LINES);
+		oddService.pollOdds(player, machineSettings.NUMBER_OF_LINES);
 	}
 	
 	public ResultSet getLastResultSet()

@@ -61,7 +61,7 @@ public class CascadingAnimatorComponent : ICascadingAnimatorComponent
 
                 float yPosition = -1 * (currentReel.yDistanceBetweenSymbols * symbolCount);
 
-				float delay = ((float)nth) * delayPerRow + reelIndex * delayPerColumn;
+				float delay = nth * delayPerRow + reelIndex * delayPerColumn;
 				delay *= delayFactor;
 
                 symbolAnimationFlow.insert(delay, returnSymbolTween(returningSymbol, yPosition, symbol,
@@ -186,7 +186,7 @@ public class CascadingAnimatorComponent : ICascadingAnimatorComponent
                     playCascadeImpactSound();
 
                     GameObject animation = ResourceManager.sharedManager.LoadPrefab("Cascade-VFX-Falling-Symbol-Animation", resourceRequestTag);
-                    GameObject newAnimation = (GameObject)GameObject.Instantiate(animation);
+                    GameObject newAnimation = GameObject.Instantiate(animation);
                     newAnimation.transform.position = symbol.transform.position;
 
                     numberOfreturningSymbolsPerReel[reelIndex]++;

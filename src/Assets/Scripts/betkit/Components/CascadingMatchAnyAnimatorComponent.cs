@@ -58,7 +58,7 @@ public partial class CascadingMatchAnyAnimatorComponent : ICascadingAnimatorComp
 
                 float yPosition = -1 * (currentReel.yDistanceBetweenSymbols * symbolCount);
 
-				float delay = ((float)nth) * delayPerRow + reelIndex * delayPerColumn;
+				float delay = nth * delayPerRow + reelIndex * delayPerColumn;
 
 				delay *= delayFactor;
 
@@ -181,7 +181,7 @@ public partial class CascadingMatchAnyAnimatorComponent : ICascadingAnimatorComp
                     playCascadeImpactSound();
 			
 			        GameObject animation = ResourceManager.sharedManager.LoadPrefab("Cascade-VFX-Falling-Symbol-Animation", resourceRequestTag);
-			        GameObject newAnimation = (GameObject)GameObject.Instantiate(animation);
+			        GameObject newAnimation = GameObject.Instantiate(animation);
 			        newAnimation.transform.position = symbol.transform.position;
 
                     numberOfreturningSymbolsPerReel[reelIndex]++;

@@ -30,7 +30,7 @@ public class BurstingAnimatorComponent : ICascadingAnimatorComponent
             Reel reel = reelSystem.reelsList[reelIndex];
             for (int symbolIndex = 0; symbolIndex < reel.symbolList.Count; symbolIndex++)
             {
-                bool isMainExplosion = this.isMainExplosion(resultData, new Vector2((float)reelIndex, (float)symbolIndex));
+                bool isMainExplosion = this.isMainExplosion(resultData, new Vector2(reelIndex, symbolIndex));
                 Symbol symbol = reel.symbolList[symbolIndex];
                 symbol.gameObject.SetActive(true);
                 List<string> spriteNames = machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);

@@ -102,7 +102,7 @@ namespace MelriRia
 						//Attach the sprite spawn effect
 						GameObject correctAnimation = null;
 						correctAnimation = getCorrectWildAnimation(symbolData.symbol);
-						instantiateObject = Instantiate(correctAnimation) as GameObject;
+						instantiateObject = Instantiate(correctAnimation);
 						instantiateObject.transform.position = symbolData.symbol.transform.position + new Vector3(0f, 0f, 4f);
 						instantiateObject.transform.parent = symbolData.symbol.transform;
 						symbolData.symbol.sprite.gameObject.SetActive(false);
@@ -246,7 +246,7 @@ namespace MelriRia
 			List<GameObject> fireBallCollectionList = new List<GameObject>();
 			int id = 0;
 			while (symbolArraycount > 0) {
-				GameObject fireBallShootObject = Instantiate (fireBallShot) as GameObject;
+				GameObject fireBallShootObject = Instantiate (fireBallShot);
 				fireBallShootObject.transform.position = m_fireLocator.transform.position;
 				fireBallShootObject.SetActive (false);
 				fireBallList.Add (fireBallShootObject);
@@ -335,7 +335,7 @@ namespace MelriRia
 			itemAnimation = getCorrectWildAnimation(symbolHit);
 			
 			GameObject animateFire = null;
-			animateFire = Instantiate(m_fireBallHitAnimation) as GameObject;
+			animateFire = Instantiate(m_fireBallHitAnimation);
 			animateFire.transform.position = symbolHit.transform.position + new Vector3(0f, 0f, 3f);
 			animateFire.transform.parent = symbolHit.transform;
 			
@@ -343,7 +343,7 @@ namespace MelriRia
 			StartCoroutine(destroyFireBallRoutine(animateFire));
 			
 			//Attach the sprite spawn effect
-			instantiateObject = Instantiate(itemAnimation) as GameObject;
+			instantiateObject = Instantiate(itemAnimation);
 			instantiateObject.transform.position = symbolHit.transform.position + new Vector3(0f, 0f, 4f);
 			instantiateObject.transform.parent = symbolHit.transform;
 			symbolHit.sprite.gameObject.SetActive(false);

@@ -135,7 +135,7 @@ public class SlotBonanzaLobbyStageDownloadProgress : MonoBehaviour
 						}
 						
 				}
-		Go.killAllTweensWithTarget ((object)_downloadingTextSprite);
+		Go.killAllTweensWithTarget (_downloadingTextSprite);
 
 	}
 

@@ -95,7 +95,7 @@ public class MegaBallBonus : AbstractBonus
 		buildPegs ();
 		randomizeChests ();
 		
-		m_Ball = Instantiate (m_BallObject) as GameObject;
+		m_Ball = Instantiate (m_BallObject);
 		m_Ball.SetActive (false);
 		m_Ball.transform.position = m_BallSpawnAnchorObject.transform.position;
 
@@ -234,7 +234,7 @@ public class MegaBallBonus : AbstractBonus
 		{
 			for (int pegi=0; pegi<lines; pegi++)
 			{
-				GameObject peg = Instantiate(m_PegObject, new Vector3(- pegSize * 0.5f + spaceAroundPeg * pegi + linei%2 * spaceAroundPeg * 0.5f + spaceAroundPeg * 0.75f, spaceAroundPeg * 0.5f * linei, -1), new Quaternion()) as GameObject;
+				GameObject peg = Instantiate(m_PegObject, new Vector3(- pegSize * 0.5f + spaceAroundPeg * pegi + linei%2 * spaceAroundPeg * 0.5f + spaceAroundPeg * 0.75f, spaceAroundPeg * 0.5f * linei, -1), new Quaternion());
 				peg.GetComponent<MegaBallPeg>().m_Bonus = this;
 
 				peg.transform.SetParent(m_PegsContainerObject.transform, false);

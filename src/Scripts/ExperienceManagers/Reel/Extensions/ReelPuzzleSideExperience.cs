@@ -27,7 +27,7 @@ namespace MelriRia
                     PuzzleSideExperienceSymbolData puzzleSymbolData = (PuzzleSideExperienceSymbolData)iSideExperienceData;
 
                     GameObject puzzlePiecePrefab = ResourceManager.sharedManager.LoadPrefab("Puzzle/PuzzlePiece", PuzzleBag.PUZZLE_BAG_RESOURCE_REQUEST_TAG);
-                    GameObject puzzlePieceInstance = GameObject.Instantiate(puzzlePiecePrefab) as GameObject;
+                    GameObject puzzlePieceInstance = GameObject.Instantiate(puzzlePiecePrefab);
                     PuzzlePiece puzzlePieceScript = puzzlePieceInstance.GetComponent<PuzzlePiece>();
                     puzzlePieceScript.gameObject.transform.parent = symbol.sprite.gameObject.transform;
                     puzzlePieceScript.transform.localPosition = Vector3.zero + new Vector3(0, 0, -0.1f);

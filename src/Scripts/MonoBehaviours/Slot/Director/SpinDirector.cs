@@ -470,8 +470,8 @@ public partial class SpinDirector : MonoBehaviour
 			Symbol symbol = reelSystem.getSymbol((int)winningSymbols[i].x, (int)winningSymbols[i].y);
 			if (MachineSettings.data.calculationType != MelriRia.CalculationType.WAYS)
 			{
-				goTweenFlow.insert((float)i * 0.1f, tweenSymbolScale(symbol, 0.8f, 0.25f));
-				goTweenFlow.insert((float)i * 0.1f + 0.25f, tweenSymbolScale(symbol, 1f, 0.25f));
+				goTweenFlow.insert(i * 0.1f, tweenSymbolScale(symbol, 0.8f, 0.25f));
+				goTweenFlow.insert(i * 0.1f + 0.25f, tweenSymbolScale(symbol, 1f, 0.25f));
 			}
 			else
 			{

@@ -101,7 +101,7 @@ namespace MelriRia {
                     onComplete();
                 }
                 SoundManager.sharedManager().playEffect(soundsPerItem[resultItemNumber]);
-                var scoreForItem = ((GameObject)GameObject.Instantiate(this.AddedScoreTextPrefab)).GetComponent(typeof(ITextComponent)) as ITextComponent;
+                var scoreForItem = GameObject.Instantiate(this.AddedScoreTextPrefab).GetComponent(typeof(ITextComponent)) as ITextComponent;
                 scoreForItem.gameObject.transform.parent = item.gameObject.transform;
                 scoreForItem.gameObject.transform.localPosition = new Vector3(0, 0, -1);
                 scoreForItem.text = String.Format("+{0}", resultAdditionalScore);

@@ -73,7 +73,7 @@ namespace MelriRia
 
 			if ( eventType == FireLineDrawEvent.FIRE_LINE_DRAW_SPECIAL_WIN )
 			{
-				var lineObject = GameObject.Instantiate( fireLine ) as GameObject;
+				var lineObject = GameObject.Instantiate( fireLine );
 				var ball = lineObject.GetComponent<FireBallMovement>();
 				ball.setResourceRequestTag(r_resourceRequestTag);
 				
@@ -94,7 +94,7 @@ namespace MelriRia
 				Vector3 upperRightCorner = topRight;
 				Vector3 lowerRightCorner = bottomRight;
 				
-				var lineObject = GameObject.Instantiate( fireLine ) as GameObject;
+				var lineObject = GameObject.Instantiate( fireLine );
 				var ball = lineObject.GetComponent<FireBallMovement>();
 				ball.setResourceRequestTag(r_resourceRequestTag);
 				ball.LowerLeftCorner = lowerLeftCorner;
@@ -107,7 +107,7 @@ namespace MelriRia
 				ball.startMoving();
 				r_FireBallMovements.Add(ball);
 				
-				var lineObject2 = GameObject.Instantiate( fireLine ) as GameObject;
+				var lineObject2 = GameObject.Instantiate( fireLine );
 				var ball2 = lineObject2.GetComponent<FireBallMovement>();
 				ball2.setResourceRequestTag(r_resourceRequestTag);
 				ball2.LowerLeftCorner = upperLeftCorner;
@@ -120,7 +120,7 @@ namespace MelriRia
 				ball2.startMoving();
 				r_FireBallMovements.Add(ball2);
 				
-				var lineObject3 = GameObject.Instantiate( fireLine ) as GameObject;
+				var lineObject3 = GameObject.Instantiate( fireLine );
 				var ball3 = lineObject3.GetComponent<FireBallMovement>();
 				ball3.setResourceRequestTag(r_resourceRequestTag);
 				ball3.LowerLeftCorner = upperRightCorner;
@@ -133,7 +133,7 @@ namespace MelriRia
 				ball3.startMoving();
 				r_FireBallMovements.Add(ball3);
 				
-				var lineObject4 = GameObject.Instantiate( fireLine ) as GameObject;
+				var lineObject4 = GameObject.Instantiate( fireLine );
 				var ball4 = lineObject4.GetComponent<FireBallMovement>();
 				ball4.setResourceRequestTag(r_resourceRequestTag);
 				ball4.LowerLeftCorner = lowerRightCorner;
@@ -152,7 +152,7 @@ namespace MelriRia
 		{
 			float speed = animationDuration / ( points.Length - 1);
 			var fireLineAnimationPrefab = ResourceManager.sharedManager.LoadPrefab("Prefabs/PreLoad/Lines/AnimatedLines/AnimatedLinePrefab", resourceRequestTag);
-			var fireLineGameObject = GameObject.Instantiate( fireLineAnimationPrefab ) as GameObject;
+			var fireLineGameObject = GameObject.Instantiate( fireLineAnimationPrefab );
 			var fireLine = fireLineGameObject.GetComponent(typeof(IAnimatedLineDrawer)) as IAnimatedLineDrawer;
 			fireLine.onAnimationComplete += startLineAnimation;
 			fireLine.SetMovementPoints( points );

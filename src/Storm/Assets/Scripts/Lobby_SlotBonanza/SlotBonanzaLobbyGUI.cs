@@ -99,7 +99,7 @@ namespace MelriRia
 		public override void OnShowDailyBonus(string resourceRequestTag, Player player)
 		{
 			GameObject go = ResourceManager.sharedManager.LoadPrefab("DailyBonusV2", resourceRequestTag);
-			GameObject prefab = (GameObject)Instantiate(go);
+			GameObject prefab = Instantiate(go);
 			BonanzaDailyBonus dailyBonus = prefab.GetComponent<BonanzaDailyBonus>();
 			dailyBonus.Construct(player, this);
 		}
@@ -227,7 +227,7 @@ namespace MelriRia
 
 		private void MachineLockedDisplayPopup(StageRequirements stageRequirment)
 		{
-			GameObject popupGo			= Instantiate(_machineLockedPopupPrefab) as GameObject;
+			GameObject popupGo			= Instantiate(_machineLockedPopupPrefab);
 			LockedMachinePopup popup	= popupGo.GetComponent<LockedMachinePopup>();
 
 			popup.configure(stageRequirment);
@@ -246,7 +246,7 @@ namespace MelriRia
 			{
 				SlotBonanzaMachineData theme = (SlotBonanzaMachineData)currentPageData[i];
 				
-				GameObject go = Instantiate(themeButtonPrefab) as GameObject;
+				GameObject go = Instantiate(themeButtonPrefab);
 				go.transform.parent = page.transform;
 				go.GetComponent<SlotBonanzaLobbyMachineButton>().SetMachineData(theme);
 
@@ -468,7 +468,7 @@ namespace MelriRia
 			if(!downloadSucceeded)
 			{
 				SetUIStatus(false);
-				GameObject failedPopupGo = GameObject.Instantiate(_downloadFailedPopupPrefab) as GameObject;
+				GameObject failedPopupGo = GameObject.Instantiate(_downloadFailedPopupPrefab);
 				failedPopupGo.transform.parent = this.transform;
 				
 				Vector3 popupPos = failedPopupGo.transform.position;

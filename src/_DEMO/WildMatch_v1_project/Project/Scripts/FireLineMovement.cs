@@ -100,7 +100,7 @@ public class FireLineMovement : MonoBehaviour , IAnimatedLineDrawer
 
     private void moveToNextPosition(int startSegment) 
 	{
-        GameObject lGameObjectInstance = UnityEngine.Object.Instantiate(p_SelfReferance) as GameObject;
+        GameObject lGameObjectInstance = UnityEngine.Object.Instantiate(p_SelfReferance);
         lGameObjectInstance.GetComponent<ParticleSystem>().Stop();
 
 		if (startSegment == (movementPoints.Count - 1) ) {

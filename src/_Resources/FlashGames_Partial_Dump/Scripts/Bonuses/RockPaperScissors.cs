@@ -78,7 +78,7 @@ namespace MelriRia.Bonuses
 
 			if (ShouldShowInstructions)
 			{
-				GameObject instructions = Instantiate(InstructionsScreen) as GameObject;
+				GameObject instructions = Instantiate(InstructionsScreen);
 			}
 
 			this.onBonusEnd = onBonusEnd;

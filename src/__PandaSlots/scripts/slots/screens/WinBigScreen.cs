@@ -112,7 +112,7 @@ namespace MelriRia {
         public void OnMiddleOfChangeFromBigWinToMegaWin()
         {
             // change color to red
-            m_WinAmountLayer.color = new Color(0.8235294f, (float)0x42 / (float)0xff, (float)0x42 / (float)0xff);
+            m_WinAmountLayer.color = new Color(0.8235294f, 0x42 / (float)0xff, 0x42 / (float)0xff);
         }
 
         private void StopRainSystems()

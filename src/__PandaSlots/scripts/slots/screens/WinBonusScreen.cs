@@ -17,7 +17,7 @@ namespace MelriRia {
         public static WinBonusScreen Create(string resourceRequestTag, GameObject parent)
 	    {
 		    GameObject prefab = ResourceManager.sharedManager.LoadPrefab("winBonusScreen", resourceRequestTag);
-		    GameObject instance = (GameObject) GameObject.Instantiate(prefab);
+		    GameObject instance = GameObject.Instantiate(prefab);
 		    WinBonusScreen win  = instance.GetComponent<WinBonusScreen>();
 		    win.Construct(resourceRequestTag);
 		    instance.transform.parent = parent.transform;

@@ -131,7 +131,7 @@ namespace MelriRia
                 SoundManager.sharedManager().playEffect(itemClickSound);
             }
 
-            GameObject ring = Instantiate(ringInaBox, itemPosition, Quaternion.identity) as GameObject;
+            GameObject ring = Instantiate(ringInaBox, itemPosition, Quaternion.identity);
             var ringScript = ring.GetComponent<ItemSelectionBonusItem>();
             ringScript.transform.parent = item.transform;
 

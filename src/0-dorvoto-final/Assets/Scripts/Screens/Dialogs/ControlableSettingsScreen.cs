@@ -90,7 +90,7 @@ namespace MelriRia
         {
             GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("ContactUsScreen",resourceRequestTag);
 
-            GameObject dialog = Instantiate(recourcePrefab) as GameObject;
+            GameObject dialog = Instantiate(recourcePrefab);
             ContactUsScreen creditsScreen = dialog.GetComponent<ContactUsScreen>();
             creditsScreen.resourceTag = resourceRequestTag;
 
@@ -102,7 +102,7 @@ namespace MelriRia
         void OpenWhatsNewScreen()
         {
             GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("WhatsNewVersionScreen", resourceRequestTag);
-            GameObject dialog = Instantiate(recourcePrefab) as GameObject;
+            GameObject dialog = Instantiate(recourcePrefab);
         }
 
         public void onClose()
@@ -207,7 +207,7 @@ namespace MelriRia
             if(invisibleCount == 10)
             {
                 GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("HiddenMenuScreen");
-                GameObject hiddenMenuScreen = Instantiate(recourcePrefab) as GameObject;
+                GameObject hiddenMenuScreen = Instantiate(recourcePrefab);
             }
         }
     }

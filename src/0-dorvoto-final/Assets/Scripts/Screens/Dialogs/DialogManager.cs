@@ -43,7 +43,7 @@ namespace MelriRia
 			
 			GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("Alert", resourceTag);
 
-			GameObject dialog = GameObject.Instantiate (recourcePrefab) as GameObject;
+			GameObject dialog = GameObject.Instantiate (recourcePrefab);
 			Dialog alert = dialog.GetComponent<Dialog> ();
 			alert.Construct (name, message, button1Text, button1Text);
 
@@ -61,7 +61,7 @@ namespace MelriRia
 			
 			GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("Dialog",resourceTag);
 			
-			GameObject dialog = GameObject.Instantiate (recourcePrefab) as GameObject;
+			GameObject dialog = GameObject.Instantiate (recourcePrefab);
 			Dialog normalDialog = dialog.GetComponent<Dialog> ();
 			normalDialog.Construct (name, message, button1Text, button2Text);
 			

@@ -23,7 +23,7 @@ public class InstantiationController : MonoBehaviour {
 		
 		if(GUI.Button(buttonRect,"Instantiate")){
 			// Instantiate and set properties
-			GameObject obj = Instantiate(prefab) as GameObject;
+			GameObject obj = Instantiate(prefab);
 			obj.transform.parent = transform;
 			obj.transform.localPosition = Vector3.zero;
 		}

@@ -6,7 +6,7 @@ public class Spawner : MonoBehaviour {
 	
 	void OnGUI () {
 		if(GUI.Button(new Rect(0, 0, 100, 100),"Instantiate")){
-			GameObject obj = Instantiate(anim) as GameObject;
+			GameObject obj = Instantiate(anim);
 			obj.transform.position = Vector3.zero;
 		}
 	}

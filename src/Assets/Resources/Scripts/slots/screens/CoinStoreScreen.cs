@@ -35,7 +35,7 @@ namespace MelriRia
 			AnalyticsManager.sharedManager().reportEvent("COIN_STORE_OPENED", null);
 
 			GameObject screenObject = ResourceManager.sharedManager.LoadPrefab(MelriRiaPath.Screens.COIN_STORE_SCREEN, resourceRequestTag);
-			GameObject instantiatedScreenObject = Instantiate(screenObject) as GameObject;
+			GameObject instantiatedScreenObject = Instantiate(screenObject);
 			CoinStoreScreen screen = instantiatedScreenObject.GetComponent<CoinStoreScreen>();
 
 			screen.coinPacks = AppEnvironment.instance.getCoinPacks();

@@ -33,7 +33,7 @@ namespace MelriRia
 		public static DynamicNoMoreCoinsScreen Create(List<CoinPackData> coinPacks, Transform parent, string resourceRequestTag)
 		{
 			GameObject screenObject = ResourceManager.sharedManager.LoadPrefab(MelriRiaPath.Screens.DYNAMIC_NO_MORE_COINS_SCREEN, resourceRequestTag);
-			GameObject instantiatedScreenObject = Instantiate(screenObject) as GameObject;
+			GameObject instantiatedScreenObject = Instantiate(screenObject);
 			instantiatedScreenObject.transform.parent = parent;
 			DynamicNoMoreCoinsScreen screen = instantiatedScreenObject.GetComponent<DynamicNoMoreCoinsScreen>();
 			screen.setCoinPacks(coinPacks);
@@ -119,7 +119,7 @@ namespace MelriRia
 
 		void addButtonAt(Vector3 position, Vector2 size, string identifier, float z, System.Action<string> onPress)
 		{
-			GameObject uiItemInstance = Instantiate(UIItemPrefab) as GameObject;
+			GameObject uiItemInstance = Instantiate(UIItemPrefab);
 			BoxCollider boxCollider = uiItemInstance.GetComponent<BoxCollider>();
 			boxCollider.size = new Vector3(size.x, size.y, z);
 			uiItemInstance.transform.position = position;

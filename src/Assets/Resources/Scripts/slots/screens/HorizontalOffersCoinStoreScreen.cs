@@ -51,7 +51,7 @@ namespace MelriRia
 			AnalyticsManager.sharedManager().reportEvent("H_COIN_STORE_OPENED", null);
 
 			GameObject screenObject = ResourceManager.sharedManager.LoadPrefab(MelriRiaPath.Screens.HORIZONTAL_OFFERS_COIN_STORE_SCREEN, resourceRequestTag);
-			GameObject instantiatedScreenObject = Instantiate(screenObject) as GameObject;
+			GameObject instantiatedScreenObject = Instantiate(screenObject);
 			HorizontalOffersCoinStoreScreen screen = instantiatedScreenObject.GetComponent<HorizontalOffersCoinStoreScreen>();
 
 			screen.coinPacks = AppEnvironment.instance.getCoinPacks();

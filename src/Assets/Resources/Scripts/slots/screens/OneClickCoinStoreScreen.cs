@@ -44,7 +44,7 @@ namespace MelriRia
 			AnalyticsManager.sharedManager().reportEvent("O_COIN_STORE_OPENED", null);
 
 			GameObject screenObject = ResourceManager.sharedManager.LoadPrefab(MelriRiaPath.Screens.ONE_CLICK_COIN_STORE_SCREEN, resourceRequestTag);
-			GameObject instantiatedScreenObject = Instantiate(screenObject) as GameObject;
+			GameObject instantiatedScreenObject = Instantiate(screenObject);
 			OneClickCoinStoreScreen screen = instantiatedScreenObject.GetComponent<OneClickCoinStoreScreen>();
 
 			screen.coinPacks = AppEnvironment.instance.getCoinPacks();

@@ -156,7 +156,7 @@ namespace MelriRia {
 			int coinFrameIncrements = (int)(Math.Ceiling (coinMovementDuration) * 60);
 			float waitAmmount = (float)(coinMovementDuration / coinFrameIncrements);
 			float t = 0.0f;
-			float inc = 1f / (float)(coinFrameIncrements);
+			float inc = 1f / coinFrameIncrements;
 
 			for (int i = 0; i < coinFrameIncrements; i++) {
 				yield return new WaitForSeconds (waitAmmount);

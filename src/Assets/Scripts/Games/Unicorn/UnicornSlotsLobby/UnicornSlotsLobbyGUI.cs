@@ -254,7 +254,7 @@ namespace MelriRia
 				float totalTime = 1.5f;
 				float endTime = 0.9f*totalTime;
 				float betweenTime = totalTime / coinsToShoot;
-				float visualTime = 0.5f * (endTime/(float)coinsToShoot);
+				float visualTime = 0.5f * (endTime/coinsToShoot);
 				
 				GoTweenChain tweenChain = new GoTweenChain();
                 {
@@ -281,7 +281,7 @@ namespace MelriRia
 		
 		private GoTween getShootingCoinTween(Vector3 fromPosition, Vector3 toPosition, float duration, GameObject prefab)
 		{
-			GameObject coin = (GameObject)GameObject.Instantiate(prefab);
+			GameObject coin = GameObject.Instantiate(prefab);
 			coin.SetActive(false);
 			coin.transform.position = fromPosition;
 			
@@ -347,7 +347,7 @@ namespace MelriRia
 
         private void ShowDownloadFailedPopup(Action onClose)
         {
-            GameObject failedPopup = (GameObject)GameObject.Instantiate(_downloadFailedPopupPrefab);
+            GameObject failedPopup = GameObject.Instantiate(_downloadFailedPopupPrefab);
             failedPopup.transform.parent = transform;
             Vector3 popupPosition = failedPopup.transform.position;
             popupPosition.z -= 10f;

@@ -19,7 +19,7 @@ public class ParticlesOnPath : MonoBehaviour
 	
 	void Start()
 	{
-		var prefInstance = (GameObject)Instantiate(_particlesPrefab, _motionPathNodes[0], Quaternion.identity);
+		var prefInstance = Instantiate(_particlesPrefab, _motionPathNodes[0], Quaternion.identity);
 		_particles = prefInstance.GetComponent<ParticleSystem>();
 		_particles.transform.parent = gameObject.transform;
 		var particlesLocalPos = _particles.transform.localPosition;

@@ -63,12 +63,12 @@ public class CoinStoreService
     public CoinStoreService()
     {
         coinPacks = new List<CoinPackData>();
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_6", GameConfig.data.APP_ID), 99.99, (int)500000, (int)3500000));
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_5", GameConfig.data.APP_ID), 49.99, (int)250000, (int)1250000));
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_4", GameConfig.data.APP_ID), 19.99, (int)100000, (int)400000));
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_3", GameConfig.data.APP_ID), 9.99, (int)50000, (int)150000));
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_2", GameConfig.data.APP_ID), 4.99, (int)25000, (int)50000));
-		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_1", GameConfig.data.APP_ID), 0.99, (int)5000, (int)5000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_6", GameConfig.data.APP_ID), 99.99, 500000, 3500000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_5", GameConfig.data.APP_ID), 49.99, 250000, 1250000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_4", GameConfig.data.APP_ID), 19.99, 100000, 400000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_3", GameConfig.data.APP_ID), 9.99, 50000, 150000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_2", GameConfig.data.APP_ID), 4.99, 25000, 50000));
+		coinPacks.Add(new CoinPackData(string.Format("com.rentelix.{0}.coin_pack_1", GameConfig.data.APP_ID), 0.99, 5000, 5000));
 
         salePromoImageURL = null;
     }

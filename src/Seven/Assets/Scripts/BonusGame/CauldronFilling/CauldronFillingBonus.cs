@@ -177,7 +177,7 @@ public class CauldronFillingBonus : AbstractBonus {
 
 	void generateItem()
 	{
-		GameObject itemToUse = (GameObject)(Instantiate(ingredientPrefab,Vector3.one,Quaternion.identity));
+		GameObject itemToUse = Instantiate(ingredientPrefab, Vector3.one, Quaternion.identity);
 
 		int randomPos = UnityEngine.Random.Range (1, 5);
 		switch(randomPos)
@@ -224,7 +224,7 @@ public class CauldronFillingBonus : AbstractBonus {
 	public void showPointsAnimation(int value)
 	{
 		Vector3 tempPos = new Vector3 (cauldron.transform.position.x, cauldron.transform.position.y + scoreYOffset, cauldron.transform.position.z);
-		GameObject pointsParticule = Instantiate (pointsPrefab, tempPos, Quaternion.identity) as GameObject;
+		GameObject pointsParticule = Instantiate (pointsPrefab, tempPos, Quaternion.identity);
 		pointsParticule.GetComponent<CauldronFillingPointsScript>().m_Points.text = "value_g" + value;
 	}
 

@@ -94,7 +94,7 @@ public class StopToMatchBonus : AbstractBonus
         randomWins.Sort();
 
         // Computing how many 0s should the random wins contain
-        int minimumZeros = (int) (maximumStripLength - randomWins.Count);
+        int minimumZeros = maximumStripLength - randomWins.Count;
         for (int i = 0; i < minimumZeros; i++)
         {
             // Inserting each zero at a random position in the randomWins list
@@ -238,7 +238,7 @@ public class StopToMatchBonus : AbstractBonus
 
     void ShowFlyingScoreText(int score, Vector3 from)
     {
-        GameObject obj = (GameObject) Instantiate(_flyingScoreTextPrefab, from, Quaternion.identity);
+        GameObject obj = Instantiate(_flyingScoreTextPrefab, from, Quaternion.identity);
         obj.transform.parent = this.gameObject.transform;
 
         TextMeshPro text = obj.GetComponent<TextMeshPro>();

@@ -109,7 +109,7 @@ public class StopToMatchReelElement : MonoBehaviour
     tk2dSprite AddSpriteToScrollArea(string spriteName)
     {
         // Create the new sprite object
-        GameObject newSpriteObj = (GameObject)Instantiate(_imagePartPrefab);
+        GameObject newSpriteObj = Instantiate(_imagePartPrefab);
         tk2dSprite newSprite = newSpriteObj.GetComponent<tk2dSprite>();
         newSprite.SetSprite(spriteName);
             

@@ -101,7 +101,7 @@ namespace MelriRia.Bonuses
         {
             var bonusPrefab = ResourceManager.sharedManager.LoadPrefab(bonusName, bonusName);
 
-            var bonusGameObject = Instantiate(bonusPrefab) as GameObject;
+            var bonusGameObject = Instantiate(bonusPrefab);
             var bonusScript = bonusGameObject.GetComponent<AbstractBonus>();
             bonusScript.ShouldShowInstructions = ShouldShowInstructions;
             bonusScript.SetResourceRequestTag(resourceRequestTag);

@@ -59,7 +59,7 @@ namespace MelriRia.Bonuses
                 for (int i = 0; i < numberOfCoinsToSpawn; i++)
                 {
                     this.spawnPosition = new Vector3(UnityEngine.Random.Range(this.leftBound.transform.position.x, this.rightBound.transform.position.x), UnityEngine.Random.Range(this.yBound.transform.position.y, this.gameObject.transform.position.y), this.gameObject.transform.position.z);
-                    GameObject coinObject = (GameObject) UnityEngine.Object.Instantiate(this.coin, this.spawnPosition, Quaternion.identity);
+                    GameObject coinObject = UnityEngine.Object.Instantiate(this.coin, this.spawnPosition, Quaternion.identity);
                     VaultCoinController vaultCoinCtl = coinObject.GetComponent<VaultCoinController>();
                     int vaultScoreId = this.generateBiasedChoice();
                     vaultCoinCtl.SetScore(this.baseScores[vaultScoreId]);

@@ -81,7 +81,7 @@ namespace MelriRia.Bonuses
 
     public void OnCookieClick()
     {
-      this.onCookieTouch((object) this, (EventArgs) null);
+      this.onCookieTouch(this, null);
     }
 
     public void Disable()
@@ -115,25 +115,25 @@ namespace MelriRia.Bonuses
     private void switchToVipCookie(Action onCompletion)
     {
       Vector3 localScale = this.cookieButtonImage.transform.localScale;
-      GoTween goTween1 = new GoTween((object) this.cookieButtonImage.transform, 1f, new GoTweenConfig().setEaseType(GoEaseType.BackIn).addTweenProperty((AbstractTweenProperty) new ScaleTweenProperty(new Vector3(0.0f, 0.0f, 0.0f), false)), (Action<AbstractGoTween>) (c =>
+      GoTween goTween1 = new GoTween(cookieButtonImage.transform, 1f, new GoTweenConfig().setEaseType(GoEaseType.BackIn).addTweenProperty(new ScaleTweenProperty(new Vector3(0.0f, 0.0f, 0.0f), false)), c =>
       {
-        tk2dSprite component = this.cookieButtonImage.GetComponent<tk2dSprite>();
-        if (this.isLeft)
-        {
-          component.SetSprite("BullRibbon01");
-        }
-        else
-        {
-          component.SetSprite("BullRibbon03");
-        }
-      }));
-      GoTween goTween2 = new GoTween((object) this.cookieButtonImage.transform, 0.5f, new GoTweenConfig().setEaseType(GoEaseType.BackOut).addTweenProperty((AbstractTweenProperty) new ScaleTweenProperty(localScale, false)), (Action<AbstractGoTween>) (c =>
+          tk2dSprite component = this.cookieButtonImage.GetComponent<tk2dSprite>();
+          if (this.isLeft)
+          {
+              component.SetSprite("BullRibbon01");
+          }
+          else
+          {
+              component.SetSprite("BullRibbon03");
+          }
+      });
+      GoTween goTween2 = new GoTween(cookieButtonImage.transform, 0.5f, new GoTweenConfig().setEaseType(GoEaseType.BackOut).addTweenProperty(new ScaleTweenProperty(localScale, false)), c =>
       {
-        if (onCompletion == null)
-          return;
-        onCompletion();
-      }));
-      new GoTweenChain().append((AbstractGoTween) goTween1).append((AbstractGoTween) goTween2).play();
+          if (onCompletion == null)
+              return;
+          onCompletion();
+      });
+      new GoTweenChain().append(goTween1).append(goTween2).play();
     }
 
     public void CrackOpen(CookieData cookieData, Action onAnimationEnd)

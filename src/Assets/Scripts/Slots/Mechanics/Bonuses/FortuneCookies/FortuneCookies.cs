@@ -53,7 +53,7 @@ namespace MelriRia.Bonuses
       SoundManager.sharedManager().crossInBackgroundMusic(this.backgroundMusic);
       this.cookies = new List<Cookie>();
       Cookie[] componentsInChildren = this.gameObject.GetComponentsInChildren<Cookie>();
-      this.cookies.AddRange((IEnumerable<Cookie>) componentsInChildren);
+      this.cookies.AddRange(componentsInChildren);
       foreach (Cookie cookie in componentsInChildren)
         cookie.onCookieTouch += new EventHandler(this.onCookieTouch);
     }
@@ -88,11 +88,11 @@ namespace MelriRia.Bonuses
     private void addToScore(int score)
     {
       this.score += score;
-      Go.killAllTweensWithTarget((object) this);
+      Go.killAllTweensWithTarget(this);
       GoTweenConfig tweenConfig = new GoTweenConfig().setEaseType(GoEaseType.QuadIn);
-      tweenConfig.addTweenProperty((AbstractTweenProperty) new IntTweenProperty("displayedScoreProp", this.score, false));
-      GoTween goTween = new GoTween((object) this, 1f, tweenConfig, (Action<AbstractGoTween>) (tween => this.displayedScoreInternal = this.score));
-      Go.addTween((AbstractGoTween) goTween);
+      tweenConfig.addTweenProperty(new IntTweenProperty("displayedScoreProp", this.score, false));
+      GoTween goTween = new GoTween(this, 1f, tweenConfig, tween => this.displayedScoreInternal = this.score);
+      Go.addTween(goTween);
     }
 
     /// <summary>
@@ -103,9 +103,9 @@ namespace MelriRia.Bonuses
     {
       SpriteRenderer backgroundRenderer = this.background.GetComponent<SpriteRenderer>();
       GoTweenConfig tweenConfig = new GoTweenConfig().setEaseType(GoEaseType.QuadIn);
-      tweenConfig.addTweenProperty((AbstractTweenProperty) new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false));
-      GoTween goTween = new GoTween((object) backgroundRenderer, 2f, tweenConfig, (Action<AbstractGoTween>) (tween => onCompletion()));
-      Go.addTween((AbstractGoTween) goTween);
+      tweenConfig.addTweenProperty(new ColorTweenProperty("color", new Color(1f, 1f, 1f, 0.0f), false));
+      GoTween goTween = new GoTween(backgroundRenderer, 2f, tweenConfig, tween => onCompletion());
+      Go.addTween(goTween);
     }
 
     /// <summary>
@@ -143,7 +143,7 @@ namespace MelriRia.Bonuses
         while (enumerator.MoveNext())
         {
           Cookie current = enumerator.Current;
-          if ((UnityEngine.Object) current != (UnityEngine.Object) vipCookie)
+          if (current != vipCookie)
             current.Reset();
         }
       }

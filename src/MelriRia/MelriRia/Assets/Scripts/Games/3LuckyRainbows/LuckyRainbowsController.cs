@@ -436,7 +436,7 @@ public class LuckyRainbowsController : AbstractBonus
 		var scoreSpawnPosition = this._potObject.transform.position;
 		scoreSpawnPosition.y += 50;
 		scoreSpawnPosition.z = -10;
-		var coinScoreTextScript = GameObject.Instantiate (_coinScoreTextPrefab, scoreSpawnPosition, Quaternion.identity) as GameObject;
+		var coinScoreTextScript = GameObject.Instantiate (_coinScoreTextPrefab, scoreSpawnPosition, Quaternion.identity);
 
 		var coinScoreText = coinScoreTextScript.GetComponent<CoinScoreTextScript> ();
 		coinScoreTextScript.transform.parent = this.gameObject.transform;

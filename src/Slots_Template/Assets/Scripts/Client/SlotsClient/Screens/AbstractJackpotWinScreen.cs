@@ -13,7 +13,7 @@ namespace MelriRia {
         public static AbstractJackpotWinScreen Create(string resourceRequestTag, GameObject parent, long winAmount, Action onClose)
         {
             GameObject prefab = ResourceManager.sharedManager.LoadPrefab(JACKPOT_WIN_SCREEN_NAME, resourceRequestTag);
-            GameObject instance = GameObject.Instantiate(prefab) as GameObject;
+            GameObject instance = GameObject.Instantiate(prefab);
             AbstractJackpotWinScreen screen = instance.GetComponent<AbstractJackpotWinScreen>();
             screen.Construct(resourceRequestTag, winAmount, onClose);
             instance.transform.parent = parent.transform;

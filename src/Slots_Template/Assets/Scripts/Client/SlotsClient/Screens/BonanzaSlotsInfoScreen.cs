@@ -60,10 +60,10 @@ namespace MelriRia {
                 
                 if(paytablePayingLinesTimes == 3)
                 {
-                    instantiatedObject = (GameObject)GameObject.Instantiate(descriptionThreeLinesPrefab, new Vector3(0, 0, 0), Quaternion.identity);    
+                    instantiatedObject = GameObject.Instantiate(descriptionThreeLinesPrefab, new Vector3(0, 0, 0), Quaternion.identity);    
                 }else if(paytablePayingLinesTimes == 4)
                 {
-                    instantiatedObject = (GameObject)GameObject.Instantiate(descriptionFourLinesPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+                    instantiatedObject = GameObject.Instantiate(descriptionFourLinesPrefab, new Vector3(0, 0, 0), Quaternion.identity);
                 }else{
                     LogManager.sharedManager.LogError("Error to get paytable symbols number: " + symbols[i].ToString());
                     continue;

@@ -46,11 +46,11 @@ namespace MelriRia
 				GameObject gameTile;
 				if(gamesData[i].isWide)
 				{
-					gameTile = (GameObject)GameObject.Instantiate(moreGamesTileWide);
+					gameTile = GameObject.Instantiate(moreGamesTileWide);
 				}
 				else
 				{
-					gameTile = (GameObject)GameObject.Instantiate(moreGamesTileSmall);
+					gameTile = GameObject.Instantiate(moreGamesTileSmall);
 				}
 				
 				gameTile.SetActive(true);

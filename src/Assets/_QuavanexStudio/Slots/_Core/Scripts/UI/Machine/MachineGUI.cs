@@ -274,7 +274,7 @@ public class MachineGUI : MonoBehaviour
         if (machineSettings.data.hasCustomFreeSpinsContainer)
         {
             GameObject freeSpinsContainerPrefab = ResourceManager.sharedManager.LoadPrefab("Prefabs/UI/FreeSpinsScene/CustomFreeSpinsContainer", machineSettings.MACHINE_TAG);
-            GameObject customFreeSpinsContainer = (GameObject)Instantiate(freeSpinsContainerPrefab);
+            GameObject customFreeSpinsContainer = Instantiate(freeSpinsContainerPrefab);
             freeSpinsGUI = customFreeSpinsContainer.GetComponent<IFreeSpinsContainer>();
             freeSpinsGUI.setPosition(spinButton.transform.position);
             customFreeSpinsContainer.transform.parent = this.transform;
@@ -303,7 +303,7 @@ public class MachineGUI : MonoBehaviour
 			string progressiveJackpotPath = "Features/MachineFeatures/ProgressiveJackpots/ProgressiveJackpotsGUI";
 			
 			GameObject progressiveJackpotPrefab = ResourceManager.sharedManager.LoadPrefab(progressiveJackpotPath, machineSettings.MACHINE_TAG);
-			GameObject progressiveJackpotInstance = (GameObject)Instantiate(progressiveJackpotPrefab);
+			GameObject progressiveJackpotInstance = Instantiate(progressiveJackpotPrefab);
 			progressiveJackpotGUI = progressiveJackpotInstance.GetComponent<ProgressiveJackpotsGUI>();
 			
 			float progressiveJackpotYpos = 30f;			
@@ -523,7 +523,7 @@ public class MachineGUI : MonoBehaviour
 			
 			// sparkles prefab
 			GameObject newMaxBetSparkle = (GameObject)Resources.Load("Prefabs/MachineUI/SparkelsOnBetUp");
-			SparkelsOnBetUpObject = (GameObject)Instantiate(newMaxBetSparkle);
+			SparkelsOnBetUpObject = Instantiate(newMaxBetSparkle);
 			// position of sparkles
 			SparkelsOnBetUpObject.gameObject.transform.position = betUpButton.GetComponentInChildren<tk2dSprite>().gameObject.transform.position;
 			
@@ -587,7 +587,7 @@ public class MachineGUI : MonoBehaviour
 				this.latestWin = winAmount;
 
 				GameObject winAmountSparkles = (GameObject)Resources.Load("Prefabs/UI/TotalWinSparklesSystem");
-				GameObject winAmountSparklesObject = (GameObject)Instantiate(winAmountSparkles);
+				GameObject winAmountSparklesObject = Instantiate(winAmountSparkles);
 				winAmountSparklesObject.transform.position = new Vector3(winLabelObject.gameObject.transform.position.x,
 																 winLabelObject.gameObject.transform.position.y + winLabelObject.gameObject.GetComponent<Renderer>().bounds.extents.y,
 																 winLabelObject.gameObject.transform.position.z);
@@ -867,7 +867,7 @@ public class MachineGUI : MonoBehaviour
                 messageStripTween.append(moveUpTween);
 
 
-                ((AbstractGoTween)messageStripTween).setOnCompleteHandler((tween) =>
+                messageStripTween.setOnCompleteHandler((tween) =>
                 {
                     isJackpotBarPopOutStatus = false;
                 });

@@ -331,7 +331,7 @@ namespace MelriRia
                 private GoTween getShootingCoinTween(Vector3 fromPosition, Vector3 toPosition, float duration, GameObject prefab)
                 {
                         GoTween shootingTween;
-                        GameObject coin = Instantiate(prefab) as GameObject;
+                        GameObject coin = Instantiate(prefab);
                         coin.SetActive(false);
                         coin.transform.position = fromPosition;
 
@@ -400,7 +400,7 @@ namespace MelriRia
 
                 void ShowDownloadFailedPopup(Action onClose)
                 {
-                        GameObject downloadFailedPopup = (GameObject)Instantiate(_downloadFailedPopupPrefab);
+                        GameObject downloadFailedPopup = Instantiate(_downloadFailedPopupPrefab);
                         downloadFailedPopup.transform.parent = transform;
                         Vector3 position = downloadFailedPopup.transform.position;
                         position.z -= 10.0f;
