@@ -10,7 +10,6 @@ namespace MelriRia
         public void StartAnimation(float delayBeforeDisplayingLineWin, long win, System.Action OnPlayLineWinSound, Vector3 winTextPosition, List<long> winAmountTweens, System.Action<long> onWinGainEnd)
         {
             var text = (ITextComponent) this.gameObject.GetComponent(typeof (ITextComponent));
-            var textMesh = this.gameObject.GetComponent<TextMeshPro>();
             gameObject.transform.localScale = Vector3.one * 0.1f;
             text.text = Tools.getNumericFormatString(win);
             var chain = new GoTweenChain();

@@ -40,7 +40,6 @@ namespace MelriRia
         
         static void sendNotificationToServer(Player player, string title, long delay, int notificationId)
         {
-            DateTime _futureTime = DateTime.Now.AddSeconds(delay);
             
             Dictionary<string,string> param = new Dictionary<string,string>() {
                 { A.j.wg(77230), notificationId.ToString() },

@@ -66,7 +66,7 @@ public class PauseManager
         {
             if (pauseCallers.Contains(pauserID))
             {
-                bool removed = pauseCallers.Remove(pauserID);
+                pauseCallers.Remove(pauserID);
                 _pause_count--;
                 if (_pause_count <= 0) {
                     if (isPaused) {

@@ -142,7 +142,7 @@ namespace MelriRia
 		{
 			this.onScreenCloseAction = onScreenClose;
 			float currentAmount = this.winAmount;
-			Coroutine routine = StartCoroutine(this.startTweeningRoutine());
+			StartCoroutine(this.startTweeningRoutine());
 			StartCoroutine(this.moveCoinPile());
 			this.fireWorksRoutine = StartCoroutine(this.ShootFireWorks());
 		}

@@ -93,7 +93,7 @@ namespace MelriRia
 			currentTween.setOnCompleteHandler (delegate(AbstractGoTween tween)
 			                                  {
 				int numberOfCoins = 10;
-				Coroutine srCoroutine = this.StartCoroutine (this.shootingRoutine (this.lantern.transform.position, new Vector3 (balanceDestination.x, balanceDestination.y, this.lantern.transform.position.z), 0.5f, 0.1f, 7, coinPrefab));
+				this.StartCoroutine (this.shootingRoutine (this.lantern.transform.position, new Vector3 (balanceDestination.x, balanceDestination.y, this.lantern.transform.position.z), 0.5f, 0.1f, 7, coinPrefab));
 				this.onOutOfScreen.Invoke (this);
 			});
 			this.scoreText.text = string.Format("FAO{0}", Tools.getNumericFormatString(score));

@@ -103,7 +103,7 @@ namespace MelriRia
 				return;
 			}
 			collectedSpriteEnabled.SetActive(false);
-			bool sprite = collectSpriteRenderer.SetSprite(CollectedSprite);
+			collectSpriteRenderer.SetSprite(CollectedSprite);
 			collectedSpriteDisabled.SetActive(true);
 		}
 

@@ -34,7 +34,7 @@ public class WiggleAnimation : MonoBehaviour {
 
 		}
 
-		GoTweenChain delay = tweenChain.appendDelay (delayBetweenWiggles);
+		tweenChain.appendDelay (delayBetweenWiggles);
 
 		tweenChain.play ();
 

@@ -57,7 +57,7 @@ public class CoinRainCoin : MonoBehaviour
                 }
             );
             textFlow.insert(0, positionTween);
-            GoTweenFlow fadeFlow = textFlow.insert(0, textObject.Fade(1, 0));
+            textFlow.insert(0, textObject.Fade(1, 0));
             textFlow.play();
 
             particles.Stop();

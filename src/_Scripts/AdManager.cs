@@ -507,7 +507,7 @@ namespace MelriRia
                         sliderData.AdURL = url.str;
 
                         int durationValue = 0;
-                        bool y = int.TryParse(duration.str, out durationValue);
+                        int.TryParse(duration.str, out durationValue);
                         if (durationValue > 0)
                         { //if not assign the default value 
                             sliderData.Duration_Sec = durationValue;

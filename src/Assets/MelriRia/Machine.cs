@@ -260,7 +260,7 @@ namespace MelriRia
         {
             yield return new WaitForSeconds(2f);
 
-            AbstractJackpotWinScreen jackpotWinScreen = AbstractJackpotWinScreen.Create(machineSettings.MACHINE_TAG, gameObject, jackpot.getWinAmount(), () => machineView.Continue());
+            AbstractJackpotWinScreen.Create(machineSettings.MACHINE_TAG, gameObject, jackpot.getWinAmount(), () => machineView.Continue());
             ttlWinAmount += jackpot.getWinAmount();
             machineGUI.setWinAmount(ttlWinAmount);
 
@@ -432,7 +432,7 @@ namespace MelriRia
                 {
                     if (lineWin.winningSymbols.Count == 5 && lineWin.symbolType != OddsData.SYMBOLS.BONUS && lineWin.symbolType != OddsData.SYMBOLS.SCATTER)
                     {
-                        var FiveOfAKind = StartCoroutine(DisplayFiveOfAKind());
+                        StartCoroutine(DisplayFiveOfAKind());
                         break;
                     }
                 }
@@ -1156,7 +1156,7 @@ namespace MelriRia
                     machineView.Pause();
                     launcher.Launch(() =>
                     {
-                        var launchedScreenLish = preSpinSpotDisplays.Dequeue();
+                        preSpinSpotDisplays.Dequeue();
                         onPauseSpot();
                         
                     });
@@ -1507,7 +1507,7 @@ namespace MelriRia
         void infoPressed()
         {
             GameObject infoPrefab = ResourceManager.sharedManager.LoadPrefab("PayTableScreen", machineSettings.MACHINE_TAG);
-            GameObject infoInstance = Instantiate(infoPrefab);
+            Instantiate(infoPrefab);
 
             AnalyticsManager.sharedManager().reportEvent("InfoScreenOpened", null);
         }
@@ -1758,7 +1758,7 @@ namespace MelriRia
 
                                     symbol.setSymbol((int)OddsData.SYMBOLS.WILD, wildSymbolNames, machineSettings.HEIGHT_CONFIGURATION);
                                     SymbolAnimator.StickyWildSpinEffect(symbol_go);
-                                    GameObject glow = SymbolAnimator.AddStickyWildLightEffect(symbol_go, machineSettings.MACHINE_TAG);
+                                    SymbolAnimator.AddStickyWildLightEffect(symbol_go, machineSettings.MACHINE_TAG);
                                     StickyWildSymbols.Add(new Vector2(reel, rel), symbol_go);
                                     SoundManager.sharedManager().playEffectFromClip(wildSound);
                                 }

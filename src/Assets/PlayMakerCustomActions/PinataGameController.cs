@@ -114,7 +114,7 @@ public class PinataGameController : AbstractBonus
 		// disable buttons and show end of game dialog
 		SetHitButtonsStatus(false);
 
-		Coroutine Wait = StartCoroutine(GameOverCoroutine());
+		StartCoroutine(GameOverCoroutine());
 	}
 
 	IEnumerator GameOverCoroutine()

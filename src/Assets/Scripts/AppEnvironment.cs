@@ -89,7 +89,7 @@ namespace MelriRia
 			Application.targetFrameRate = 60;
             UnityEngine.Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-            ScreenManager screenManager = ScreenManager.sharedManager();
+            ScreenManager.sharedManager();
 
             player = new Player();
             AnalyticsManager.sharedManager().setPlayer(player);
@@ -125,10 +125,10 @@ namespace MelriRia
            
             
             
-            GameSettingsManager gameSettingsManager = GameSettingsManager.sharedManager();
+            GameSettingsManager.sharedManager();
 
 
-            BillingManager billingManager = BillingManager.sharedManager();
+            BillingManager.sharedManager();
             
             if (GameConfig.data.USE_EXPERIMENTAL_ADMOB_MEDIATION) {
 	            AdMobMediationEventManager.Create();
@@ -264,7 +264,7 @@ namespace MelriRia
         public void ReplaceCurrentStageWithStageScene(string stageSceneName, bool waitForNewStageToBeReady = true, Action onCompletion = null )
         {
 	        AdManager.instance.startTransition();
-            var coroutine = StartCoroutine(ReplaceCurrentStageWithStageSceneCoroutine(stageSceneName, waitForNewStageToBeReady, onCompletion));
+            StartCoroutine(ReplaceCurrentStageWithStageSceneCoroutine(stageSceneName, waitForNewStageToBeReady, onCompletion));
         }
         
         IEnumerator ReplaceCurrentStageWithStageSceneCoroutine(string stageSceneName, bool waitForNewStageToBeReady = true, Action onCompletion = null)
@@ -410,7 +410,7 @@ namespace MelriRia
 
         void SetupUnirate()
         {
-            GameObject obj = UniRate.Create();
+            UniRate.Create();
 
             UniRate.Instance.eventsUntilPrompt = 5;
             UniRate.Instance.daysUntilPrompt = 0;

@@ -28,7 +28,7 @@ public class AutoSpinButton : MonoBehaviour
         }
         else
         {
-            bool spriteSet = sprite.SetSprite("Auto_Spins");
+            sprite.SetSprite("Auto_Spins");
         }
     }
 

@@ -24,7 +24,6 @@ namespace MelriRia
 			GameObject bonusInstance = Object.Instantiate(bonusPrefab);
 			
 			IBonus bonus = bonusInstance.GetComponent<AbstractBonus>();
-			Screen screen = bonusInstance.GetComponent<Screen>();
 			
 			bonus.ShouldShowInstructions = false;
 			bonus.SetResourceRequestTag(machineTag);

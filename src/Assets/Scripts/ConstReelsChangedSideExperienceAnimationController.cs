@@ -34,7 +34,7 @@ namespace MelriRia
 
         public void RunWildAnimation(List<ConstReelsChangedDuringFreeSpinsSymbolData> symbolsList, Action onCompletion)
         {
-            Coroutine coroutine = StartCoroutine(transformTowildAnimation(symbolsList, onCompletion));
+            StartCoroutine(transformTowildAnimation(symbolsList, onCompletion));
         }
 
         private IEnumerator transformTowildAnimation(List<ConstReelsChangedDuringFreeSpinsSymbolData> symbolsList, Action onCompletion)
@@ -47,7 +47,7 @@ namespace MelriRia
                 symbolPool.Add(symbol.symbol);
 
                 GameObject animation = GameObject.Instantiate(animationPrefabsDict[symbol.resultSymbolData.itemIdentifier]);
-                bool m_wild_played = SoundManager.sharedManager().playEffectAndBlockForInterval(this.m_transitionSound, "TransformingtoWilds", 0.3f);
+                SoundManager.sharedManager().playEffectAndBlockForInterval(this.m_transitionSound, "TransformingtoWilds", 0.3f);
 
                 if (animation == null)
                 {

@@ -128,7 +128,7 @@ namespace MelriRia
             runSparksAnimationAlreadyMade = true;
 
             _sparkAnimation.gameObject.SetActive(true);
-            Coroutine sparksCor = StartCoroutine(SparksCoroutine());
+            StartCoroutine(SparksCoroutine());
         }
 
         private IEnumerator SparksCoroutine()
@@ -177,7 +177,7 @@ namespace MelriRia
             var chain = new GoTweenChain();
             var t1 = chain.append(_collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1f), false));
             var t2 = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1f), false));
-            var t3 = chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f), false));
+            chain.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f), false));
 
             chain.play();
         }

@@ -84,7 +84,7 @@ namespace MelriRia
             bgAudioSource = SoundManager.sharedManager().PlayEffectLooped(backgroundSound);
             _targetScreen = GetComponent<Screen>();
 
-            Coroutine emittingCoro = StartCoroutine(EmittingCoroutine());
+            StartCoroutine(EmittingCoroutine());
         }
 
         private Screen _targetScreen;
@@ -129,7 +129,7 @@ namespace MelriRia
 
         public void onLanternOut(FlyingSackLantern lantern)
         {
-            bool removed = lanterns.Remove(lantern);
+            lanterns.Remove(lantern);
             if (isEnding)
             {
                 StartCoroutine(endCoroutine());

@@ -117,7 +117,7 @@ namespace MelriRia
             enterFlow.setOnCompleteHandler((t)=> 
             {
                 RunDragonsUpDownAnimations();
-                Coroutine dragonFireCor = StartCoroutine(DragonsFireAnimationCoroutine());
+                StartCoroutine(DragonsFireAnimationCoroutine());
             });
 
             enterFlow.play();
@@ -157,9 +157,9 @@ namespace MelriRia
 
             _yDragonTween2 = new GoTweenChain(new GoTweenCollectionConfig().setIterations(-1));
 
-            var tt1 = _yDragonTween2.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
-            var tt3 = _yDragonTween2.append(_rightDragonParent.transform.positionTo(5f, new Vector3(0, 60, 0), true));
-            var tt2 = _yDragonTween2.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
+            _yDragonTween2.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
+            _yDragonTween2.append(_rightDragonParent.transform.positionTo(5f, new Vector3(0, 60, 0), true));
+            _yDragonTween2.append(_rightDragonParent.transform.positionTo(2.5f, new Vector3(0, -30, 0), true));
 
 
             _yDragonTween2.play();
@@ -168,7 +168,7 @@ namespace MelriRia
         private void RunJackpotSparksAnimation()
         {
             _sparkAnimation.gameObject.SetActive(true);
-            Coroutine sparksCor = StartCoroutine(JackpotSparksCoroutine());
+            StartCoroutine(JackpotSparksCoroutine());
         }
 
         private IEnumerator JackpotSparksCoroutine()

@@ -89,7 +89,7 @@ namespace MelriRia
             scaleHalfAndChangeSprite.setOnCompleteHandler(
                 tween =>
             	{
-					bool setSpriteRes = item.sprite.SetSprite(spriteNames[bucketNumber]);
+					item.sprite.SetSprite(spriteNames[bucketNumber]);
 				}
                 );
             scaleHalfAndChangeSprite.easeType = GoEaseType.BackIn;
@@ -151,9 +151,9 @@ namespace MelriRia
 	        flow.setOnBeginHandler(tween => {
                 SoundManager.sharedManager().playEffect(bonusEndSound);
 
-		        GoTweenChain chain1 = scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.25f, false));
-		        GoTweenChain chain2 = scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f, false));
-		        GoTweenChain chain3 = scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.00f, false));
+		        scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.25f, false));
+		        scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f, false));
+		        scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.00f, false));
 
 		        scaleForever.play();
 	        });
@@ -164,9 +164,9 @@ namespace MelriRia
 		    var raiseScore = new GoTween(this, SCORE_RAISING_DURATION, scoreTween, tween => { });
 			flow.insert(0, raiseScore);
             var tweenChain = new GoTweenChain();
-            var delayBeforeWinAnim = tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-            GoTweenChain chain1Start = tweenChain.append(flow);
-            var delayAfterWinAnim = tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+            tweenChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+            tweenChain.append(flow);
+            tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
             
             tweenChain.setOnCompleteHandler(tween =>
                 {

@@ -145,7 +145,7 @@ namespace MelriRia
             }
             if (symbolFlyToBarClip != null)
             {
-                AudioSource shootingSource = SoundManager.sharedManager().playEffectFromClip(symbolFlyToBarClip);
+                SoundManager.sharedManager().playEffectFromClip(symbolFlyToBarClip);
             }
 
         }
@@ -171,13 +171,13 @@ namespace MelriRia
 
             gtf.insert(0, symbolBarPreTween);
 
-            GoTweenFlow mainGtf = gtf.insert(0, gravityTween);
+            gtf.insert(0, gravityTween);
 
             var movementWidth = 1.25f;
             for (int i = 0; i < spriteAnimationCount; i++)
             {
-                var scaleBiggerTween = gtf.insert(barGrowingAnimationDuration * i / spriteAnimationCount, symbolExample.transform.scaleTo(barGrowingAnimationDuration * 0.5f / spriteAnimationCount, new Vector3(movementWidth, movementWidth, 1)));
-                var scaleSmallerTween = gtf.insert(barGrowingAnimationDuration * (i + 0.5f) / spriteAnimationCount, symbolExample.transform.scaleTo(barGrowingAnimationDuration * 0.5f / spriteAnimationCount, 1));
+                gtf.insert(barGrowingAnimationDuration * i / spriteAnimationCount, symbolExample.transform.scaleTo(barGrowingAnimationDuration * 0.5f / spriteAnimationCount, new Vector3(movementWidth, movementWidth, 1)));
+                gtf.insert(barGrowingAnimationDuration * (i + 0.5f) / spriteAnimationCount, symbolExample.transform.scaleTo(barGrowingAnimationDuration * 0.5f / spriteAnimationCount, 1));
             }
             gtf.setOnBeginHandler((tween) =>
             {
@@ -186,7 +186,7 @@ namespace MelriRia
 
             if (barLevelRisingClip != null)
             {
-                AudioSource barRisingSource = SoundManager.sharedManager().playEffectFromClip(barLevelRisingClip);
+                SoundManager.sharedManager().playEffectFromClip(barLevelRisingClip);
             }
             gtf.play();
         }
@@ -254,15 +254,15 @@ namespace MelriRia
             });
 
 
-            GoTweenFlow mainGtf2 = gtf.insert(0, symbolBarPreTween);
+            gtf.insert(0, symbolBarPreTween);
 
-            GoTweenFlow mainGtf3 = gtf.insert(0, gravityTween);
+            gtf.insert(0, gravityTween);
 
-            GoTweenFlow mainGtf4 = gtf.insert(0, progressInTween);
+            gtf.insert(0, progressInTween);
 
             gtf.setOnCompleteHandler((tween) =>
             {
-                bool success = symbolSprite.SetSprite(nextSymbolToCollect);
+                symbolSprite.SetSprite(nextSymbolToCollect);
                 particlesOnSwitch.Play(true);
                 onComplete();
             });

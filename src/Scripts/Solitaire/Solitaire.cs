@@ -119,7 +119,7 @@ namespace MelriRia
 
         private void startAutoComplete()
         {
-            Coroutine someCoroutine = StartCoroutine(autoCompleteCoroutine());
+            StartCoroutine(autoCompleteCoroutine());
         }
 
         private IEnumerator autoCompleteCoroutine()
@@ -154,12 +154,12 @@ namespace MelriRia
             // Organize the pile...
             while (nextToPut != null && !nextToPut.Equals(i_SolitaireCard))
             {
-                SolitaireCard s = fromPile.DetachCardFromPile(nextToPut);
+                fromPile.DetachCardFromPile(nextToPut);
                 solitaireCardsStack.Push(nextToPut);
                 nextToPut = fromPile.GetTopCard();
             }
 
-            SolitaireCard toRemove = fromPile.DetachCardFromPile(i_SolitaireCard);
+            fromPile.DetachCardFromPile(i_SolitaireCard);
             solitaireCardsStack.Push(i_SolitaireCard);
 
             while (solitaireCardsStack.Count > 0)

@@ -28,7 +28,7 @@ namespace MelriRia
         public SolitaireCard DetachCardFromPile(SolitaireCard i_Card)
         {
             numOfCardsInPile--;
-            SolitaireCard temp = m_solitaireCardPile.DetachCardFromPile(i_Card);
+            m_solitaireCardPile.DetachCardFromPile(i_Card);
             return i_Card;
         }
 

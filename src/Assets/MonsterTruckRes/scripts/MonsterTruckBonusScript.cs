@@ -302,7 +302,7 @@ namespace MelriRia.Bonuses
 
             //Tween to scale up to emphasize that the game is over
             GoTweenFlow goTweenFlow = new GoTweenFlow();
-            GoTweenFlow scaleUpTween = goTweenFlow.insert(1.05f, m_Window.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
+            goTweenFlow.insert(1.05f, m_Window.transform.scaleTo(0.7f, MAX_SCALE_FOR_WIN_UI));
             GoTween goTween = m_Window.transform.localPositionTo(1, new Vector3(0, 0, m_Window.transform.position.z)); //Center the window.
             goTweenFlow.insert(0, goTween);
 
@@ -317,7 +317,7 @@ namespace MelriRia.Bonuses
 
             GoTweenChain tweenmw = tweenChain.append(goTweenFlow); //Tween the m_window to scale up
 
-            GoTweenChain delayAfterWinAnimation = tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+            tweenChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 
             tweenChain.setOnCompleteHandler(delegate (AbstractGoTween tween)
             {

@@ -40,7 +40,7 @@ namespace MelriRia.Bonuses
             GoTween sizeDown = m_Arrow.transform.scaleTo(speed, this.normal);
             GoTweenFlow flow = new GoTweenFlow();
 
-            GoTweenFlow flow1 = flow.insert(0f, sizeUp);
+            flow.insert(0f, sizeUp);
             flow.insert(speed, sizeDown);          
             flow.setOnCompleteHandler(delegate (AbstractGoTween tween) {
                 tweening = false;

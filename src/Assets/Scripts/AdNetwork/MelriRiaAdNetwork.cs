@@ -139,7 +139,7 @@ namespace MelriRia
 		{
 			showSlidingAd = true;
 
-			Coroutine slidingAdAppearanceTimerRoutine = StartCoroutine(SlidingAdAppearanceTimer());
+			StartCoroutine(SlidingAdAppearanceTimer());
 		}
 
 		public void PauseShowingSlidingOffers()
@@ -190,7 +190,7 @@ namespace MelriRia
 
 			CachingManager.instance.LoadImageFromCacheOrWeb(ad.ImageURL, this, delegate(Texture2D texture, object sender)
 			{
-				Coroutine coroutine = StartCoroutine(displaySliderAdRutine(texture, sender));
+				StartCoroutine(displaySliderAdRutine(texture, sender));
 			}, 
             delegate(object sender) {
                 Debug.LogError("Error occured when load remote img file for slider ad");

@@ -119,7 +119,7 @@ namespace MelriRia.Bonuses
 		private void SetDraggableGem(GameObject gem){
 			draggableSprite = draggableGem.GetComponent<tk2dSprite>();
 			string gemName = gem.GetComponent<tk2dSprite>().CurrentSprite.name;
-			bool success = draggableSprite.SetSprite(gemName);
+			draggableSprite.SetSprite(gemName);
 			draggableGem.transform.rotation = gem.transform.rotation;
 			draggableGem.transform.localPosition = relativeGemPosition;
 			draggableGem.SetActive(true);

@@ -89,7 +89,7 @@ namespace MelriRia.Bonuses
 
 		public void onButtonClick(){
 			startLayer.SetActive(false);
-			Coroutine timerRoutine = StartCoroutine(Timer());
+			StartCoroutine(Timer());
 			SpinWheels wheelsScript = spinningWheels.GetComponent<SpinWheels>();
 			wheelsScript.StartSpinWheels();
 			GemSpawner.instance.BeginSpawn();
@@ -180,7 +180,7 @@ namespace MelriRia.Bonuses
 
 			if(gem.Type == GEM_TYPE.STRENGTH_POTION){
 				AddStrength();
-				Coroutine removeStrengthReturn = StartCoroutine(ReturnNormalDragPower());
+				StartCoroutine(ReturnNormalDragPower());
 			}
 			
 			if(gem.Score > 0){

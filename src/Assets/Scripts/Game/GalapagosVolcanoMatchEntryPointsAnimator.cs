@@ -32,7 +32,7 @@ public class GalapagosVolcanoMatchEntryPointsAnimator : MonoBehaviour, IEntryPoi
 
     public void runScatterWinAnimation()
     {
-        Coroutine exe = StartCoroutine(runScatterCoroutine());
+        StartCoroutine(runScatterCoroutine());
     }
 
     public void runBonusWinAnimation()
@@ -58,7 +58,7 @@ public class GalapagosVolcanoMatchEntryPointsAnimator : MonoBehaviour, IEntryPoi
             if (winMultipler < 125L && !greatShown)
             {
                 greatShown = true;
-                Coroutine b = StartCoroutine(runSmallShakeCoroutine());
+                StartCoroutine(runSmallShakeCoroutine());
                 Coroutine c = StartCoroutine(runWinScreenAnimation(m_GreatSprite, m_GreatSound));
             }
         }
@@ -147,18 +147,18 @@ public class GalapagosVolcanoMatchEntryPointsAnimator : MonoBehaviour, IEntryPoi
 
         GoTweenChain goTweenChain = new GoTweenChain();
         GoTweenConfig goConfig = new GoTweenConfig();
-        GoTweenConfig config = goConfig.setEaseType(GoEaseType.SineOut);
+        goConfig.setEaseType(GoEaseType.SineOut);
 
         PositionTweenProperty positionProperty = new PositionTweenProperty(m_WinScreenFirstStopPoint.transform.position, false, false);
-        GoTweenConfig backConfig = goConfig.addTweenProperty(positionProperty);
+        goConfig.addTweenProperty(positionProperty);
         GoTween firstStopTween = new GoTween(go.transform, 0.2f, goConfig, t => { });
         GoTween secondStopTween = go.transform.positionTo(0.5f, m_WinScreenSecondStopPoint.transform.position, false);
         GoTween finish = go.transform.positionTo(0.2f, m_WinScreenFinishPoint.transform.position, false);
 
 
-        GoTweenChain firstStop = goTweenChain.append(firstStopTween);
-        GoTweenChain secondStop = goTweenChain.append(secondStopTween);
-        GoTweenChain finishChain = goTweenChain.append(finish);
+        goTweenChain.append(firstStopTween);
+        goTweenChain.append(secondStopTween);
+        goTweenChain.append(finish);
 
         goTweenChain.play();
 

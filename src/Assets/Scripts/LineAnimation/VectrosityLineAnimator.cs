@@ -516,7 +516,7 @@ public class LineAnimator
     public void ShootCoinsFromClassicMachine(float duration, MonoBehaviour caller, bool withSound)
     {
         m_WithSound = withSound;
-        var o = caller.StartCoroutine(ShootCoinsUsingDuration(duration));
+        caller.StartCoroutine(ShootCoinsUsingDuration(duration));
     }
 
     IEnumerator ShootCoinsUsingDuration(float duration)

@@ -193,7 +193,7 @@ namespace MelriRia
 			var rotationProperty = new RotationTweenProperty(new Vector3(0, 0, 360), true, true);
 
 			config.loopType = GoLoopType.RestartFromBeginning;
-			var infinite = config.setIterations(-1);
+			config.setIterations(-1);
 
 			config.addTweenProperty(rotationProperty);
 

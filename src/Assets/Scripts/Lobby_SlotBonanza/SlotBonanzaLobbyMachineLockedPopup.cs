@@ -29,7 +29,7 @@ public class SlotBonanzaLobbyMachineLockedPopup : MonoBehaviour
 
 	public void Show()
 	{
-		Coroutine cRoutine = StartCoroutine(ShowPopupCoroutine());
+		StartCoroutine(ShowPopupCoroutine());
 	}
 	
 	IEnumerator ShowPopupCoroutine()

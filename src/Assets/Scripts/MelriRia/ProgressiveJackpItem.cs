@@ -95,12 +95,12 @@ namespace MelriRia
 			var target = banner.transform.localPosition - new Vector3(0.0f, bannerAnimationLength, 0.0f);
 			var tween = Go.to(banner.transform, 0.5f, new GoTweenConfig().localPosition(target));
 			tween.easeType = SecondMoveEaseType;
-			var complete1 = chain.append(tween);
+			chain.append(tween);
 			chain.appendDelay(4.0f);
 			var target2 = banner.transform.localPosition + new Vector3(0.0f, bannerAnimationLength, 0.0f);
 			var tween2 = Go.to(banner.transform, 0.5f, new GoTweenConfig().localPosition(target2));
 			tween2.easeType = SecondMoveEaseType;
-			var complete2 = chain.append(tween2);
+			chain.append(tween2);
 			chain.setOnCompleteHandler( (tweenCompleted) => { bannerAnimationInProgress = false; banner.SetActive(false); } );
 			chain.play();
 		}

@@ -60,9 +60,9 @@ namespace MelriRia
 				
 				sequence.insert(Delay*i, rotationTween);
 				sequence.insert(Delay*i, moveTween);
-				GoTweenFlow inFlow = sequence.insert(Delay*i, fadeIn);
+				sequence.insert(Delay*i, fadeIn);
 				sequence.insert(Delay*i, scaleTween1);
-				GoTweenFlow outFlow = sequence.insert(Delay*i + 1.6f, scaleTween2);
+				sequence.insert(Delay*i + 1.6f, scaleTween2);
 				
 				starObjects.Add(star);
 			}

@@ -48,7 +48,7 @@ namespace MelriRia
         public void RunStageEnterAnimationSequence(Action onCompletion)
         {
             SetInitialSceneState();
-            Coroutine c = StartCoroutine(StageEnterAnimationSequenceCoroutine(onCompletion));
+            StartCoroutine(StageEnterAnimationSequenceCoroutine(onCompletion));
         }
 
         public void RunStageExitAnimationSequence(Action onCompletion)
@@ -177,7 +177,7 @@ namespace MelriRia
             cameraAnchor.AnchorOffsetPixels = from;
             var prop = new Vector2TweenProperty("AnchorOffsetPixels", to, false);
             var config = new GoTweenConfig();
-            var configWithProp = config.addTweenProperty(prop);
+            config.addTweenProperty(prop);
             var tween = new GoTween(cameraAnchor, duration, config, (t) => { });
             Go.addTween(tween);
         }

@@ -45,10 +45,10 @@ namespace MelriRia {
             if ( atlas != null ) {
                 foreach ( var item in puzzleFrameItems ) {
                     var itemSprite = item.itemObject.GetComponent<tk2dSprite>();
-                    var result = itemSprite.SetSprite( atlas, itemSprite.CurrentSprite.name );
+                    itemSprite.SetSprite( atlas, itemSprite.CurrentSprite.name );
                 }
                 var completeSprite = completeObject.GetComponent<tk2dSprite>();
-                var completeResult = completeSprite.SetSprite( atlas, completeSprite.CurrentSprite.name );
+                completeSprite.SetSprite( atlas, completeSprite.CurrentSprite.name );
             }
         }
 

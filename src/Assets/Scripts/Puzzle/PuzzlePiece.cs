@@ -19,7 +19,7 @@ namespace MelriRia {
                 return;
             }
 
-            var result = puzzlePieceSprite.SetSprite(atlas.atlas, itemName + "_piece");
+            puzzlePieceSprite.SetSprite(atlas.atlas, itemName + "_piece");
         }
 
         public void Flash() {

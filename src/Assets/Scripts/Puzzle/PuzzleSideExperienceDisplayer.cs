@@ -135,7 +135,7 @@ namespace MelriRia {
             GoTweenFlow tweenFlow = new GoTweenFlow();
             var followPathTween = puzzlePiece.puzzlePieceObject.transform.FollowPath(movementTime, goSpline);
             followPathTween.easeType = GoEaseType.SineInOut;
-            var cFlow = tweenFlow.insert(0.0f, followPathTween);
+            tweenFlow.insert(0.0f, followPathTween);
             tweenFlow.play();
 
             AudioClip glowSound = ResourceManager.sharedManager.LoadSound(PuzzleAnalytic.GLOW_TRANSFER_SOUND, PuzzleBag.PUZZLE_BAG_RESOURCE_REQUEST_TAG);

@@ -14,16 +14,16 @@ namespace MelriRia
         {
             yield return StartCoroutine(WaitForStageToBeReadyCoroutine());
 
-            Coroutine promoScreenCoroutine = StartCoroutine(ClosePromoScreenCoroutine());
-            Coroutine levelUpScreenCoroutine = StartCoroutine(CloseLevelUpScreenCoroutine());
-            Coroutine winScatterScreenCoroutine = StartCoroutine(CloseWinScatterScreenCoroutine());
-            Coroutine winBigScreenCoroutine = StartCoroutine(CloseWinBigScreenCoroutine());
-            Coroutine rateWindowCoroutine = StartCoroutine(CloseRateWindowCoroutine());
-            Coroutine jackpotWinScreenCoroutine = StartCoroutine(CloseJackpotWinScreenCoroutine());
-            Coroutine winBonusScreenCoroutine = StartCoroutine(CloseWinBonusScreenCoroutine());
-            Coroutine coinStoreScreenCoroutine = StartCoroutine(CloseCoinStoreScreenCoroutine());
-            Coroutine bonusScreenCoroutine = StartCoroutine(CloseBonusScreenCoroutine());
-            Coroutine interstitialScreenCoroutine = StartCoroutine(CloseInterstitialScreenCoroutine());
+            StartCoroutine(ClosePromoScreenCoroutine());
+            StartCoroutine(CloseLevelUpScreenCoroutine());
+            StartCoroutine(CloseWinScatterScreenCoroutine());
+            StartCoroutine(CloseWinBigScreenCoroutine());
+            StartCoroutine(CloseRateWindowCoroutine());
+            StartCoroutine(CloseJackpotWinScreenCoroutine());
+            StartCoroutine(CloseWinBonusScreenCoroutine());
+            StartCoroutine(CloseCoinStoreScreenCoroutine());
+            StartCoroutine(CloseBonusScreenCoroutine());
+            StartCoroutine(CloseInterstitialScreenCoroutine());
 
 
             view = FindObjectOfType<MachineView>();
@@ -211,7 +211,7 @@ namespace MelriRia
 
         void PerformSpin()
         {
-            Coroutine delayTimer = StartCoroutine(PerformSpinCoroutine());
+            StartCoroutine(PerformSpinCoroutine());
         }
 
         IEnumerator PerformSpinCoroutine()

@@ -54,7 +54,7 @@ public class BillingManager
         }
         else if (!this.billerReady)
         {
-            Dialog connectionDialog = DialogManager.sharedManager().displayAlert(DialogManager.PURCHASE_ALERT, BILLER_NOT_CONNECTED_ERROR_MESSAGE, "ok", GameConfig.data.FIRST_STAGE);
+            DialogManager.sharedManager().displayAlert(DialogManager.PURCHASE_ALERT, BILLER_NOT_CONNECTED_ERROR_MESSAGE, "ok", GameConfig.data.FIRST_STAGE);
         }
         else
         {
@@ -210,7 +210,7 @@ public class BillingManager
             }
             else
             {
-                Dialog purchaseErrorDialog = DialogManager.sharedManager().displayAlert(DialogManager.PURCHASE_ALERT, BILLER_INTERNAL_ERROR_MESSAGE, "ok", GameConfig.data.FIRST_STAGE);
+                DialogManager.sharedManager().displayAlert(DialogManager.PURCHASE_ALERT, BILLER_INTERNAL_ERROR_MESSAGE, "ok", GameConfig.data.FIRST_STAGE);
             }
         }
     }

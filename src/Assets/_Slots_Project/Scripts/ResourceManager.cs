@@ -79,7 +79,7 @@ public class ResourceManager : MonoBehaviour {
 
 	public void LoadPrefabAsync(string name, string requestTag, System.Action<GameObject> onPrefabLoad)
 	{
-		Coroutine tempCoroutine = StartCoroutine(AsyncPrefabLoadRoutine(requestTag, name, onPrefabLoad));
+		StartCoroutine(AsyncPrefabLoadRoutine(requestTag, name, onPrefabLoad));
 	}
 
 	IEnumerator AsyncPrefabLoadRoutine(string requestTag, string name, System.Action<GameObject> onPrefabLoad)

@@ -45,7 +45,7 @@ namespace MelriRia{
 			if(host_object == null)
 			{
 				host_object = new GameObject("TurboSlotsLobbyPersistentData");
-				TurboSlotsLobbyPersistentData data = host_object.AddComponent<TurboSlotsLobbyPersistentData>();
+				host_object.AddComponent<TurboSlotsLobbyPersistentData>();
 			}
 
 			_persistentData = host_object.GetComponent<TurboSlotsLobbyPersistentData>();

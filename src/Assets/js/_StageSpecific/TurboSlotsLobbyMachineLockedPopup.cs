@@ -34,7 +34,7 @@ public class TurboSlotsLobbyMachineLockedPopup : MonoBehaviour
 
 	public void Show()
 	{
-		Coroutine popupRoutine = StartCoroutine(ShowPopupCoroutine());
+		StartCoroutine(ShowPopupCoroutine());
 	}
 
 	private IEnumerator ShowPopupCoroutine()

@@ -613,7 +613,7 @@ public class Lobby : AbstractStage
 	private void displayWhatsNewScreen()
 	{
 		var whatsNewScreen = ResourceManager.sharedManager.LoadPrefab("WhatsNewScreen",stageSettings.lobbyTag);
-		var whatsNewMono = Instantiate(whatsNewScreen);			
+		Instantiate(whatsNewScreen);
 	}
 
 	private void onMoreGamesStart(Texture2D background, List<Texture2D> textures)

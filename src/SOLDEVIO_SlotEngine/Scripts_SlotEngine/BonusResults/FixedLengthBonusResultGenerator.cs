@@ -85,7 +85,7 @@ namespace MelriRia {
 			int mergedResult = smallerPrize + biggerPrize;
 			
 			outputMixList.Remove(smallerPrize);
-			bool wasRemoved = outputMixList.Remove(biggerPrize);
+			outputMixList.Remove(biggerPrize);
 			outputMixList.Add(mergedResult);
 		}
 		

@@ -130,9 +130,9 @@ public class Symbol : MonoBehaviour
             availableSymbolList.Add(symbolDimension);
         }
 
-        int numberOfSymbolsToBeRemoves = availableSymbolList.RemoveAll(x => maxHeight < x.height && !x.isStack);
+        availableSymbolList.RemoveAll(x => maxHeight < x.height && !x.isStack);
 
-        int numberOfSymbolsToBeRemovedForReel = availableSymbolList.RemoveAll(x => x.isLimitedToSpecificReels && !x.specificReelsList.Contains(reelNumber));
+        availableSymbolList.RemoveAll(x => x.isLimitedToSpecificReels && !x.specificReelsList.Contains(reelNumber));
 
         int maxOdds = 0;
         foreach (var symbolDimensions in availableSymbolList)
@@ -260,7 +260,7 @@ public class Symbol : MonoBehaviour
         }
         else
         {
-            bool spriteSet = sprite.SetSprite(spriteCollection, symbolSpriteName);
+            sprite.SetSprite(spriteCollection, symbolSpriteName);
         }
         spriteName = symbolSpriteName;
     }

@@ -133,10 +133,10 @@ namespace MelriRia
 				BonusResultEntry wildEntry = new BonusResultEntry(BonusEntryType.EnumValue, BonusLevelsEnum.LEVEL_UP);
 				resultStrip.Insert(turnOfWild, wildEntry);
 			
-				List<BonusResultEntry> levelOneArray = shuffleBonusResultArray(resultStrip, 0, turnOfWild - 1);
+				shuffleBonusResultArray(resultStrip, 0, turnOfWild - 1);
 				
 				//save from end of end array to wild
-				List<BonusResultEntry> levelTwoArray = shuffleBonusResultArray(resultStrip, turnOfWild + 1, resultStrip.Count - 1);
+				shuffleBonusResultArray(resultStrip, turnOfWild + 1, resultStrip.Count - 1);
 			}
 
 			return resultStrip;

@@ -46,6 +46,6 @@ public class MemoryUsageScreen : MonoBehaviour
 	public static void instantiateMemoryUsageScreen()
 	{
 		var prefab = ResourceManager.sharedManager.LoadPrefab("Prefabs/MemoryUsageScreen");
-		var go = UnityEngine.Object.Instantiate(prefab);
+		UnityEngine.Object.Instantiate(prefab);
 	}
 }

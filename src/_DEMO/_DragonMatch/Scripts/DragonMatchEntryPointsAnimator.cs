@@ -121,7 +121,7 @@ public class DragonMatchEntryPointsAnimator : MonoBehaviour, IEntryPointsAnimato
 			if (winToBetRatio >= 250 && !bonanzaShown){
 				Spine.TrackEntry winTrack = skeletonAnimation.state.SetAnimation(0,"Dragon_WinDetails_Over250_Trigger", false);
 				Spine.TrackEntry idleTrack = skeletonAnimation.state.AddAnimation(0,"Dragon_Idle_Base_Loop", true, 0 );
-				AudioSource fireSource = MelriRia.SoundManager.sharedManager().playEffectFromClip( fireBreathSound ); 
+				MelriRia.SoundManager.sharedManager().playEffectFromClip( fireBreathSound );
 				bonanzaShown = true;
 				winScreenEntry.GetComponent<SpriteRenderer>().sprite = bonanzaSprite;
 				runWinScreenAnimation(bonanzaSound);
@@ -147,11 +147,11 @@ public class DragonMatchEntryPointsAnimator : MonoBehaviour, IEntryPointsAnimato
 		  } );
 		GoTween secondStopTween = GoKitTweenExtensions.positionTo( winScreen.transform, 0.5f, winScreenSecondStopPoint.transform.position, false );
 		GoTween finishTween = GoKitTweenExtensions.positionTo( winScreen.transform, 0.2f, winScreenFinishPosition, false );
-		GoTweenChain firstAppend = chain.append( firstStopTween );
+		chain.append( firstStopTween );
 		chain.append( secondStopTween );
-		GoTweenChain lastAppend = chain.append( finishTween );
+		chain.append( finishTween );
 		chain.play();
-		AudioSource winSoundSource = MelriRia.SoundManager.sharedManager().playEffectFromClip( clipToPlay ); 
+		MelriRia.SoundManager.sharedManager().playEffectFromClip( clipToPlay );
 		UnityEngine.Object.Destroy( winScreen, 2);
 	}
 

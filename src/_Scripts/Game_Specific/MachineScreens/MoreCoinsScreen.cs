@@ -58,10 +58,10 @@ namespace MelriRia
 			case ChartboostSDK.CBImpressionError.ImpressionAlreadyVisible:
 				return;
 			case ChartboostSDK.CBImpressionError.NoAdFound:
-				Dialog d= DialogManager.sharedManager().displayAlert(alertTitle, A.j.wg(67981),A.j.wg(68094) , GameConfig.data.FIRST_STAGE); 
+				DialogManager.sharedManager().displayAlert(alertTitle, A.j.wg(67981),A.j.wg(68094) , GameConfig.data.FIRST_STAGE);
 				break;
 			default:
-				Dialog d2= DialogManager.sharedManager().displayAlert(alertTitle, A.j.wg(68099),A.j.wg(68094) , GameConfig.data.FIRST_STAGE);
+				DialogManager.sharedManager().displayAlert(alertTitle, A.j.wg(68099),A.j.wg(68094) , GameConfig.data.FIRST_STAGE);
 				break;
 			}
 			LoadingManager.sharedManager().stopLoading();

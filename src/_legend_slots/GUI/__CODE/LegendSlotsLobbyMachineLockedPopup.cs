@@ -33,7 +33,7 @@ public class LegendSlotsLobbyMachineLockedPopup : MonoBehaviour
 
   public void Show( Action onPopupClose )
   {
-    Coroutine showSequence = StartCoroutine( ShowPopupCoroutine( onPopupClose ));
+    StartCoroutine( ShowPopupCoroutine( onPopupClose ));
   }
 
   private IEnumerator ShowPopupCoroutine( Action onPopupClose )

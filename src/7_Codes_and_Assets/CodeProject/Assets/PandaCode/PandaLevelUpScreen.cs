@@ -148,17 +148,17 @@ namespace MelriRia {
 			if (newBetUIObject.activeSelf)
 			{
 				GoTweenChain betTween = rewardAnimationTween.append(newBetUIObject.transform.localPositionTo(0.01f, new Vector3(newBetUIObject.transform.localPosition.x, newBetUIObject.transform.localPosition.y, -2f)));	// Lift up the object for make let the other objects below
-				GoTweenChain betTweenBounceUp = rewardAnimationTween.append(newBetUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1.4f, 1.4f, 1f)));
+				rewardAnimationTween.append(newBetUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1.4f, 1.4f, 1f)));
 				rewardAnimationTween.append(newBetUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1f, 1f, 1f)));
 			}
 
 			GoTweenChain collectBonusPosition = rewardAnimationTween.append(collectBonusUIObject.transform.localPositionTo(0.01f, new Vector3(collectBonusUIObject.transform.localPosition.x, collectBonusUIObject.transform.localPosition.y, -2.5f)));	// Lift up the object for make let the other objects below
 			rewardAnimationTween.append(collectBonusUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1.5f, 1.5f, 1f)));
-			GoTweenChain collectBonusTweenBounceUp = rewardAnimationTween.append(collectBonusUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1f, 1f, 1f)));
+			rewardAnimationTween.append(collectBonusUIObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1f, 1f, 1f)));
 
 			GoTweenChain rewardsTweenPosition = rewardAnimationTween.append(rewardUIAmountObject.transform.localPositionTo(0.01f, new Vector3(rewardUIAmountObject.transform.localPosition.x, rewardUIAmountObject.transform.localPosition.y, -3f)));	// Lift up the object for make let the other objects below
-			GoTweenChain rewardsTweenBounceUp = rewardAnimationTween.append(rewardUIAmountObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1.4f, 1.4f, 1f)));
-			GoTweenChain rewardsTweenBounceDown = rewardAnimationTween.append(rewardUIAmountObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1f, 1f, 1f)));
+			rewardAnimationTween.append(rewardUIAmountObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1.4f, 1.4f, 1f)));
+			rewardAnimationTween.append(rewardUIAmountObject.transform.scaleTo(ANIMATION_DURATION/3f, new Vector3(1f, 1f, 1f)));
 
 			return rewardAnimationTween;
 		}
@@ -176,12 +176,12 @@ namespace MelriRia {
 			GoTweenChain starTweenChain = new GoTweenChain();
 			starTweenChain.append(starTween);
 
-			GoTweenChain starBackAnimation = starTweenChain.append(star.transform.scaleTo(ANIMATION_DURATION, new Vector3(1f, 1f, 1f)));
+			starTweenChain.append(star.transform.scaleTo(ANIMATION_DURATION, new Vector3(1f, 1f, 1f)));
 
 			GoTweenFlow iconAnimations = new GoTweenFlow();
 
-			GoTweenFlow iconFlow = iconAnimations.insert(0.0f, starTweenChain);
-			GoTweenFlow iconGlowFlow = iconAnimations.insert(0.0f, starGlow.transform.scaleTo(ANIMATION_DURATION * 3/4, new Vector3(.2f, .2f, 1f)));
+			iconAnimations.insert(0.0f, starTweenChain);
+			iconAnimations.insert(0.0f, starGlow.transform.scaleTo(ANIMATION_DURATION * 3/4, new Vector3(.2f, .2f, 1f)));
 
 			iconAnimations.insert(0.0f, star.transform.localRotationTo(ANIMATION_DURATION * 2, new Vector3(0f, 0f, 1080), true));
 

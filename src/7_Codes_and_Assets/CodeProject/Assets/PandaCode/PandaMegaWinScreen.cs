@@ -129,11 +129,11 @@ namespace MelriRia {
 
 			var onScale = _megaWinTitle.transform.scaleTo(1f, new Vector3(1.1f, 1.1f, 1f));
 			onScale.easeType = GoEaseType.SineInOut;
-			GoTweenChain titleTweenSequence = collectButtonTween.append(onScale);
+			collectButtonTween.append(onScale);
 
 			var offScale = _megaWinTitle.transform.scaleTo(1f, megaWinInitScale);
 			offScale.easeType = GoEaseType.SineInOut;
-			GoTweenChain buttonTweenSequence = collectButtonTween.append(offScale);
+			collectButtonTween.append(offScale);
 
 			collectButtonTween.play();
 		}
@@ -152,9 +152,9 @@ namespace MelriRia {
 
 			GoTweenChain collectButtonTween = new GoTweenChain();
 
-			GoTweenChain collectButtonBouncingUp = collectButtonTween.append(_collectButton.transform.scaleTo(.1f, new Vector3(1.1f, 1.1f, 1f)));
-			GoTweenChain collectButtonBouncingDown = collectButtonTween.append(_collectButton.transform.scaleTo(0.15f, new Vector3(.9f, .9f, 1f)));
-			GoTweenChain collectButtonNormalBounce = collectButtonTween.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
+			collectButtonTween.append(_collectButton.transform.scaleTo(.1f, new Vector3(1.1f, 1.1f, 1f)));
+			collectButtonTween.append(_collectButton.transform.scaleTo(0.15f, new Vector3(.9f, .9f, 1f)));
+			collectButtonTween.append(_collectButton.transform.scaleTo(0.15f, new Vector3(1f, 1f, 1f)));
 
 			collectButtonTween.play();
 

@@ -87,7 +87,7 @@ namespace MelriRia {
 			if (UnityEngine.Object.FindObjectOfType<FPSCounter>() == null) {
 				versionLabel.Commit();
 				tk2dUIItem item = versionLabel.gameObject.AddComponent<tk2dUIItem>();
-				BoxCollider boxCollider = versionLabel.gameObject.AddComponent<BoxCollider>();
+				versionLabel.gameObject.AddComponent<BoxCollider>();
 
 				item.OnClick += OnVersionLabelClicked;
 			}
@@ -147,7 +147,7 @@ namespace MelriRia {
 		
 		void onPaytable() {
 			GameObject container = ResourceManager.sharedManager.LoadPrefab("Code/MelriRia/Screens/PaytableContainerScreen", _resourceRequestTag);
-			GameObject paytableScreenObj = GameObject.Instantiate(container);
+			GameObject.Instantiate(container);
 			
 			AnalyticsManager.sharedManager().reportEvent("View: Paytable", null);
 		}
@@ -193,7 +193,7 @@ namespace MelriRia {
 			_versionTaps = _versionTaps + 1;
 			if (_versionTaps == 10) {
 				GameObject buildInfoPrefab = ResourceManager.sharedManager.LoadPrefab("Code/MelriRia/Screens/BuildInfoScreen");
-				GameObject buildInfoObj = GameObject.Instantiate(buildInfoPrefab);
+				GameObject.Instantiate(buildInfoPrefab);
 			}
 		}
 	}

@@ -180,7 +180,7 @@ public class SoundManager : MonoBehaviour
         var porp = new P(A.j.wg(81317), newVolume);
         config.addTweenProperty(porp);
 		var tween = new T(source, duration, config, (t) => { 
-			bool removed = playingSources.Remove(source._audioSource);
+			playingSources.Remove(source._audioSource);
 
             if(onComplete != null)
                 onComplete(t);

@@ -44,7 +44,7 @@ namespace MelriRia
 				{
 					onMachineButtonPress(name);
 				};
-				var stageConfiguration = getStageConfiguration(panel.MachineName);
+				getStageConfiguration(panel.MachineName);
 				panel.Init(_machineLockedPopupPrefab);
 			}
 		}

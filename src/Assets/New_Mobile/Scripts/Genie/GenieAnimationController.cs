@@ -72,7 +72,7 @@ namespace MelriRia
 			yield return new WaitForSeconds (1.5f);
 
 			m_blueSmokeParticle.transform.localScale = Vector3.zero;
-			var onBlueSmokeCloudScaleTween = m_blueSmokeParticle.transform.scaleTo (0.3f, Vector3.one);
+			m_blueSmokeParticle.transform.scaleTo (0.3f, Vector3.one);
 			m_blueSmokeParticle.SetActive (true);
 			yield return new WaitForSeconds (1f);
 			onCompletion ();
@@ -84,11 +84,11 @@ namespace MelriRia
 			m_GenieGameObject.transform.position = m_lampSpriteRenderer.gameObject.transform.position;
 
 			m_fireWalls.SetActive (true);
-			var onFireWallsTween = m_fireWalls.transform.scaleTo (1.5f, Vector3.one / 2);
+			m_fireWalls.transform.scaleTo (1.5f, Vector3.one / 2);
 
 			m_GenieGameObject.transform.localScale = Vector3.zero;
-			var onGenieScaleUpTween = m_GenieGameObject.transform.scaleTo (3, Vector3.one);
-			var onGenieMoveTween = m_GenieGameObject.transform.localPositionTo (3f, genieBackgroundMusicPosition);
+			m_GenieGameObject.transform.scaleTo (3, Vector3.one);
+			m_GenieGameObject.transform.localPositionTo (3f, genieBackgroundMusicPosition);
 			genieSpriteRenderer.color = new Color (genieSpriteRenderer.color.r, genieSpriteRenderer.color.g, genieSpriteRenderer.color.b, 0);
 			Go.addTween (genieSpriteRenderer.Fade (1, 1));
 
@@ -114,7 +114,7 @@ namespace MelriRia
 			}
 
 			m_lamp.SetActive (false);
-			var onGenieGoBackToLampTween = m_GenieGameObject.transform.localPositionTo (2f, genieBackgroundMusicPosition);
+			m_GenieGameObject.transform.localPositionTo (2f, genieBackgroundMusicPosition);
 			yield return new WaitForSeconds (2.5f);
 
 			m_fireWalls.transform.scaleTo (1.5f, Vector3.one);

@@ -343,7 +343,7 @@ namespace MelriRia.Bonuses
 
 				if (s_WinConditions[(int)s_Level]) 
 				{
-					var winningAnimation = StartCoroutine(onGuess(true));
+					StartCoroutine(onGuess(true));
 				}
 				else
 				{
@@ -386,7 +386,7 @@ namespace MelriRia.Bonuses
 				{
 					tornOffParticlesOnGems();
 				}
-				var coins_transfering_to_score_bar 		=	StartCoroutine(putCoinsFromJarToBalance());
+				StartCoroutine(putCoinsFromJarToBalance());
 				yield return new WaitForSeconds(0.3f);
 				spinningCoinSoundChannel = SoundManager.sharedManager().PlayEffectLooped (coinWinSound);
 			}
@@ -430,7 +430,7 @@ namespace MelriRia.Bonuses
 					Destroy(s_SpawnedCoins[coin]);
 				}
 				s_SpawnedCoins.Clear ();
-				var winningJar 		= 	StartCoroutine(executeLevel(next_level));
+				StartCoroutine(executeLevel(next_level));
 			}
 			else
 			{

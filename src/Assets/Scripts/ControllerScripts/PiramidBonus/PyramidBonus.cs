@@ -239,7 +239,7 @@ namespace MelriRia.Bonuses
 
 		void EndGame()
 		{
-			Coroutine Wait = StartCoroutine(EndRoutine());
+			StartCoroutine(EndRoutine());
 			return;
 		}
 

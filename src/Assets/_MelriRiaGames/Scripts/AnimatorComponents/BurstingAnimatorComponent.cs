@@ -33,7 +33,7 @@ public class BurstingAnimatorComponent : ICascadingAnimatorComponent
                 bool isMainExplosion = this.isMainExplosion(resultData, new Vector2(reelIndex, symbolIndex));
                 Symbol symbol = reel.symbolList[symbolIndex];
                 symbol.gameObject.SetActive(true);
-                List<string> spriteNames = machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
+                machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames((OddsData.SYMBOLS)symbol.symbolIndex);
 
                 int index = reel.symbolList.Count - symbolIndex;
                 symbol.transform.position = reel.positionToAdd + new Vector3(0f, reel.yDistanceBetweenSymbols * reel.symbolList.Count, 1.5f + -0.5f * index);

@@ -187,7 +187,7 @@ namespace MelriRia
 			SoundManager.sharedManager().stopSpinSound();
 			yield return new WaitForSeconds(2.0f);
 			m_dragonSpine.loop = false;
-			var trackEntry = m_dragonSpine.state.SetAnimation(0, "animation", false);
+			m_dragonSpine.state.SetAnimation(0, "animation", false);
 
 			// after the mouth is open, it's safe to return it to idle and let it keep playing
 			var loopTrackEntry = m_dragonSpine.state.AddAnimation(0, "idle", true, 0.0f);
@@ -217,7 +217,6 @@ namespace MelriRia
 
 		private IEnumerator dragonShootingCoroutine(Symbol[] symbolDataArray)
 		{
-			Vector3 points = new Vector3 (m_fireLocator.transform.position.x, m_fireLocator.transform.position.y , m_fireLocator.transform.position.z - 5f); 
 				
 
 			int fireBallParentCount = 0;
@@ -256,7 +255,6 @@ namespace MelriRia
 				if (fireBallChildCount == 3 || symbolArraycount == 0) {
 					// this is executed after 3 fireballs are ready to shoot
 					GoTweenFlow fgflow = new GoTweenFlow ();
-					List<GameObject> localFireBall = new List<GameObject> ();
 
 					for (int j = 0; j < fireBallChildCount; j++) {
 						Vector3 directionVector = symbolDataArray [fireBallParentCount].gameObject.transform.position - fireBallList [j].gameObject.transform.position;
@@ -284,18 +282,18 @@ namespace MelriRia
 						});
 						t1.setOnCompleteHandler (tween => {
 
-							bool reRun = SoundManager.sharedManager().playEffectAndBlockForInterval(dragonSpawnAnimationSound, KeyConstants.KEY_ITEM_ANIMATION_SPAWN_SOUND_ID, 0.2f);
+							SoundManager.sharedManager().playEffectAndBlockForInterval(dragonSpawnAnimationSound, KeyConstants.KEY_ITEM_ANIMATION_SPAWN_SOUND_ID, 0.2f);
 
 							runFireHitAnimation(symbolDataArray [tween.id], fireBallCollectionList [tween.id]);
 
 						});
 						id++;
-						GoTweenFlow _gFlow	 = fgflow.insert (1.5f, t1);
+						fgflow.insert (1.5f, t1);
 
 						fireBallParentCount++;
 					}
 					fgflow.setOnBeginHandler(tween=>{
-						var trackEntryAnimation = m_dragonSpine.state.SetAnimation(0, "idle-01", false);
+						m_dragonSpine.state.SetAnimation(0, "idle-01", false);
 						
 						// after the mouth is open, it's safe to return it to idle and let it keep playing
 						var loopTrackEntry = m_dragonSpine.state.AddAnimation(0, "idle", true, 0.0f);
@@ -305,7 +303,7 @@ namespace MelriRia
 
 					});
 					ts.append (fgflow);
-					GoTweenChain _gtChain = ts.appendDelay (2f);
+					ts.appendDelay (2f);
 					fireBallChildCount = 0;
 					fireBallList.Clear();
 				}

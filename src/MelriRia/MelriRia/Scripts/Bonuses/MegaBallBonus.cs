@@ -157,7 +157,7 @@ public class MegaBallBonus : AbstractBonus
 	/// <param name="peg">Peg.</param>
 	public void onPegCollosion (MegaBallPeg peg)
 	{		
-		AudioSource pegHitAudioSource = SoundManager.sharedManager().playEffectFromClip (m_PegHit, 1.0f + 0.05f * m_CurrentRoundHitPegs);
+		SoundManager.sharedManager().playEffectFromClip (m_PegHit, 1.0f + 0.05f * m_CurrentRoundHitPegs);
 		
 		peg.gameObject.SetActive (false);
 		m_CurrentRoundHitPegs++;
@@ -280,7 +280,7 @@ public class MegaBallBonus : AbstractBonus
 	{
 		m_BonusStage = MegaBallStage.NONE;
 		
-		Coroutine coroutine = StartCoroutine (finishRoutine());
+		StartCoroutine (finishRoutine());
 	}
 	
 	

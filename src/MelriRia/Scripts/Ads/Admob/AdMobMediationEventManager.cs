@@ -16,7 +16,7 @@ namespace MelriRia
         public static void Create()
         {
             GameObject go = new GameObject(ConstString.ADMOB_MEDIATIONEVENTMANAGER_ADD);
-            AdMobMediationEventManager ads = go.AddComponent<AdMobMediationEventManager>();
+            go.AddComponent<AdMobMediationEventManager>();
         }
 
         // Use this for initialization

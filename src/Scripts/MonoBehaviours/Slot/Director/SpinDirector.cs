@@ -154,7 +154,7 @@ public partial class SpinDirector : MonoBehaviour
 				int occurrencesToPlaySound = symbolAppearanceConunterDuringSpin[identifier];
 				AudioClip symbolStoppedSound = MachineSettings.SYMBOL_STOP_DEFINITIONS.GetSymbolStoppedSound(identifier, occurrencesToPlaySound, MachineSettings.MACHINE_TAG);
 				MelriRia.SymbolStopDefinition symbolStopDefinition = MachineSettings.SYMBOL_STOP_DEFINITIONS.symbolsList.Find((MelriRia.SymbolStopDefinition x) => x.symbol == identifier);
-				bool wasFound = MelriRia.SoundManager.sharedManager().playEffectAndBlockForInterval(symbolStoppedSound, symbolStopDefinition.symbol.ToString() + MachineSettings.MACHINE_TAG, symbolStopDefinition.intervalBetweenSound);
+				MelriRia.SoundManager.sharedManager().playEffectAndBlockForInterval(symbolStoppedSound, symbolStopDefinition.symbol.ToString() + MachineSettings.MACHINE_TAG, symbolStopDefinition.intervalBetweenSound);
 			}
 			if (MachineSettings.SYMBOL_STOP_DEFINITIONS.SymbolHasStoppedParticle(identifier))
 			{

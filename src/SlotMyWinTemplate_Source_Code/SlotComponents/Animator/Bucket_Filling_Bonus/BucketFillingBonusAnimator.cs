@@ -83,17 +83,17 @@ namespace MelriRia {
                 new Vector3(0, 0, 1)
             );
             itemTweenIn.setOnCompleteHandler(t => {
-                var c = item.sprite.SetSprite(this.spriteNames[resultBucketNumber]);
+                item.sprite.SetSprite(this.spriteNames[resultBucketNumber]);
             });
             itemTweenIn.easeType = GoEaseType.BackIn;
-            var anchor = tween.append(itemTweenIn);
+            tween.append(itemTweenIn);
 
             var itemTweenOut = item.gameObject.transform.scaleTo(
                 ITEM_SCALE_TWEEN_DURATION,
                 new Vector3(1, 1, 1)
             );
             itemTweenOut.easeType = GoEaseType.BackOut;
-            var secondness = tween.append(itemTweenOut);
+            tween.append(itemTweenOut);
 
             var itemHiding = new GoTweenFlow();
             itemHiding.setOnBeginHandler((t) => {
@@ -123,14 +123,14 @@ namespace MelriRia {
                 });
 
             var to = buckets[resultBucketNumber].gameObject.transform.position + ((bucketItselfPosition - itemPosition) / 10f);
-            var itemMovingToJarel = tween.append(itemHiding);
+            tween.append(itemHiding);
             var squeezeBucket = this.buckets[resultBucketNumber].gameObject.transform.scaleTo(0.3f, 0.4f);
             squeezeBucket.easeType = GoEaseType.BackIn;
             var unquuezeBucket = this.buckets[resultBucketNumber].gameObject.transform.scaleTo(0.3f, 1f);
             unquuezeBucket.easeType = GoEaseType.BackOut;
             tween.setOnCompleteHandler((t) => {});
-            var squeezeBucketiChain = tween.append(squeezeBucket);
-            var unsqueezeBucketiChain = tween.append(unquuezeBucket);
+            tween.append(squeezeBucket);
+            tween.append(unquuezeBucket);
             tween.play();
         }
 
@@ -185,9 +185,9 @@ namespace MelriRia {
             );
             WinningAnimationWithAdditionalTweens.insert(0, goTween);
             var mainChain = new GoTweenChain();
-            var delayTween = mainChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-            var additionalTweens = mainChain.append(WinningAnimationWithAdditionalTweens);
-            var finalDelayTween = mainChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+            mainChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+            mainChain.append(WinningAnimationWithAdditionalTweens);
+            mainChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 
             mainChain.setOnCompleteHandler((tween) => {
                 mainChain.destroy();

@@ -65,10 +65,10 @@ namespace MelriRia {
                 new Vector3(0, 0, 1)
             );
             itemTweenIn.setOnCompleteHandler(t => {
-                var c = item.sprite.SetSprite(this.spriteNames[resultItemNumber]);
+                item.sprite.SetSprite(this.spriteNames[resultItemNumber]);
             });
             itemTweenIn.easeType = GoEaseType.BackIn;
-            var anchor = tween.append(itemTweenIn);
+            tween.append(itemTweenIn);
 
             var itemTweenOut = item.gameObject.transform.scaleTo(
                 ITEM_SCALE_TWEEN_DURATION,
@@ -77,7 +77,7 @@ namespace MelriRia {
             itemTweenOut.easeType = GoEaseType.BackOut;
             itemTweenOut.setOnCompleteHandler(t => {
             });
-            var secondness = tween.append(itemTweenOut);
+            tween.append(itemTweenOut);
 
             var itemHiding = new GoTweenFlow();
             var tweenConfig = new GoTweenConfig();
@@ -114,7 +114,7 @@ namespace MelriRia {
                 });
                 Go.addTween(itemTweenForScore);
             });
-            var forSure = tween.append(itemHiding);
+            tween.append(itemHiding);
             tween.play();
         }
         public void playGameOverAnimation(Action onComplete) {
@@ -138,9 +138,9 @@ namespace MelriRia {
 
             });
             var mainChain = new GoTweenChain();
-            var delayTween = mainChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-            var additionalTweens = mainChain.append(WinningAnimationWithAdditionalTweens);
-            var finalDelayTween = mainChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+            mainChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+            mainChain.append(WinningAnimationWithAdditionalTweens);
+            mainChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 
 
             mainChain.setOnCompleteHandler((tween) => {

@@ -72,7 +72,7 @@ namespace MelriRia
 			if (persistentGameObj == null) {
 				persistentGameObj = new GameObject("SlotBonanzaLobbyPersistentData_nguyen");
 				// direct call this will call to the class constructor, and end up with 'Constructed before Awake !'.
-				var pd = persistentGameObj.AddComponent<SlotBonanzaLobbyPersistentData>();
+				persistentGameObj.AddComponent<SlotBonanzaLobbyPersistentData>();
 			}
 			pageIndicator.init(SlotBonanzaLobbyConstants.GetLastPage());
 			
@@ -296,7 +296,7 @@ namespace MelriRia
 			ColorTweenProperty colorProperty = new ColorTweenProperty("color", to, false);
 
 			var config = new GoTweenConfig();
-			var chain  = config.addTweenProperty(colorProperty);
+			config.addTweenProperty(colorProperty);
 			
 			var tween = new GoTween(sprite, duration, config, (t) => {});
 			return tween;
@@ -310,11 +310,11 @@ namespace MelriRia
 			int loopCount = 6;
 			for(int i = 0; i < loopCount; i++)
 			{
-				var rightTween1 = rightGoTweenChain.append(rightArrow.transform.scaleTo(0.7f, (float)1.3 * Vector2.one));
-				var rightTween2 = rightGoTweenChain.append(rightArrow.transform.scaleTo(0.7f,                 Vector2.one));
+				rightGoTweenChain.append(rightArrow.transform.scaleTo(0.7f, (float)1.3 * Vector2.one));
+				rightGoTweenChain.append(rightArrow.transform.scaleTo(0.7f,                 Vector2.one));
 				
-				var leftTween1  = leftGoTweenChain.append (leftArrow.transform.scaleTo (0.7f, (float)1.3 * Vector2.one));
-				var leftTween2  = leftGoTweenChain.append (leftArrow.transform.scaleTo (0.7f,                 Vector2.one));
+				leftGoTweenChain.append (leftArrow.transform.scaleTo (0.7f, (float)1.3 * Vector2.one));
+				leftGoTweenChain.append (leftArrow.transform.scaleTo (0.7f,                 Vector2.one));
 			}
 
 			leftGoTweenChain.play();
@@ -333,11 +333,11 @@ namespace MelriRia
 				fromColor.a				= 0;
 	            Color toColor           = Color.white;
 	            
-	            var tweenRight = rightGoTweenChain2.append  (this.TweenSpriteColor(rightSprite, toColor, fromColor, .7f));
-	            var tweenRight2 = rightGoTweenChain2.append (this.TweenSpriteColor(rightSprite, fromColor, toColor, .7f));
+	            rightGoTweenChain2.append  (this.TweenSpriteColor(rightSprite, toColor, fromColor, .7f));
+	            rightGoTweenChain2.append (this.TweenSpriteColor(rightSprite, fromColor, toColor, .7f));
 	            
-	            var tweenLeft  = leftGoTweenChain2.append   (this.TweenSpriteColor(leftSprite, toColor, fromColor, .7f));
-	            var tweenLeft2 = leftGoTweenChain2.append   (this.TweenSpriteColor(leftSprite, fromColor, toColor, .7f));
+	            leftGoTweenChain2.append   (this.TweenSpriteColor(leftSprite, toColor, fromColor, .7f));
+	            leftGoTweenChain2.append   (this.TweenSpriteColor(leftSprite, fromColor, toColor, .7f));
 	        }
 	        
 	        rightGoTweenChain2.play();

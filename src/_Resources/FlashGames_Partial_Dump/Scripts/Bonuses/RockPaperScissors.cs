@@ -78,7 +78,7 @@ namespace MelriRia.Bonuses
 
 			if (ShouldShowInstructions)
 			{
-				GameObject instructions = Instantiate(InstructionsScreen);
+				Instantiate(InstructionsScreen);
 			}
 
 			this.onBonusEnd = onBonusEnd;
@@ -378,7 +378,7 @@ namespace MelriRia.Bonuses
 				DisplayClash(chosenPlayerWeapon, enemyWeapon, () => {
 					if (isEndingFight)
 					{
-						Coroutine endAction = StartCoroutine(EndGame());
+						StartCoroutine(EndGame());
 					}
 					else
 					{

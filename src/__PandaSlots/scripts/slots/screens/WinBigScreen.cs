@@ -75,7 +75,7 @@ namespace MelriRia {
 
             GoTweenConfig bigWinConfig = new GoTweenConfig();
             bigWinConfig.setEaseType(GoEaseType.Linear);
-            var goTweenConfigA = bigWinConfig.addTweenProperty(new FloatTweenProperty("displayedWinProp", targetAmount));
+            bigWinConfig.addTweenProperty(new FloatTweenProperty("displayedWinProp", targetAmount));
             bigWinTween = new GoTween(this, tweenTime, bigWinConfig, this.onBigTweenComplete);
             Go.addTween(bigWinTween);
 
@@ -104,7 +104,7 @@ namespace MelriRia {
 
             GoTweenConfig megaWinConfig = new GoTweenConfig();
             megaWinConfig.setEaseType(GoEaseType.Linear);
-            var goTweenConfigB = megaWinConfig.addTweenProperty(new FloatTweenProperty("displayedWinProp", this.winAmount));
+            megaWinConfig.addTweenProperty(new FloatTweenProperty("displayedWinProp", this.winAmount));
             megaWinTween = new GoTween(this, 5.0f, megaWinConfig, this.onMegaTweenComplete);
             Go.addTween(megaWinTween);
         }

@@ -255,7 +255,7 @@ namespace MelriRia
             for (int i = 0; i < _litSymbolsList.Count; i++)
             {
                 Symbol symbol = _litSymbolsList[i];
-                Coroutine coroutine = StartCoroutine(SwapSymbolToWildCoroutine(symbol, 0.03f * i, 0.25f));
+                StartCoroutine(SwapSymbolToWildCoroutine(symbol, 0.03f * i, 0.25f));
             }
 
             SoundManager.sharedManager().playEffect(_symbolReplaceAudioClip);

@@ -163,7 +163,7 @@ namespace MelriRia
             var tweenDeflate = ringScript.gameObject.transform.scaleTo(ITEM_SCALE_TWEEN_DURATION, new Vector3(1f, 1f, 1f));
             tweenDeflate.easeType = GoEaseType.BackOut;
 
-            var chainParts = chain.append(tweenDeflate);
+            chain.append(tweenDeflate);
 
             // shooting
             var flow = new GoTweenFlow();
@@ -207,12 +207,12 @@ namespace MelriRia
             var bucketDeflate = buckets[bucketNumber].gameObject.transform.scaleTo(0.3f, 1f);
             bucketDeflate.easeType = GoEaseType.BackOut;
 
-            var flowParts = chain.append(flow);
+            chain.append(flow);
 
             chain.setOnCompleteHandler(delegate (AbstractGoTween tween) {
             });
 
-            var chainParts2 = chain.append(bucketGrow);
+            chain.append(bucketGrow);
             chain.append(bucketDeflate);
 
             chain.play();
@@ -236,8 +236,8 @@ namespace MelriRia
                 SoundManager.sharedManager().playEffect(bonusScoreEndSound);
 
                 scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1.25f));
-                var chain2 = scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f));
-                var chain3 = scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1f));
+                scaleForever.append(buckets[winningBucket].transform.scaleTo(0.8f, 0.75f));
+                scaleForever.append(buckets[winningBucket].transform.scaleTo(0.4f, 1f));
                 scaleForever.play();
             });
 
@@ -245,7 +245,7 @@ namespace MelriRia
             flowScaling.insert(0f, TitleScaling);
 
             var goConfig = new GoTweenConfig();
-            var goproperty1 = goConfig.setEaseType(GoEaseType.ExpoOut);
+            goConfig.setEaseType(GoEaseType.ExpoOut);
             var goproperty2 = new IntTweenProperty(Tools.LocalizedTextKeysStrings.SCORE, scoreToAdd);
             goConfig.addTweenProperty(goproperty2);
             var scoreRaising = new GoTween(
@@ -259,9 +259,9 @@ namespace MelriRia
 
             var finalChain = new GoTweenChain();
 
-            var delayChainPart = finalChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
-            var startChainParts = finalChain.append(flowScaling);
-            var endChainParts = finalChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
+            finalChain.appendDelay(DELAY_BEFORE_WIN_ANIMATION);
+            finalChain.append(flowScaling);
+            finalChain.appendDelay(DELAY_AFTER_WIN_ANIMATION);
 
             finalChain.setOnCompleteHandler(delegate (AbstractGoTween tween) {
 

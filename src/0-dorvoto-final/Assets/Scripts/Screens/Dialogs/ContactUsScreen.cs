@@ -104,7 +104,7 @@ namespace MelriRia
                 LoadingManager.sharedManager().stopLoading();
                 pressEnable = true;
                 LogManager.sharedManager.LogError("Could not send server request, error: " + www.error);
-                Dialog dialog = DialogManager.sharedManager().displayAlert("CONNECTION_ERROR", "Could not connect, please check your connection and try again.", "MAIN_SCREEN_BUTTON1", resourceTag);
+                DialogManager.sharedManager().displayAlert("CONNECTION_ERROR", "Could not connect, please check your connection and try again.", "MAIN_SCREEN_BUTTON1", resourceTag);
             });
         }
 

@@ -62,7 +62,6 @@ namespace MelriRia
             screen = GetComponent<Screen>();
             supportButton.OnClick += OpenSupport;
             whatsNewButton.OnClick += OpenWhatsNewScreen;
-            tk2dUIItem fbButtonTk = FBButtonObject.GetComponent<tk2dUIItem>();
             closeButton.OnClick += onClose;
             toggleNotificationButton.OnClick += OnNotificationClick;
             toggleFacebookButton.OnClick += onFacebookClick;
@@ -207,7 +206,7 @@ namespace MelriRia
             if(invisibleCount == 10)
             {
                 GameObject recourcePrefab = ResourceManager.sharedManager.LoadPrefab("HiddenMenuScreen");
-                GameObject hiddenMenuScreen = Instantiate(recourcePrefab);
+                Instantiate(recourcePrefab);
             }
         }
     }

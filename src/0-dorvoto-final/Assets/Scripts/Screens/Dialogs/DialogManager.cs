@@ -74,7 +74,7 @@ namespace MelriRia
 		{
 			dialog.onDialogClose -= onDialogClose;
 			
-			bool wasRemoved = dialogsDictionary.Remove (dialog.dialogName);
+			dialogsDictionary.Remove (dialog.dialogName);
 		}
 	}
 

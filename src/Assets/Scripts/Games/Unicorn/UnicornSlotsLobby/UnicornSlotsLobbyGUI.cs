@@ -78,7 +78,7 @@ namespace MelriRia
 			if(persistentDataGameObject == null)
 			{
 				persistentDataGameObject = new GameObject("UnicornSlotsLobby_PersistentData");
-				UnicornSlotsLobbyPersistentData persistentData = persistentDataGameObject.AddComponent<UnicornSlotsLobbyPersistentData>();
+				persistentDataGameObject.AddComponent<UnicornSlotsLobbyPersistentData>();
 			}
 
 			_dataPersistenceComponenet = persistentDataGameObject.GetComponent<UnicornSlotsLobbyPersistentData>();
@@ -262,7 +262,7 @@ namespace MelriRia
 					{
 						GoTweenChain shootingCoinTweenChain = tweenChain.append(getShootingCoinTween(collectButton.transform.position, balanceTextComponent.transform.position, betweenTime,
                                                                                                     coinToShootPrefab));
-						GoTweenChain delayTweenChain = tweenChain.appendDelay(visualTime);
+						tweenChain.appendDelay(visualTime);
 					}
 				}
 				tweenChain.play();

@@ -142,8 +142,8 @@ namespace MelriRia
             GoTweenChain tweenChain = new GoTweenChain();
             
             GoTweenChain tween1 = tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(1.05f, 1.05f, 1f)));
-            GoTweenChain tween2 = tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(0.95f, 0.95f, 1f)));
-            GoTweenChain tween3 = tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(1.0f, 1.0f, 1f)));
+            tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(0.95f, 0.95f, 1f)));
+            tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(1.0f, 1.0f, 1f)));
            
             tweenChain.play();
 
@@ -156,7 +156,7 @@ namespace MelriRia
             GoTweenChain tweenChain = new GoTweenChain();
 
             GoTweenChain tween1 = tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, new Vector3(1.05f, 1.05f, 1f)));
-            GoTweenChain tween4 = tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, Vector3.zero));
+            tweenChain.append(gameObject.transform.scaleTo(DURATION_BETWEEN_STAGES_ANIMATION, Vector3.zero));
 
             tweenChain.play();
         }

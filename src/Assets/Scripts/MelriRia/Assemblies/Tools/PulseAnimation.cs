@@ -33,7 +33,7 @@ public class PulseAnimation : MonoBehaviour {
 		GoTween scaleOff = GoKitTweenExtensions.scaleTo(gameObject.transform,ScaleDownDuration,new Vector3(minScale, minScale , 1));
 		scaleOff.easeType = scaleDownEaseType;
 		
-		var loopChainLord = loopWrapper.append(scaleOff);
+		loopWrapper.append(scaleOff);
 		
 		loopWrapper.play();
 	}

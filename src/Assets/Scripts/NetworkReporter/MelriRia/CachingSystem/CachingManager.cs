@@ -112,7 +112,7 @@ namespace MelriRia
 	    public void LoadImageFromCacheOrWeb(string imageURL, System.Object sender, System.Action<Texture2D, System.Object> onComplete, System.Action<System.Object> onFaliure)
         {
 
-		    Coroutine coroutine = StartCoroutine( LoadImageFromCacheOrWebRoutine( imageURL, sender, onComplete, onFaliure));
+		    StartCoroutine( LoadImageFromCacheOrWebRoutine( imageURL, sender, onComplete, onFaliure));
 
 	    }
 
@@ -126,7 +126,7 @@ namespace MelriRia
 			    if ( _downloadRequests.ContainsKey(imageURL))
                 {
 
-				    bool exists = _downloadRequests.TryGetValue(imageURL, out downloadRequest);
+				    _downloadRequests.TryGetValue(imageURL, out downloadRequest);
 				    downloadRequest.onCompletes.Add( onComplete );
 				    downloadRequest.sender.Add( sender );
 				    downloadRequest.onFailures.Add(onFaliure);
@@ -156,7 +156,7 @@ namespace MelriRia
             {
 			    if ( request.Response.IsSuccess)
                 {
-				    bool didLoadImageSucceed = texture.LoadImage( request.Response.Data );
+				    texture.LoadImage( request.Response.Data );
 			    }
 		    }
 
@@ -198,7 +198,7 @@ namespace MelriRia
 
                     Texture2D texture = new Texture2D(4, 4, TextureFormat.ARGB32, false);
 
-                    bool isLoaded = texture.LoadImage(bytes);
+                    texture.LoadImage(bytes);
 
                     return texture;
                 }

@@ -114,7 +114,7 @@ namespace MelriRia
 		    }
 		    else
 		    {
-			    Dialog dialog = DialogManager.sharedManager().displayAlert("STORE NOT GENERATED!","please try again later","OK", resourceRequestTag);
+			    DialogManager.sharedManager().displayAlert("STORE NOT GENERATED!","please try again later","OK", resourceRequestTag);
                 return null;
 		    }
 

@@ -37,7 +37,7 @@ public class LobbyDownloadFailedPopup : MonoBehaviour, MelriRia.IDownloadFailedP
 
 	public void Show(System.Action onPopupClose)
 	{
-		Coroutine popupRoutine = StartCoroutine(ShowPopupCoroutine(onPopupClose));
+		StartCoroutine(ShowPopupCoroutine(onPopupClose));
 	}
 
 	IEnumerator ShowPopupCoroutine(System.Action onPopupClose)

@@ -35,7 +35,7 @@ namespace MelriRia
             symbolToFade.sprite.color = new Color(0.5f, 0.5f, 0.5f, 1f);
 
             this.explosionParticles.Play();
-            Coroutine coroutine = StartCoroutine(this.animationRoutine(symbolToFade, OnComplete));
+            StartCoroutine(this.animationRoutine(symbolToFade, OnComplete));
         }
         #endregion
 

@@ -143,9 +143,9 @@ namespace MelriRia
                 ArrayList identifiersList = new ArrayList();
                 for (int col = 0; col < aIdentifiersLists[row].Length; col++)
                 {
-                    int r = identifiersList.Add(aIdentifiersLists[row][col]);
+                    identifiersList.Add(aIdentifiersLists[row][col]);
                 }
-                int r2 = jaggedArrayList.Add(identifiersList.ToArray(typeof(int)));
+                jaggedArrayList.Add(identifiersList.ToArray(typeof(int)));
             }
             return (int[][])jaggedArrayList.ToArray(typeof(int[]));
         }

@@ -169,7 +169,7 @@ namespace MelriRia
         private void StopParticleSystem(ParticleSystem particleSystem)
         {
             //use the shuriken destruct scripts to make the particle systems stop and delete themselves
-            CFX_AutoDestructShuriken particleSystemAutoDestroy = particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
+            particleSystem.gameObject.AddComponent<CFX_AutoDestructShuriken>();
             particleSystem.Stop();
             particleSystem.gameObject.transform.parent = null; //this prevents the particle from dissapearing instantly as it tries to delete itself
         }
@@ -222,11 +222,11 @@ namespace MelriRia
 
             GoTweenChain collectButtonTweenChain = new GoTweenChain();
             GoTween goTweenA = _collectButton.transform.scaleTo(0.1f, new Vector3(1.1f, 1.1f, 1.0f));
-            GoTweenChain goTweenChainB = collectButtonTweenChain.append(goTweenA);
+            collectButtonTweenChain.append(goTweenA);
             GoTween goTweenB = _collectButton.transform.scaleTo(0.15f, new Vector3(0.9f, 0.9f, 1.0f));
-            GoTweenChain goTweenChainC = collectButtonTweenChain.append(goTweenB);
+            collectButtonTweenChain.append(goTweenB);
             GoTween goTweenC = _collectButton.transform.scaleTo(0.15f, new Vector3(1.0f, 1.0f, 1.0f));
-            GoTweenChain goTweenChainD = collectButtonTweenChain.append(goTweenC);
+            collectButtonTweenChain.append(goTweenC);
             collectButtonTweenChain.play();
         }
 
@@ -279,7 +279,7 @@ namespace MelriRia
             //First we create a Shake Tween Property
             ShakeTweenProperty shakeTweenProperty = new ShakeTweenProperty(new Vector3(shakeAmount, shakeAmount, 0.0f), GoShakeType.Position, 1);
             GoTweenConfig shakeTweenConfig = new GoTweenConfig();
-            var goTweenConfigA = shakeTweenConfig.addTweenProperty(shakeTweenProperty);
+            shakeTweenConfig.addTweenProperty(shakeTweenProperty);
 
             //Now we create a tween to actually use the config
             GoTween shakeTween = new GoTween(
@@ -295,7 +295,7 @@ namespace MelriRia
         private void RunSparksAnimation()
         {
             _sparkAnimation.gameObject.SetActive(true);
-            var sparksRoutine = StartCoroutine(SparksCoroutine());
+            StartCoroutine(SparksCoroutine());
         }
 
         private IEnumerator SparksCoroutine()
@@ -319,7 +319,7 @@ namespace MelriRia
             }
             fireworksAlreadyTriggered = true;
 
-            var fireworksRoutine = StartCoroutine(ShootFireworksCoroutine());
+            StartCoroutine(ShootFireworksCoroutine());
         }
 
         private IEnumerator ShootFireworksCoroutine()

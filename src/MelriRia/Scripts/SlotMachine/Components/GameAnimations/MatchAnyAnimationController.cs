@@ -24,7 +24,7 @@ namespace MelriRia
 		//Runs the wild animation for every symbols passed and then calls the onCompletion delegate
 		public void RunMatchAnyAnimation( List<MatchAnySideExperienceSymbolData> symbolsList, System.Action onCompletion)
 		{
-			Coroutine coroutine = StartCoroutine(PlayWildAnimationCoroutine(symbolsList, () => StartCoroutine(runAnimationDelays(onCompletion))));
+			StartCoroutine(PlayWildAnimationCoroutine(symbolsList, () => StartCoroutine(runAnimationDelays(onCompletion))));
 		}
 
 		private IEnumerator PlayWildAnimationCoroutine( List<MatchAnySideExperienceSymbolData> symbolsList, System.Action onCompletion)

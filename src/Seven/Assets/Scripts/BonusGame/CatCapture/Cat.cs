@@ -53,7 +53,7 @@ public class Cat : MonoBehaviour {
 		PositionTweenProperty prop = new PositionTweenProperty(new Vector3(0,100,0), true, true);
 		config.addTweenProperty(prop);
 
-		GoTweenConfig otherConfig = config.setEaseType(GoEaseType.Linear);
+		config.setEaseType(GoEaseType.Linear);
 
         GoTween t = new GoTween(scoreText.transform, 2f, config, delegate(AbstractGoTween tween) {
 

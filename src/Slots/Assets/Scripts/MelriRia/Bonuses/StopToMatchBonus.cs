@@ -229,8 +229,8 @@ public class StopToMatchBonus : AbstractBonus
         GoTweenChain chain = new GoTweenChain();
         for (int i = 0; i < 3; ++i)
         {
-            GoTweenChain scaleDownAct = chain.append(_reelsGroup.transform.scaleTo(duration, new Vector3(0.9f, 0.9f, 1f)));
-            GoTweenChain scaleDownAct2 = chain.append(_reelsGroup.transform.scaleTo(duration, new Vector3(1f, 1f, 1f)));
+            chain.append(_reelsGroup.transform.scaleTo(duration, new Vector3(0.9f, 0.9f, 1f)));
+            chain.append(_reelsGroup.transform.scaleTo(duration, new Vector3(1f, 1f, 1f)));
         }
         chain.play();
         chain.setOnCompleteHandler(t => { if (onCompletion != null) onCompletion(); } );
@@ -263,7 +263,7 @@ public class StopToMatchBonus : AbstractBonus
     {
         string spriteName = enabled ? "button_big" : "button_big_pressed";
         tk2dSprite buttonSprite = _stopButtonItem.gameObject.GetComponent<tk2dSprite>();
-        bool spriteExists = buttonSprite.SetSprite(spriteName);
+        buttonSprite.SetSprite(spriteName);
         _stopButtonItem.enabled = enabled;
     }
 
@@ -302,7 +302,7 @@ public class StopToMatchBonus : AbstractBonus
         }
             
         _currentReelToStop = 0;
-        Coroutine coroutine = StartCoroutine(StartRoundCoroutine(startDelay));
+        StartCoroutine(StartRoundCoroutine(startDelay));
     }
 
     IEnumerator StartRoundCoroutine(float startDelay)

@@ -206,7 +206,7 @@ public class StopToMatchReelElement : MonoBehaviour
     public void StopWithDelay(float delay, System.Action<StopToMatchReelElement> OnScrollCompletion)
     {
         _onScrollCompletion = OnScrollCompletion;
-        Coroutine coroutine = StartCoroutine(StopWithDelayCoroutine(delay));
+        StartCoroutine(StopWithDelayCoroutine(delay));
     }
 
     IEnumerator StopWithDelayCoroutine(float delay)

@@ -35,7 +35,7 @@ namespace MelriRia.Bonuses
         {
             gameIconSprite.gameObject.SetActive(false);
             stopButton.gameObject.SetActive(true);
-            var shut = boxSprite.SetSprite(getBoxStringForBoxType(false));
+            boxSprite.SetSprite(getBoxStringForBoxType(false));
             stopButton.gameObject.SetActive(false);
 
             stopButton.OnClick += delegate () {
@@ -46,17 +46,17 @@ namespace MelriRia.Bonuses
 
         public void startRandomSpin(List<string> bonusesNames, string resultBonusName, AudioClip switchIconSound, AudioClip BonusSelectedSound, Action OnComplete)
         {
-            var open = boxSprite.SetSprite(getBoxStringForBoxType(true));
+            boxSprite.SetSprite(getBoxStringForBoxType(true));
 
             stopButton.gameObject.SetActive(true);
-            var tmp = StartCoroutine(randomSpinRoutine(bonusesNames, resultBonusName, switchIconSound, BonusSelectedSound, OnComplete));
+            StartCoroutine(randomSpinRoutine(bonusesNames, resultBonusName, switchIconSound, BonusSelectedSound, OnComplete));
         }
 
         private IEnumerator randomSpinRoutine(List<string> bonusesNames, string resultBonusName, AudioClip switchIconSound, AudioClip BonusSelectedSound, Action OnComplete)
         {
             stopButton.gameObject.SetActive(true);
             var tempString = getIconStringForBonus(bonusesNames[UnityEngine.Random.Range(0, bonusesNames.Count)]);
-            var iconSet = gameIconSprite.SetSprite(tempString);
+            gameIconSprite.SetSprite(tempString);
             gameIconSprite.gameObject.SetActive(true);
             yield return new UnityEngine.WaitForSeconds(intervalBetweenImages);
             while (!isStopped && bonusesNames.Count > 1)
@@ -71,12 +71,12 @@ namespace MelriRia.Bonuses
 
                 tempString = nextString;
 
-                var icondSet = gameIconSprite.SetSprite(tempString);
+                gameIconSprite.SetSprite(tempString);
 
                 yield return new UnityEngine.WaitForSeconds(intervalBetweenImages);
             }
 
-            var iconSetb = gameIconSprite.SetSprite(getIconStringForBonus(resultBonusName));
+            gameIconSprite.SetSprite(getIconStringForBonus(resultBonusName));
 
             SoundManager.sharedManager().playEffect(BonusSelectedSound);
             yield return new UnityEngine.WaitForSeconds(1f);

@@ -37,8 +37,8 @@ namespace MelriRia.Bonuses
             GoTween tween = gameObj.transform.positionTo(duration, new Vector3(0f, -1000f, 0f), true);
             GoTween tween2 = gameObj.transform.eulerAnglesTo(duration, new Vector3(0f, 0f, UnityEngine.Random.Range(-180, 0xb5)), true);
             GoTweenFlow flow = new GoTweenFlow();
-            GoTweenFlow flow2 = flow.insert(0f, tween);
-            GoTweenFlow flow3 = flow.insert(0f, tween2);
+            flow.insert(0f, tween);
+            flow.insert(0f, tween2);
             return flow;
         }
 

@@ -22,7 +22,7 @@ namespace MelriRia.Bonuses
 
         public void BeginSpawn()
         {
-            Coroutine coroutine = base.StartCoroutine(this.Spawn());
+            base.StartCoroutine(this.Spawn());
         }
 
         private int generateBiasedChoice()

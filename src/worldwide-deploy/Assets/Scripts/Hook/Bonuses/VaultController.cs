@@ -52,7 +52,7 @@ namespace MelriRia.Bonuses
         public void onButtonClick()
         {
             this.startLayer.SetActive(false);
-            Coroutine coroutine = base.StartCoroutine(this.Timer());
+            base.StartCoroutine(this.Timer());
             VaultCoinsAndSackSpwaner.instance.BeginSpawn();
             SoundManager.sharedManager().crossInBackgroundMusic(this.backgroundMusic);
             SoundManager.sharedManager().playEffect(this.backgroundMusic);
@@ -65,7 +65,7 @@ namespace MelriRia.Bonuses
 
         public void onButtonUp()
         {
-            bool flag = this.goButton.GetComponent<tk2dSprite>().SetSprite(this.enabledButtonName);
+            this.goButton.GetComponent<tk2dSprite>().SetSprite(this.enabledButtonName);
         }
 
         public override void StartBonus(int scoreAmount, Action<int> onBonusEnd)

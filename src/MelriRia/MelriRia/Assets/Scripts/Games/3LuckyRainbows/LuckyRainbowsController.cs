@@ -365,7 +365,7 @@ public class LuckyRainbowsController : AbstractBonus
 		var rainbowScript = selectedRainbow.GetComponent<RainbowScript> ();
 		rainbowScript.SetCoinsGeneration (false);
 
-		Coroutine coroutine = StartCoroutine (GameOverCoroutine ());
+		StartCoroutine (GameOverCoroutine ());
 	}
 
 	private IEnumerator GameOverCoroutine()

@@ -30,7 +30,7 @@ namespace MelriRia {
                 string nameSprite = component.gameObject.transform.parent.gameObject.name;
                 if (nameSprite.Equals("wild_base_sprite") && tall_wild.activeSelf)
                 {
-                    bool success = component.SetSprite(collection, "sym_regular_wild_2_x_1_0" + tallPositionNumber);
+                    component.SetSprite(collection, "sym_regular_wild_2_x_1_0" + tallPositionNumber);
                     tallPositionNumber++;
                 }
                 else if ((nameSprite.Contains("sym_scatter")) || (nameSprite.Equals("sym_coin")) || (nameSprite.Equals("sym_bar")) || (nameSprite.Equals("sym_7")) || (nameSprite.Equals("sym_special")))

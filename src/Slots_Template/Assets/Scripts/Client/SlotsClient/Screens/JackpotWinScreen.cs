@@ -32,7 +32,7 @@ namespace MelriRia {
             SoundManager.sharedManager().playEffect(
                 ResourceManager.sharedManager.LoadSound("MegaWin1_Voice_1", resourceRequestTag));
 
-            Coroutine c1 = StartCoroutine(registerCloseButton());
+            StartCoroutine(registerCloseButton());
 
             // start automatic counter
             StartCoroutine(scheduleAutomaticClose());

@@ -104,8 +104,8 @@ namespace MelriRia.Bonuses
             GoTween scaleIn = transform.scaleTo(0.5f, 1);
             scaleIn.easeType = GoEaseType.BackInOut;
 
-            GoTweenChain t1 = chain.append(scaleOut);
-            GoTweenChain t2 = chain.append(scaleIn);
+            chain.append(scaleOut);
+            chain.append(scaleIn);
 
             chain.play();
             chain.setOnCompleteHandler((chain1) => {

@@ -313,8 +313,8 @@ namespace MelriRia
                         for (int i = 0; i < numCoins; i++)
                         {
                                 GoTween shootingTween = getShootingCoinTween(collectButton.transform.position, balanceText.transform.position, coinDuration, coinToShootPrefab);
-                                GoTweenChain delayChain = shootingChain.append(shootingTween);
-                                GoTweenChain shootingDelayChain = shootingChain.appendDelay(shootingPeriod);
+                                shootingChain.append(shootingTween);
+                                shootingChain.appendDelay(shootingPeriod);
                         }
                         shootingChain.play();
                 }
