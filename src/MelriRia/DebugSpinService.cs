@@ -145,8 +145,8 @@ namespace MelriRia
 				if (stickWilds && lastResult != null) {
 					for (int col=0;col<lastResult.actualSymbols.Length;col++){
 						for (int row=0;row<lastResult.actualSymbols[col].Length;row++){
-							if (lastResult.actualSymbols[col][row].symbolIdentifier == 10) {
-								resultSet.actualSymbols[col][row].symbolIdentifier = 10;
+							if (lastResult.actualSymbols[col][row].symbolIdentifier == (int)OddsData.SYMBOLS.WILD) {
+								resultSet.actualSymbols[col][row].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
 								resultSet.actualSymbols[col][row].itemIdentifier = lastResult.actualSymbols[col][row].itemIdentifier;
 							}
 						}

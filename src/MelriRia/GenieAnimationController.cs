@@ -157,7 +157,7 @@ namespace MelriRia
 				fireOnWildRevealParticle.reset ();
 				SoundManager.sharedManager ().playEffect (m_genieTurnIntoWildSound);
 				SoundManager.sharedManager ().playEffect (m_symbolOnFireSound);
-				symbol.setSymbol (10, wildSymbolSpriteNames, mMachineSettings.HEIGHT_CONFIGURATION);
+				symbol.setSymbol ((int)OddsData.SYMBOLS.WILD, wildSymbolSpriteNames, mMachineSettings.HEIGHT_CONFIGURATION);
 			});
 			tweenChain.append (shakeLeft);
 

@@ -77,7 +77,7 @@ namespace MelriRia
 						int originalSymbolIdentifierData = symbol.symbolIdentifier;
 
 						symbol.itemIdentifier = "GenieSideExperience";
-						symbol.symbolIdentifier = 10;
+						symbol.symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
 
 						GenieSideExperienceSymbolData symbolData = symbol.sideExperiences.Find (sse => sse.type == SideExperienceDataType.GENIE_SIDE_EXPERIENCE) as GenieSideExperienceSymbolData;
 						symbolData.initSymbolData (originalItemIdentifierData, originalSymbolIdentifierData);

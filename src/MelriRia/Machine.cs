@@ -959,7 +959,7 @@ namespace MelriRia
                 jackpotInstance.transform.parent = this.transform;
 
                 var jackpotSymbol = machineView.getReelSystem().InstantiateSymbol(machineSettings.MACHINE_TAG);
-                jackpotSymbol.setSymbol(11, machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.JACKPOT), machineSettings.HEIGHT_CONFIGURATION);
+                jackpotSymbol.setSymbol((int)OddsData.SYMBOLS.JACKPOT, machineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.JACKPOT), machineSettings.HEIGHT_CONFIGURATION);
 
                 jackpotScreen.init(GameConfig.data.PROGRESSIVE_JACKPOT_CONFIGURATION.progressiveJackpots, player, jackpotSymbol, (bet) =>
                 {

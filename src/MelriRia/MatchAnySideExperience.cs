@@ -318,7 +318,7 @@ namespace MelriRia
                         this.lastSpinResultSymbols[row][col].AddSideExperienceData(new MatchAnySideExperienceSymbolData(this.lastSpinResultSymbols[row][col].itemIdentifier,
                             this.lastSpinResultSymbols[row][col].symbolIdentifier, type));
                         resultSet.actualSymbols[row][col].itemIdentifier = OddsData.SYMBOLS.WILD.ToString();
-                        resultSet.actualSymbols[row][col].symbolIdentifier = 10;
+                        resultSet.actualSymbols[row][col].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
 
                         rowColChecks[row][col] = true;
                         loopStop = true;

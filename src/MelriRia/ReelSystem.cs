@@ -150,7 +150,7 @@ public class ReelSystem : MonoBehaviour
             ResultSymbolData[] symbolsPair = m_symbolsToShow.resultSymbols[i];
             foreach(ResultSymbolData symbol in symbolsPair)
             {
-                if(symbol.symbolIdentifier == 8)
+                if(symbol.symbolIdentifier == (int)OddsData.SYMBOLS.SCATTER)
                 {
                     numberOfScatters ++;
                     if(2 == numberOfScatters)

@@ -107,7 +107,7 @@ namespace MelriRia
                         int origSymbolIdentifier = resultSymbolsWithinDimensions[reelCount][symbolCount].symbolIdentifier;
 
                         resultSymbolsWithinDimensions[reelCount][symbolCount].itemIdentifier = "symbolJ";
-                        resultSymbolsWithinDimensions[reelCount][symbolCount].symbolIdentifier = 10;
+                        resultSymbolsWithinDimensions[reelCount][symbolCount].symbolIdentifier = (int)OddsData.SYMBOLS.WILD;
                         numberOfSymbolReplacements++;
                         resultSymbolsWithinDimensions[reelCount][symbolCount].AddSideExperienceData(new WildDragonSideExperienceSymbolData(origItemIdentifier, origSymbolIdentifier));
                     }

@@ -98,7 +98,7 @@ namespace MelriRia
 
             List<string> middleSymbolSprites = MachineSettings.SYMBOL_SPRITES_DEFINITIONS.GetSymbolSpriteNames(OddsData.SYMBOLS.WILD);
 
-            symbolData.symbol.setSymbol(10, middleSymbolSprites, MachineSettings.HEIGHT_CONFIGURATION);
+            symbolData.symbol.setSymbol((int)OddsData.SYMBOLS.WILD, middleSymbolSprites, MachineSettings.HEIGHT_CONFIGURATION);
 
             if (symbolData.isInTheMiddle)
             {
