@@ -378,7 +378,7 @@ public class CascadingSpinService : ISpinService {
 			newData.setOddForSymbol (OddsData.SYMBOLS.SCATTER, 0);
 			var singleScatOdd = newData.getOddForSymbol (SINGLE_SCATTER.kSSCAT);
 			if (singleScatOdd != null) singleScatOdd.probability = 0;
-			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_8, originalScatValue + originalsingleScatValue);
+			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_8, (newData.getOddForSymbol (OddsData.SYMBOLS.NORMAL_8.ToString ())?.probability ?? 0) + originalScatValue + originalsingleScatValue);
 
 
 			int orginalBonusValue = newData.getOddForSymbol (BONUS.kBONU).probability;
@@ -386,7 +386,7 @@ public class CascadingSpinService : ISpinService {
 			newData.setOddForSymbol (OddsData.SYMBOLS.BONUS, 0);
 			var doubleBonusOdd = newData.getOddForSymbol (BONUS_2.kBON2);
 			if (doubleBonusOdd != null) doubleBonusOdd.probability = 0;
-			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_7, orginalBonusValue + originalDoubleBonusValue);
+			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_7, (newData.getOddForSymbol (OddsData.SYMBOLS.NORMAL_7.ToString ())?.probability ?? 0) + orginalBonusValue + originalDoubleBonusValue);
 
 
 			int originalJacpotValue = newData.getOddForSymbol (JACKPOT.kJACK).probability;
@@ -394,7 +394,7 @@ public class CascadingSpinService : ISpinService {
 			newData.setOddForSymbol (OddsData.SYMBOLS.JACKPOT, 0);
 			var doubleJackpotOdd = newData.getOddForSymbol (JACKPOT_2.kJAC2);
 			if (doubleJackpotOdd != null) doubleJackpotOdd.probability = 0;
-			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_6, originalJacpotValue + originalDoubleJacpotValue);
+			newData.setOddForSymbol (OddsData.SYMBOLS.NORMAL_6, (newData.getOddForSymbol (OddsData.SYMBOLS.NORMAL_6.ToString ())?.probability ?? 0) + originalJacpotValue + originalDoubleJacpotValue);
 
 
 		}

@@ -152,12 +152,11 @@ public class CoinStoreService
 
                         }
                     }
-
-                    onCompletion();
                 }
  
             }
 
+            onCompletion();
         });
 
     }

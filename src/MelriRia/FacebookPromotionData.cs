@@ -69,7 +69,7 @@ namespace MelriRia
 					_is_active = _active_object.b;
 				}
 
-				if (_is_active)
+				if (_is_active && data.hasFieldOfType(A.j.wg(76757), JSONObject.Type.STRING))
 				{
 					if (data.hasFieldOfType(A.j.wg(76748), JSONObject.Type.OBJECT) && data.hasFieldOfType(A.j.wg(76757), JSONObject.Type.STRING))
 					{

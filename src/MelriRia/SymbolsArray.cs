@@ -22,7 +22,8 @@ namespace MelriRia{
                     {
                         LogManager.sharedManager.LogError("symbol has not dimesions found in our manager, assuming identifier as type: "+identifiers[i][j]);
                     }
-                    this.resultSymbols[i][j] = new ResultSymbolData(identifiers[i][j], (int)symboldImensions.symbolIdentifier);
+                    OddsData.SYMBOLS symbolType = symboldImensions != null ? symboldImensions.symbolIdentifier : (OddsData.SYMBOLS)System.Enum.Parse(typeof(OddsData.SYMBOLS), identifiers[i][j]);
+                    this.resultSymbols[i][j] = new ResultSymbolData(identifiers[i][j], (int)symbolType);
                 }
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using MelriRia;
 
@@ -27,6 +28,7 @@ namespace MelriRia
 
                 int randomPos = UnityEngine.Random.Range(0, listItems.Count);
                 int bonus = listItems[randomPos];
+                if (tmpBonus < items.Min()) bonus = tmpBonus;
 
                 if (bonus <= tmpBonus)
                 {
@@ -57,6 +59,7 @@ namespace MelriRia
 
                 int randomPos = UnityEngine.Random.Range(0, listItems.Count);
                 int bonus = listItems[randomPos];
+                if (tmpBonus < items.Min()) bonus = tmpBonus;
 
                 if (bonus <= tmpBonus)
                 {

@@ -759,6 +759,18 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void TheInventoryGeneratorsPayARemainderThatNoItemFitsAndComeBack()
+		{
+			Random.InitState(3);
+			var items = new List<int> { 50, 100 };
+			var generator = new UnlimitedLengthWithInventoryBonusResultsGenerator();
+			var strips = System.Threading.Tasks.Task.Run(() => new[] { generator.GenerateBonusResult(75, items), generator.GenerateBonusResultWithX2Item(75, items, 6) });
+
+			Assert.True(strips.Wait(TimeSpan.FromSeconds(10)));
+			Assert.All(strips.Result, strip => Assert.Equal(75, Sum(strip)));
+		}
+
 		[Theory]
 		[InlineData(1, 350, 6, false)]
 		[InlineData(19, 350, 6, true)]

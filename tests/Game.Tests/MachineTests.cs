@@ -782,7 +782,7 @@ namespace Game.Tests
 			var s = Open(server, "Bursting");
 			var volcano = UnityEngine.Object.FindObjectOfType<VolcanoAnimationController>();
 
-			UnityEngine.Random.InitState(2);
+			UnityEngine.Random.InitState(15);
 			s.gui.spinButton.UIButton.SimulateClick();
 			GameObject banner = null;
 			RunUntil(() => (banner = GameObject.Find("WinBanner(Clone)")) != null, 20f);

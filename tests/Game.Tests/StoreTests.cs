@@ -198,6 +198,19 @@ namespace Game.Tests
 			if (screen == null) Assert.Equal("please try again later", DialogMessage());
 		}
 
+		[Theory]
+		[InlineData("horizontal_offers")]
+		[InlineData("one_click")]
+		public void AStoreTypeThatComesWithoutItsDataLeavesTheStoreUnavailable(string type)
+		{
+			AnswerStore(type);
+			OpenMachine();
+
+			ClickGui("StoreButton");
+
+			Assert.Equal("please try again later", DialogMessage());
+		}
+
 		[Fact]
 		public void TheHorizontalOffersStoreBuysThePackSelectedBeforeTheBuyButton()
 		{
@@ -360,6 +373,17 @@ namespace Game.Tests
 			Assert.True(promotion == null);
 		}
 
+		[Fact]
+		public void AFacebookPromotionWithoutItsImageIsNotShownAndTheMachineGoesOn()
+		{
+			AnswerPromotion("fb_connection_promotion", "{\"enabled\":true,\"data\":{\"coin_amount\":5000}}");
+			OpenMachine();
+			Run(0.5f);
+
+			Assert.Null(Find<FacebookPromotionScreen>());
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.StackTrace.Contains("FacebookPromotionData"));
+		}
+
 		/// <summary>The app goes to the background and comes back, as the engine tells it.</summary>
 		static void Resume()
 		{
@@ -369,12 +393,13 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void TheDailySalePromoShowsItsArtAndItsBuyButtonOpensTheStore(bool inMachine)
+		[InlineData(false, true)]
+		[InlineData(true, true)]
+		[InlineData(false, false)]
+		public void TheDailySalePromoShowsItsArtAndItsBuyButtonOpensTheStore(bool inMachine, bool withPreviewPrices)
 		{
 			if (inMachine) OpenMachine(); else Assert.True(server.StartApp());
-			Answer("getDailySale.php", "{\"promoimage\":\"" + images.url + "sale.png\",\"coin_store_type\":\"store\",\"previewPackPrice\":{}}");
+			Answer("getDailySale.php", "{\"promoimage\":\"" + images.url + "sale.png\",\"coin_store_type\":\"store\"" + (withPreviewPrices ? ",\"previewPackPrice\":{}" : "") + "}");
 
 			Resume();
 			var promo = Find<SalePromoScreen>();
