@@ -160,7 +160,7 @@ namespace MelriRia
     	void parseHorizontalOffersStore(JSONObject storeData)
         {
 
-            if (storeData == null || !storeData.hasFieldOfType("display_image", JSONObject.Type.STRING))
+            if (!JSONObjectExtensions.hasFieldOfType(storeData, "display_image", JSONObject.Type.STRING))
             {
                 LogManager.instance.LogError("Lacks main image url");
                 return;
@@ -211,7 +211,7 @@ namespace MelriRia
         void parseOneClickStore(JSONObject storeData)
         {
 
-            if (storeData == null || !storeData.hasFieldOfType("display_image", JSONObject.Type.STRING))
+            if (!JSONObjectExtensions.hasFieldOfType(storeData, "display_image", JSONObject.Type.STRING))
             {
                 LogManager.instance.LogError("Lacks main image url");
                 return;
